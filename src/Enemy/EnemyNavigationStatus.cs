@@ -1,0 +1,24 @@
+namespace CallaDex.Enemy
+{
+    /// <summary>
+    /// The result of asking for an escape path. Only Ready means a path can be used.
+    /// </summary>
+    public enum EnemyEscapePathStatus
+    {
+        WaitingForReplan,
+        Ready,
+        WaitingForExit,
+        AllExitsBlocked,
+        InvalidNavigation
+    }
+
+    /// <summary>
+    /// Complete is the only status where the search actually ran.
+    /// </summary>
+    public enum EnemySearchStatus
+    {
+        Complete,
+        InvalidStart,
+        UnsupportedGrid
+    }
+}

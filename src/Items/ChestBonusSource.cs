@@ -1,0 +1,13 @@
+namespace CallaDex.Items
+{
+    public enum ChestBonusSource
+    {
+        /// <summary>
+        /// Excluded means the chest gets no bonus from any source.
+        /// </summary>
+        SceneDefault,
+        ProceduralRandom,
+        GuaranteedSupply,
+        Excluded
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using CallaDex.Player.Data;
+
+namespace CallaDex.Stage
+{
+    /// <summary>
+    /// What lies under a cell. Bridge is kept apart from Road.
+    /// </summary>
+    public enum GroundSurface
+    {
+        Soil,
+        Road,
+        Bridge
+    }
+}
