@@ -1,0 +1,2 @@
+// Stand-in for Unity: placeholder until the engine stand-in lands.
+namespace UnityEngine { }

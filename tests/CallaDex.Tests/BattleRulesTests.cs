@@ -1,0 +1,8 @@
+using Xunit;
+
+namespace CallaDex.Tests
+{
+    public class PlaceholderTests
+    {
+    }
+}
