@@ -40,3 +40,32 @@ namespace CallaDex.Core
         public List<CampaignSaveUpgrade> cartUpgrades = new List<CampaignSaveUpgrade>();
     }
 }
+
+namespace CallaDex.Core
+{
+    /// <summary>캠페인 저장을 전용 서버로 보내는 이어하기 메시지로 옮긴다.</summary>
+    public static class CampaignSave
+    {
+        /// <summary>A missing save gives null, so a hello without a resume carries none.</summary>
+        public static CallaDex.Network.Proto.CampaignResume ToProto(CampaignSaveData data)
+        {
+            if (data == null) return null;
+            var resume = new CallaDex.Network.Proto.CampaignResume
+            {
+                ClearedStage = (uint)Math.Max(0, data.clearedStage),
+                Departed = data.departed,
+                Acorns = data.acorns,
+            };
+            if (data.purchasedCarts != null) resume.PurchasedCarts.Add(data.purchasedCarts);
+            if (data.cartUpgrades != null)
+                foreach (CampaignSaveUpgrade upgrade in data.cartUpgrades)
+                    if (upgrade != null)
+                        resume.CartUpgrades.Add(new CallaDex.Network.Proto.CampaignResumeUpgrade
+                        {
+                            Id = upgrade.id,
+                            Level = (uint)Math.Max(0, upgrade.level),
+                        });
+            return resume;
+        }
+    }
+}

@@ -329,9 +329,9 @@ namespace CallaDex.Core
             if (!DemoStageSession.IsDemoLaunch)
             {
                 StartupIntroPlayer intro = StartupIntroPlayer.Create(transform);
-                // The intro is told whether the menu follows, so it can hand off to it; it is
-                // destroyed once it finishes.
-                yield return intro.Play(openMainMenu: initialScene == SceneId.MainMenu);
+                // The intro may be skipped only when the main menu follows, so a first launch
+                // shows it in full; it is destroyed once it finishes.
+                yield return intro.Play(allowSkip: initialScene == SceneId.MainMenu);
                 Destroy(intro.gameObject);
             }
 
@@ -349,7 +349,7 @@ namespace CallaDex.Core
                 WatchFirstLaunch();
             // If the load does not even start, no load event will come, so the handlers are
             // removed here.
-            if (!sceneFlowManager.LoadScene(initialScene, loadingView: true)) UnwatchFirstLaunch();
+            if (!sceneFlowManager.LoadScene(initialScene, showLoading: true)) UnwatchFirstLaunch();
         }
 
         void WatchFirstLaunch()
@@ -485,7 +485,7 @@ namespace CallaDex.Core
                     FindAnyObjectByType<ChallengeScoreHost>()?.BestForwardCm ?? 0);
             RunStatsTracker.Instance?.CompleteRun();
             RequestState(GameStateType.Result);
-            sceneFlowManager.LoadScene(SceneId.Result, loadingView: true);
+            sceneFlowManager.LoadScene(SceneId.Result, showLoading: true);
         }
 
         public void EnterMaintenance()
@@ -501,7 +501,7 @@ namespace CallaDex.Core
             {
                 RunStatsTracker.Instance?.CompleteRun();
                 RequestState(GameStateType.Result);
-                sceneFlowManager.LoadScene(SceneId.Result, loadingView: true);
+                sceneFlowManager.LoadScene(SceneId.Result, showLoading: true);
                 return;
             }
 
@@ -550,7 +550,7 @@ namespace CallaDex.Core
             OnEnteringMaintenance?.Invoke(ActiveStage);
             MaintenanceCleanup.Prepare(playerSessionManager,
                 ActiveStage != null ? ActiveStage.gameObject.scene : default);
-            return sceneFlowManager.LoadScene(SceneId.Maintenance, loadingView: true);
+            return sceneFlowManager.LoadScene(SceneId.Maintenance, showLoading: true);
         }
 
         public bool RestoreFromSave(CampaignSaveData data) => RestoreFromSave(data, out _);
@@ -620,7 +620,7 @@ namespace CallaDex.Core
                 awaitingMaintenanceReady = false;
                 // On failure the index and waiting flag are put back, so the crew can press Play
                 // again.
-                if (!sceneFlowManager.LoadScene(SceneId.Result, loadingView: true))
+                if (!sceneFlowManager.LoadScene(SceneId.Result, showLoading: true))
                 {
                     RestoreMaintenanceDeparture();
                     return false;
@@ -658,7 +658,7 @@ namespace CallaDex.Core
             }
             SceneId nextScene = EndlessFlatMap.Active
                 ? SceneId.Endless : stages[CurrentStageIndex - 1].SceneId;
-            if (!sceneFlowManager.LoadScene(nextScene, loadingView: true))
+            if (!sceneFlowManager.LoadScene(nextScene, showLoading: true))
             {
                 RestoreMaintenanceDeparture();
                 return false;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using CallaDex.QA.Contracts;
 using CallaDex.QA.Runtime;
 using CallaDex.UI;
 using Unity.Netcode;
@@ -19,9 +21,10 @@ namespace CallaDex.Core
         public DeveloperLaunchSettings Settings => settings;
         public string ConfigurationError { get; private set; }
         /// <summary>
-        /// Always returns null regardless of the private field.
+        /// SHA-256 of the QA launch configuration (content policy and wait policies), set when a QA
+        /// runtime activates; null in a normal launch.
         /// </summary>
-        public string ConfigurationFingerprint => null;
+        public string ConfigurationFingerprint => configurationFingerprint;
         public bool Started { get; private set; }
         public string Error { get; private set; }
 
@@ -61,6 +64,7 @@ namespace CallaDex.Core
                 Error = "다른 런타임이 이미 있습니다. Play를 종료하고 진입 씬에서 다시 시작해 주세요.";
                 Debug.LogError(Error, this); Destroy(gameObject); return false;
             }
+            if (RuntimeLaunch.IsQa) configurationFingerprint = Fingerprint(launch.ContentPolicy, settings);
             Active = this;
             DontDestroyOnLoad(gameObject);
             // The prefab is stored inactive (RuntimeEntryPoint checks this), so child Awake calls
@@ -68,6 +72,14 @@ namespace CallaDex.Core
             gameObject.SetActive(true);
             Started = true;
             return true;
+        }
+
+        private static string Fingerprint(QaContentPolicy policy, DeveloperLaunchSettings launchSettings)
+        {
+            var fields = new Dictionary<string, QaValue> { ["policy"] = QaValue.Text(policy.ToString()) };
+            foreach (QaWaitPolicy wait in new[] { launchSettings.RuntimeReady, launchSettings.SessionReady, launchSettings.ReturnHome })
+                fields[wait.Id] = QaValue.Number(wait.TimeoutSeconds);
+            return QaValue.Map(fields).Fingerprint();
         }
 
         private void OnDestroy()

@@ -46,7 +46,7 @@ namespace CallaDex.Core
                     RuntimeLaunchSession session = null;
                     if (session == null)
                     {
-                        string[] args = Environment.GetCommandLineArgs();
+                        string[] args = global::System.Environment.GetCommandLineArgs();
                         bool qa = Array.IndexOf(args, "--developer-qa") >= 0
                             || (!Application.isEditor
                                 && SceneUtility.GetScenePathByBuildIndex(0) == DeveloperScenePath);

@@ -213,7 +213,13 @@ namespace CallaDex.Network
 
         bool AcceptQaUpgradeRequest(ulong epoch, uint revision, ulong request, ulong sender)
         {
-            return false;
+            // The QA epoch, the stock revision the client read and a request number above the
+            // highest one accepted from that sender must all hold.
+            if (!QaGameplayGate.Accept(NetworkManager, epoch, sender == NetworkManager.LocalClientId)) return false;
+            if (revision != UpgradeStock.QaRevision) return false;
+            if (qaUpgradeHighest.TryGetValue(sender, out ulong highest) && request <= highest) return false;
+            qaUpgradeHighest[sender] = request;
+            return true;
         }
 
         public CartUpgradeStock UpgradeStock

@@ -206,10 +206,10 @@ namespace CallaDex.Network
                 return;
             }
 
-            DeliveryDecision decision = DeliveryRules.Evaluate(
-                info.HeldResourceType, info.HeldAmount, cart, manual: false, type: type, DeliveryTarget.Input,
+            DeliveryBlockReason decision = DeliveryRules.Evaluate(
+                info.HeldResourceType, info.HeldAmount, cart, acceptsAnyType: false, acceptedType: type, requiredAmount: 0,
                 out int needed);
-            if (decision != DeliveryDecision.Accept)
+            if (decision != DeliveryBlockReason.None)
             {
                 return;
             }
@@ -363,7 +363,7 @@ namespace CallaDex.Network
             if (!playerObject.TryGetComponent(out PlayerCartCarry carry) ||
                 !carry.IsUpgradePart ||
                 carry.UpgradeSource == null ||
-                carry.UpgradeSource.UpgradeId != (CartUpgradeType)upgradeId)
+                carry.UpgradeSource.UpgradeId != (CartUpgradeId)upgradeId)
             {
                 return;
             }
@@ -440,7 +440,7 @@ namespace CallaDex.Network
                     carry.IsCarrying &&
                     carry.IsUpgradePart &&
                     carry.UpgradeSource is not null &&
-                    carry.UpgradeSource.UpgradeId == (CartUpgradeType)upgradeId)
+                    carry.UpgradeSource.UpgradeId == (CartUpgradeId)upgradeId)
                 {
                     // The station is captured before putting the part down, so the display
                     // refreshed is the one the part came from, whatever the carry reports
@@ -457,7 +457,7 @@ namespace CallaDex.Network
             foreach (var station in UnityEngine.Object.FindObjectsByType<CartUpgradeStation>(
                          FindObjectsInactive.Exclude, FindObjectsSortMode.None))
             {
-                if (station.UpgradeId == (CartUpgradeType)upgradeId && station.TryTakePart(playerObject.gameObject))
+                if (station.UpgradeId == (CartUpgradeId)upgradeId && station.TryTakePart(playerObject.gameObject))
                 {
                     return;
                 }

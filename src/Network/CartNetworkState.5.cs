@@ -335,6 +335,17 @@ namespace CallaDex.Network
             orderedCarts = null;
         }
 
+        private void HandleCartChanged(NetworkListEvent<CartStateEntry> changeEvent)
+        {
+            // Only an added or rewritten entry carries a cart's state; a cleared list carries none.
+            if (changeEvent.Type != NetworkListEvent<CartStateEntry>.EventType.Add &&
+                changeEvent.Type != NetworkListEvent<CartStateEntry>.EventType.Value)
+            {
+                return;
+            }
+            OnCartStateReplicated?.Invoke(changeEvent.Value);
+        }
+
         private void HandleUpgradeChanged(NetworkListEvent<UpgradeEntry> changeEvent)
         {
             OnUpgradesReplicated?.Invoke();

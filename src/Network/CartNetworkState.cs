@@ -273,9 +273,9 @@ namespace CallaDex.Network
             RpcParams rpcParams = default)
         {
             var cartKind = (CartKind)kind;
-            // Locomotive and Caboose are never used through this path, whatever the sender sends.
-            if (cartKind == CartKind.Locomotive ||
-                cartKind == CartKind.Caboose) return;
+            // The train's own carts (Combine, Craft) are never used through this path, whatever the sender sends.
+            if (cartKind == CartKind.Combine ||
+                cartKind == CartKind.Craft) return;
             var player = NetworkManager.SpawnManager.GetPlayerNetworkObject(
                 rpcParams.Receive.SenderClientId);
             if (player == null) return;

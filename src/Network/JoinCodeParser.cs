@@ -1,11 +1,5 @@
 namespace CallaDex.Network
 {
-    public enum JoinCodeKind
-    {
-        Invalid,
-        RelayCode
-    }
-
     /// <summary>
     /// 초대 코드를 읽고 모양을 확인하는 순수 C# 로직.
     /// 네트워크 객체 연결·메인 스레드 구조를 끌어오지 않아 단위 테스트에서 바로 돌릴 수 있다.

@@ -148,7 +148,7 @@ namespace CallaDex.Network
             // not see.
             ResetReadyServer();
             if (friendlyFireChanged)
-                AnnounceServer(request.FriendlyFire ? RoomNotice.TeamFireOn : RoomNotice.TeamFireOff, sender.DisplayName.ToString());
+                AnnounceServer(request.FriendlyFire ? RoomNotice.FriendlyFireOn : RoomNotice.FriendlyFireOff, sender.DisplayName.ToString());
             return true;
         }
 

@@ -504,7 +504,7 @@ namespace CallaDex.Network
             CallaDex.Core.GameStateType gameState =
                 CallaDex.Core.GameManager.Instance != null
                     ? CallaDex.Core.GameManager.Instance.CurrentState
-                    : CallaDex.Core.GameStateType.None;
+                    : CallaDex.Core.GameStateType.Boot;
 
             if (sceneFlow == null
                 || !CanReturnToWaitingRoom(phase.Value, GameStarted, sceneFlow.IsTransitioning, gameState))

@@ -301,7 +301,7 @@ namespace CallaDex.Network
             /*
              * Without an encoded stage map the floor is unknown rather than absent.
              */
-            if (layout == null && landing == LandingSupport.None)
+            if (layout == null && landing == LandingSupport.Unsupported)
             {
                 landing = LandingSupport.Unknown;
             }

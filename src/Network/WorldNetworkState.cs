@@ -202,7 +202,7 @@ namespace CallaDex.Network
                 return;
             }
             // Any validator error drops the request silently. The client receives no reply.
-            if (validator.EvaluateCell(cell, piece, joint) != RoadPlacementError.None) return;
+            if (validator.EvaluateCell(cell, piece, joint) != RoadPlacementBlockReason.None) return;
 
             // The joint is replaced before the new tile is installed. If the install then fails,
             // the joint keeps its new shape.
@@ -910,6 +910,14 @@ namespace CallaDex.Network
         private void HandleBridgeChanged(NetworkListEvent<BridgeCellEntry> changeEvent) =>
             OnBridgeCellsChanged?.Invoke();
 
+        private void HandleResourceChanged(NetworkListEvent<ResourceNodeEntry> changeEvent)
+        {
+            // Every replicated gather count is applied again, as the chest lists do below.
+            for (var i = 0; i < resourceNodes.Count; i++)
+                ApplyResourceEntry(resourceNodes[i]);
+            OnResourceNodesChanged?.Invoke();
+        }
+
         public void PublishOpeningChest(int chestId, float duration, int tributeItemIndex = -1)
         {
             if (!IsServer || !IsSpawned) return;
@@ -959,6 +967,13 @@ namespace CallaDex.Network
             // A chest found in neither list is reset. This is how a cleared or cancelled opening
             // reverts on clients.
             chest.ResetChest();
+        }
+
+        private void HandleOpenedChestsChanged(NetworkListEvent<int> changeEvent)
+        {
+            if (IsServer) return;
+            foreach (var chest in ChestsById().Values)
+                ApplyChestState(chest);
         }
 
         private void HandleOpeningChestsChanged(NetworkListEvent<ChestOpeningEntry> changeEvent)

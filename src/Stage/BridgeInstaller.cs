@@ -1,3 +1,4 @@
+using CallaDex.Core;
 using CallaDex.Interaction;
 using CallaDex.Network;
 using CallaDex.Player;

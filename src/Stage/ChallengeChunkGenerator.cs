@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Network.Advance;
 
 using Cell = CallaDex.Stage.ChallengeChunkContract.Cell;
@@ -36,9 +37,9 @@ namespace CallaDex.Stage
         private static int[] PlaceSpan(int raw, int width, int routeX, int[] used)
         {
             // The fallback search starts beside the route on whichever side the raw span's center
-            // falls. For example, routeX 10 with width 3 starts at x 12 when the center is at or
-            // left of 10, and at 6 otherwise.
-            int max = W - 2 - width, center = raw + width / 2, y = center <= routeX ? routeX + 2 : routeX - 1 - width, x = raw;
+            // falls. For example, routeX 10 with width 3 starts at x 6 when the center is at or
+            // left of 10, and at 12 otherwise.
+            int max = W - 2 - width, center = raw + width / 2, y = center <= routeX ? routeX - 1 - width : routeX + 2, x = raw;
             // A span must lie inside [2, W-2-width]. It must keep each column at least two away
             // from routeX, so the route and the cells beside it stay open, and it may not reuse
             // any column in used.

@@ -90,7 +90,7 @@ namespace CallaDex.Stage
             // during the tutorial when the tutorial warning is on; with no stage manager, only the
             // mood is checked.
             if (mood > WarningMood || (stageManager != null && stageManager.CurrentState != StageStateType.InProgress &&
-                                       !(TutorialWarningActive && stageManager.CurrentState == StageStateType.Tutorial)))
+                                       !(TutorialWarningActive && stageManager.CurrentState == StageStateType.Prepare)))
             {
                 ClearWarning();
                 return;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CallaDex.Player.Data;
 
 namespace CallaDex.Stage
 {

@@ -100,8 +100,8 @@ namespace CallaDex.Stage
                 // Stages in other loaded scenes are ignored; if no stage shares this scene,
                 // donation is accepted.
                 if (stage.gameObject.scene != gameObject.scene) continue;
-                // Any same-scene stage outside Ready or Playing rejects the donation.
-                if (stage.CurrentState is not (StageStateType.Ready or StageStateType.Playing)) return false;
+                // Any same-scene stage outside InProgress rejects the donation.
+                if (stage.CurrentState != StageStateType.InProgress) return false;
             }
             return true;
         }

@@ -922,9 +922,9 @@ namespace CallaDex.Stage
             // Each balance stage after the first adds stageSpeedIncrease, e.g. stage 5 with 2
             // players: 0.4 + 4 × 0.005 = 0.42.
             var stageSpeed = baseSpeed + Mathf.Max(0, stage - 1) * Mathf.Max(0f, stageSpeedIncrease);
-            // Two players get no bonus; from three on, every player past the first counts, e.g.
-            // three players with bonus 0.1 give ×1.2.
-            var extraPlayers = players <= 2 ? 0 : players - 1;
+            // Two players get no bonus; from three on, every player past the second counts, e.g.
+            // three players with bonus 0.1 give ×1.1.
+            var extraPlayers = players <= 2 ? 0 : players - 2;
             return stageSpeed * (1f + (extraPlayers * Mathf.Max(0f, speedBonusPerExtraPlayer)));
         }
 

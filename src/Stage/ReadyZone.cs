@@ -73,19 +73,19 @@ namespace CallaDex.Stage
 
         private void HandleStageChanged(StageStateType state)
         {
-            if (state != StageStateType.Ready)
+            if (state != StageStateType.Prepare)
             {
-                // Leaving the Ready state drops occupants without unreadying them.
+                // Leaving the Prepare state drops occupants without unreadying them.
                 occupants.Clear();
             }
         }
 
         private bool CanUpdateReady()
         {
-            // Changes readiness only in the Ready stage, outside a scene transition, and on the
+            // Changes readiness only in the Prepare stage, outside a scene transition, and on the
             // authority when a session is active.
             return isActiveAndEnabled
-                && (stageManager == null || stageManager.CurrentState == StageStateType.Ready)
+                && (stageManager == null || stageManager.CurrentState == StageStateType.Prepare)
                 && GameManager.Instance?.SceneFlow is not { IsTransitioning: true }
                 && (!NetworkAuthority.IsSessionActive || NetworkAuthority.IsAuthority);
         }

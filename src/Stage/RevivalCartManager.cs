@@ -67,7 +67,7 @@ namespace CallaDex.Stage
                     : StageReplication.Current != null
                         ? (StageStateType)StageReplication.Current.StageState
                         : FindAnyObjectByType<StageManager>()?.CurrentState ?? StageStateType.InProgress;
-                return stage == StageStateType.Idle
+                return stage == StageStateType.Prepare
                     || stage == StageStateType.InProgress;
             }
         }

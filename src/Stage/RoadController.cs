@@ -1,8 +1,5 @@
 using UnityEngine;
-using CallaDex.Player.Data;
 using CallaDex.Core;
-using CallaDex.Metric;
-using CallaDex.Network.Server;
 
 namespace CallaDex.Stage
 {

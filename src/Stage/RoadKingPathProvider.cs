@@ -1,4 +1,3 @@
-using CallaDex.Runner;
 using UnityEngine;
 
 namespace CallaDex.Stage

@@ -1,5 +1,4 @@
 #nullable disable
-using CallaDex.Core.WorldStreaming;
 using UnityEngine;
 
 namespace CallaDex.Stage

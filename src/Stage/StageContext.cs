@@ -1,7 +1,6 @@
 using CallaDex.Core;
 using CallaDex.Cart;
 using CallaDex.Items;
-using CallaDex.Stage.Bridges;
 using Unity.Netcode;
 using UnityEngine;
 

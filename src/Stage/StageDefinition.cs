@@ -46,7 +46,7 @@ namespace CallaDex.Stage
             SceneId sceneId,
             string sceneName,
             string scenePath,
-            StageLayoutData layoutData)
+            StageLayoutData layoutData = null)
         {
             // Zero or negative stage numbers are clamped to 1; for example, 0 becomes 1.
             this.stageNumber = Mathf.Max(1, stageNumber);

@@ -157,12 +157,12 @@ namespace CallaDex.Stage
         private bool ShouldShow()
         {
             // With no stage manager the beacon stays on all the time; with one it shows only in
-            // the Ready and WaveRunning states.
+            // the Prepare and InProgress states.
             var stage = Stage;
             if (stage == null)
                 return true;
             var state = stage.CurrentState;
-            return state == StageStateType.Ready || state == StageStateType.WaveRunning;
+            return state == StageStateType.Prepare || state == StageStateType.InProgress;
         }
 
         private GameObject ResolveBeacon()

@@ -114,7 +114,7 @@ namespace CallaDex.Stage
 
             if (stageContext != null)
             {
-                stageContext.BindPersistentServices(playerSession);
+                stageContext.BindPersistentServices(playerSession, null, null);
             }
             else
             {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CallaDex.Core;
 using CallaDex.Cart;
 using CallaDex.Items;
-using CallaDex.Stage.Bridges;
 using Unity.Netcode;
 using UnityEngine;
 

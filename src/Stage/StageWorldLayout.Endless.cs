@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
 using UnityEngine;

@@ -8,7 +8,7 @@ public static class VoiceRelayTest
     public const string EditorPrefKey = "CallaDex.Voice.RelayOnly";
 
     public static bool Enabled =>
-        IsEnabled(Environment.GetCommandLineArgs(),
+        IsEnabled(global::System.Environment.GetCommandLineArgs(),
 #if UNITY_EDITOR
             UnityEditor.EditorPrefs.GetBool(EditorPrefKey))
 #else

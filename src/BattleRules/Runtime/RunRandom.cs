@@ -1,4 +1,5 @@
 using System;
+using CallaDex.Network.Advance;
 
 namespace CallaDex.BattleRules.Runtime
 {

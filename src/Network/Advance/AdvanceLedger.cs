@@ -81,8 +81,7 @@ namespace CallaDex.Network.Advance
                 Mode = mode,
                 ChunkRulesVersion = challenge ? ChallengeChunkContract.RulesVersion : 0,
                 ChallengeSpeedStep = challenge && challengeChunks.Count > 0
-                    ? (challengeChunks[^1].Index - ChallengeChunkContract.Ahead)
-                        / (uint)ChallengeChunkContract.SpeedBandChunks : 0,
+                    ? challengeChunks[^1].Index - ChallengeChunkContract.Ahead : 0,
                 Segment = segment,
                 RulesVersion = AdvanceRules.RulesVersion,
                 FriendlyFire = friendlyFire,

@@ -474,7 +474,7 @@ namespace CallaDex.Network.Advance
         private static bool Moment(double at) => double.IsFinite(at) && at >= 0d;
 
         private static bool CombatSubject(CombatantKind kind) =>
-            kind is CombatantKind.Player or CombatantKind.Enemy or CombatantKind.Boss;
+            kind is CombatantKind.Player or CombatantKind.Bandit or CombatantKind.Boss;
     }
 
     /// <summary>현재 상태를 붙잡은 값을 쥐지 않고 읽는 순수 읽기 모델.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Combat;
 using CallaDex.Player;
 using CallaDex.Network.Proto;

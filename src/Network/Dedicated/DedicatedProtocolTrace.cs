@@ -101,7 +101,7 @@ namespace CallaDex.Network.Dedicated
             // Editor with domain reload off, before Reset raises the event.
             Resetting = null;
             Reset();
-            on = IsRequested(Environment.GetCommandLineArgs()) || EditorMenuChecked();
+            on = IsRequested(global::System.Environment.GetCommandLineArgs()) || EditorMenuChecked();
         }
 
         private static bool EditorMenuChecked()

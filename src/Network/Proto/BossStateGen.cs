@@ -84,7 +84,7 @@ namespace CallaDex.Network.Proto {
 
     /// <summary>Field number for the "kind" field.</summary>
     public const int KindFieldNumber = 2;
-    private global::CallaDex.Network.Proto.BossKind kind_ = global::CallaDex.Network.Proto.BossKind.None;
+    private global::CallaDex.Network.Proto.BossKind kind_ = global::CallaDex.Network.Proto.BossKind.Unspecified;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public global::CallaDex.Network.Proto.BossKind Kind {
       get { return kind_; }
@@ -108,7 +108,7 @@ namespace CallaDex.Network.Proto {
 
     /// <summary>Field number for the "phase" field.</summary>
     public const int PhaseFieldNumber = 4;
-    private global::CallaDex.Network.Proto.BossPhase phase_ = global::CallaDex.Network.Proto.BossPhase.InsufficientData;
+    private global::CallaDex.Network.Proto.BossPhase phase_ = global::CallaDex.Network.Proto.BossPhase.Unspecified;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute, global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
     public global::CallaDex.Network.Proto.BossPhase Phase {
       get { return phase_; }
@@ -363,12 +363,12 @@ namespace CallaDex.Network.Proto {
     public override int GetHashCode() {
       int hash = 1;
       if (InstanceId != 0UL) hash ^= InstanceId.GetHashCode();
-      if (Kind != global::CallaDex.Network.Proto.BossKind.None) hash ^= Kind.GetHashCode();
+      if (Kind != global::CallaDex.Network.Proto.BossKind.Unspecified) hash ^= Kind.GetHashCode();
       if (EncounterId.Length != 0) hash ^= EncounterId.GetHashCode();
       // Only non-default values contribute to the hash, matching Equals and the wire form: a
       // message with a field set to its default hashes the same as one where the field was never
       // set.
-      if (Phase != global::CallaDex.Network.Proto.BossPhase.InsufficientData) hash ^= Phase.GetHashCode();
+      if (Phase != global::CallaDex.Network.Proto.BossPhase.Unspecified) hash ^= Phase.GetHashCode();
       // Floats hash by bit pattern, so NaN hashes consistently with itself, while 0 and -0 are
       // unequal; -0 passes the != 0F test as false and is skipped here, but Equals still tells the
       // two apart.
@@ -415,7 +415,7 @@ namespace CallaDex.Network.Proto {
         output.WriteRawTag(8);
         output.WriteUInt64(InstanceId);
       }
-      if (Kind != global::CallaDex.Network.Proto.BossKind.None) {
+      if (Kind != global::CallaDex.Network.Proto.BossKind.Unspecified) {
         output.WriteRawTag(16);
         output.WriteEnum((int) Kind);
       }
@@ -425,7 +425,7 @@ namespace CallaDex.Network.Proto {
       }
       // The default for Phase is InsufficientData rather than a None value, so sending that phase
       // costs no bytes and merging it never overwrites an existing phase.
-      if (Phase != global::CallaDex.Network.Proto.BossPhase.InsufficientData) {
+      if (Phase != global::CallaDex.Network.Proto.BossPhase.Unspecified) {
         output.WriteRawTag(32);
         output.WriteEnum((int) Phase);
       }
@@ -531,13 +531,13 @@ namespace CallaDex.Network.Proto {
         // costs 3 in total.
         size += 1 + pb::CodedOutputStream.ComputeUInt64Size(InstanceId);
       }
-      if (Kind != global::CallaDex.Network.Proto.BossKind.None) {
+      if (Kind != global::CallaDex.Network.Proto.BossKind.Unspecified) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Kind);
       }
       if (EncounterId.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(EncounterId);
       }
-      if (Phase != global::CallaDex.Network.Proto.BossPhase.InsufficientData) {
+      if (Phase != global::CallaDex.Network.Proto.BossPhase.Unspecified) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Phase);
       }
       if (Hp != 0F) {
@@ -612,7 +612,7 @@ namespace CallaDex.Network.Proto {
       if (other.InstanceId != 0UL) {
         InstanceId = other.InstanceId;
       }
-      if (other.Kind != global::CallaDex.Network.Proto.BossKind.None) {
+      if (other.Kind != global::CallaDex.Network.Proto.BossKind.Unspecified) {
         Kind = other.Kind;
       }
       // EncounterId goes through the setter, which rejects null; the source string is never null
@@ -620,7 +620,7 @@ namespace CallaDex.Network.Proto {
       if (other.EncounterId.Length != 0) {
         EncounterId = other.EncounterId;
       }
-      if (other.Phase != global::CallaDex.Network.Proto.BossPhase.InsufficientData) {
+      if (other.Phase != global::CallaDex.Network.Proto.BossPhase.Unspecified) {
         Phase = other.Phase;
       }
       if (other.Hp != 0F) {

@@ -8,8 +8,6 @@ namespace CallaDex.Network.Proto {
     public sealed partial class Envelope : pb::IMessage<Envelope>
         , pb::IBufferMessage
     {
-        /// <summary>Field number for the "cart_action_result" field.</summary>
-        public const int CartActionResultFieldNumber = 113;
         [global::System.Diagnostics.CodeAnalysis.SuppressMessage("DesignRules", "CA1001:Types that own disposable fields should be disposable", Justification = "These properties can only be assigned message types that we know are disposable.")][global::System.Diagnostics.DebuggerNonUserCodeAttribute]
         [global::System.CodeDom.Compiler.GeneratedCode("protoc", null)]
         public CartActionResult CartActionResult {

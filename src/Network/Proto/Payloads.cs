@@ -47,6 +47,9 @@ namespace CallaDex.Network.Proto {
     [pbr::OriginalName("BANDIT_BEHAVIOR_DEFEATED")] Defeated = 6,
     [pbr::OriginalName("BANDIT_BEHAVIOR_ESCAPED")] Escaped = 7,
     [pbr::OriginalName("BANDIT_BEHAVIOR_WITHDRAWN")] Withdrawn = 8,
+    [pbr::OriginalName("BANDIT_BEHAVIOR_PATROL")] Patrol = 9,
+    [pbr::OriginalName("BANDIT_BEHAVIOR_DEATH_WINDUP")] DeathWindup = 10,
+    [pbr::OriginalName("BANDIT_BEHAVIOR_COLLAPSING")] Collapsing = 11,
   }
 
   public enum BanditNoticeKind {
@@ -214,6 +217,7 @@ namespace CallaDex.Network.Proto {
     [pbr::OriginalName("EFFECT_KIND_STUN")] Stun = 5,
     [pbr::OriginalName("EFFECT_KIND_SLOW")] Slow = 6,
     [pbr::OriginalName("EFFECT_KIND_KING_EXPLOSION")] KingExplosion = 7,
+    [pbr::OriginalName("EFFECT_KIND_DANGER")] Danger = 8,
   }
 
   /// <summary>

@@ -226,7 +226,7 @@ public sealed class VoiceSignalRequest : pb::IMessage<VoiceSignalRequest>
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
-  [global::System.Security.Permissions.SecuritySafeCritical]
+  [global::System.Security.SecuritySafeCritical]
   void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
     if (TargetClientId != 0UL) {
       output.WriteRawTag(8);
@@ -355,7 +355,7 @@ public sealed class VoiceSignalRequest : pb::IMessage<VoiceSignalRequest>
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
-  [global::System.Security.Permissions.SecuritySafeCritical]
+  [global::System.Security.SecuritySafeCritical]
   void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
     uint tag;
     while ((tag = input.ReadTag()) != 0) {
@@ -598,7 +598,7 @@ public sealed class VoiceSignalMessage : pb::IMessage<VoiceSignalMessage>
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
-  [global::System.Security.Permissions.SecuritySafeCritical]
+  [global::System.Security.SecuritySafeCritical]
   void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
     if (FromClientId != 0UL) {
       output.WriteRawTag(8);
@@ -727,7 +727,7 @@ public sealed class VoiceSignalMessage : pb::IMessage<VoiceSignalMessage>
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
-  [global::System.Security.Permissions.SecuritySafeCritical]
+  [global::System.Security.SecuritySafeCritical]
   void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
     uint tag;
     while ((tag = input.ReadTag()) != 0) {

@@ -363,7 +363,6 @@ namespace CallaDex.Network.Proto {
       }
     }
 
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
     private static readonly pb::MessageParser<TeamSignalMessage> _parser = new pb::MessageParser<TeamSignalMessage>(() => new TeamSignalMessage());

@@ -75,10 +75,10 @@ namespace CallaDex.Network.Proto {
     /// <summary>Field number for the "mode" field.</summary>
     public const int ModeFieldNumber = 4;
     /// <summary>
-    /// Cooperative is the default. The write, size, merge and hash steps all treat it as absent, so
+    /// Unspecified is the default. The write, size, merge and hash steps all treat it as absent, so
     /// they must change together if the default does.
     /// </summary>
-    private global::CallaDex.Network.Proto.RunMode mode_ = global::CallaDex.Network.Proto.RunMode.Cooperative;
+    private global::CallaDex.Network.Proto.RunMode mode_ = global::CallaDex.Network.Proto.RunMode.Unspecified;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
     public global::CallaDex.Network.Proto.RunMode Mode {
@@ -143,7 +143,7 @@ namespace CallaDex.Network.Proto {
       // Default-valued fields are skipped. This keeps the hash consistent with Equals, where an
       // unset field and a default one hold the same value.
       if (Endless != false) hash ^= Endless.GetHashCode();
-      if (Mode != global::CallaDex.Network.Proto.RunMode.Cooperative) hash ^= Mode.GetHashCode();
+      if (Mode != global::CallaDex.Network.Proto.RunMode.Unspecified) hash ^= Mode.GetHashCode();
       if (FriendlyFire != false) hash ^= FriendlyFire.GetHashCode();
       if (SettingsVersion != 0) hash ^= SettingsVersion.GetHashCode();
       if (_unknownFields != null) {
@@ -185,7 +185,7 @@ namespace CallaDex.Network.Proto {
         output.WriteRawTag(24);
         output.WriteBool(Endless);
       }
-      if (Mode != global::CallaDex.Network.Proto.RunMode.Cooperative) {
+      if (Mode != global::CallaDex.Network.Proto.RunMode.Unspecified) {
         output.WriteRawTag(32);
         output.WriteEnum((int) Mode);
       }
@@ -203,7 +203,7 @@ namespace CallaDex.Network.Proto {
         // byte.
         size += 1 + 1;
       }
-      if (Mode != global::CallaDex.Network.Proto.RunMode.Cooperative) {
+      if (Mode != global::CallaDex.Network.Proto.RunMode.Unspecified) {
         // A negative enum number is sign-extended to 64 bits and takes 10 bytes. Non-negative
         // numbers below 128 take 1 byte.
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Mode);
@@ -234,7 +234,7 @@ namespace CallaDex.Network.Proto {
       if (other.Endless != false) {
         Endless = other.Endless;
       }
-      if (other.Mode != global::CallaDex.Network.Proto.RunMode.Cooperative) {
+      if (other.Mode != global::CallaDex.Network.Proto.RunMode.Unspecified) {
         Mode = other.Mode;
       }
       if (other.FriendlyFire != false) {
@@ -351,7 +351,7 @@ namespace CallaDex.Network.Proto {
 
     /// <summary>Field number for the "mode" field.</summary>
     public const int ModeFieldNumber = 4;
-    private global::CallaDex.Network.Proto.RunMode mode_ = global::CallaDex.Network.Proto.RunMode.Cooperative;
+    private global::CallaDex.Network.Proto.RunMode mode_ = global::CallaDex.Network.Proto.RunMode.Unspecified;
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("protoc", null)]
     public global::CallaDex.Network.Proto.RunMode Mode {
@@ -415,7 +415,7 @@ namespace CallaDex.Network.Proto {
       int hash = 1;
       // Default-valued fields are skipped to stay consistent with Equals.
       if (Endless != false) hash ^= Endless.GetHashCode();
-      if (Mode != global::CallaDex.Network.Proto.RunMode.Cooperative) hash ^= Mode.GetHashCode();
+      if (Mode != global::CallaDex.Network.Proto.RunMode.Unspecified) hash ^= Mode.GetHashCode();
       if (FriendlyFire != false) hash ^= FriendlyFire.GetHashCode();
       if (ExpectedVersion != 0) hash ^= ExpectedVersion.GetHashCode();
       if (_unknownFields != null) {
@@ -454,7 +454,7 @@ namespace CallaDex.Network.Proto {
         output.WriteRawTag(24);
         output.WriteBool(Endless);
       }
-      if (Mode != global::CallaDex.Network.Proto.RunMode.Cooperative) {
+      if (Mode != global::CallaDex.Network.Proto.RunMode.Unspecified) {
         output.WriteRawTag(32);
         output.WriteEnum((int) Mode);
       }
@@ -470,7 +470,7 @@ namespace CallaDex.Network.Proto {
       if (Endless != false) {
         size += 1 + 1;
       }
-      if (Mode != global::CallaDex.Network.Proto.RunMode.Cooperative) {
+      if (Mode != global::CallaDex.Network.Proto.RunMode.Unspecified) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Mode);
       }
       if (FriendlyFire != false) {
@@ -499,7 +499,7 @@ namespace CallaDex.Network.Proto {
       if (other.Endless != false) {
         Endless = other.Endless;
       }
-      if (other.Mode != global::CallaDex.Network.Proto.RunMode.Cooperative) {
+      if (other.Mode != global::CallaDex.Network.Proto.RunMode.Unspecified) {
         Mode = other.Mode;
       }
       if (other.FriendlyFire != false) {

@@ -16,6 +16,12 @@ namespace CallaDex.QA.Contracts
         Scene = 1 << 3,
         Roster = 1 << 4,
         Entry = 1 << 5,
+        /// <summary>
+        /// The match a non-local entry belongs to; a scope part with no stamp field, so
+        /// QaContextStamp.Matches does not compare it.
+        /// </summary>
+        Match = 1 << 6,
+        All = Room | Run | Attempt | Scene | Roster | Entry | Match,
     }
 
     /// <summary>

@@ -22,4 +22,12 @@ namespace CallaDex.QA.Contracts
         QaValidation InspectInitial(QaActionReference action, QaValue arguments, QaContentPolicy policy);
         void ApplyInitial(QaCommandRequest request, QaExecutionContext context);
     }
+
+    /// <summary>
+    /// Marks an initial-state provider whose state can also be applied on a direct Maintenance
+    /// entry, where no stage exists.
+    /// </summary>
+    public interface IQaMaintenanceInitialState : IQaInitialStateProvider
+    {
+    }
 }

@@ -44,6 +44,19 @@ namespace CallaDex.QA.Runtime {
             if (manager == null || IsRecovering) return;
             StartCoroutine(ReturnHomeRoutine(reason, true));
         }
+        /// <summary>
+        /// The home offers the two scenes Open accepts; away from home it offers the way back, and
+        /// any notice stays on screen.
+        /// </summary>
+        void OnGUI() {
+            if (manager == null) return;
+            if (!string.IsNullOrEmpty(notice)) GUI.Box(new Rect(20, 20, 560, 60), notice);
+            if (visible) {
+                if (GUI.Button(new Rect(20, 90, 270, 40), "MainMenu")) Open(SceneId.MainMenu);
+                if (GUI.Button(new Rect(310, 90, 270, 40), "Tutorial")) Open(SceneId.Tutorial);
+            }
+            else if (!IsRecovering && GUI.Button(new Rect(20, 90, 270, 40), "QA 홈으로")) StartCoroutine(ReturnHome());
+        }
         IEnumerator ReturnHomeRoutine(string failure, bool waitForTransition) {
             // Preparation failures pass waitForTransition so they proceed even mid-transition; a
             // plain return during a transition silently does nothing.
