@@ -1,8 +1,0 @@
-using Xunit;
-
-namespace CallaDex.Tests
-{
-    public class PlaceholderTests
-    {
-    }
-}
