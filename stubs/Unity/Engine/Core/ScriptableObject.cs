@@ -1,0 +1,55 @@
+// Stand-in for Unity's ScriptableObject: data objects made with CreateInstance (Awake and OnEnable on creation).
+using System;
+
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+        internal bool enabledLive;
+
+        public ScriptableObject() { }
+
+        public static ScriptableObject CreateInstance(string className)
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                foreach (var t in SafeTypes(asm))
+                    if ((t.Name == className || t.FullName == className) && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract)
+                        return CreateInstance(t);
+            }
+            Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
+            return null;
+        }
+
+        private static Type[] SafeTypes(System.Reflection.Assembly asm)
+        {
+            try { return asm.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); }
+        }
+
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = CreateUninitialized(type);
+            Awaken(so);
+            return so;
+        }
+
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+
+        internal static ScriptableObject CreateUninitialized(Type type)
+        {
+            if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract)
+                throw new ArgumentException("Type must derive from ScriptableObject and not be abstract: " + type);
+            return (ScriptableObject)Activator.CreateInstance(type, true);
+        }
+
+        internal static void Awaken(ScriptableObject so)
+        {
+            var m = Engine.MessagesOf(so.GetType());
+            Engine.Call(so, m.Awake);
+            if (so.destroyed) return;
+            so.enabledLive = true;
+            Engine.Call(so, m.OnEnable);
+        }
+    }
+}

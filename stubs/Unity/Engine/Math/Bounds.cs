@@ -1,0 +1,149 @@
+// Stand-in for Unity's Bounds and BoundsInt: axis-aligned boxes.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Bounds : IEquatable<Bounds>, IFormattable
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            m_Extents = (max - min) * 0.5f;
+            m_Center = min + m_Extents;
+        }
+
+        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        public void Encapsulate(Bounds bounds)
+        {
+            Encapsulate(bounds.m_Center - bounds.m_Extents);
+            Encapsulate(bounds.m_Center + bounds.m_Extents);
+        }
+        public void Expand(float amount)
+        {
+            amount *= 0.5f;
+            m_Extents += new Vector3(amount, amount, amount);
+        }
+        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+        }
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
+            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
+        }
+        public Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
+        }
+        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
+
+        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            // Slab test.
+            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-12f)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i])
+                    {
+                        distance = 0f;
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo[i] - o[i]) / d[i];
+                float t2 = (hi[i] - o[i]) / d[i];
+                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
+                if (t1 > tmin) tmin = t1;
+                if (t2 < tmax) tmax = t2;
+                if (tmin > tmax)
+                {
+                    distance = 0f;
+                    return false;
+                }
+            }
+            if (tmax < 0f)
+            {
+                distance = 0f;
+                return false;
+            }
+            distance = tmin < 0f ? 0f : tmin;
+            return true;
+        }
+
+        public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
+        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
+        public bool Equals(Bounds other) => center.Equals(other.center) && extents.Equals(other.extents);
+        public override bool Equals(object other) => other is Bounds b && Equals(b);
+        public override int GetHashCode() => center.GetHashCode() ^ (extents.GetHashCode() << 2);
+
+        public override string ToString() => ToString(null, null);
+        public string ToString(string format) => ToString(format, null);
+        public string ToString(string format, IFormatProvider formatProvider)
+            => "Center: " + m_Center.ToString(format, formatProvider) + ", Extents: " + m_Extents.ToString(format, formatProvider);
+    }
+
+    [Serializable]
+    public struct BoundsInt : IEquatable<BoundsInt>
+    {
+        private Vector3Int m_Position;
+        private Vector3Int m_Size;
+
+        public BoundsInt(int xMin, int yMin, int zMin, int sizeX, int sizeY, int sizeZ)
+        {
+            m_Position = new Vector3Int(xMin, yMin, zMin);
+            m_Size = new Vector3Int(sizeX, sizeY, sizeZ);
+        }
+        public BoundsInt(Vector3Int position, Vector3Int size)
+        {
+            m_Position = position;
+            m_Size = size;
+        }
+
+        public Vector3Int position { get => m_Position; set => m_Position = value; }
+        public Vector3Int size { get => m_Size; set => m_Size = value; }
+        public Vector3Int min => m_Position;
+        public Vector3Int max => m_Position + m_Size;
+        public int xMin => m_Position.x;
+        public int yMin => m_Position.y;
+        public int zMin => m_Position.z;
+        public int xMax => m_Position.x + m_Size.x;
+        public int yMax => m_Position.y + m_Size.y;
+        public int zMax => m_Position.z + m_Size.z;
+        public Vector3 center => new Vector3(m_Position.x + m_Size.x / 2f, m_Position.y + m_Size.y / 2f, m_Position.z + m_Size.z / 2f);
+
+        public bool Contains(Vector3Int p)
+            => p.x >= xMin && p.y >= yMin && p.z >= zMin && p.x < xMax && p.y < yMax && p.z < zMax;
+
+        public static bool operator ==(BoundsInt a, BoundsInt b) => a.m_Position == b.m_Position && a.m_Size == b.m_Size;
+        public static bool operator !=(BoundsInt a, BoundsInt b) => !(a == b);
+        public bool Equals(BoundsInt other) => this == other;
+        public override bool Equals(object other) => other is BoundsInt b && Equals(b);
+        public override int GetHashCode() => m_Position.GetHashCode() ^ (m_Size.GetHashCode() << 2);
+        public override string ToString() => "Position: " + m_Position + ", Size: " + m_Size;
+    }
+}

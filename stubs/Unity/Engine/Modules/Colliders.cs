@@ -1,0 +1,355 @@
+// Stand-in for Unity's colliders and Rigidbody: shape state in local space, answered in world space by Physics.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        internal static readonly HashSet<Collider> Live = new HashSet<Collider>();
+
+        [SerializeField] private bool m_Enabled = true;
+        [SerializeField] private bool m_IsTrigger;
+        [SerializeField] private PhysicsMaterial m_Material;
+        [SerializeField] private float m_ContactOffset = 0.01f;
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+        public float contactOffset { get => m_ContactOffset; set => m_ContactOffset = value; }
+        public PhysicsMaterial sharedMaterial { get => m_Material; set => m_Material = value; }
+        public PhysicsMaterial material { get => m_Material; set => m_Material = value; }
+        public LayerMask includeLayers { get; set; }
+        public LayerMask excludeLayers { get; set; }
+        public int layerOverridePriority { get; set; }
+        public bool providesContacts { get; set; }
+        public bool hasModifiableContacts { get; set; }
+
+        public Rigidbody attachedRigidbody => gameObject != null ? gameObject.GetComponentInParent<Rigidbody>() : null;
+        public ArticulationBody attachedArticulationBody => null;
+
+        internal override void OnEngineAttached()
+        {
+            base.OnEngineAttached();
+            Live.Add(this);
+        }
+        internal override void OnEngineCloned(Component original)
+        {
+            base.OnEngineCloned(original);
+            Live.Add(this);
+        }
+        internal override void OnEngineDestroyed()
+        {
+            base.OnEngineDestroyed();
+            Live.Remove(this);
+        }
+
+        internal bool IsQueryable => m_Enabled && this != null && gameObject != null && gameObject.activeInHierarchy;
+
+        internal virtual PhysicsShape WorldShape() => WorldShapeAt(transform.position, transform.rotation);
+        internal virtual PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation) => PhysicsShape.Sphere(position, 0f);
+
+        internal static Vector3 AbsScale(Transform t)
+        {
+            Vector3 s = t != null ? t.lossyScale : Vector3.one;
+            return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
+        }
+
+        public Bounds bounds => IsQueryable || gameObject != null ? WorldShape().WorldBounds : new Bounds();
+
+        public Vector3 ClosestPoint(Vector3 position) => WorldShape().ClosestPoint(position);
+        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            if (!PhysicsGeometry.Raycast(WorldShape(), ray.origin, ray.direction, maxDistance, out float t, out Vector3 n)) return false;
+            hitInfo = new RaycastHit { m_Collider = this, m_Distance = t, m_Point = ray.GetPoint(t), m_Normal = n };
+            return true;
+        }
+    }
+
+    public class ArticulationBody : Behaviour { }
+
+    public class BoxCollider : Collider
+    {
+        [SerializeField] private Vector3 m_Center;
+        [SerializeField] private Vector3 m_Size = Vector3.one;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Size; set => m_Size = value; }
+
+        internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
+        {
+            Vector3 s = AbsScale(transform);
+            Vector3 c = position + rotation * Vector3.Scale(m_Center, transform != null ? transform.lossyScale : Vector3.one);
+            return PhysicsShape.Box(c, rotation, Vector3.Scale(m_Size * 0.5f, s));
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        [SerializeField] private Vector3 m_Center;
+        [SerializeField] private float m_Radius = 0.5f;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+
+        internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
+        {
+            Vector3 s = AbsScale(transform);
+            Vector3 c = position + rotation * Vector3.Scale(m_Center, transform != null ? transform.lossyScale : Vector3.one);
+            return PhysicsShape.Sphere(c, m_Radius * Math.Max(s.x, Math.Max(s.y, s.z)));
+        }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        [SerializeField] private Vector3 m_Center;
+        [SerializeField] private float m_Radius = 0.5f;
+        [SerializeField] private float m_Height = 2f;
+        [SerializeField] private int m_Direction = 1;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+        public float height { get => m_Height; set => m_Height = value; }
+        public int direction { get => m_Direction; set => m_Direction = value; }
+
+        internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
+            => CapsuleShape(transform, position, rotation, m_Center, m_Radius, m_Height, m_Direction);
+
+        internal static PhysicsShape CapsuleShape(Transform t, Vector3 position, Quaternion rotation, Vector3 center, float radius, float height, int direction)
+        {
+            Vector3 s = AbsScale(t);
+            Vector3 c = position + rotation * Vector3.Scale(center, t != null ? t.lossyScale : Vector3.one);
+            Vector3 axis = direction == 0 ? Vector3.right : direction == 2 ? Vector3.forward : Vector3.up;
+            float axisScale = direction == 0 ? s.x : direction == 2 ? s.z : s.y;
+            float radiusScale = direction == 0 ? Math.Max(s.y, s.z) : direction == 2 ? Math.Max(s.x, s.y) : Math.Max(s.x, s.z);
+            float r = radius * radiusScale;
+            float half = Math.Max(0f, height * axisScale * 0.5f - r);
+            Vector3 w = rotation * axis * half;
+            return PhysicsShape.Capsule(c - w, c + w, r);
+        }
+    }
+
+    public class MeshCollider : Collider
+    {
+        [SerializeField] private Mesh m_Mesh;
+        [SerializeField] private bool m_Convex;
+
+        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
+        public bool convex { get => m_Convex; set => m_Convex = value; }
+        public MeshColliderCookingOptions cookingOptions { get; set; }
+
+        // The mesh's bounding box stands for the mesh.
+        internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
+        {
+            Bounds b = m_Mesh != null ? m_Mesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
+            Vector3 scale = transform != null ? transform.lossyScale : Vector3.one;
+            Vector3 c = position + rotation * Vector3.Scale(b.center, scale);
+            return PhysicsShape.Box(c, rotation, Vector3.Scale(b.extents, AbsScale(transform)));
+        }
+    }
+
+    public class CharacterController : Collider
+    {
+        [SerializeField] private Vector3 m_Center;
+        [SerializeField] private float m_Radius = 0.5f;
+        [SerializeField] private float m_Height = 2f;
+        [SerializeField] private float m_SlopeLimit = 45f;
+        [SerializeField] private float m_StepOffset = 0.3f;
+        [SerializeField] private float m_SkinWidth = 0.08f;
+        [SerializeField] private float m_MinMoveDistance = 0.001f;
+
+        private Vector3 m_Velocity;
+        private CollisionFlags m_Flags;
+        private float m_SimpleMoveFall;
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public float radius { get => m_Radius; set => m_Radius = value; }
+        public float height { get => m_Height; set => m_Height = value; }
+        public float slopeLimit { get => m_SlopeLimit; set => m_SlopeLimit = value; }
+        public float stepOffset { get => m_StepOffset; set => m_StepOffset = value; }
+        public float skinWidth { get => m_SkinWidth; set => m_SkinWidth = value; }
+        public float minMoveDistance { get => m_MinMoveDistance; set => m_MinMoveDistance = value; }
+        public bool detectCollisions { get; set; } = true;
+        public bool enableOverlapRecovery { get; set; } = true;
+        public Vector3 velocity => m_Velocity;
+        public bool isGrounded => (m_Flags & CollisionFlags.Below) != 0;
+        public CollisionFlags collisionFlags => m_Flags;
+
+        internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
+            => CapsuleCollider.CapsuleShape(transform, position, rotation, m_Center, m_Radius, m_Height, 1);
+
+        // Collide and slide: the move is split into short steps; after each the capsule is pushed out of what it touches.
+        public CollisionFlags Move(Vector3 motion)
+        {
+            Transform t = transform;
+            if (t == null) return CollisionFlags.None;
+            Vector3 start = t.position;
+            m_Flags = CollisionFlags.None;
+            if (!enabled || !gameObject.activeInHierarchy)
+            {
+                return m_Flags;
+            }
+            if (motion.sqrMagnitude < m_MinMoveDistance * m_MinMoveDistance && motion.y >= 0f)
+            {
+                m_Velocity = Vector3.zero;
+                return m_Flags;
+            }
+            Vector3 pos = start;
+            float stepLength = Math.Max(0.01f, m_Radius * 0.5f);
+            int steps = Math.Max(1, Math.Min(64, (int)Math.Ceiling(motion.magnitude / stepLength)));
+            Vector3 step = motion / steps;
+            List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
+            for (int i = 0; i < steps; i++)
+            {
+                pos += step;
+                for (int iter = 0; iter < 4; iter++)
+                {
+                    PhysicsShape me = WorldShapeAt(pos, t.rotation);
+                    bool pushed = false;
+                    foreach (Collider other in Physics.Candidates(Physics.AllLayers, QueryTriggerInteraction.Ignore))
+                    {
+                        if (other == this || Physics.IsIgnored(this, other)) continue;
+                        if (Physics.GetIgnoreLayerCollision(gameObject.layer, other.gameObject.layer)) continue;
+                        if (!PhysicsGeometry.Penetration(me, other.WorldShape(), out Vector3 dir, out float dist)) continue;
+                        if (dist <= 1e-5f) continue;
+                        pos += dir * dist;
+                        me = WorldShapeAt(pos, t.rotation);
+                        pushed = true;
+                        if (dir.y > 0.7f) m_Flags |= CollisionFlags.Below;
+                        else if (dir.y < -0.7f) m_Flags |= CollisionFlags.Above;
+                        else m_Flags |= CollisionFlags.Sides;
+                        if (!hits.Exists(h => h.m_Collider == other))
+                        {
+                            hits.Add(new ControllerColliderHit
+                            {
+                                m_Controller = this, m_Collider = other, m_Normal = dir,
+                                m_Point = other.WorldShape().ClosestPoint(pos), m_MoveDirection = motion.normalized, m_MoveLength = motion.magnitude
+                            });
+                        }
+                    }
+                    if (!pushed) break;
+                }
+            }
+            t.position = pos;
+            float dt = Time.deltaTime;
+            m_Velocity = dt > 0f ? (pos - start) / dt : Vector3.zero;
+            foreach (ControllerColliderHit hit in hits) Physics.Notify(gameObject, "OnControllerColliderHit", hit);
+            return m_Flags;
+        }
+
+        public bool SimpleMove(Vector3 speed)
+        {
+            float dt = Time.deltaTime;
+            if (isGrounded) m_SimpleMoveFall = 0f;
+            m_SimpleMoveFall += Physics.gravity.y * dt;
+            Vector3 motion = new Vector3(speed.x, 0f, speed.z) * dt + new Vector3(0f, m_SimpleMoveFall * dt, 0f);
+            Move(motion);
+            return isGrounded;
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        [SerializeField] private float m_Mass = 1f;
+        [SerializeField] private float m_Drag;
+        [SerializeField] private float m_AngularDrag = 0.05f;
+        [SerializeField] private bool m_UseGravity = true;
+        [SerializeField] private bool m_IsKinematic;
+        [SerializeField] private RigidbodyInterpolation m_Interpolate;
+        [SerializeField] private RigidbodyConstraints m_Constraints;
+        [SerializeField] private CollisionDetectionMode m_CollisionDetection;
+
+        private Vector3 m_Velocity;
+        private Vector3 m_AngularVelocity;
+        private bool m_Sleeping;
+
+        public float mass { get => m_Mass; set => m_Mass = Math.Max(1e-7f, value); }
+        public float drag { get => m_Drag; set => m_Drag = value; }
+        public float linearDamping { get => m_Drag; set => m_Drag = value; }
+        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = value; }
+        public float angularDamping { get => m_AngularDrag; set => m_AngularDrag = value; }
+        public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
+        public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
+        public RigidbodyInterpolation interpolation { get => m_Interpolate; set => m_Interpolate = value; }
+        public RigidbodyConstraints constraints { get => m_Constraints; set => m_Constraints = value; }
+        public CollisionDetectionMode collisionDetectionMode { get => m_CollisionDetection; set => m_CollisionDetection = value; }
+        public bool freezeRotation
+        {
+            get => (m_Constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
+            set => m_Constraints = value ? m_Constraints | RigidbodyConstraints.FreezeRotation : m_Constraints & ~RigidbodyConstraints.FreezeRotation;
+        }
+        public bool detectCollisions { get; set; } = true;
+        public float maxAngularVelocity { get; set; } = 7f;
+        public float maxDepenetrationVelocity { get; set; } = 1e32f;
+        public float sleepThreshold { get; set; } = 0.005f;
+        public Vector3 centerOfMass { get; set; }
+        public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
+        public Vector3 inertiaTensor { get; set; } = Vector3.one;
+
+        public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
+        public Vector3 linearVelocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
+        public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
+
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+
+        public void MovePosition(Vector3 position) => transform.position = position;
+        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
+        public void Move(Vector3 position, Quaternion rotation) => transform.SetPositionAndRotation(position, rotation);
+
+        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (m_IsKinematic) return;
+            float dt = Time.fixedDeltaTime;
+            switch (mode)
+            {
+                case ForceMode.Force: m_Velocity += force / m_Mass * dt; break;
+                case ForceMode.Acceleration: m_Velocity += force * dt; break;
+                case ForceMode.Impulse: m_Velocity += force / m_Mass; break;
+                case ForceMode.VelocityChange: m_Velocity += force; break;
+            }
+            m_Sleeping = false;
+        }
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            if (m_IsKinematic) return;
+            float dt = Time.fixedDeltaTime;
+            switch (mode)
+            {
+                case ForceMode.Force: m_AngularVelocity += torque / m_Mass * dt; break;
+                case ForceMode.Acceleration: m_AngularVelocity += torque * dt; break;
+                case ForceMode.Impulse: m_AngularVelocity += torque / m_Mass; break;
+                case ForceMode.VelocityChange: m_AngularVelocity += torque; break;
+            }
+        }
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) => AddForce(force, mode);
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            Vector3 d = transform.position - explosionPosition;
+            float dist = d.magnitude;
+            if (explosionRadius > 0f && dist > explosionRadius) return;
+            float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
+            Vector3 dir = dist > 1e-6f ? d / dist : Vector3.up;
+            dir = (dir + Vector3.up * upwardsModifier).normalized;
+            AddForce(dir * explosionForce * falloff, mode);
+        }
+        public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
+        public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => GetPointVelocity(transform.TransformPoint(relativePoint));
+        public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
+        public void WakeUp() => m_Sleeping = false;
+        public bool IsSleeping() => m_Sleeping;
+        public void ResetCenterOfMass() => centerOfMass = Vector3.zero;
+        public void ResetInertiaTensor() => inertiaTensor = Vector3.one;
+        public Vector3 ClosestPointOnBounds(Vector3 position)
+        {
+            Collider c = GetComponentInChildren<Collider>();
+            return c != null ? c.ClosestPointOnBounds(position) : transform.position;
+        }
+    }
+}

@@ -1,0 +1,252 @@
+// Stand-in for Unity's Physics: queries answered against the colliders that exist (enabled, active in hierarchy),
+// by the geometry of their boxes, spheres and capsules, with layer masks and trigger handling. No simulation.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = -1;
+
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static bool queriesHitTriggers { get; set; } = true;
+        public static bool queriesHitBackfaces { get; set; }
+        public static bool autoSyncTransforms { get; set; }
+        public static bool autoSimulation { get; set; } = true;
+        public static SimulationMode simulationMode { get; set; } = SimulationMode.FixedUpdate;
+        public static float defaultContactOffset { get; set; } = 0.01f;
+        public static float bounceThreshold { get; set; } = 2f;
+        public static float sleepThreshold { get; set; } = 0.005f;
+        public static int defaultSolverIterations { get; set; } = 6;
+        public static int defaultSolverVelocityIterations { get; set; } = 1;
+
+        private static readonly HashSet<(int, int)> IgnoredPairs = new HashSet<(int, int)>();
+        private static readonly bool[,] IgnoredLayers = new bool[32, 32];
+
+        public static void SyncTransforms() { }
+        public static void Simulate(float step) { }
+
+        public static void IgnoreCollision(Collider collider1, Collider collider2) => IgnoreCollision(collider1, collider2, true);
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
+        {
+            if (collider1 == null || collider2 == null) return;
+            var key = Key(collider1, collider2);
+            if (ignore) IgnoredPairs.Add(key); else IgnoredPairs.Remove(key);
+        }
+        public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
+            => collider1 != null && collider2 != null && IgnoredPairs.Contains(Key(collider1, collider2));
+        internal static bool IsIgnored(Collider a, Collider b) => IgnoredPairs.Contains(Key(a, b));
+        private static (int, int) Key(Collider a, Collider b)
+        {
+            int x = a.GetInstanceID(), y = b.GetInstanceID();
+            return x < y ? (x, y) : (y, x);
+        }
+        public static void IgnoreLayerCollision(int layer1, int layer2) => IgnoreLayerCollision(layer1, layer2, true);
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+        {
+            if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31) return;
+            IgnoredLayers[layer1, layer2] = ignore;
+            IgnoredLayers[layer2, layer1] = ignore;
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+            => layer1 >= 0 && layer1 <= 31 && layer2 >= 0 && layer2 <= 31 && IgnoredLayers[layer1, layer2];
+
+        internal static List<Collider> Candidates(int layerMask, QueryTriggerInteraction triggers)
+        {
+            bool hitTriggers = triggers == QueryTriggerInteraction.Collide || (triggers == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            List<Collider> list = new List<Collider>();
+            List<Collider> dead = null;
+            foreach (Collider c in Collider.Live)
+            {
+                if (c == null)
+                {
+                    (dead ??= new List<Collider>()).Add(c);
+                    continue;
+                }
+                if (!c.IsQueryable) continue;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (c.isTrigger && !hitTriggers) continue;
+                list.Add(c);
+            }
+            if (dead != null) foreach (Collider c in dead) Collider.Live.Remove(c);
+            list.Sort((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID()));
+            return list;
+        }
+
+        internal static void Notify(GameObject target, string method, object argument)
+        {
+            if (target == null) return;
+            foreach (MonoBehaviour b in target.GetComponents<MonoBehaviour>())
+            {
+                if (b == null || !b.isActiveAndEnabled) continue;
+                MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { argument.GetType() }, null);
+                m?.Invoke(b, new[] { argument });
+            }
+        }
+
+        // ---- Raycasts ----
+        private static List<RaycastHit> RayHits(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            Vector3 dir = direction.normalized;
+            if (dir == Vector3.zero) return hits;
+            foreach (Collider c in Candidates(layerMask, q))
+            {
+                if (PhysicsGeometry.Raycast(c.WorldShape(), origin, dir, maxDistance, out float t, out Vector3 n))
+                    hits.Add(new RaycastHit { m_Collider = c, m_Distance = t, m_Point = origin + dir * t, m_Normal = n });
+            }
+            return hits;
+        }
+
+        private static bool Nearest(List<RaycastHit> hits, out RaycastHit hitInfo)
+        {
+            hitInfo = default;
+            if (hits.Count == 0) return false;
+            hitInfo = hits[0];
+            foreach (RaycastHit h in hits) if (h.m_Distance < hitInfo.m_Distance) hitInfo = h;
+            return true;
+        }
+
+        private static int Fill(List<RaycastHit> hits, RaycastHit[] results)
+        {
+            if (results == null) return 0;
+            int n = Math.Min(results.Length, hits.Count);
+            for (int i = 0; i < n; i++) results[i] = hits[i];
+            return n;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Nearest(RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction), out hitInfo);
+        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(RayHits(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction), results);
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction), results);
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction);
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
+
+        // ---- Sweeps ----
+        private static List<RaycastHit> SweepHits(PhysicsShape cast, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q, bool includeStartOverlaps)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            Vector3 dir = direction.normalized;
+            if (dir == Vector3.zero) return hits;
+            if (float.IsInfinity(maxDistance) || maxDistance > 100000f) maxDistance = 100000f;
+            foreach (Collider c in Candidates(layerMask, q))
+            {
+                PhysicsShape target = c.WorldShape();
+                if (!PhysicsGeometry.Sweep(cast, dir, maxDistance, target, out float t, out bool inside)) continue;
+                if (inside)
+                {
+                    if (includeStartOverlaps) hits.Add(new RaycastHit { m_Collider = c, m_Distance = 0f, m_Point = Vector3.zero, m_Normal = -dir });
+                    continue;
+                }
+                PhysicsShape at = cast.Translated(dir * t);
+                Vector3 point = target.ClosestPoint(at.Center);
+                Vector3 normal = at.Center - point;
+                normal = normal.sqrMagnitude > 1e-10f ? normal.normalized : -dir;
+                hits.Add(new RaycastHit { m_Collider = c, m_Distance = t, m_Point = point, m_Normal = normal });
+            }
+            return hits;
+        }
+
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Nearest(SweepHits(PhysicsShape.Sphere(origin, radius), direction, maxDistance, layerMask, queryTriggerInteraction, false), out hitInfo);
+        public static bool SphereCast(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCast(ray.origin, radius, ray.direction, out _, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SweepHits(PhysicsShape.Sphere(origin, radius), direction, maxDistance, layerMask, queryTriggerInteraction, true).ToArray();
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCastAll(ray.origin, radius, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(SweepHits(PhysicsShape.Sphere(origin, radius), direction, maxDistance, layerMask, queryTriggerInteraction, true), results);
+        public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCastNonAlloc(ray.origin, radius, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
+
+        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => CapsuleCast(point1, point2, radius, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Nearest(SweepHits(PhysicsShape.Capsule(point1, point2, radius), direction, maxDistance, layerMask, queryTriggerInteraction, false), out hitInfo);
+        public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SweepHits(PhysicsShape.Capsule(point1, point2, radius), direction, maxDistance, layerMask, queryTriggerInteraction, true).ToArray();
+        public static int CapsuleCastNonAlloc(Vector3 point1, Vector3 point2, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(SweepHits(PhysicsShape.Capsule(point1, point2, radius), direction, maxDistance, layerMask, queryTriggerInteraction, true), results);
+
+        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation = default, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => BoxCast(center, halfExtents, direction, out _, orientation, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hitInfo, Quaternion orientation = default, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Nearest(SweepHits(PhysicsShape.Box(center, Orientation(orientation), halfExtents), direction, maxDistance, layerMask, queryTriggerInteraction, false), out hitInfo);
+        public static RaycastHit[] BoxCastAll(Vector3 center, Vector3 halfExtents, Vector3 direction, Quaternion orientation = default, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SweepHits(PhysicsShape.Box(center, Orientation(orientation), halfExtents), direction, maxDistance, layerMask, queryTriggerInteraction, true).ToArray();
+        public static int BoxCastNonAlloc(Vector3 center, Vector3 halfExtents, Vector3 direction, RaycastHit[] results, Quaternion orientation = default, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(SweepHits(PhysicsShape.Box(center, Orientation(orientation), halfExtents), direction, maxDistance, layerMask, queryTriggerInteraction, true), results);
+
+        // A default (all zero) quaternion means no rotation, as Unity's optional orientation arguments do.
+        private static Quaternion Orientation(Quaternion q) => q.x == 0f && q.y == 0f && q.z == 0f && q.w == 0f ? Quaternion.identity : q;
+
+        // ---- Overlaps ----
+        private static List<Collider> OverlapList(PhysicsShape shape, int layerMask, QueryTriggerInteraction q)
+        {
+            List<Collider> list = new List<Collider>();
+            foreach (Collider c in Candidates(layerMask, q))
+                if (PhysicsGeometry.Overlaps(shape, c.WorldShape())) list.Add(c);
+            return list;
+        }
+        private static int Fill(List<Collider> found, Collider[] results)
+        {
+            if (results == null) return 0;
+            int n = Math.Min(results.Length, found.Count);
+            for (int i = 0; i < n; i++) results[i] = found[i];
+            return n;
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapList(PhysicsShape.Sphere(position, radius), layerMask, queryTriggerInteraction).ToArray();
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(OverlapList(PhysicsShape.Sphere(position, radius), layerMask, queryTriggerInteraction), results);
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapList(PhysicsShape.Sphere(position, radius), layerMask, queryTriggerInteraction).Count > 0;
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapList(PhysicsShape.Box(center, Orientation(orientation), halfExtents), layerMask, queryTriggerInteraction).ToArray();
+        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation = default, int mask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(OverlapList(PhysicsShape.Box(center, Orientation(orientation), halfExtents), mask, queryTriggerInteraction), results);
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layermask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapList(PhysicsShape.Box(center, Orientation(orientation), halfExtents), layermask, queryTriggerInteraction).Count > 0;
+        public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapList(PhysicsShape.Capsule(point0, point1, radius), layerMask, queryTriggerInteraction).ToArray();
+        public static int OverlapCapsuleNonAlloc(Vector3 point0, Vector3 point1, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Fill(OverlapList(PhysicsShape.Capsule(point0, point1, radius), layerMask, queryTriggerInteraction), results);
+        public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layermask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapList(PhysicsShape.Capsule(start, end, radius), layermask, queryTriggerInteraction).Count > 0;
+
+        public static Vector3 ClosestPoint(Vector3 point, Collider collider, Vector3 position, Quaternion rotation)
+            => collider == null ? point : collider.WorldShapeAt(position, rotation).ClosestPoint(point);
+
+        public static bool ComputePenetration(Collider colliderA, Vector3 positionA, Quaternion rotationA, Collider colliderB, Vector3 positionB, Quaternion rotationB, out Vector3 direction, out float distance)
+        {
+            direction = Vector3.zero;
+            distance = 0f;
+            if (colliderA == null || colliderB == null) return false;
+            return PhysicsGeometry.Penetration(colliderA.WorldShapeAt(positionA, rotationA), colliderB.WorldShapeAt(positionB, rotationB), out direction, out distance);
+        }
+    }
+
+    public enum SimulationMode { FixedUpdate = 0, Update = 1, Script = 2 }
+}
