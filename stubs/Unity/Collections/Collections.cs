@@ -58,6 +58,12 @@ namespace Unity.Collections
         public override int GetHashCode() => items != null ? items.GetHashCode() : 0;
     }
 
+    public enum CopyError
+    {
+        None,
+        Truncation
+    }
+
     internal static class FixedStringText
     {
         // Cuts text to at most capacity UTF-8 bytes without splitting a character, as the fixed strings truncate.
@@ -103,6 +109,14 @@ namespace Unity.Collections
         public override int GetHashCode() => Value.GetHashCode();
         public int CompareTo(FixedString32Bytes other) => string.CompareOrdinal(Value, other.Value);
         public void Clear() => text = string.Empty;
+
+        /// <summary>Copies as much of the text as fits; reports Truncation when some was cut.</summary>
+        public CopyError CopyFrom(string source)
+        {
+            text = FixedStringText.Fit(source, UTF8MaxLengthInBytes);
+            return text.Length == (source ?? string.Empty).Length ? CopyError.None : CopyError.Truncation;
+        }
+
         public override string ToString() => Value;
     }
 
@@ -129,6 +143,14 @@ namespace Unity.Collections
         public override int GetHashCode() => Value.GetHashCode();
         public int CompareTo(FixedString64Bytes other) => string.CompareOrdinal(Value, other.Value);
         public void Clear() => text = string.Empty;
+
+        /// <summary>Copies as much of the text as fits; reports Truncation when some was cut.</summary>
+        public CopyError CopyFrom(string source)
+        {
+            text = FixedStringText.Fit(source, UTF8MaxLengthInBytes);
+            return text.Length == (source ?? string.Empty).Length ? CopyError.None : CopyError.Truncation;
+        }
+
         public override string ToString() => Value;
     }
 
@@ -155,6 +177,14 @@ namespace Unity.Collections
         public override int GetHashCode() => Value.GetHashCode();
         public int CompareTo(FixedString128Bytes other) => string.CompareOrdinal(Value, other.Value);
         public void Clear() => text = string.Empty;
+
+        /// <summary>Copies as much of the text as fits; reports Truncation when some was cut.</summary>
+        public CopyError CopyFrom(string source)
+        {
+            text = FixedStringText.Fit(source, UTF8MaxLengthInBytes);
+            return text.Length == (source ?? string.Empty).Length ? CopyError.None : CopyError.Truncation;
+        }
+
         public override string ToString() => Value;
     }
 
@@ -181,6 +211,14 @@ namespace Unity.Collections
         public override int GetHashCode() => Value.GetHashCode();
         public int CompareTo(FixedString512Bytes other) => string.CompareOrdinal(Value, other.Value);
         public void Clear() => text = string.Empty;
+
+        /// <summary>Copies as much of the text as fits; reports Truncation when some was cut.</summary>
+        public CopyError CopyFrom(string source)
+        {
+            text = FixedStringText.Fit(source, UTF8MaxLengthInBytes);
+            return text.Length == (source ?? string.Empty).Length ? CopyError.None : CopyError.Truncation;
+        }
+
         public override string ToString() => Value;
     }
 }

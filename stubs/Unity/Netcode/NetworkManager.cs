@@ -5,15 +5,18 @@
 //   allocation. A client of the same process started on that endpoint joins it on its next Update: the server's approval
 //   callback runs with the client's NetworkConfig.ConnectionData; if approved the client gets the next client id (the host is
 //   0, clients 1, 2, ...), scene synchronization events fire, the player prefab is spawned if asked, and
-//   OnClientConnectedCallback fires on the server and then on the client. A refusal, or no listener on that endpoint, gives
-//   the client its DisconnectReason and OnClientDisconnectCallback, then it shuts down.
+//   OnClientConnectedCallback fires on the server and then on the client. A refusal (DisconnectReason = the response's
+//   Reason) or no listener on that endpoint (a "[Disconnect Event]..." transport text) gives the client
+//   OnClientDisconnectCallback, then it shuts down.
 // - Host and clients share one session: a NetworkObject and its NetworkVariables exist once and every manager of the session
 //   sees the same SpawnedObjects. A spawned object answers IsServer/IsHost/IsClient from the manager that spawned it (the
 //   server) and IsOwner from its OwnerClientId against that manager's LocalClientId; so code running in this process sees
 //   the session as the server sees it, and a client-owned object is "not owned" here.
 // - As in Netcode, NetworkObjects already active in loaded scenes are spawned (owned by the server) when the server starts,
 //   and those of a scene loaded through NetworkSceneManager when that load completes.
-// - RPC methods run where they are called; named messages are delivered to the receiving manager on its next Update.
+// - RPC methods run where they are called (an RpcParams left default reports sender 0, the server); named messages are
+//   delivered to the receiving manager on its next Update.
+// - Shutdown completes at once (ShutdownInternal); a client told of a kick or of the host's shutdown learns it on its next Update.
 using System;
 using System.Collections.Generic;
 using Unity.Netcode.Transports.UTP;
@@ -243,7 +246,6 @@ namespace Unity.Netcode
         {
             CustomMessagingManager = new CustomMessagingManager(this);
             SceneManager = new NetworkSceneManager(this);
-            if (RunInBackground) Application.runInBackground = true;
         }
 
         private NetworkTransport ResolveTransport()
@@ -300,7 +302,7 @@ namespace Unity.Netcode
             if (session == null || !session.Server.IsListening)
             {
                 var where = transport is UnityTransport unity ? unity.DescribeEndpoint() : "the server";
-                DisconnectReason = "No server is listening at " + where + ".";
+                DisconnectReason = "[Disconnect Event][Client-" + LocalClientId + "] Failed to connect to server: no server is listening at " + where + ".";
                 if (transport != null)
                 {
                     Debug.LogWarning("[Netcode] Failed to connect to server at " + where + ".");
@@ -446,7 +448,7 @@ namespace Unity.Netcode
                     {
                         var member = pair.Value;
                         if (member == this) continue;
-                        member.DisconnectReason = "Disconnected due to host shutting down.";
+                        member.DisconnectReason = "[Disconnect Event][Client-" + member.LocalClientId + "] Disconnected due to host shutting down.";
                         member.Post(() =>
                         {
                             if (!member.IsListening || member.isServer) return;
@@ -456,7 +458,7 @@ namespace Unity.Netcode
                     }
                     foreach (var networkObject in new List<NetworkObject>(session.Spawned.Values))
                     {
-                        if (networkObject != null && networkObject.IsSpawned) networkObject.Despawn(true);
+                        if (networkObject != null && networkObject.IsSpawned) networkObject.Despawn(networkObject.IsSceneObject != true);
                     }
                     session.Close();
                 }

@@ -25,7 +25,7 @@ namespace Unity.Netcode
         public ulong OwnerClientId { get; internal set; }
         public bool IsSpawned => spawned;
         public bool IsPlayerObject { get; internal set; }
-        public bool IsSceneObject { get; internal set; }
+        public bool? IsSceneObject { get; internal set; }
         public bool DestroyWithScene { get; set; }
 
         /// <summary>The manager that spawned this object (the server), else the process's singleton.</summary>
@@ -71,6 +71,7 @@ namespace Unity.Netcode
             OwnerClientId = ownerClientId;
             DestroyWithScene = destroyWithScene;
             IsPlayerObject = playerObject;
+            if (IsSceneObject == null) IsSceneObject = false;
             spawned = true;
             session.Spawned[NetworkObjectId] = this;
             if (playerObject && session.Clients.TryGetValue(ownerClientId, out var client)) client.PlayerObject = this;

@@ -27,6 +27,8 @@ namespace UnityEngine
         private static readonly HashSet<(int, int)> IgnoredPairs = new HashSet<(int, int)>();
         private static readonly bool[,] IgnoredLayers = new bool[32, 32];
 
+        public static PhysicsScene defaultPhysicsScene => new PhysicsScene { handle = 1 };
+
         public static void SyncTransforms() { }
         public static void Simulate(float step) { }
 

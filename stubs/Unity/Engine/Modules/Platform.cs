@@ -219,6 +219,7 @@ namespace UnityEngine
         public float SampleHeight(Vector3 worldPosition) => transform != null ? transform.position.y : 0f;
         public Vector3 GetPosition() => transform != null ? transform.position : Vector3.zero;
         public bool drawTreesAndFoliage { get; set; } = true;
+        public bool drawHeightmap { get; set; } = true;
     }
 
     public sealed class TerrainData : Object

@@ -199,6 +199,14 @@ namespace UnityEngine
             m_Topologies[submesh] = MeshTopology.Triangles;
             if (calculateBounds) RecalculateBounds();
         }
+        public void SetTriangles(int[] triangles, int trianglesStart, int trianglesLength, int submesh, bool calculateBounds = true, int baseVertex = 0)
+        {
+            int[] part = new int[Math.Max(0, trianglesLength)];
+            if (triangles != null) Array.Copy(triangles, trianglesStart, part, 0, part.Length);
+            SetTriangles(part, submesh, calculateBounds, baseVertex);
+        }
+        public void SetTriangles(List<int> triangles, int trianglesStart, int trianglesLength, int submesh, bool calculateBounds = true, int baseVertex = 0)
+            => SetTriangles(triangles?.ToArray(), trianglesStart, trianglesLength, submesh, calculateBounds, baseVertex);
         public void SetTriangles(List<int> triangles, int submesh) => SetTriangles(triangles?.ToArray(), submesh, true, 0);
         public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds, int baseVertex = 0) => SetTriangles(triangles?.ToArray(), submesh, calculateBounds, baseVertex);
         public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds = true, int baseVertex = 0)
