@@ -383,12 +383,12 @@ namespace CallaDex.Boss
         /// attack selection.</summary>
         public bool EvaluateIntroduction(MammothPhase phase, double now, double awakeAt)
         {
-            if (phase is not (MammothPhase.Sleeping or MammothPhase.Waking)) return false;
+            if (phase is not (MammothPhase.Asleep or MammothPhase.Waking)) return false;
             const double roarSeconds = 4.0;
             // Waking starts one full clip length in, so with a 1.0 offset plus clamping the
             // WakeRoar time stays at 1, its final frame.
             const double pose = 1.0;
-            Current = phase == MammothPhase.Sleeping
+            Current = phase == MammothPhase.Asleep
                 ? new Sample("Sleep", now / roarSeconds)
                 : new Sample("WakeRoar",
                     Mathf.Clamp01((float)(pose + (now - awakeAt) / MammothRules.Current.WakeSeconds)));

@@ -256,7 +256,7 @@ namespace CallaDex.Boss
             if (navigation.TryRoute(target, out route)) { approachCell = null; return true; }
             // The fallback applies only when the failure status is RouteUnavailable, approachRange
             // is finite and positive, and the target coordinates are finite.
-            if (navigation.Status != EnemyNavigationStatus.RouteUnavailable || !float.IsFinite(approachRange)
+            if (navigation.RouteStatus != EnemyNavigationStatus.RouteUnavailable || !float.IsFinite(approachRange)
                 || approachRange <= 0f || !float.IsFinite(target.Position.x) || !float.IsFinite(target.Position.z)) return false;
             // The last approach cell for this target is tried first, so the boss keeps heading to
             // the same spot while it stays in range and reachable.

@@ -17,7 +17,7 @@ namespace CallaDex.Boss
             Hp = MaxHp;
         }
 
-        public MammothPhase Phase { get; private set; } = MammothPhase.Sleeping;
+        public MammothPhase Phase { get; private set; } = MammothPhase.Asleep;
         public MammothWakeCause WakeCause { get; private set; } = MammothWakeCause.None;
         public float MaxHp { get; }
         public float Hp { get; private set; }
@@ -32,7 +32,7 @@ namespace CallaDex.Boss
         {
             // Entry wakes the boss only while it is asleep, and only for a nonzero player inside
             // the area at a finite time.
-            if (Phase != MammothPhase.Sleeping || player == 0 || !double.IsFinite(now) || !area.Contains(x, z)) return false;
+            if (Phase != MammothPhase.Asleep || player == 0 || !double.IsFinite(now) || !area.Contains(x, z)) return false;
             Wake(MammothWakeCause.Entered, player, now);
             return true;
         }
@@ -43,13 +43,13 @@ namespace CallaDex.Boss
             // Once dead, every hit misses and reports the current Hp unchanged.
             if (Phase == MammothPhase.Dead || !double.IsFinite(now)) return new HitOutcome(HitResult.Miss, 0f, Hp);
             var outcome = CombatHealthRules.ApplyHit(Hp, damage, 0, now);
-            // Only Miss and Killed results change Hp or wake the boss here. Any other result
+            // Only Hit and Killed results change Hp or wake the boss here. Any other result
             // returns without being applied.
-            if (outcome.Result != HitResult.Miss && outcome.Result != HitResult.Killed) return outcome;
+            if (outcome.Result != HitResult.Hit && outcome.Result != HitResult.Killed) return outcome;
             Hp = outcome.HpAfter;
             // A damage wake sets the attacker as first target. A killing blow on a sleeping boss
             // wakes it and then sets Dead in the same call.
-            if (Phase == MammothPhase.Sleeping) { Wake(MammothWakeCause.Damaged, attacker, now); woke = true; }
+            if (Phase == MammothPhase.Asleep) { Wake(MammothWakeCause.Damaged, attacker, now); woke = true; }
             if (outcome.Result == HitResult.Killed) { Phase = MammothPhase.Dead; DiedAt = now; }
             return outcome;
         }

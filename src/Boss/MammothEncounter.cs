@@ -215,10 +215,10 @@ namespace CallaDex.Boss
                 }
             }
 
-            // The body is withdrawn once the stage is Cleared or RewardReady, and also while the
+            // The body is withdrawn once the stage is Clear, and also while the
             // boss is disabled or dead; 0 means no body is registered.
             bool stageComplete = watchedStage != null
-                && watchedStage.CurrentState is StageStateType.Cleared or StageStateType.RewardReady;
+                && watchedStage.CurrentState is StageStateType.Clear;
             SetCombatBodyInstance(isActiveAndEnabled && !stageComplete && IsCombatAlive ? InstanceId : 0);
         }
 
@@ -1239,7 +1239,7 @@ namespace CallaDex.Boss
             outcome = core.ApplyDamage(attacker, damage, at, out bool woke);
             // Hits that are neither applied nor killing still return true, but leave aggro, waking
             // and the log untouched.
-            if (outcome.Result is not (HitResult.Applied or HitResult.Killed)) return true;
+            if (outcome.Result is not (HitResult.Hit or HitResult.Killed)) return true;
             // 때린 사람을 기억하는 문턱은 깨우기와 별개다 (mammoth-boss.md).
             aggro.RecordDamage(attacker, outcome.Damage, at);
             if (woke) Woke(at);

@@ -104,7 +104,7 @@ namespace CallaDex.Boss
             if(animator==null||NetworkAuthority.IsAuthority)return;
             if(encounter==null||!encounter.isActiveAndEnabled||!encounter.TryGetDisplay(out var display))
             {animator.speed=0;hasPosition=false;return;}
-            if(display.Phase is BossPhase.Introduction or BossPhase.Defeated or BossPhase.Dead)
+            if(display.Phase is BossPhase.Asleep or BossPhase.Waking or BossPhase.Dead)
             {
                 hasPosition=false;
                 return;

@@ -173,7 +173,7 @@ namespace CallaDex.Bot
             {
                 if (cargoAmount >= limit) return;
                 var source = item.SourceItem;
-                if (item == first || !item.isActiveAndEnabled || !item.IsInteractable || source == null || source.Category != ItemCategory.Material || source.ResourceType != type || !NearLoose(actor.transform.position, item.transform.position)) continue;
+                if (item == first || !item.isActiveAndEnabled || !item.IsInteractable || source == null || source.Category != ItemCategory.Resource || source.ResourceType != type || !NearLoose(actor.transform.position, item.transform.position)) continue;
                 cargoAmount += item.TryTakeResource(actor, limit - cargoAmount, out _);
             }
         }
@@ -367,7 +367,7 @@ namespace CallaDex.Bot
                 var pickup = haulCandidates[i];
                 if (!pickup.isActiveAndEnabled) continue;
                 var item = pickup.SourceItem;
-                if (item == null || item.Category != ItemCategory.Material || item.ResourceType != ResourceType.Stone && item.ResourceType != ResourceType.Sand || !pickup.IsInteractable) continue;
+                if (item == null || item.Category != ItemCategory.Resource || item.ResourceType != ResourceType.Stone && item.ResourceType != ResourceType.Sand || !pickup.IsInteractable) continue;
                 // Compacts the list in place, keeping stone or sand material pickups that can be
                 // interacted with, then trims the tail. This avoids a new list each frame.
                 haulCandidates[count++] = pickup;
@@ -892,8 +892,8 @@ namespace CallaDex.Bot
             }
         }
         private bool Eligible => stage != null && spawner != null && map != null && map.Layout != null && map.Layout.StageNumber > 0 && Humans == 1
-            && (stage.CurrentState == StageStateType.Challenge || stage.CurrentState == StageStateType.InProgress)
-            && (!RoomSession.Current.IsActive || RoomSession.Current.Phase == RoomPhase.Stage);
+            && (stage.CurrentState == StageStateType.InProgress)
+            && (!RoomSession.Current.IsActive || RoomSession.Current.Phase == CallaDex.Network.RoomPhase.Stage);
 
         private void LateUpdate()
         {
@@ -1006,7 +1006,7 @@ namespace CallaDex.Bot
             return false;
         }
 
-        private void Receive(TeamSignalMessage message)
+        private void Receive(CallaDex.Network.TeamSignalMessage message)
         {
             if (!NetworkAuthority.IsAuthority || !Eligible) return;
             var player = FindSceneAll<PlayerExecutionState>(FindObjectsSortMode.None).FirstOrDefault(p => p.PlayerId == message.Seat);
@@ -1038,7 +1038,7 @@ namespace CallaDex.Bot
                 PlanRecall();
                 return;
             }
-            ToolType required = kind == TeamSignalKind.Stone ? ToolType.Axe : kind == TeamSignalKind.Sand ? ToolType.Pickaxe : ToolType.None;
+            ToolType required = kind == TeamSignalKind.Stone ? ToolResourceMap.GetRequiredTool(ResourceType.Stone) : kind == TeamSignalKind.Sand ? ToolResourceMap.GetRequiredTool(ResourceType.Sand) : ToolType.None;
             // Commands needing a different tool drop the current one first. Help returns before
             // this, so a recall keeps its tool. No and Road need no tool and drop whatever is
             // held.
@@ -1174,9 +1174,9 @@ namespace CallaDex.Bot
         private void Plan()
         {
             using var travel = BeginTravelPlan();
-            // Command 1 means Stone and uses the axe; any other gather command uses the pickaxe.
-            // This mirrors the tool choice in IssueCommand.
-            var required = Command == 1 ? ToolType.Axe : ToolType.Pickaxe;
+            // Command 1 means Stone and uses the stone tool; any other gather command uses the sand
+            // tool. This mirrors the tool choice in IssueCommand.
+            var required = Command == 1 ? ToolResourceMap.GetRequiredTool(ResourceType.Stone) : ToolResourceMap.GetRequiredTool(ResourceType.Sand);
             SelectTarget(null);
             toolTarget = null;
             var pickups = Tool == required ? null : GatherToolCandidates(required);
@@ -1289,7 +1289,7 @@ namespace CallaDex.Bot
             if (face.sqrMagnitude > 0.001f) actor.transform.rotation = Quaternion.LookRotation(face);
             Mode = 3;
             applyingWork = true;
-            bool wasIdle = target.State == ResourceNodeState.Idle;
+            bool wasIdle = target.State == CallaDex.Resource.ResourceNodeState.Idle;
             try
             {
                 // Progress is frame time times the tool's speed, divided by the node's gather
@@ -1301,7 +1301,7 @@ namespace CallaDex.Bot
             // The bot takes the claim only on a node it started from idle or already held. It
             // keeps the claim only while that node is still gathering.
             if (target != null && (wasIdle || claimed == target))
-                claimed = target.State == ResourceNodeState.Gathering ? target : null;
+                claimed = target.State == CallaDex.Resource.ResourceNodeState.Gathering ? target : null;
             if (target != null && target.IsDepleted) Plan();
         }
 

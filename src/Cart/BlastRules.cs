@@ -292,7 +292,7 @@ namespace CallaDex.Cart
             Boundary();
             if (link?.Session.IsRunActive != true) { ClearViews(); return; }
             var stage = CallaDex.Core.SceneObjects<StageManager>.FindAny();
-            if (stage != null && stage.CurrentState is StageStateType.Victory or StageStateType.GameOver) { ClearViews(); return; }
+            if (stage != null && stage.CurrentState is StageStateType.Clear or StageStateType.Failed) { ClearViews(); return; }
 
             if (link.IsAuthority && link.Authority != null) RefreshAuthoritySnapshot();
             Present();

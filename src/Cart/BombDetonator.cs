@@ -156,7 +156,7 @@ namespace CallaDex.Cart
             var eventId = ledger.NextEventId();
             var attacker = new CombatantRef
             {
-                Kind = blast.Bomber ? CombatantKind.Bomber : CombatantKind.Bomb,
+                Kind = blast.Bomber ? CombatantKind.Bandit : CombatantKind.Bomb,
                 Id = blast.InstanceId
             };
             var sourceName = blast.Bomber ? "bomber" : "bomb";
@@ -192,7 +192,7 @@ namespace CallaDex.Cart
                 world.SetBanditHp(hit.Id, after, at);
                 hitBandits.Add(hit.Id);
                 combatEvents.Add(Event(ledger, attacker, CombatantKind.Bandit,
-                    hit.Id, after <= 0 ? CombatOutcome.Destroyed : CombatOutcome.Damaged,
+                    hit.Id, after <= 0 ? CombatOutcome.Killed : CombatOutcome.Hit,
                     before - after, after, at));
             }
             bosses.Clear();
@@ -204,11 +204,11 @@ namespace CallaDex.Cart
                     continue;
                 if (!world.ApplyBossBlast(
                         boss.Id, blast.Thrower, blast.EnemyDamage, at, out var bossHit)
-                    || (bossHit.Result != HitResult.Accepted
+                    || (bossHit.Result != HitResult.Hit
                         && bossHit.Result != HitResult.Killed))
                     continue;
                 combatEvents.Add(Event(ledger, attacker, CombatantKind.Boss,
-                    boss.Id, bossHit.Result == HitResult.Killed ? CombatOutcome.Destroyed : CombatOutcome.Damaged,
+                    boss.Id, bossHit.Result == HitResult.Killed ? CombatOutcome.Killed : CombatOutcome.Hit,
                     bossHit.Damage, bossHit.HpAfter, at));
             }
             // Bomber blasts never start the king explosion effect, even when KingHit is true.

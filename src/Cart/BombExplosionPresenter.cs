@@ -66,7 +66,7 @@ namespace CallaDex.Cart
             var stage = SceneObjects<StageManager>.FindAny();
             // Effects are cleared whenever no run is active or the stage has succeeded or failed.
             if (link?.Session.IsRunActive != true || stage != null
-                && stage.CurrentState is StageStateType.Success or StageStateType.Failed)
+                && stage.CurrentState is StageStateType.Clear or StageStateType.Failed)
                 Clear();
         }
 

@@ -83,7 +83,7 @@ namespace CallaDex.Cart
         void OnDestroy()
         {
             DestroyGhost();
-            ghostFactory.Dispose();
+            ghostFactory.Dispose(System.Array.Empty<GameObject>());
         }
 
         public void Show(Vector3 position, Quaternion rotation)

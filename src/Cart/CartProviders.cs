@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Core;
 using CallaDex.Network;
 using CallaDex.Network.Advance;
@@ -60,7 +61,7 @@ namespace CallaDex.Cart
             foreach (CartShopOffer candidate in candidates)
             {
                 CartUpgradeSelection offer = CartUpgradeSelection.From(candidate);
-                if (!offer.Valid || candidate.Type == CartShopOfferType.Unknown) continue;
+                if (!offer.Valid || candidate.Type == CartShopOfferType.Purchase) continue;
                 // Duplicate offers are kept once, for base offers and within each expansion kind.
                 if (candidate.Type == CartShopOfferType.BaseUpgrade) { if (!bases.Contains(offer)) bases.Add(offer); }
                 else

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Unity.Netcode;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Network.Advance;
 using CallaDex.Core;
 using CallaDex.Player;

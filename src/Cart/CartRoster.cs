@@ -430,7 +430,21 @@ namespace CallaDex.Cart
             return TryCancelHorse(GameManager.Instance != null ? GameManager.Instance.UpgradePoints : null);
         }
 
-        public bool TryCancelHorse(UpgradePointWallet wallet) => false;
+        /// <summary>
+        /// Returns the last horse bought at this stop and refunds its price. A confirmed horse, or
+        /// one whose slot holds an equipped cart, stays.
+        /// </summary>
+        public bool TryCancelHorse(UpgradePointWallet wallet)
+        {
+            if (!HasAuthority || !CanTrade || wallet == null || horsePending <= 0
+                || EquippedOptionalCount > OptionalSlotLimit - 1) return false;
+            int price = MaintenanceShopRules.HorsePrice(HorseStage);
+            horsePending--;
+            if (price > 0) wallet.Refund(price);
+            Publish();
+            OnRosterChanged?.Invoke();
+            return true;
+        }
 
         /// <summary>출발 정산. 확정된 말 값과 대기 중이던 말을 모두 확정한다.</summary>
         public bool CommitDeparture()
@@ -543,24 +557,70 @@ namespace CallaDex.Cart
         public bool IsCartUpgraded(CartKind kind) => owned.Exists(cart => cart.Kind == kind && cart.Upgraded);
         public bool HasPendingCartUpgrade(CartKind kind) => owned.Exists(cart => cart.Kind == kind && cart.UpgradePending);
 
+        /// <summary>
+        /// Takes back a cart bought at this stop: it leaves the roster, its stand offers it again
+        /// and the price (with a pending upgrade's price) is refunded. Confirmed carts stay.
+        /// </summary>
         public bool TryCancelPurchase(CartKind kind, UpgradePointWallet wallet)
         {
-            return false;
+            int index = owned.FindIndex(cart => cart.Kind == kind && cart.Pending);
+            if (!HasAuthority || !CanTrade || wallet == null || index < 0) return false;
+            bool upgradePending = owned[index].UpgradePending;
+            owned.RemoveAt(index);
+            RebuildEquipped();
+            for (int slot = 0; slot < 2; slot++)
+                if (purchaseStock.KindAt(slot) == (int)kind) purchaseStock.SoldMask &= (byte)~(1 << slot);
+            if (upgradePending) UnsellUpgrade(100 + (int)kind);
+            int refund = MaintenanceShopRules.CartPrice(kind)
+                + (upgradePending ? MaintenanceShopRules.CartUpgradePrice(kind) : 0);
+            if (refund > 0) wallet.Refund(refund);
+            Publish();
+            OnRosterChanged?.Invoke();
+            return true;
         }
 
+        /// <summary>이번 정류장에서 산 수레 강화를 되돌리고 값을 돌려준다. 확정된 강화는 남는다.</summary>
         public bool TryCancelCartUpgrade(CartKind kind, UpgradePointWallet wallet)
         {
-            return false;
+            int index = owned.FindIndex(cart => cart.Kind == kind && cart.UpgradePending);
+            if (!HasAuthority || !CanTrade || wallet == null || index < 0) return false;
+            owned[index] = owned[index].WithUpgrade(owned[index].Upgraded, false);
+            UnsellUpgrade(100 + (int)kind);
+            int refund = MaintenanceShopRules.CartUpgradePrice(kind);
+            if (refund > 0) wallet.Refund(refund);
+            Publish();
+            OnRosterChanged?.Invoke();
+            return true;
         }
 
+        void UnsellUpgrade(int key)
+        {
+            for (int slot = 0; slot < 3; slot++)
+                if (upgradeStock.At(slot).Key == key) upgradeStock.SoldMask &= (byte)~(1 << slot);
+        }
+
+        /// <summary>보유한 수레를 열차에서 내린다. 수레는 명부에 남아 다시 달 수 있다.</summary>
         public bool TryUnequip(CartKind kind)
         {
-            return false;
+            int index = owned.FindIndex(cart => cart.Kind == kind && cart.Equipped);
+            if (!HasAuthority || !CanTrade || index < 0) return false;
+            owned[index] = owned[index].WithEquipped(false);
+            RebuildEquipped();
+            Publish();
+            OnRosterChanged?.Invoke();
+            return true;
         }
 
+        /// <summary>내려 둔 수레를 빈 칸이 있을 때 다시 단다.</summary>
         public bool TryEquip(CartKind kind)
         {
-            return false;
+            int index = owned.FindIndex(cart => cart.Kind == kind && !cart.Equipped);
+            if (!HasAuthority || !CanTrade || index < 0 || IsFull) return false;
+            owned[index] = owned[index].WithEquipped(true);
+            RebuildEquipped();
+            Publish();
+            OnRosterChanged?.Invoke();
+            return true;
         }
 
         public bool TryFormationAction(CartKind kind, ulong instanceId, int action, UpgradePointWallet wallet)

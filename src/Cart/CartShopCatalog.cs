@@ -26,10 +26,10 @@ namespace CallaDex.Cart
             if (roster == null || roster.Catalog == null) return;
             CartShopCandidates.CollectPurchases(Registration,
                 roster.CompletedSegments, kind => roster.Owns((CartKind)kind), into);
-            // Demo builds sell only Stone and Forge carts.
+            // Demo builds sell only the stone (Combine) and forge (Craft) carts.
             if (DemoBuild.Enabled)
-                into.RemoveAll(offer => offer.Kind != (int)CartKind.Stone &&
-                    offer.Kind != (int)CartKind.Forge);
+                into.RemoveAll(offer => offer.Kind != (int)CartKind.Combine &&
+                    offer.Kind != (int)CartKind.Craft);
             RemoveMissingPrefabs(roster.Catalog, into);
         }
 

@@ -3,7 +3,6 @@ using CallaDex.Interaction;
 using CallaDex.Network;
 using CallaDex.Network.Dedicated;
 using CallaDex.Player;
-using CallaDex.Trade;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -268,7 +267,7 @@ namespace CallaDex.Cart
                 // request id of 0 counts as a rejected request.
                 return dedicated.Value && CanInteract(actor) && UpdateAnchor() && FunctionalCart.CanReach(
                     actor, transform, MaxInteractionRange)
-                    && DedicatedSessionClient.Active.Shop.Request(ETradeIntent.AppendCart,
+                    && DedicatedSessionClient.Active.Shop.Request(4,
                         (int)actor.GetComponentInParent<PlayerCartCarry>().Held, 0, null) != 0u;
             }
             if (FunctionalCart.HasAuthority)

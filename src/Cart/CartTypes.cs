@@ -9,8 +9,6 @@ namespace CallaDex.Cart
     public enum CartKind : int { Combine = 0, Craft = 1, Revive = 2, Rotisserie = 3, Converter = 4, Destruction = 5, Slot = 6, Stop = 7 }
     public enum CartRole : int { Combine = 0, Craft = 1 }
     public enum CartShopOfferType : int { Purchase = 0, BaseUpgrade = 1, OptionalUpgrade = 2 }
-    public enum CartUpgradeApplyMode : int { Additive = 0, Multiplicative = 1 }
-    public enum CartUpgradeEffect : int { None = 0, CarriageSpeed = 1, MoodDecayRate = 2, CartCapacity = 3, CartProcessTime = 4, CartSlotCount = 5 }
     public enum CartUpgradeId : int
     {
         None = 0, ReinforcedWheels = 1, ComfortableSeat = 2, CartCapacity = 3, FasterCrafting = 4,
@@ -25,7 +23,6 @@ namespace CallaDex.Cart
     /// Stored as byte, so every stage must stay within 0..255.
     /// </summary>
     public enum ChickenStage : byte { Empty = 0, Raw = 1, Golden = 2, Burnt = 3 }
-    public enum WalletChangeKind : int { Reset = 0, Income = 1, Purchase = 2, Refund = 3, Revoke = 4 }
 
     public interface ICartOutput
     {

@@ -20,7 +20,7 @@ namespace CallaDex.Cart
 
         public CartKind Kind =>
             Cart != null ? Cart.Kind :
-            OptionalCart != null ? OptionalCart.Kind : CartKind.None;
+            OptionalCart != null ? OptionalCart.Kind : (CartKind)(-1);
 
         /// <summary>
         /// With neither cart set, the socket counts as inactive.

@@ -25,7 +25,7 @@ public sealed class DestructionCartHud : MonoBehaviour {
   // The stage manager is looked up only while playing and only until one is found; with none, the
   // display is never hidden.
   if(Application.isPlaying&&stage==null)stage=UnityEngine.Object.FindAnyObjectByType<StageManager>();
-  bool suppressed=stage!=null&&(stage.CurrentState==StageStateType.Victory||stage.CurrentState==StageStateType.Defeat); // 승리/패배 동안 숨김
+  bool suppressed=stage!=null&&(stage.CurrentState==StageStateType.Clear||stage.CurrentState==StageStateType.Failed); // 승리/패배 동안 숨김
   display.SetVisible(!suppressed);
   if(suppressed) return;
   string label=state.Output>0?"수령 가능":state.Processing?"0/1":"대기";

@@ -229,8 +229,8 @@ namespace CallaDex.Cart
             // requires reach.
             bool using_ = SlotOccupancy.IsUsing(actor);
             if (!using_ && !CanReach(actor, transform, 3.5f)) return false;
-            Network.Proto.CartAction action = output ? Network.Proto.CartAction.Withdraw :
-                using_ ? Network.Proto.CartAction.Continue : Network.Proto.CartAction.Insert;
+            Network.Proto.CartAction action = output ? Network.Proto.CartAction.TakeOutput :
+                using_ ? Network.Proto.CartAction.Cancel : Network.Proto.CartAction.Start;
             CartActionOutbox.Send(kind, action);
             return true;
         }
@@ -571,14 +571,14 @@ namespace CallaDex.Cart
         // 처리 중인 한 개도 재고로 센다. 단일 타입 불변식을 유지한다.
         public int ConverterStock => Input + Output + (Processing ? 1 : 0);
         /// <summary>
-        /// Dirt becomes Sand. Every other input type, which Accepts limits to Sand, becomes Stone.
+        /// Stone becomes Sand. Every other input type, which Accepts limits to Sand, becomes Stone.
         /// </summary>
-        public ResourceType OutputType => InputType == ResourceType.Dirt ? ResourceType.Sand : ResourceType.Stone;
+        public ResourceType OutputType => InputType == ResourceType.Stone ? ResourceType.Sand : ResourceType.Stone;
         /// <summary>
         /// Capacity limits only the queued Input. Output is limited separately in AdvanceConverter.
         /// </summary>
         public bool Accepts(ResourceType type, int capacity) =>
-            (type == ResourceType.Dirt || type == ResourceType.Sand) && Input < capacity &&
+            (type == ResourceType.Stone || type == ResourceType.Sand) && Input < capacity &&
             (ConverterStock == 0 || InputType == type);
 
         /// <summary>

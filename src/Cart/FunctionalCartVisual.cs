@@ -41,7 +41,7 @@ namespace CallaDex.Cart
         }
         public void Present(FunctionalCartState state, double now, bool sound)
         {
-            if (state.Kind == CartKind.Converter && cart != null)
+            if ((CartKind)state.Kind == CartKind.Converter && cart != null)
             {
                 // Created once and reused. An existing ConverterCartHud on the object takes
                 // priority over adding a new one.
@@ -90,10 +90,10 @@ namespace CallaDex.Cart
             previous = state.Chicken; initialized = true;
             // Converter labels are written by ConverterCartHud above, so this method stops here
             // for converters.
-            if (status == null || state.Kind == CartKind.Converter) return;
+            if (status == null || (CartKind)state.Kind == CartKind.Converter) return;
             // Billboards the label by copying the main camera's rotation.
             if (Camera.main != null) status.transform.rotation = Camera.main.transform.rotation;
-            if (state.Kind == CartKind.Grill)
+            if ((CartKind)state.Kind == CartKind.Rotisserie)
             {
                 // Countdowns clamp at 0 and round up, e.g. 0.2 s left shows 1. The Golden
                 // countdown runs to CookSeconds + BurnGrace.

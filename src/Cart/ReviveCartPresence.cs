@@ -168,7 +168,7 @@ namespace CallaDex.Cart
         /// </summary>
         public static int? FixedPlayersAfter(StageStateType state, int? fixedPlayers, int livePlayers)
         {
-            return state != StageStateType.Preparing ? fixedPlayers.GetValueOrDefault(livePlayers) : (int?)null;
+            return state != StageStateType.Prepare ? fixedPlayers.GetValueOrDefault(livePlayers) : (int?)null;
         }
 
         private void Apply()

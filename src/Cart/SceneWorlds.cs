@@ -32,13 +32,13 @@ namespace CallaDex.Cart
             && stages.CurrentState == StageStateType.InProgress;
 
         /// <summary>
-        /// Taking output is allowed in Running or KingArrival, a different set of states from
+        /// Taking output is allowed in InProgress or Clear (the king arrived), a different set of states from
         /// InProgress, so rewards can still be collected after uses are no longer accepted.
         /// </summary>
         public bool Playing =>
             SceneObjects<StageManager>.FindAny() is var stages && stages != null
-            && (stages.CurrentState == StageStateType.Running
-                || stages.CurrentState == StageStateType.KingArrival);
+            && (stages.CurrentState == StageStateType.InProgress
+                || stages.CurrentState == StageStateType.Clear);
 
         public bool TryGetSlot(out FunctionalCartState state)
         {

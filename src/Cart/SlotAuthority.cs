@@ -1,4 +1,5 @@
 using System;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
 using UnityEngine;
@@ -166,7 +167,7 @@ namespace CallaDex.Cart
                 var carried = world.GiveRoadTiles(playerId, state.Output);
                 if (carried <= 0) return CartActionReason.HandsFull;
                 state.Output -= carried;
-                reward = new SlotReward(SlotRewardKind.RoadTiles, (uint)carried);
+                reward = new SlotReward(SlotRewardKind.RoadTiles, (uint)carried, -1);
             }
             else
             {

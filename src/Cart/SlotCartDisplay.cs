@@ -175,9 +175,8 @@ namespace CallaDex.Cart
             if (Application.isPlaying && stage == null)
                 stage = FindAnyObjectByType<Stage.StageManager>();
             // With no StageManager the HUD is always visible. Otherwise it shows only while the
-            // stage is Running or Paused, and hiding it also clears any notice.
-            bool visible = stage == null || stage.CurrentState == Stage.StageStateType.Running ||
-                           stage.CurrentState == Stage.StageStateType.Paused;
+            // stage is InProgress, and hiding it also clears any notice.
+            bool visible = stage == null || stage.CurrentState == Stage.StageStateType.InProgress;
             display.SetVisible(visible);
             screen.gameObject.SetActive(visible);
             if (!visible) { ResetNotice(); return; }

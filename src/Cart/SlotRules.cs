@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Network.Proto;
 using CallaDex.Network.Advance;
 

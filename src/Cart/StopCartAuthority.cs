@@ -132,7 +132,7 @@ namespace CallaDex.Cart
             // times of the use that ended. A completed stop reports its scheduled end, not the
             // tick time.
             Publish(state, ledger.NextEventId(), 0, valid ? CartActionOutcome.Completed : CartActionOutcome.Cancelled,
-                valid ? CartActionReason.Unspecified : CartActionReason.Unequipped,
+                valid ? CartActionReason.Unspecified : CartActionReason.StageEnded,
                 valid ? state.StopEndsAt : now);
         }
 

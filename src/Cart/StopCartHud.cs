@@ -86,7 +86,7 @@ namespace CallaDex.Cart
             CartActionResult result, AdvanceSession session, ulong playerId, float now)
         {
             if (result == null || session == null || !session.Accepts(result.Context)
-                || result.CartKind != (int)FunctionalCartKind.StopCart || result.ClientId != playerId)
+                || result.CartKind != (int)CartKind.Stop || result.ClientId != playerId)
                 return false;
             // A successful or pending result for this player clears an earlier rejection instead
             // of showing it.

@@ -70,7 +70,7 @@ namespace CallaDex.Cart
             var rules = JsonUtility.FromJson<File>(json)?.stopCart;
             // The stop cart counts are fixed at 1 and 2 uses, and any other values reject the
             // whole file. The phase lengths are checked only through their finite, positive sum.
-            return rules == null || rules.kind != (int)FunctionalCartKind.StopCart ||
+            return rules == null || rules.kind != (int)CartKind.Stop ||
                    rules.uses != 1 || rules.upgradedUses != 2 ||
                    !double.IsFinite(rules.rechargeSeconds) || rules.rechargeSeconds <= 0 ||
                    !double.IsFinite(rules.Duration) || rules.Duration <= 0
@@ -88,7 +88,7 @@ namespace CallaDex.Cart
             Debug.LogError("StopCartRules: advance.json.stopCart를 읽지 못해 기획 기본값을 사용합니다.");
             return new StopCartRules
             {
-                kind = (int)FunctionalCartKind.StopCart, uses = 1, upgradedUses = 2,
+                kind = (int)CartKind.Stop, uses = 1, upgradedUses = 2,
                 rechargeSeconds = 180, decelerateSeconds = 1, stopSeconds = 5, recoverSeconds = 2
             };
         }

@@ -59,6 +59,47 @@ namespace CallaDex.Combat
             return bodies.TryGetValue(body, out proxy);
         }
 
+        /// <summary>
+        /// Skins the cached samples with the current bone pose and returns the one nearest the
+        /// endpoint, with its anchor bone. A body without samples has no contact.
+        /// </summary>
+        internal bool Contact(Vector3 endpoint, out Vector3 point, out Transform bone)
+        {
+            point = endpoint; bone = null;
+            if (samples == null) return false;
+            for (var index = 0; index < bones.Length; ++index)
+            {
+                usableBones[index] = bones[index] != null && index < bindposes.Length;
+                if (usableBones[index]) matrices[index] = bones[index].localToWorldMatrix * bindposes[index];
+            }
+            var best = float.PositiveInfinity;
+            var anchor = -1;
+            foreach (var sample in samples)
+            {
+                if (sample.Anchor < 0 || !usableBones[sample.Anchor]) continue;
+                var skinned = Vector3.zero;
+                var total = 0f;
+                for (var influence = 0; influence < sample.WeightCount; ++influence)
+                {
+                    var weight = weights[sample.WeightStart + influence];
+                    if (!usableBones[weight.boneIndex]) continue;
+                    skinned += matrices[weight.boneIndex].MultiplyPoint3x4(sample.Position) * weight.weight;
+                    total += weight.weight;
+                }
+                // Kept weights need not add up to 1, so the skinned position is normalised.
+                if (total <= 0f) continue;
+                skinned /= total;
+                var distance = (skinned - endpoint).sqrMagnitude;
+                if (distance >= best) continue;
+                best = distance;
+                point = skinned;
+                anchor = sample.Anchor;
+            }
+            if (anchor < 0) return false;
+            bone = bones[anchor];
+            return true;
+        }
+
         void Build(GameObject body)
         {
             foreach (var renderer in body.GetComponentsInChildren<SkinnedMeshRenderer>())

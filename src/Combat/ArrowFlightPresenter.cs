@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using CallaDex.Core;
 using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
-using CallaDex.Scenes;
-using CallaDex.World;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -105,7 +103,7 @@ namespace CallaDex.Combat
 
         private void HandleCombat(CombatEvent value)
         {
-            if (value?.Weapon == (int)HitScanWeapon.Bow && value.Outcome == CombatOutcome.Rejected &&
+            if (value?.Weapon == (int)WeaponKind.Bow && value.Outcome == CombatOutcome.Rejected &&
                 value.Attacker?.Kind == CombatantKind.Player && value.Attacker.Id == AdvanceLink.Current.LocalPlayerId)
                 Reject(value.RequestId);
         }
@@ -173,10 +171,10 @@ namespace CallaDex.Combat
         }
 
         /// <summary>
-        /// Hits linger 15 s. Passed, traveled and body misses linger 30 s. Every other reason gets
+        /// Hits linger 15 s. Blocked, ground and expired ends linger 30 s. Every other reason gets
         /// 0, so the visual is destroyed the moment it ends.
         /// </summary>
-        public static float EndLifetime(ArrowEndReason reason) => reason == ArrowEndReason.Hit ? 15f : reason is ArrowEndReason.Passed or ArrowEndReason.Traveled or ArrowEndReason.BodyMiss ? 30f : 0f;
+        public static float EndLifetime(ArrowEndReason reason) => reason == ArrowEndReason.Hit ? 15f : reason is ArrowEndReason.Blocked or ArrowEndReason.Ground or ArrowEndReason.Expired ? 30f : 0f;
 
         private void End(Flight flight, ArrowEnded value)
         {

@@ -44,7 +44,7 @@ namespace CallaDex.Combat
             if (combatEvent == null || !pending.TryGetValue(combatEvent.RequestId, out var item)) return false;
             pending.Remove(combatEvent.RequestId);
             var verdict = combatEvent.Outcome == CombatOutcome.Rejected
-                ? AttackVerdict.NoContact : AttackVerdict.Hit;
+                ? AttackVerdict.Rejected : AttackVerdict.Approved;
             // Late means the reply arrived after the local swing animation had already finished.
             var late = now >= item.Attack.StartTime + AttackInputCadence.ActionSeconds;
             resolution = new AttackResolution(item.Attack, combatEvent, verdict, late, item.Canceled);

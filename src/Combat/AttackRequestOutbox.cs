@@ -48,7 +48,7 @@ namespace CallaDex.Combat
             var id = PresentationId;
             send(new Envelope { AttackRequest = new AttackRequest {
                 Context = session.Context, RequestId = id,
-                Kind = attack.Kind == AttackInputKind.Weapon ? AttackKind.SwordSwing : AttackKind.AxeSwing,
+                Kind = attack.Kind == AttackInputKind.Combat ? AttackKind.Combat : AttackKind.Air,
                 AimYaw = (float)MeleeStrikeRules.FoldYaw(aimYaw())
             } });
             Sent?.Invoke(attack, id);

@@ -180,7 +180,7 @@ namespace CallaDex.Combat
         void CombatResult(CombatEvent value)
         {
             // Only server rejections of this local player's own bow requests undo the pose.
-            if (!IsLocal || value?.Weapon != CombatWeapon.Bow || value.Outcome != CombatOutcome.Rejected || value.Attacker?.Id != AdvanceLink.Current.LocalPlayerId) return;
+            if (!IsLocal || value?.Weapon != WeaponKind.Bow || value.Outcome != CombatOutcome.Rejected || value.Attacker?.Id != AdvanceLink.Current.LocalPlayerId) return;
             // A rejected draw ends the draw; a rejected release only resets when no newer draw has
             // started.
             if (value.RequestId == drawRequest) Pose.Return(Now, false);

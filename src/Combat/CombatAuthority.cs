@@ -149,7 +149,7 @@ namespace CallaDex.Combat
                 behaviorWorld.QueueDueBehaviors(now, behaviors);
                 foreach (var entry in behaviors.DrainDue(now))
                     if (!beforeEnd || entry.Key.At < now)
-                        queue.Push(entry.Key, () => entry.Value);
+                        queue.Push(entry.Key, () => entry.Item);
             }
             // Queued events are drained as groups that share a timestamp. Arrows are not queued;
             // their next end is found again on each pass, because earlier events can move or kill
@@ -604,14 +604,14 @@ namespace CallaDex.Combat
                     && bandits.TryApplyBanditHit(target.Id, damage, strike.StrikeAt, out var banditHit)
                     ? banditHit : new HitOutcome(HitResult.Miss, 0, 0);
             // A bandit reacts only when it took damage and is still alive.
-            if (found && target.Kind == CombatTargetKind.Bandit && outcome.Damage > 0 && outcome.HpAfter > 0
+            if (found && target.Kind == CombatTargetKind.Enemy && outcome.Damage > 0 && outcome.HpAfter > 0
                 && world is IBanditRetaliationWorld retaliation)
                 retaliation.ReactToBanditHit(target.Id, strike.PlayerId, strike.StrikeAt);
             if (found && outcome.Result == HitResult.Killed && target.Kind == CombatTargetKind.Player
                 && world is IBanditCombatWorld released) released.ReleaseBanditTargets(target.Id);
             if (found && outcome.Result == HitResult.Killed && target.Kind == CombatTargetKind.Player)
                 RemovePlayerPursuit(target.Id, strike.StrikeAt);
-            if (found && outcome.Result == HitResult.Killed && target.Kind == CombatTargetKind.Bandit)
+            if (found && outcome.Result == HitResult.Killed && target.Kind == CombatTargetKind.Enemy)
                 RemoveBanditPursuer(target.Id, strike.StrikeAt);
             var evt = new CombatEvent
             {
@@ -640,7 +640,7 @@ namespace CallaDex.Combat
             }
             if (found && slows && outcome.Result == HitResult.Hit && Stuns != null
                 && Stuns.TrySlow(evt.Target, evt.EventId, strike.StrikeAt, out ulong slowClearance)
-                is TimedEffect slow && target.Kind == CombatTargetKind.Bandit
+                is TimedEffect slow && target.Kind == CombatTargetKind.Enemy
                 && world is IBanditSlowWorld banditSlow)
                 banditSlow.SlowBandit(target.Id, slow.EffectId, slow.Magnitude, slow.ExpiresAt, slowClearance);
             if (found && target.Kind == CombatTargetKind.Player && outcome.Result == HitResult.Killed)

@@ -85,7 +85,7 @@ namespace CallaDex.Combat
                 PlayerInfo info = seat >= 0 ? session.FindBySeat(seat) : null;
                 // Players already not alive are skipped, so repeated deaths never re-execute a
                 // seat.
-                if (info == null || info.LifeState != LifeStateType.Alive) continue;
+                if (info == null || info.LifeState != PlayerLifeState.Alive) continue;
                 session.SetExecuted(seat);
                 changed = true;
                 Debug.Log($"[CombatDeath] seat={seat} player={death.PlayerId} cause={death.Cause} attacker={death.Attacker}");
@@ -94,7 +94,7 @@ namespace CallaDex.Combat
             // Stage failure fires only after a death in this flush and only when no player remains
             // alive.
             foreach (PlayerInfo item in session.Players)
-                if (item.LifeState == LifeStateType.Alive) return;
+                if (item.LifeState == PlayerLifeState.Alive) return;
             StageManager stage = FindAnyObjectByType<StageManager>();
             if (stage != null && stage.CurrentState == StageStateType.InProgress)
                 stage.NotifyStageFailed();
@@ -105,10 +105,10 @@ namespace CallaDex.Combat
             // Offline, player id 1 maps to the local player's seat.
             if (!NetworkAuthority.IsSessionActive && playerId == 1)
                 return LocalPlayer.Find()?.GetComponent<PlayerExecutionState>()?.PlayerId ?? -1;
-            // If the id cannot be mapped, the first spawned network player is taken.
+            // An id that cannot be mapped names no player, so no seat is taken.
             bool mapped = AdvancePlayerId.TryToNgo(playerId, out ulong clientId);
             foreach (NetworkPlayer player in FindObjectsByType<NetworkPlayer>(FindObjectsSortMode.None))
-                if (player.IsSpawned && (!mapped || player.OwnerClientId == clientId))
+                if (player.IsSpawned && mapped && player.OwnerClientId == clientId)
                     return player.Seat;
             return -1;
         }

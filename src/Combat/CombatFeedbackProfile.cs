@@ -57,7 +57,7 @@ namespace CallaDex.Combat
             // directly.
             var profile = PresentationResourceCache<CombatFeedbackProfile>.Load(ResourcePath);
             if (profile == null) return;
-            var audio = AudioManager.Resolve();
+            var audio = AudioManager.Resolve(null);
             if (audio != null) audio.PlayOneShot(profile.Swing(weapon), body);
         }
 

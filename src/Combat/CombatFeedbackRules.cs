@@ -116,9 +116,9 @@ namespace CallaDex.Combat
         {
             // A bow shot only marks the crosshair; it carries no weapon feel.
             if (resolution.Event?.Weapon == WeaponKind.Bow)
-                return new AttackerFeedback(resolution.Verdict == HitResult.Hit && !resolution.CanceledLocally && (resolution.Event.Outcome == CombatOutcome.Hit || resolution.Event.Outcome == CombatOutcome.Killed), 0f, 0f, 0f);
+                return new AttackerFeedback(resolution.Verdict == AttackVerdict.Approved && !resolution.CanceledLocally && (resolution.Event.Outcome == CombatOutcome.Hit || resolution.Event.Outcome == CombatOutcome.Killed), 0f, 0f, 0f);
 
-            if (resolution.Verdict != HitResult.Hit || resolution.Event == null) return default;
+            if (resolution.Verdict != AttackVerdict.Approved || resolution.Event == null) return default;
             switch (resolution.Event.Outcome)
             {
                 case CombatOutcome.Hit:

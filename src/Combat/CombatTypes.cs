@@ -17,6 +17,18 @@ namespace CallaDex.Combat
     public enum CombatTargetKind : int { Enemy = 0, Player = 1, Boss = 2 }
     public enum HitResult : int { Hit = 0, Guarded = 1, Killed = 2, Miss = 3 }
 
+    /// <summary>
+    /// Weapon numbers as CombatEvent.Weapon carries them; they follow ToolType, so 0 is bare hands.
+    /// </summary>
+    public static class WeaponKind
+    {
+        public const int Pickaxe = 1;
+        public const int Shovel = 2;
+        public const int Axe = 3;
+        public const int Sword = 4;
+        public const int Bow = 5;
+    }
+
     public interface IArrowCombatWorld
     {
         bool IsArrowTerrainBlocked(int x, int y);

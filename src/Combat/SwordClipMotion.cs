@@ -71,6 +71,39 @@ namespace CallaDex.Combat
             character = animator.transform;
         }
 
+        /// <summary>
+        /// The first-person sword hand: the fox retarget's hand track, forward or reverse clip.
+        /// </summary>
+        public static FirstPersonToolMotion.Pose FirstPerson(float seconds, bool reverse)
+        {
+            var source = Array.Find(Data.rigs, r => r.avatar == "fox_SK_MasterAvatar");
+            if (source == null)
+                throw new InvalidOperationException("Sword clips must hold the fox_SK_MasterAvatar rig.");
+            Sample(source.clips[reverse ? 1 : 0], seconds, out Frame a, out Frame b, out float t);
+            return new FirstPersonToolMotion.Pose(Vector3.Lerp(a.hand, b.hand, t), Quaternion.Slerp(a.grip, b.grip, t));
+        }
+
+        /// <summary>
+        /// Blends the authored bone rotations over this frame's animated pose by weight, then
+        /// bounds how far the neck and head were carried away from their animation.
+        /// </summary>
+        public void Apply(float time, bool reverse, float weight)
+        {
+            Quaternion neckBaseline = neck != null ? neck.rotation : Quaternion.identity;
+            Quaternion headBaseline = head != null ? head.rotation : Quaternion.identity;
+            Sample(rig.clips[reverse ? 1 : 0], time, out Frame a, out Frame b, out float t);
+            for (int i = 0; i < bones.Length; i++)
+            {
+                if (bones[i] == null) continue;
+                rest[i] = bones[i].localRotation;
+                var authored = Quaternion.Slerp(a.rotations[i], b.rotations[i], t);
+                bones[i].localRotation = Quaternion.Slerp(rest[i], authored, weight);
+            }
+            posed = true;
+            if (neck != null) neck.rotation = SoftenHeadRotation(neckBaseline, neck.rotation);
+            if (head != null) head.rotation = SoftenHeadRotation(headBaseline, head.rotation);
+        }
+
         static void Sample(Clip clip, float seconds, out Frame a, out Frame b, out float t)
         {
             // Seconds are converted to a fractional frame index and clamped to the clip. For

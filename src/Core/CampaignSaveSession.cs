@@ -40,22 +40,23 @@ namespace CallaDex.Core
 
         /// <summary>
         /// The run's progress as a save of the current campaign, or null without a campaign or the
-        /// economy services. In Maintenance after a clear the stage just played counts as cleared;
-        /// once departed, or when Maintenance retries a failed stage, the stage in play does not.
+        /// economy services. stageCleared marks the arrival in the next stage after a departure
+        /// (the save's departed flag): the stage now in play is not cleared yet. In Maintenance the
+        /// stage just played counts as cleared, unless Maintenance retries it after a failure.
         /// </summary>
-        public static CampaignSaveData Snapshot(GameManager manager, bool departed)
+        public static CampaignSaveData Snapshot(GameManager manager, bool stageCleared)
         {
             if (Current == null || manager == null || manager.UpgradePoints == null
                 || manager.CartRoster == null || manager.CartUpgrades == null)
                 return null;
-            bool stageInPlay = departed || manager.MaintenanceRetriesStage;
+            bool stageInPlay = stageCleared || manager.MaintenanceRetriesStage;
             var snapshot = new CampaignSaveData
             {
                 id = Current.id,
                 name = Current.name,
                 updatedUnixSeconds = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
                 clearedStage = Math.Max(0, manager.CurrentStageIndex - (stageInPlay ? 1 : 0)),
-                departed = departed,
+                departed = stageCleared,
                 acorns = manager.UpgradePoints.Balance,
                 purchasedCarts = new List<int>(),
                 cartUpgrades = new List<CampaignSaveUpgrade>(),

@@ -7,9 +7,10 @@ namespace CallaDex.Core
     /// Registry of live components of one type, so lookups need no scene search. Components
     /// register themselves (usually in Awake) and unregister in OnDestroy. Objects holds every
     /// registered component, inactive ones included; Active and the Find methods only those that
-    /// are active and enabled. Version changes on every registration change.
+    /// are active and enabled (a plain Component: on an active object). Version changes on every
+    /// registration change.
     /// </summary>
-    public static class SceneObjects<T> where T : Behaviour
+    public static class SceneObjects<T> where T : Component
     {
         private static readonly List<T> objects = new List<T>();
 
@@ -25,10 +26,14 @@ namespace CallaDex.Core
                 for (int i = 0; i < objects.Count; i++)
                 {
                     T item = objects[i];
-                    if (item != null && item.isActiveAndEnabled) yield return item;
+                    if (item != null && IsActive(item)) yield return item;
                 }
             }
         }
+
+        private static bool IsActive(T item) => item is Behaviour behaviour
+            ? behaviour.isActiveAndEnabled
+            : item.gameObject.activeInHierarchy;
 
         public static void Register(T item)
         {

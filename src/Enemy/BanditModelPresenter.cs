@@ -138,7 +138,7 @@ namespace CallaDex.Enemy
             switch(message.Kind)
             {
                 case BanditNoticeKind.Recovered:QueueEnd(message.InstanceId,true);break;
-                case BanditNoticeKind.Overcapacity:case BanditNoticeKind.YieldRefused:case BanditNoticeKind.Depleted:QueueEnd(message.InstanceId,false);break;
+                case BanditNoticeKind.Escaped:case BanditNoticeKind.NoPathReturned:case BanditNoticeKind.SegmentLost:QueueEnd(message.InstanceId,false);break;
             }
         }
         /// <summary>
@@ -188,7 +188,7 @@ namespace CallaDex.Enemy
         /// Stealing means a thief, or a bandit with no role, in Steal behavior, with no goods yet
         /// and a theft completion time set.
         /// </summary>
-        public bool IsStealing=>(row?.Role==BanditRole.Unspecified||row?.Role==BanditRole.Thief)&&row.Behavior==BanditBehavior.Steal&&!HasGoods&&row.TheftCompleteAt>0;
+        public bool IsStealing=>(row?.Role==BanditRole.Legacy||row?.Role==BanditRole.Thief)&&row.Behavior==BanditBehavior.Steal&&!HasGoods&&row.TheftCompleteAt>0;
         public static bool Alive(BanditState value)=>value!=null&&value.Hp>0&&value.Behavior!=BanditBehavior.DeathWindup&&value.Behavior!=BanditBehavior.Collapsing&&value.Behavior!=BanditBehavior.Defeated;
         public bool Observe(BanditState value,double now)
         {

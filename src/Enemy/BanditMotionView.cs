@@ -158,7 +158,7 @@ namespace CallaDex.Enemy
 
             bool attacking = state.Attack(now, out float progress, out bool hit);
             if (state.TryConsumeSwing(now))
-                CombatFeedbackProfile.PlaySwing(CombatWeaponSlot.Melee, transform);
+                CombatFeedbackProfile.PlaySwing(WeaponKind.Sword, transform);
             if (attacking)
             {
                 attackMotion.PlayAttack(Resource.ToolType.Sword, progress, hit);

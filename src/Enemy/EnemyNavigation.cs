@@ -72,6 +72,7 @@ namespace CallaDex.Enemy
         }
 
         public EnemySearchStatus Status { get; private set; }
+        public EnemyNavigationStatus RouteStatus { get; private set; }
         public int ExpandedCells { get; private set; }
         public int SearchCount { get; private set; }
         public int BufferGrowthCount { get; private set; }
@@ -235,7 +236,12 @@ namespace CallaDex.Enemy
         public bool TryRoute(EnemyNavigationCandidate candidate, out EnemyNavigationRoute route)
         {
             route = null;
-            if (!TryDistance(candidate, out var distance, out var cell, out var direct)) return false;
+            if (!TryDistance(candidate, out var distance, out var cell, out var direct))
+            {
+                RouteStatus = Status == EnemySearchStatus.Complete ? EnemyNavigationStatus.RouteUnavailable : EnemyNavigationStatus.InvalidSearch;
+                return false;
+            }
+            RouteStatus = EnemyNavigationStatus.Found;
             RouteCount++;
             var path = new List<Vector2Int>();
             // Follows predecessor links back to a seeded cell, whose previous value is -1.

@@ -21,4 +21,16 @@ namespace CallaDex.Enemy
         InvalidStart,
         UnsupportedGrid
     }
+
+    /// <summary>
+    /// The answer of the last TryRoute: RouteUnavailable when the search ran but the target
+    /// could not be reached, InvalidSearch when the search itself did not run.
+    /// </summary>
+    public enum EnemyNavigationStatus
+    {
+        None,
+        Found,
+        RouteUnavailable,
+        InvalidSearch
+    }
 }

@@ -1,4 +1,5 @@
 using System;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Network.Advance;
 
 namespace CallaDex.Enemy

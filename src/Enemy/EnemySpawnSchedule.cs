@@ -76,7 +76,7 @@ namespace CallaDex.Enemy
         }
 
         public bool CanReserveRole(EnemyRole role, int humanCount, bool hasGroundTribute) =>
-            role != EnemyRole.None && Enum.IsDefined(typeof(EnemyRole), role) &&
+            role != EnemyRole.Legacy && Enum.IsDefined(typeof(EnemyRole), role) &&
             Occupied < CapacityFor(humanCount) &&
             (role != EnemyRole.Bomber || !BomberOccupied) &&
             (role != EnemyRole.Thief || hasGroundTribute);

@@ -7,6 +7,7 @@ using CallaDex.Combat;
 using CallaDex.Core;
 using CallaDex.Items;
 using CallaDex.Network;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
 using CallaDex.Player;
@@ -216,7 +217,7 @@ namespace CallaDex.Enemy
                 // With no living target the aggressor keeps walking its current path.
                 if (victim == null)
                 {
-                    bandit.StepObserved(bandit.MovementSeconds(now, dt),
+                    bandit.Step(bandit.MovementSeconds(now, dt),
                         (a, b) => world.CanMove(new Vector3(a.x, 0f, a.y), new Vector3(b.x, 0f, b.y)));
                     continue;
                 }
@@ -228,7 +229,7 @@ namespace CallaDex.Enemy
                 // 칠 수 있는 거리까지 쫓아가고, 칠 수 없는 동안에는 칼끝을 마주 향한다.
                 if (!MeleeReach(bandit, current))
                 {
-                    bandit.StepObserved(bandit.MovementSeconds(now, dt),
+                    bandit.Step(bandit.MovementSeconds(now, dt),
                         (a, b) => world.CanMove(new Vector3(a.x, 0f, a.y), new Vector3(b.x, 0f, b.y)));
                 }
 
@@ -671,7 +672,7 @@ namespace CallaDex.Enemy
                     bandit.SetPath(EnemyNavigation.ShortenPath(bandit.Position, points,
                         (a, b) => navigation.CanMove(new Vector3(a.x, 0f, a.y), new Vector3(b.x, 0f, b.y))));
                 }
-                else if (escapeStatus != EnemyEscapePathStatus.Wait)
+                else if (escapeStatus != EnemyEscapePathStatus.WaitingForReplan)
                 {
                     bandit.SetPath(Array.Empty<Vector2>());
                 }
@@ -776,7 +777,7 @@ namespace CallaDex.Enemy
             // Without a run authority the event id is 0, and the notice is still built.
             ulong eventId = (ulong)(ledger == null ? 0L : ledger.Ledger.NextEventId());
             EnemyNoticeWire.Item(eventId, bandit.InstanceId,
-                reason == "all_exits_blocked" ? BanditNoticeKind.ReturnFailed : BanditNoticeKind.Returned,
+                reason == "all_exits_blocked" ? BanditNoticeKind.NoPathReturned : BanditNoticeKind.Recovered,
                 carried, now, reason, noticeContext);
             Debug.Log($"[EnemyTheft] event={eventId} instance={bandit.InstanceId} kind=returned reason={reason} item={carried.InstanceId} category={carried.Category} item_index={carried.ItemIndex} resource={carried.Resource} amount={carried.Amount} origin={carried.Origin} x={returnPoint.x:R} z={returnPoint.z:R} at={now:R}");
             return true;
@@ -797,7 +798,7 @@ namespace CallaDex.Enemy
             var ledger = AdvanceLink.Current.Authority;
             ulong eventId = (ulong)(ledger == null ? 0L : ledger.Ledger.NextEventId());
             EnemyNoticeWire.Item(eventId, bandit.InstanceId,
-                reason == "escaped" ? BanditNoticeKind.Escaped : BanditNoticeKind.UnprocessedLoss,
+                reason == "escaped" ? BanditNoticeKind.Escaped : BanditNoticeKind.SegmentLost,
                 carried, now, reason, noticeContext);
             Debug.Log($"[EnemyTheft] event={eventId} instance={bandit.InstanceId} kind=lost reason={reason} item={carried.InstanceId} category={carried.Category} item_index={carried.ItemIndex} resource={carried.Resource} amount={carried.Amount} origin={carried.Origin} at={now:R}");
         }
@@ -1361,7 +1362,7 @@ namespace CallaDex.Enemy
         public EnemyBandit BeginTutorialEncounter(Tutorial.TutorialScenario owner, Vector3 position)
         {
             if (owner == null || !NetworkAuthority.IsAuthority || stage == null
-                || stage.gameObject.scene != owner.gameObject.scene || stage.CurrentState != StageStateType.Ready)
+                || stage.gameObject.scene != owner.gameObject.scene || stage.CurrentState != StageStateType.Prepare)
             {
                 return null;
             }
@@ -2187,7 +2188,7 @@ namespace CallaDex.Enemy
 
         public static bool IsStealable(ItemCategory category)
         {
-            return category == ItemCategory.AmmoBox || category == ItemCategory.Battery;
+            return category == ItemCategory.Loot || category == ItemCategory.RoadTile;
         }
 
         List<Vector2> TheftTargets()

@@ -252,7 +252,7 @@ namespace CallaDex.Enemy
                     new Holding
                     {
                         InstanceId = id,
-                        Category = acorns ? (int)ItemCategory.Acorn : (int)ItemCategory.Token,
+                        Category = acorns ? (int)ItemCategory.Acorn : (int)ItemCategory.Loot,
                         ItemIndex = acorns ? catalog?.IndexOf(
                             catalog.ByCategory(ItemCategory.Acorn)) ?? -1 : 0,
                         Amount = acorns ? chest.AcornReward : 1,

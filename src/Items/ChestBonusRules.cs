@@ -1,4 +1,5 @@
 using System;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.Network.Advance;
 using CallaDex.Stage;
 
@@ -58,7 +59,7 @@ namespace CallaDex.Items
                 return true;
             }
 
-            if (source != ChestBonusSource.NaturalStage)
+            if (source != ChestBonusSource.SceneDefault)
             {
                 return false;
             }

@@ -31,7 +31,7 @@ namespace CallaDex.Items
         public void ConfigureProcedural(ItemDefinition guaranteed = null)
         {
             itemOverride = guaranteed;
-            bonusSource = guaranteed != null ? ChestBonusSource.Vendor : ChestBonusSource.Scavenger;
+            bonusSource = guaranteed != null ? ChestBonusSource.GuaranteedSupply : ChestBonusSource.ProceduralRandom;
         }
         public Item DroppedAcorn { get; private set; }
         public int BonusAmount { get; private set; } = -1;

@@ -41,7 +41,7 @@ public static class ResourceStackLayout
     {
         // First piece sits at the origin with no turn; indexes past 2 reuse the third offset.
         if (index <= 0) return Vector3.zero;
-        var sandLike = type == ResourceType.Sand || type == ResourceType.Gravel;
+        var sandLike = type == ResourceType.Sand;
         return Vector3.Scale(sandLike
             ? index == 1 ? new Vector3(1f, 0f, 0.08f) : new Vector3(0.48f, 0f, -0.86f)
             : index == 1 ? new Vector3(1f, 0f, 0.12f) : new Vector3(0.5f, 0f, 0.95f),

@@ -88,7 +88,7 @@ namespace CallaDex.Network
             // The part in the player's hands must be an upgrade whose id equals the requested key.
             // A stale or spoofed key is dropped before any socket is searched.
             if (carry == null || !carry.IsUpgradePart || carry.UpgradeSource == null ||
-                carry.UpgradeSource.UpgradeId != key) return;
+                (int)carry.UpgradeSource.UpgradeId != key) return;
             // The first socket that matches kind and side and accepts this player gets the
             // install, and only that sender gets feedback. If no socket matches, the request ends
             // quietly with no feedback.

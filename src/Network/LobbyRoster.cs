@@ -364,8 +364,7 @@ namespace CallaDex.Network
             // then use the same string to filter by their own local scene.
             if (playerScene.name != scene.ToString()) return;
             var stage = UnityEngine.Object.FindAnyObjectByType<Stage.StageManager>();
-            if (stage != null && stage.CurrentState != Stage.StageStateType.Playing
-                && stage.CurrentState != Stage.StageStateType.InProgress) return;
+            if (stage != null && stage.CurrentState != Stage.StageStateType.InProgress) return;
             // Only kind 0 uses the position the client supplied, and it must be within 120 units
             // of the sender's player. For any other kind, the sender's actual position replaces
             // the supplied one just before relaying.

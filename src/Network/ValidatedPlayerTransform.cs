@@ -456,7 +456,7 @@ namespace CallaDex.Network
             if (RuntimeLaunch.IsQa &&
                 (state
                     ? QaGameplayGate.AcceptState(NetworkManager, epoch)
-                    : QaGameplayGate.Accept(NetworkManager, epoch, serverCheck: false)) &&
+                    : QaGameplayGate.Accept(NetworkManager, epoch, false)) &&
                 player != null && player.IsAlive && player.MovementRevision == movementRevision &&
                 TryQaMovementLife(out ulong life))
             {
@@ -523,11 +523,7 @@ namespace CallaDex.Network
             Vector3 approved = validation.Approved;
             Vector3 anchor = validation.Anchor;
             UnityEngine.Debug.Log(FormattableString.Invariant(
-                $"Position rejected: client={OwnerClientId} reason={reason} count={count} " +
-                $"pos=({position.x:F3},{position.y:F3},{position.z:F3}) " +
-                $"approved=({approved.x:F3},{approved.y:F3},{approved.z:F3}) " +
-                $"anchor=({anchor.x:F3},{anchor.y:F3},{anchor.z:F3}) grounded={grounded} " +
-                $"support={landing} elapsed={now - validation.ApprovedAt:F4}"), this);
+                $"Position rejected: client={OwnerClientId} reason={reason} count={count} pos=({position.x:F3},{position.y:F3},{position.z:F3}) approved=({approved.x:F3},{approved.y:F3},{approved.z:F3}) anchor=({anchor.x:F3},{anchor.y:F3},{anchor.z:F3}) grounded={grounded} support={landing} elapsed={now - validation.ApprovedAt:F4}"), this);
         }
 
         [Rpc(SendTo.Owner, InvokePermission = RpcInvokePermission.Server)]

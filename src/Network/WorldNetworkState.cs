@@ -382,7 +382,7 @@ namespace CallaDex.Network
             var id = AdvancePlayerId.FromNgo(rpcParams.Receive.SenderClientId);
             // The roll is given the count this gather will produce. For example, with
             // GatheredCount 3 it receives 4, and if it returns 2 the node jumps to 6.
-            var extra = InstantHarvest.Roll(id, node, tool, node.GatheredCount + 1);
+            var extra = CallaDex.Resource.InstantHarvest.Roll(id, node, tool, node.GatheredCount + 1);
             node.ApplyReplicatedGatherCount(node.GatheredCount + 1 + extra);
             // The count is published before the definition check, so clients see the new count
             // even when no yield is paid.
@@ -393,7 +393,7 @@ namespace CallaDex.Network
             // Yield comes from the count after any instant-harvest bonus, not from the count for a
             // single step.
             var yield = definition.GetYieldForCompletedGather(node.GatheredCount);
-            if (extra > 0) InstantHarvest.Announce(id, node, extra, yield);
+            if (extra > 0) CallaDex.Resource.InstantHarvest.Announce(id, node, extra, yield);
             // A yield of 0 or less still leaves the gather counted. Only the payout and the stats
             // are skipped.
             if (yield <= 0) return;

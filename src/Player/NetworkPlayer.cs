@@ -10,6 +10,7 @@ using CallaDex.Resource;
 using CallaDex.Network;
 using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
+using CallaDex.BattleRules.Runtime;
 using CallaDex.QA.Runtime;
 using CallaDex.Stage;
 
@@ -289,6 +290,13 @@ namespace CallaDex.Player
             ApplyRequestedCosmeticOutfit(requested, !RuntimeLaunch.IsQa);
         }
 
+        private void ApplyRequestedCosmeticOutfit(FixedString128Bytes requested, bool requireShop)
+        {
+            bool success = (!requireShop || IsNearCostumeShop())
+                           && TryApplyRequestedOutfit(cosmetics, requested.ToString(), ServerWallet());
+            CosmeticPurchaseResultRpc(success, outfit.Value);
+        }
+
         [Rpc(SendTo.Owner, InvokePermission = RpcInvokePermission.Server)]
         private void CosmeticPurchaseResultRpc(bool success, FixedString128Bytes current)
         {
@@ -320,7 +328,7 @@ namespace CallaDex.Player
 
         private bool IsNearCostumeShop()
         {
-            foreach (var shop in UnityEngine.Object.FindObjectsByType<CostumeShopKeeper>())
+            foreach (var shop in UnityEngine.Object.FindObjectsByType<CallaDex.Interaction.CostumeShopKeeper>())
             {
                 if (CallaDex.Cart.FunctionalCart.CanReach(gameObject, shop.transform, CostumeShopReach))
                     return true;
@@ -919,7 +927,7 @@ namespace CallaDex.Player
 
         private void ApplySpawnPose()
         {
-            PlayerSpawnPose.Apply(transform, spawnPosition.Value, spawnYaw.Value, preserveAltitude: false);
+            PlayerSpawnPose.Apply(transform, spawnPosition.Value, spawnYaw.Value, snapToGround: true);
         }
 
         private void Update()

@@ -148,7 +148,7 @@ public class PlayerCorpseCarrier : MonoBehaviour
     {
         bool hasOtherHandItem = BombCarryService.IsHolding(gameObject)
             || (TryGetComponent(out PlayerCarry playerCarry) && !playerCarry.IsEmpty)
-            || (TryGetComponent(out ResourceGatherer gatherer) && gatherer.HeldTool != ResourceToolType.None)
+            || (TryGetComponent(out ResourceGatherer gatherer) && gatherer.HeldTool != ToolType.None)
             || (TryGetComponent(out PlayerRoadTileCarry roadCarry) && roadCarry.HasRoadTile)
             || (TryGetComponent(out PlayerLootCarry lootCarry) && !lootCarry.IsEmpty);
         // Empty hands need no drop controller.

@@ -101,7 +101,7 @@ namespace CallaDex.Player
         void HandleAttackStarted(AttackInputEvent attackEvent)=>PlayAttack(attackEvent.Tool,reverse:CombatAttackMotion.Reverse(attack.Outbox.PresentationId));
         void HandleAttackCanceled(AttackInputEvent attackEvent)=>StopAttack();
         void HandleAttackRejected(AttackInputEvent attackEvent)=>AbortAttack(RejectReturnSeconds);
-        void HandleAttackConfirmed(AttackResolution resolution)=>PauseAttack(CombatFeedbackRules.ForAttacker(in resolution).PauseSeconds);
+        void HandleAttackConfirmed(AttackResolution resolution)=>PauseAttack(CombatFeedbackRules.ForAttacker(in resolution, 0f).PauseSeconds);
         void LateUpdate()
         {
             if(!SimulationTime.Advancing)return;

@@ -259,7 +259,7 @@ namespace CallaDex.Resource
             var last = Mathf.FloorToInt((top - field.Floor) / .46f);
             for (var i = first; i <= last; i++)
             {
-                var lo = field.Floor + i * .46f, hi = lo + .46f;
+                float lo = field.Floor + i * .46f, hi = lo + .46f;
                 var clipped = Clip(face, lo, true); clipped = Clip(clipped, hi, false);
                 // A fan triangulation, which relies on the clipped polygon being convex.
                 for (var j = 1; j + 1 < clipped.Count; j++)

@@ -242,12 +242,12 @@ namespace CallaDex.Resource
                                 if (pendingCart.IsUpgradePart && pendingCart.UpgradeSource != null)
                                 {
                                     int upgradeId = (int)pendingCart.UpgradeSource.UpgradeId;
-                                    shop?.Request((byte)Network.Proto.ShopCommandKind.UpgradeBuy,
+                                    shop?.Request(1,
                                         upgradeId);
                                 }
                                 else if (pendingCart.IsPendingPurchase)
                                 {
-                                    shop?.Request((byte)Network.Proto.ShopCommandKind.CartBuy,
+                                    shop?.Request(3,
                                         (int)pendingCart.Held);
                                 }
                             }

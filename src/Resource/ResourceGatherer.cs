@@ -1,8 +1,10 @@
 using System;
+using CallaDex.Cart;
 using CallaDex.Core;
 using CallaDex.Interaction;
 using CallaDex.Network;
 using CallaDex.Network.Advance;
+using CallaDex.Player;
 using Unity.Netcode;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using CallaDex.Core;
-using CallaDex.Player.Data;
 using CallaDex.Stage;
 
 namespace CallaDex.Resource

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CallaDex.Player.Data;
 using CallaDex.Core;
 
 namespace CallaDex.Resource

@@ -167,7 +167,7 @@ namespace CallaDex.Stage
         {
             // Only spending or a set balance restarts the countdown; other wallet changes leave it
             // running.
-            if (kind == WalletChangeKind.Spent || kind == WalletChangeKind.Set) RestartCountdown();
+            if (kind == WalletChangeKind.Purchase || kind == WalletChangeKind.Reset) RestartCountdown();
         }
 
         private void Update()

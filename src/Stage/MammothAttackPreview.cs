@@ -49,7 +49,7 @@ namespace CallaDex.Stage
             position = Vector2.zero;
             visual.localPosition = Vector3.zero;
             // A fixed rng state of 0 makes each replay the same.
-            Attacks = new MammothAttacks(MammothRules.Current.Attacks, rngState: 0);
+            Attacks = new MammothAttacks(MammothRules.Current.Attacks, chargeSeed: 0);
             // Charge has to be unlocked through Awaken before TryStart can pick it.
             if (pattern == MammothPattern.Charge) Attacks.Awaken(0);
             if (Animation == null) Animation = new MammothAnimationPlayer(animator);

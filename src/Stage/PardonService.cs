@@ -196,7 +196,7 @@ namespace CallaDex.Stage
         /// <summary>Every spawned player in a stable order, and how many are alive.</summary>
         List<(ulong id, PardonBody body)> Players(out int survivors)
         {
-            List<(ulong, PardonBody)> list = playerBuffer; list.Clear();
+            List<(ulong id, PardonBody body)> list = playerBuffer; list.Clear();
             survivors = 0;
             foreach (NetworkPlayer player in SceneObjects<NetworkPlayer>.Active)
             {
@@ -322,7 +322,7 @@ namespace CallaDex.Stage
                 Stage.StageManager stageManager = SceneObjects<Stage.StageManager>.FindAny();
                 if (stageManager?.CurrentState != Stage.StageStateType.InProgress) rejection = ProtoReject.RunClosed;
             }
-            pending.Add((new EventOrderKey(boundLink.Authority.Now, EventPhase.Pardon, ++requestSequence, playerId), playerId, message.RequestId, rejection));
+            pending.Add((new EventOrderKey(boundLink.Authority.Now, EventPhase.Recovery, ++requestSequence, playerId), playerId, message.RequestId, rejection));
         }
 
         PardonResult Reject(ulong id, uint request, ProtoReject reason) => new PardonResult

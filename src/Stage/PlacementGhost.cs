@@ -141,6 +141,8 @@ namespace CallaDex.Stage
             }
         }
 
+        public void Dispose(GameObject ghost) => Dispose(new[] { ghost });
+
         public void Dispose(IEnumerable<GameObject> ghosts)
         {
             if (ghosts != null)

@@ -220,7 +220,7 @@ namespace CallaDex.Tutorial
 
             var stage = Stage;
             // Only warns; the tutorial still runs when the stage has already left Prepare.
-            if (stage != null && stage.CurrentState != StageState.Prepare)
+            if (stage != null && stage.CurrentState != StageStateType.Prepare)
             {
                 Debug.LogWarning(
                     $"{nameof(TutorialDirector)}: 스테이지가 이미 {stage.CurrentState} 라 "
@@ -467,9 +467,9 @@ namespace CallaDex.Tutorial
                     Satisfy();      // 확인용 단계
                     break;
                 default:
-                    // Triggers ordered after ArtifactMark are judged by the scenario component,
+                    // Triggers ordered after SendEmoji are judged by the scenario component,
                     // which exists only in story mode.
-                    if (step.Trigger > TutorialTrigger.ArtifactMark
+                    if (step.Trigger > TutorialTrigger.SendEmoji
                         && scenario != null && scenario.IsSatisfied(step.Trigger)) Satisfy();
                     break;
             }
@@ -622,7 +622,7 @@ namespace CallaDex.Tutorial
             // In an active room, only signals from this client count, so a teammate's signal on
             // the same seat is ignored.
             if (current.IsActive && message.ClientId != current.LocalClientId) return;
-            Fire(message.Kind == TeamSignalKind.Warning ? TutorialTrigger.ExecutionWarning : TutorialTrigger.ArtifactMark);
+            Fire(message.Kind == TeamSignalKind.Ping ? TutorialTrigger.SendPing : TutorialTrigger.SendEmoji);
         }
 
         // ------------------------------------------------- Bind / unbind

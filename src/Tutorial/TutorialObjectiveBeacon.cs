@@ -92,7 +92,7 @@ namespace CallaDex.Tutorial
                         var cell = chain.Tip + offset;
                         for (var rot = 0; rot < 2; rot++)
                         {
-                            if (validator.EvaluateCell(cell, new RoadTilePiece(RoadTileShape.Straight, rot), default) != RoadPlacementError.None) continue;
+                            if (validator.EvaluateCell(cell, new RoadTilePiece(RoadTileShape.Straight, rot), default) != RoadPlacementBlockReason.None) continue;
                             var p = RoadGrid.CellToWorld(cell, 0.1f); var distance = (p - origin).sqrMagnitude;
                             if (distance < best) { best = distance; point = p; found = true; }
                         }
@@ -118,7 +118,7 @@ namespace CallaDex.Tutorial
                     for (var dy = -3; dy <= 3; dy++)
                     {
                         var cell = step.GateCell + new Vector2Int(dx, dy);
-                        if (bridge.Evaluate(cell) != BridgePlacementError.None) continue;
+                        if (bridge.Evaluate(cell) != BridgePlacementBlockReason.None) continue;
                         var p = RoadGrid.CellToWorld(cell, 0.1f); var distance = (p - origin).sqrMagnitude; if (distance >= bestBridge) continue;
                         point = p; bestBridge = distance; foundBridge = true;
                     }

@@ -4,32 +4,6 @@ using UnityEngine;
 
 namespace CallaDex.Tutorial
 {
-    /// <summary>한 단계를 끝내는 사건.</summary>
-    public enum TutorialTrigger
-    {
-        Move,
-        Sprint,
-        SendPing,
-        SendEmoji,
-        InstallBridge,
-        PickUpTool,
-        Gather,
-        StoreInCart,
-        CraftProduced,
-        InstallRoad,
-        DropItem,
-        PickUpRoadTile,
-        PickUpLoot,
-        Donate,
-        OpenChest,
-        CarryCorpse,
-        Revive,
-        ExecutionWarning,
-        MoodRecovered,
-        BanditAmbush,
-        DefeatBandit,
-    }
-
     /// <summary>
     /// 튜토리얼을 이루는 단계 하나.
     ///

@@ -200,7 +200,7 @@ namespace CallaDex.Tutorial
                 "저 성문 앞, 빛나는 표식이 보이나? 바로 이번 행차의 목적지일세!\n왕의 마차가 저곳까지 무사히 닿도록 길을 이어 주게.",
                 "돌과 모래로 도로를 만들고, 강에는 나무로 다리를 놓는 거야.\n왕의 기분과 동료도 살펴야 하지. 자, 하나씩 함께 해 보세!"
             };
-            dialogue.Show(text[current], next: true, duration: 10f);
+            dialogue.Show(text[current], cinematic: true, seconds: 10f);
         }
 
         private bool TryBegin()
@@ -373,7 +373,7 @@ namespace CallaDex.Tutorial
             spokenStep = director.CurrentStep;
             if (spokenStep != null && dialogue != null)
             {
-                dialogue.Show(Narrate(spokenStep), next: false, duration: 11f);
+                dialogue.Show(Narrate(spokenStep), cinematic: false, seconds: 11f);
             }
         }
 
@@ -459,7 +459,7 @@ namespace CallaDex.Tutorial
             ControlsHintShown = true;
             if (dialogue != null)
             {
-                dialogue.Show(controlsHintText, next: false, duration: controlsHintSeconds);
+                dialogue.Show(controlsHintText, cinematic: false, seconds: controlsHintSeconds);
             }
         }
 
@@ -477,8 +477,8 @@ namespace CallaDex.Tutorial
             {
                 dialogue.Show(
                     "이제 훌륭한 행차의 동료가 되었군!\n저 성문까지 길을 잇고, 왕의 인연도 함께 찾아 주게!",
-                    next: false,
-                    duration: 14f);
+                    cinematic: false,
+                    seconds: 14f);
             }
         }
 

@@ -163,10 +163,10 @@ namespace CallaDex.UI {
                 }
                 float distance = local != null ? Vector3.Distance(local.position, origin)
                                                : float.PositiveInfinity;
-                // The bar needs a camera and an active body; hasSight is passed as true because
+                // The bar needs a camera and an active body; unobstructed is passed as true because
                 // line of sight is checked separately below.
                 bool show = camera != null && body != null && body.activeInHierarchy &&
-                            entry.Display.ShouldShow(now, distance, hasSight: true);
+                            entry.Display.ShouldShow(now, distance, unobstructed: true);
                 Vector3 screen = show ? camera.WorldToScreenPoint(anchor) : Vector3.back;
                 if (show) {
                     // Points behind the camera or outside its pixel rect are hidden before any

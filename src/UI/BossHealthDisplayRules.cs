@@ -8,7 +8,7 @@ namespace CallaDex.UI {
     /// </summary>
     public static class BossHealthDisplayRules {
         public static bool ShouldShow(BossPhase phase) {
-            return phase == BossPhase.Appearance || phase == BossPhase.BossFight;
+            return phase == BossPhase.Waking || phase == BossPhase.Awake;
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ public sealed class BanditHealthBarView : MonoBehaviour
         trail.anchorMax = new Vector2(state.Trail(now), 1);
         // Rounded up, so 0.3 HP shows as 1 rather than 0.
         value.text = $"{Mathf.CeilToInt(state.Hp)}/{Mathf.CeilToInt(state.MaxHp)}";
-        var activity = state.Role == BanditRole.None
+        var activity = state.Role == BanditRole.Legacy
             ? ""
             : EnemyRoleDisplay.Name(state.Role) + " · " + state.Activity;
         // Joined with " · ". Either part is shown alone when the other is empty.

@@ -55,14 +55,14 @@ public sealed class BanditHealthDisplay
         switch (Behavior)
         {
             case BanditBehavior.Patrol:
-            case BanditBehavior.ReturnToCamp:
-            case BanditBehavior.Dead: return false;
+            case BanditBehavior.Withdrawn:
+            case BanditBehavior.Defeated: return false;
         }
         // The initial negative infinity never counts as recent damage. A LastDamageAt after now
         // does not count either.
         var damaged = now >= LastDamageAt && now - LastDamageAt < DamageVisibleSeconds;
         // Shown for any role, while chasing or blocked, or within 3 s of damage.
-        return Role != BanditRole.None || Behavior is BanditBehavior.Chase or BanditBehavior.Blocked || damaged;
+        return Role != BanditRole.Legacy || Behavior is BanditBehavior.Chase or BanditBehavior.Blocked || damaged;
     }
 }
 }

@@ -54,7 +54,7 @@ namespace CallaDex.UI
                 foreach (var spawn in spawns.Values)
                     if (spawn.Status == SpawnStatus.Warning)
                         foreach (var slot in spawn.Slots)
-                            if (slot.Status == SpawnSlotStatus.Pending && slot.Role != BanditRole.Undefined)
+                            if (slot.Status == SpawnSlotStatus.Pending && slot.Role != BanditRole.Legacy)
                                 return true;
                 return false;
             }

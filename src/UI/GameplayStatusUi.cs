@@ -1,4 +1,3 @@
-using CallaDex.Gameplay;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -47,7 +47,7 @@ namespace CallaDex.UI
             ShowProgress(false);
         }
 
-        public void BindRingViews(GameObject root, StaminaRingGraphic ring, TMP_Text progressLabel)
+        public void BindRingViews(GameObject root, StaminaRingGraphic ring, TMP_Text progressLabel = null)
         {
             progressRing = ring;
             BindViews(root, null, progressLabel);

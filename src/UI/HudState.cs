@@ -1,5 +1,4 @@
 using System;
-using CallaDex.Net;
 using CallaDex.Stage;
 using UnityEngine;
 

@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using AdvanceSessionLink = CallaDex.Network.Advance.AdvanceLink;
+using RoomPhase = CallaDex.Network.RoomPhase;
 
 namespace CallaDex.UI
 {
@@ -167,6 +168,11 @@ namespace CallaDex.UI
             combatStatus.gameObject.SetActive(false); sprintStatus.gameObject.SetActive(false);
             movementBuffHud.BindStatusViews(combatStatus, sprintStatus);
 
+            var prompt = Rect("InteractionPrompt", transform, new Vector2(0.5f,0.5f), new Vector2(0f,-80f), new Vector2(448f,76f));
+            BoundPaper(prompt, "Background");
+            var promptLabel = Label("Label", prompt, new Vector2(0.5f,0.5f), Vector2.zero, new Vector2(420f,60f), "", 22f); promptLabel.alignment = TextAlignmentOptions.Center; promptLabel.color = HudPlate.Ink;
+            var promptView = gameObject.AddComponent<InteractionPromptView>(); promptView.BindViews(prompt.gameObject, promptLabel); promptView.ConfigurePresentation(interactionPromptConfig); promptView.enabled = true;
+
             // A first refresh right after building avoids a frame of stale or visible HUD before
             // the first Update.
             RefreshStage(); RefreshVisibility(); RefreshChallengeProgress();
@@ -249,7 +255,7 @@ namespace CallaDex.UI
 
         private void BindInput()
         {
-            InputManager resolved = InputManager.Resolve();
+            InputManager resolved = InputManager.Resolve(null);
             // Returning early on the same instance stops HandleCancel from being subscribed twice
             // to one InputManager.
             if (resolved == boundInput) return;
@@ -295,9 +301,9 @@ namespace CallaDex.UI
         {
             if (canvas == null) return;
             IRoomSession session = RoomSession.Current;
-            bool active = stage != null && (stage.CurrentState == StageStateType.Intro || stage.CurrentState == StageStateType.InProgress);
+            bool active = stage != null && (stage.CurrentState == StageStateType.Prepare || stage.CurrentState == StageStateType.InProgress);
             bool maintenanceActive = stage == null && maintenance != null && maintenance.isActiveAndEnabled;
-            // The HUD shows only during Intro or InProgress, or in an active maintenance context
+            // The HUD shows only during Prepare or InProgress, or in an active maintenance context
             // when no stage was found. On top of that, there must be no active room session, or
             // the session must be in the Stage phase.
             canvas.enabled = (active || maintenanceActive) && (!session.IsActive || session.Phase == RoomPhase.Stage);

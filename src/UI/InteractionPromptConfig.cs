@@ -137,10 +137,11 @@ namespace CallaDex.UI
         }
 
         /// <summary>
-        /// The component disables itself on enable and starts hidden; something else must set
+        /// The component disables itself on awake and starts hidden; something else must set
         /// enabled to true for LateUpdate to run.
         /// </summary>
-        private void OnEnable() { nextRebind = 0f; Show(string.Empty); enabled = false; }
+        private void Awake() => enabled = false;
+        private void OnEnable() { nextRebind = 0f; Show(string.Empty); }
         private void OnDisable() { Show(string.Empty); interactor = null; boundPlayer = null; }
 
         private void LateUpdate()

@@ -222,7 +222,7 @@ namespace CallaDex.UI
             // would stack a dialog over other UI.
             if (busy || page != Page.Home || (SettingsMenu.Instance != null && SettingsMenu.Instance.IsOpen)) return;
             if (quitConfirmation == null)
-                quitConfirmation = ConfirmationDialog.Create(transform, title: "종료");
+                quitConfirmation = ConfirmationDialog.Create(transform, confirmCaption: "종료");
             // Repeated cancel presses while the dialog is open do not re-show it.
             if (!quitConfirmation.gameObject.activeSelf)
                 quitConfirmation.Show("게임을 종료하시겠습니까?", JourneyExit.Quit);

@@ -29,7 +29,7 @@ namespace CallaDex.UI
         public static TMP_FontAsset KoreanBold =>
             Resources.Load<TMP_FontAsset>("JourneyKoreanBold");
 
-        public static void ApplyWeight(TMP_Text text, FontWeight weight)
+        public static void ApplyWeight(TMP_Text text, FontWeight weight = FontWeight.Bold)
         {
             // Clears the bold style flag so the font weight is the only thing that sets thickness.
             text.fontStyle &= ~FontStyles.Bold;

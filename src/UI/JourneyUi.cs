@@ -16,6 +16,9 @@ namespace CallaDex.UI
         public static readonly Color Muted = JourneyTheme.Muted;
         public static TMP_FontAsset Font => JourneyTypography.Font;
 
+        /// <summary>A rect that fills its parent.</summary>
+        public static RectTransform Rect(Transform parent, string name) => Rect(parent, name, Vector2.zero, Vector2.one);
+
         public static RectTransform Rect(Transform parent, string name, Vector2 min, Vector2 max,
             Vector2 offsetMin = default, Vector2 offsetMax = default)
         {

@@ -138,7 +138,7 @@ namespace CallaDex.UI
         }
 
         /// <summary>현재 위임이 유효할 때만 대상 하나를 지운다.</summary>
-        public void ClearBinding(KingManager value)
+        public void ClearBinding(KingManager value = null)
         {
             if (value != null && king != value)
             {
@@ -195,7 +195,7 @@ namespace CallaDex.UI
             Apply(shownRatio, active.CurrentMood, active.MaxMood);
 
             bool activeRound = stage == null || stage.CurrentState == StageStateType.InProgress
-                || (stage.CurrentState == StageStateType.Ready && execution != null && execution.TutorialWarningActive);
+                || (stage.CurrentState == StageStateType.Prepare && execution != null && execution.TutorialWarningActive);
             ApplyDangerFeedback(activeRound ? active.CurrentMood : active.MaxMood);
             RefreshWarning(activeRound && active.CurrentMood <= 20f);
         }

@@ -127,9 +127,35 @@ namespace CallaDex.UI
 
         void OnDestroy() => Clear();
 
-        public void Show(string message, bool countingDown) {}
+        GameObject noticeRoot;
+        TMP_Text notice;
 
-        public void Hide() {}
+        /// <summary>The stage-prepare line (gathering or countdown), on its own overlay beside the facility countdown.</summary>
+        public void Show(string message, bool countingDown)
+        {
+            if (noticeRoot == null)
+            {
+                noticeRoot = new GameObject("StagePrepareNotice", typeof(RectTransform));
+                noticeRoot.transform.SetParent(transform, false);
+                Canvas canvas = noticeRoot.AddComponent<Canvas>();
+                canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+                canvas.sortingOrder = 32750;
+                InGameHudView.ConfigureScale(noticeRoot.AddComponent<CanvasScaler>());
+                notice = MakeLabel("Message", noticeRoot.transform,
+                    new Vector2(.5f, .72f), Vector2.zero, new Vector2(640, 120), 34);
+                notice.alignment = TextAlignmentOptions.Center;
+                StyleFloatingText(notice);
+            }
+            notice.text = message;
+            // The countdown phase reads in gold, the gathering line in white.
+            notice.color = countingDown ? MaintenancePaperStyle.Gold : Color.white;
+            noticeRoot.SetActive(true);
+        }
+
+        public void Hide()
+        {
+            if (noticeRoot != null) noticeRoot.SetActive(false);
+        }
 
         internal static RectTransform MakeRect(
             string name, Transform parent, Vector2 anchor, Vector2 position, Vector2 size)
@@ -312,17 +338,19 @@ namespace CallaDex.UI
 
         void Requested(CallaDex.Network.Proto.ShopRequest request)
         {
-            if (request.Action == CallaDex.Network.Proto.ShopRequest.Types.Action.ExpansionPurchase)
+            // Action codes as DedicatedShopState and its callers send them: 9 buys the connection
+            // slot expansion (BuyHorse), 4 pays for a cart at its attach point, 2 installs an upgrade.
+            if (request.Action == 9)
             {
                 expansions.Add(request.RequestId);
                 Show("처리 중");
                 return;
             }
-            if (request.Action == CallaDex.Network.Proto.ShopRequest.Types.Action.Purchase ||
-                request.Action == CallaDex.Network.Proto.ShopRequest.Types.Action.Upgrade)
+            if (request.Action == 4 ||
+                request.Action == 2)
             {
                 pending[request.RequestId] = request.Action ==
-                    CallaDex.Network.Proto.ShopRequest.Types.Action.Purchase;
+                    4;
                 Show("처리 중");
             }
         }
@@ -345,8 +373,8 @@ namespace CallaDex.UI
                 return;
             }
             // Results for ids this notice never saw requested are ignored.
-            if (!pending.Remove(request, out bool upgrade)) return;
-            Report(success, upgrade);
+            if (!pending.Remove(request, out bool purchase)) return;
+            Report(success, !purchase);
         }
 
         /// <summary>Prefer the released cart's completion/failure code over a stale generic label.</summary>

@@ -118,7 +118,7 @@ namespace CallaDex.UI
             var generation = BeginRequest();
             if (mode == SessionMode.Dedicated)
             {
-                if (JoinCodeParser.Classify(rawCode, out var code) == JoinCodeValidity.Invalid)
+                if (JoinCodeParser.Classify(rawCode, out var code) == JoinCodeKind.Invalid)
                 { completed?.Invoke(false, JoinFormatGuide); yield break; }
                 yield return ConnectDedicated(JoinIntent.Join, code, displayName, completed, generation);
                 yield break;
@@ -129,7 +129,7 @@ namespace CallaDex.UI
             // the invite-code format check.
             if (mode != SessionMode.Direct)
             {
-                if (JoinCodeParser.Classify(rawCode, out var parsed) == JoinCodeValidity.Invalid)
+                if (JoinCodeParser.Classify(rawCode, out var parsed) == JoinCodeKind.Invalid)
                 { completed?.Invoke(false, JoinFormatGuide); yield break; }
                 code2 = parsed;
             }

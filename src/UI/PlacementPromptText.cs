@@ -15,7 +15,7 @@ namespace CallaDex.UI
                                     InputManager input, out Vector3 anchor)
         {
             anchor = default;
-            string keys = InteractionPromptText.WorkKeys(input);
+            string keys = InteractionPromptText.WorkKeys(input, true);
             if (road != null && road.isActiveAndEnabled && road.IsActive)
             {
                 anchor = RoadGrid.CellToWorld(road.CurrentCell, 0f);

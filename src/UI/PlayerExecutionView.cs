@@ -4,6 +4,7 @@ using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
 using CallaDex.Player;
 using CallaDex.Stage;
+using PardonReject = CallaDex.Network.Proto.PardonReject;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -205,17 +205,17 @@ namespace CallaDex.UI
                 tabUnderlines[i].SetActive(i == tab);
                 tabLabels[i].color = i == tab ? JourneyTheme.Ink : JourneyTheme.Muted;
             }
-            selected = tab == 0 ? TeamUpgradeKind.Sword : TeamUpgradeKind.PlayerPool;
+            selected = tab == 0 ? TeamUpgradeKind.Sword : TeamUpgradeKind.Carry;
             Refresh();
         }
 
         /// <summary>
-        /// Kinds outside Sword..PlayerJump are ignored. The tab is switched first because SelectTab
+        /// Kinds outside Sword..Bow are ignored. The tab is switched first because SelectTab
         /// resets the selection set just after.
         /// </summary>
         private void SelectStage(TeamUpgradeKind kind, uint level)
         {
-            if (kind < TeamUpgradeKind.Sword || kind > TeamUpgradeKind.PlayerJump) return;
+            if (kind < TeamUpgradeKind.Sword || kind > TeamUpgradeKind.Bow) return;
             var tab = PlayerUpgradeShopRules.Tab(kind);
             if (tab != activeTab) SelectTab(tab);
             selected = kind; selectedStage = level; selectedSkill = -1; ShowDetails(true); Refresh();
@@ -266,7 +266,7 @@ namespace CallaDex.UI
             var value = TeamUpgradesHub.Stage(selected);
             var present = PlayerUpgradeShopRules.Present(value,
                 wallet != null ? wallet.Balance : 0,
-                selectedStage, HasPending, context == null || context.IsDeparting || link is not { Session.IsRunActive: true });
+                selectedStage, HasPending, context == null || context.IsDeparting || link is not { Session: { IsRunActive: true } });
             balance.text = (wallet != null ? wallet.Balance : 0).ToString();
             title.text = PlayerUpgradeShopRules.Name(selected);
             detailArtwork.Kind = selected;

@@ -1,6 +1,5 @@
 using CallaDex.Resource;
 using CallaDex.Stage;
-using CallaDex.Station;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -25,7 +25,7 @@ namespace CallaDex.UI
             // side of the spine.
             float left = Mathf.Min(0f, reach), right = Mathf.Max(0f, reach);
             float y0 = r.yMin + r.height * .07f, y1 = r.yMax - r.height * .07f;
-            var outer = bookImage != null && bookImage.sprite != null ? Sprites.DataUtility.GetOuterUV(bookImage.sprite) : new Vector4(0, 0, 1, 1);
+            var outer = bookImage != null && bookImage.sprite != null ? UnityEngine.Sprites.DataUtility.GetOuterUV(bookImage.sprite) : new Vector4(0, 0, 1, 1);
             float u0 = Mathf.Lerp(outer.x, outer.z, paperUV.xMin), u1 = Mathf.Lerp(outer.x, outer.z, paperUV.xMax);
             float v0 = Mathf.Lerp(outer.y, outer.w, paperUV.yMin), v1 = Mathf.Lerp(outer.y, outer.w, paperUV.yMax);
             // Brightness dips to 75% at mid-turn, while alpha stays at the graphic's own alpha.

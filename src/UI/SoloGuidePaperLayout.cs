@@ -216,7 +216,7 @@ namespace CallaDex.UI
         internal static void RefreshInput(SoloGuideSymbolGraphic icon)
         {
             if (icon == null) return;
-            var action = InputManager.Resolve()?.FindPresentationAction(
+            var action = InputManager.Resolve(null)?.FindPresentationAction(
                 "Player/Signal");
             // Slot index 0 is passed to FindSlot; a negative slot means no binding was found, and
             // the icon is hidden.
@@ -288,8 +288,8 @@ namespace CallaDex.UI
                 new Vector2(.5f, .5f), new Vector2(previous ? 48f : -48f, 0f), new Vector2(24f, 32f));
             var icon = direction.GetComponent<SoloGuideSymbolGraphic>() ?? direction.gameObject.AddComponent<SoloGuideSymbolGraphic>();
             icon.Shape = previous
-                ? SoloGuideSymbolGraphic.Symbol.Previous
-                : SoloGuideSymbolGraphic.Symbol.Next;
+                ? SoloGuideSymbolGraphic.Symbol.Left
+                : SoloGuideSymbolGraphic.Symbol.Right;
             icon.color = Ink; icon.raycastTarget = false;
         }
 

@@ -59,7 +59,7 @@ namespace CallaDex.UI
                 stage = FindAnyObjectByType<StageManager>();
             }
             // 세션 밖이거나 Ready 단계가 아니면 알림을 숨긴다.
-            if (stage == null || !NetworkAuthority.IsSessionActive || stage.CurrentState != StageState.Ready)
+            if (stage == null || !NetworkAuthority.IsSessionActive || stage.CurrentState != StageStateType.Prepare)
             {
                 HideIfShown();
                 return;

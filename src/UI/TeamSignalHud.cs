@@ -7,6 +7,8 @@ using CallaDex.Network.Proto;
 using CallaDex.Interaction;
 using CallaDex.Player;
 using CallaDex.Stage;
+using TeamSignalMessage = CallaDex.Network.TeamSignalMessage;
+using RoomPhase = CallaDex.Network.RoomPhase;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -204,7 +206,7 @@ namespace CallaDex.UI
         private void Update()
         {
             if (canvas == null) return;
-            InputManager current = InputManager.Resolve();
+            InputManager current = InputManager.Resolve(null);
             // When the InputManager instance changes, handlers move to the new one, and any
             // gesture already in progress is cancelled so that no release from the old manager is
             // waited on.
@@ -230,7 +232,7 @@ namespace CallaDex.UI
             // without a room, a stage must exist. The stage must also be idle or in progress.
             bool nextVisible = local != null &&
                 (room.IsActive ? room.Phase == RoomPhase.Stage : stage != null) &&
-                (stage == null || stage.CurrentState == StageStateType.None ||
+                (stage == null || stage.CurrentState == StageStateType.Prepare ||
                  stage.CurrentState == StageStateType.InProgress);
             // A new join code means a different room, so all seat state is wiped and the roster is
             // rebuilt at once.
@@ -241,10 +243,10 @@ namespace CallaDex.UI
                 nextRosterRefresh = 0;
             }
             // Views are cleared on every visibility change, and also when the stage drops back to
-            // None from another state.
+            // Prepare from another state.
             if (visible != nextVisible ||
-                (stage != null && stage.CurrentState == StageStateType.None &&
-                 previousState != StageStateType.None))
+                (stage != null && stage.CurrentState == StageStateType.Prepare &&
+                 previousState != StageStateType.Prepare))
                 ClearViews();
             if (stage != null) previousState = stage.CurrentState;
             visible = nextVisible;

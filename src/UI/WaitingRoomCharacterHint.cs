@@ -127,7 +127,7 @@ namespace CallaDex.UI
                 characterGuideLabel,
                 22f,
                 FontWeight.Medium,
-                fitWidth: true
+                fit: true
             );
             characterGuideLabel.color = JourneyTheme.Ink;
             characterGuideLabel.rectTransform.offsetMin =

@@ -4,6 +4,7 @@ using CallaDex.Network;
 using CallaDex.Network.Dedicated;
 using CallaDex.Network.Proto;
 using CallaDex.WaitingRoom;
+using RoomPhase = CallaDex.Network.RoomPhase;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -139,7 +139,7 @@ namespace CallaDex.UI
             if (target == null || target.Find("Paper arrow") != null) return;
             JourneyUi.Label(target, "Paper arrow", value, 38f, new Vector2(left ? .07f : .87f, .17f), new Vector2(left ? .17f : .96f, .83f), TextAlignmentOptions.Center).color = Ink;
         }
-        private static void Paint(Transform target, Color color, float size) { var text = target != null ? target.GetComponent<TMP_Text>() : null; if (text != null) { text.color = color; JourneyTypography.SingleLine(text, size, FontWeight.Regular, aspect:false); } }
+        private static void Paint(Transform target, Color color, float size) { var text = target != null ? target.GetComponent<TMP_Text>() : null; if (text != null) { text.color = color; JourneyTypography.SingleLine(text, size, FontWeight.Regular, fit:false); } }
         private static void Hide(Transform target) { if (target != null) target.gameObject.SetActive(false); }
     }
 

@@ -10,6 +10,8 @@ using CallaDex.Network;
 using CallaDex.Network.Dedicated;
 using CallaDex.Network.Proto;
 using CallaDex.UI;
+using VoiceSignalKind = CallaDex.Network.VoiceSignalKind;
+using VoiceSignalMessage = CallaDex.Network.VoiceSignalMessage;
 
 namespace CallaDex.Voice
 {

@@ -3,8 +3,6 @@ using UnityEngine.Audio;
 using Unity.Services.Authentication;
 using Unity.WebRTC;
 using UnityEngine.Networking;
-using CallaDex.Network.Server;
-using CallaDex.Network.Client;
 using CallaDex.Core;
 using UnityEngine.Scripting;
 

@@ -233,7 +233,7 @@ namespace CallaDex.WaitingRoom
             IRoomSession current = Session;
             // Seating is applied only during the waiting-room phase with an active, ready roster.
             if (!current.IsActive || !current.IsRosterReady ||
-                current.Phase != RoomPhase.WaitingRoom)
+                current.Phase != CallaDex.Network.RoomPhase.WaitingRoom)
             {
                 return;
             }

@@ -59,7 +59,7 @@ namespace CallaDex.Network.Advance
 
         public void PublishInstantHarvest(ulong player, int nodeId, int skipped, bool depleted, int yield)
         {
-            var result = new InstantHarvest
+            var result = new CallaDex.Network.Proto.InstantHarvest
             {
                 Context = Ledger.Context.Clone(),
                 EventId = Ledger.NextEventId(),
@@ -193,7 +193,7 @@ namespace CallaDex.Network.Advance
         /// <summary>Speed boon on a prize win.</summary>
         public void ApplySlotMovementBuff(CartActionResult result)
         {
-            if (result == null || result.CartKind != CartKind.Slot ||
+            if (result == null || result.CartKind != (int)CallaDex.Cart.CartKind.Slot ||
                 result.Outcome != CartActionOutcome.Completed || !result.Success ||
                 result.Reward != SlotRewardKind.MoveBuff ||
                 !AdvanceGate.ServerAccepts(Ledger.Admit(result.Context)) ||

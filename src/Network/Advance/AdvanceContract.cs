@@ -44,11 +44,11 @@ namespace CallaDex.Network.Advance
             if (notice == null) return "값이 없다";
             if (notice.EventId == 0 || notice.InstanceId == 0) return "사건·개체 번호는 0 이 아니다";
             if (!Moment(notice.At)) return "시각은 0 이상의 유한값이다";
-            if (!Enum.IsDefined(typeof(BanditNoticeKind), notice.Kind) || notice.Kind == BanditNoticeKind.Unknown)
+            if (!Enum.IsDefined(typeof(BanditNoticeKind), notice.Kind) || notice.Kind == BanditNoticeKind.Unspecified)
                 return "kind 가 비었다";
             // These kinds are still defined in the enum, so IsDefined alone would accept them.
             // They are refused explicitly.
-            if (notice.Kind is BanditNoticeKind.MiniGuardBuilt or BanditNoticeKind.MiniGuardBroken)
+            if (notice.Kind is BanditNoticeKind.KingApproachStarted or BanditNoticeKind.KingApproachEnded)
                 return "기존 도적 왕 접근 효과는 폐기됐다";
             // A notice always carries the held item, and only categories 0, 2 and 3 are allowed.
             // Category 1 and anything above 3 fail.
@@ -80,7 +80,7 @@ namespace CallaDex.Network.Advance
         {
             if (bandit == null) return "값이 없다";
             if (bandit.InstanceId == 0) return "instance_id 가 0 이다";
-            if (!Enum.IsDefined(typeof(BanditBehavior), bandit.Behavior) || bandit.Behavior == BanditBehavior.Unknown)
+            if (!Enum.IsDefined(typeof(BanditBehavior), bandit.Behavior) || bandit.Behavior == BanditBehavior.Unspecified)
                 return "behavior 가 비었다";
             var hp = HpInRange(bandit.Hp, bandit.MaxHp);
             if (hp != null) return hp;
@@ -103,14 +103,14 @@ namespace CallaDex.Network.Advance
         }
 
         /// <summary>
-        /// Shared by live bandits and spawn slots. Role None may carry 0 for max hp and speed.
+        /// Shared by live bandits and spawn slots. Role Legacy (zero) may carry 0 for max hp and speed.
         /// Every other role needs both to be strictly positive.
         /// </summary>
         private static string CheckBanditRole(BanditRole role, float maxHp, float moveSpeed)
         {
             if (!Enum.IsDefined(typeof(BanditRole), role)) return "role 가 올바르지 않다";
             if (!float.IsFinite(maxHp) || !float.IsFinite(moveSpeed) || maxHp < 0 || moveSpeed < 0
-                || (role != BanditRole.None && (maxHp == 0 || moveSpeed == 0)))
+                || (role != BanditRole.Legacy && (maxHp == 0 || moveSpeed == 0)))
                 return "역할 수치는 양수의 유한값이다";
             return null;
         }
@@ -123,7 +123,7 @@ namespace CallaDex.Network.Advance
         {
             if (spawn == null) return "값이 없다";
             if (spawn.EventId == 0) return "event_id 가 0 이다";
-            if (!Enum.IsDefined(typeof(SpawnStatus), spawn.Status) || spawn.Status == SpawnStatus.UnknownSpawn)
+            if (!Enum.IsDefined(typeof(SpawnStatus), spawn.Status) || spawn.Status == SpawnStatus.Unspecified)
                 return "status 가 비었다";
             var count = spawn.Slots.Count;
             if (count < 1 || count > 4) return "슬롯은 1~4개다";
@@ -152,7 +152,7 @@ namespace CallaDex.Network.Advance
                 if (roleId != null) return roleId;
                 // A cancel reason is present exactly when the slot is Cancelled. A cancelled slot
                 // with reason Unknown fails, and so does a pending slot that has a reason.
-                if ((slot.Status == SpawnSlotStatus.Cancelled) != (slot.CancelReason != SpawnCancelReason.Unknown))
+                if ((slot.Status == SpawnSlotStatus.Cancelled) != (slot.CancelReason != SpawnCancelReason.Unspecified))
                     return "cancel_reason 은 취소된 슬롯에만 있다";
                 // Cancelled slots are allowed under every live event status. Only pending slots
                 // are counted for Warning and only spawned slots for Resolved, so the checks after
@@ -292,7 +292,7 @@ namespace CallaDex.Network.Advance
             var seen = new HashSet<TeamUpgradeKind>();
             foreach (var stage in state.Stages)
             {
-                if (!Enum.IsDefined(typeof(TeamUpgradeKind), stage.Kind) || stage.Kind == TeamUpgradeKind.NoneUpgrade
+                if (!Enum.IsDefined(typeof(TeamUpgradeKind), stage.Kind) || stage.Kind == TeamUpgradeKind.Unspecified
                     || !seen.Add(stage.Kind)) return "강화 종류가 비었거나 중복이다";
                 if (stage.Confirmed > stage.Pending || stage.Pending > AdvanceRules.MaxStage(stage.Kind))
                     return "confirmed ≤ pending ≤ 최대 단계다";
@@ -313,7 +313,7 @@ namespace CallaDex.Network.Advance
         {
             if (result == null) return "값이 없다";
             // NoneReason means no reason. Any other value counts as a rejection reason.
-            var hasReason = result.Reason != TradeRejectReason.NoneReason;
+            var hasReason = result.Reason != TradeRejectReason.Unspecified;
             switch (result.Outcome)
             {
                 case TradeOutcome.Approved:
@@ -402,7 +402,7 @@ namespace CallaDex.Network.Advance
             if (boss.InstanceId == 0) return "instance_id 가 0 이다";
             if (boss.Kind != BossKind.Mammoth) return "보스 종류가 비었다";
             if (string.IsNullOrEmpty(boss.EncounterId)) return "조우 이름이 비었다";
-            if (boss.Phase == BossPhase.UnknownPhase) return "단계가 비었다";
+            if (boss.Phase == BossPhase.Unspecified) return "단계가 비었다";
             if (!float.IsFinite(boss.MaxHp) || boss.MaxHp <= 0) return "max_hp 는 양수다";
             if (!float.IsFinite(boss.Hp) || boss.Hp < 0 || boss.Hp > boss.MaxHp) return "hp 는 0..max_hp 다";
             var dead = boss.Phase == BossPhase.Dead;
@@ -414,9 +414,9 @@ namespace CallaDex.Network.Advance
                 return "시각은 0 이상의 유한값이다";
             // DiedAt must stay 0 until the boss is dead. A dead boss with DiedAt 0 still passes.
             if (!dead && boss.DiedAt != 0) return "died_at 은 사망 때만 있다";
-            var attacking = boss.Attack != BossAttack.NoneAttack;
+            var attacking = boss.Attack != BossAttack.None;
             // An attack kind and an attack phase are either both set or both empty.
-            if (attacking != (boss.AttackPhase != BossAttackPhase.NoAttack)) return "공격과 공격 단계는 함께다";
+            if (attacking != (boss.AttackPhase != BossAttackPhase.None)) return "공격과 공격 단계는 함께다";
             if (boss.AttackPhase == BossAttackPhase.Charging && boss.Attack != BossAttack.Charge)
                 return "돌진 중은 돌진에만 있다";
             // A blocked charge can only be reported during the recovery phase of a Charge attack.
@@ -450,10 +450,10 @@ namespace CallaDex.Network.Advance
             // These range checks rely on the numeric order of CartActionReason. Reordering or
             // inserting enum members would change which reasons count as rejections or
             // cancellations.
-            var rejectReason = (reason >= (int)CartActionReason.RoleMissing && reason <= (int)CartActionReason.NotYourRentalCart)
+            var rejectReason = (reason >= (int)CartActionReason.NotInProgress && reason <= (int)CartActionReason.Unsupported)
                 || result.Reason == CartActionReason.NothingToTake || result.Reason == CartActionReason.UsesExhausted
                 || result.Reason == CartActionReason.Recharging;
-            var cancelReason = reason >= (int)CartActionReason.NotStarted && reason <= (int)CartActionReason.LostHold;
+            var cancelReason = reason >= (int)CartActionReason.SelfCancel && reason <= (int)CartActionReason.StageEnded;
             var amount = result.RewardAmount;
             // This only describes what a valid reward looks like. Each outcome decides whether a
             // reward is allowed at all. For example, RoadTiles with amount 4 is invalid, while
@@ -468,7 +468,7 @@ namespace CallaDex.Network.Advance
             };
             // Means no success, no reward kind and amount 0. Rejections, starts, cancellations and
             // failed completions all require this.
-            var nothingGranted = !result.Success && result.Reward == SlotRewardKind.NoSlotReward && amount == 0;
+            var nothingGranted = !result.Success && result.Reward == SlotRewardKind.Unspecified && amount == 0;
             if (result.CartKind < 0) return "cart_kind 는 0 이상이다";
             if (!Moment(result.At)) return "at 은 시각이다";
             if (!float.IsFinite(result.MoodCost) || result.MoodCost < 0) return "mood_cost 는 0 이상 유한값이다";
@@ -482,7 +482,7 @@ namespace CallaDex.Network.Advance
                 // single tribute can be taken.
                 case CartActionOutcome.Taken:
                     if (result.EventId == 0 || result.ClientId == 0) return "꺼냄은 사건 번호와 꺼낸 사람이 있다";
-                    if (result.Reason != CartActionReason.NoneReason || result.MoodCost != 0 || result.Success)
+                    if (result.Reason != CartActionReason.Unspecified || result.MoodCost != 0 || result.Success)
                         return "꺼냄에는 까닭·비용·성공이 없다";
                     return (result.Reward == SlotRewardKind.RoadTiles || result.Reward == SlotRewardKind.Tribute)
                         && rewardShapeValid ? null : "꺼냄은 도로 1~3개 또는 공물 1개다";
@@ -496,10 +496,10 @@ namespace CallaDex.Network.Advance
                         return "started_at > 0, ends_at ≥ started_at 이다";
                     if (result.Outcome == CartActionOutcome.Started)
                     {
-                        if (result.Reason != CartActionReason.NoneReason) return "시작에는 까닭이 없다";
+                        if (result.Reason != CartActionReason.Unspecified) return "시작에는 까닭이 없다";
                         return nothingGranted ? null : "시작·취소에는 보상을 싣지 않는다";
                     }
-                    if (result.Outcome == CartActionOutcome.Completed && result.Reason != CartActionReason.NoneReason)
+                    if (result.Outcome == CartActionOutcome.Completed && result.Reason != CartActionReason.Unspecified)
                         return "완료에는 까닭이 없다";
                     if (result.Outcome == CartActionOutcome.Cancelled && !cancelReason)
                         return "취소에는 취소 까닭이 있다";

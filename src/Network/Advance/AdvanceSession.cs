@@ -91,8 +91,8 @@ namespace CallaDex.Network.Advance
                 // Duplicate effect ids or invalid effects reject the whole version, not just that
                 // entry.
                 if (AdvanceContract.CheckEffect(effect) != null || !identities.Add(effect.EffectId)) return false;
-                // Each target may have at most one Danger and one SpeedBoost.
-                if (effect.Kind is EffectKind.Danger or EffectKind.SpeedBoost && !ownOverride.Add((effect.Kind, effect.TargetClientId))) return false;
+                // Each target may have at most one Danger and one SlotSpeed.
+                if (effect.Kind is EffectKind.Danger or EffectKind.SlotSpeed && !ownOverride.Add((effect.Kind, effect.TargetClientId))) return false;
             }
             // Accepts runs after validation, so a malformed update never triggers adoption of its
             // attempt.

@@ -165,8 +165,8 @@ namespace CallaDex.Network.Advance
             // Only Purchase and Unlock can be composed, so Refund always yields null and Send
             // returns 0.
             if (link?.Session.IsRunActive != true
-                || (int)kind < (int)TeamUpgradeKind.LongbowGroundArrow
-                || (int)kind > (int)TeamUpgradeKind.SacredOil
+                || (int)kind < (int)TeamUpgradeKind.Sword
+                || (int)kind > (int)TeamUpgradeKind.Bow
                 || (action != TradeAction.Purchase && action != TradeAction.Unlock))
             {
                 return null;

@@ -138,7 +138,7 @@ namespace CallaDex.Network.Dedicated
         {
             int previous = lastStageState;
             lastStageState = state;
-            if (previous != (int)BossMatchState.Fight || state != (int)BossMatchState.Idle) return;
+            if (previous != (int)StageStateType.InProgress || state != (int)StageStateType.Prepare) return;
 
             GameObject player = Local;
             if (player == null) return;

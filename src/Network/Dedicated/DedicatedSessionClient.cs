@@ -424,7 +424,7 @@ namespace CallaDex.Network.Dedicated
                     Room.Apply(envelope.RoomSnapshot);
                     return;
                 case Envelope.PayloadOneofCase.ChatMessage:
-                    if (envelope.ChatMessage.Notice != ChatNotice.None)
+                    if (envelope.ChatMessage.Notice != ChatNotice.Unspecified)
                     {
                         RoomChat.DeliverNotice(ToRoomNotice(envelope.ChatMessage.Notice), envelope.ChatMessage.DisplayName);
                     }
@@ -483,9 +483,9 @@ namespace CallaDex.Network.Dedicated
                         return;
                     }
                     pendingResultScene = null;
-                    // Results are cleared only when moving to the campaign clear scene, so the
-                    // results scene can still read them.
-                    if (envelope.LoadScene.SceneId == SceneCatalog.CampaignClearId) RunStats.Reset();
+                    // Results are cleared on every scene but the results scene, so the results
+                    // scene can still read them and the next results directive waits for its own.
+                    if (envelope.LoadScene.SceneId != SceneCatalog.MissionResultsId) RunStats.Reset();
                     CallaDex.Bot.SoloGatherBotService.ClearRemote();
                     TeamSignal.Clear();
                     SceneGeneration = envelope.LoadScene.Generation;
@@ -696,7 +696,7 @@ namespace CallaDex.Network.Dedicated
             DepartureRequired = departure.Required;
             // There is no deadline unless the clock offset is known; without an offset the server
             // time cannot be turned into local time.
-            DepartureDeadline = departure.Phase == RoomPhase.Departing && !departure.Cancelled
+            DepartureDeadline = departure.Phase == Proto.RoomPhase.Departing && !departure.Cancelled
                                 && departure.DeadlineServerSeconds > 0
                                 && Clock.HasOffset
                 ? Clock.ToLocalTime(departure.DeadlineServerSeconds)
@@ -766,9 +766,9 @@ namespace CallaDex.Network.Dedicated
                 CloseSocket();
                 resumeWelcomed = false;
                 resumeStateReceived = false;
-                // Only timeout and kick reasons keep a resume going. Any other server reason ends
-                // the session at once.
-                if (disconnect.Reason != DisconnectReason.Timeout && disconnect.Reason != DisconnectReason.Kicked)
+                // Only a timeout keeps a resume going. Any other server reason, a kick included,
+                // ends the session at once.
+                if (disconnect.Reason != DisconnectReason.Timeout)
                 {
                     RaiseEnded(message);
                     return;
@@ -877,7 +877,7 @@ namespace CallaDex.Network.Dedicated
                 && !string.IsNullOrEmpty(resumeToken)
                 && !string.IsNullOrEmpty(JoinCode)
                 && Advance.Session.IsChallengeRun
-                && Stage.StageState == (int)global::CallaDex.Data.StageState.Running
+                && Stage.StageState == (int)global::CallaDex.Stage.StageStateType.InProgress
                 && activeScene == SceneId.Challenge;
         }
 

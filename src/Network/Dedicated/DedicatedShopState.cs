@@ -104,7 +104,7 @@ namespace CallaDex.Network.Dedicated
             });
             if (roster != null) roster.ApplyDedicatedRoster(snapshot.Roster, snapshot.Owned,
                 snapshot.HorseStage, snapshot.HorsePending);
-            if (roster != null) roster.ApplyUpgradeStock(CartUpgradeStock.From(snapshot.UpgradeStock));
+            if (roster != null) roster.ApplyUpgradeStock(CallaDex.Cart.CartUpgradeStock.From(snapshot.UpgradeStock));
             foreach (var state in snapshot.Players)
             {
                 GameObject actor;

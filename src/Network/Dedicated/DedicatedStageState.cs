@@ -132,10 +132,14 @@ namespace CallaDex.Network.Dedicated
                     // time instead of throwing.
                     activeRevivals[state.Seat] = state.EndServerTime;
                     OnRevivalAnnounced?.Invoke(state.Seat, state.EndServerTime);
+                    // A client id names the member whose PlaceBody the server served.
+                    if (state.ClientId != 0UL) OnServerPlaceBodyRequested?.Invoke(state.ClientId, state.Seat);
                     break;
                 case 1:
                     activeRevivals.Remove(state.Seat);
                     OnRevivalCancelled?.Invoke(state.Seat);
+                    // Likewise for the member whose RemoveBody took the body off the cart.
+                    if (state.ClientId != 0UL) OnServerRemoveBodyRequested?.Invoke(state.ClientId, state.Seat);
                     break;
                 case 2:
                     activeRevivals.Remove(state.Seat);

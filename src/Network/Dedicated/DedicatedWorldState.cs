@@ -27,7 +27,7 @@ namespace CallaDex.Network.Dedicated
         public IReadOnlyList<ChestOpening> OpeningChests => openingChests;
         public int Applied { get; private set; }
         public IReadOnlyList<Entity> Entities => entities;
-        public IReadOnlyList<ResourceNodeState> ResourceNodes => resourceNodes;
+        public IReadOnlyList<Proto.ResourceNodeState> ResourceNodes => resourceNodes;
         public IReadOnlyList<int> OpenedChests => openedChests;
         public IReadOnlyList<PlayerState> PlayerStates => playerStates;
 
@@ -84,7 +84,7 @@ namespace CallaDex.Network.Dedicated
         private readonly List<RoadCellEntry> roads = new List<RoadCellEntry>();
         private readonly List<BridgeCellEntry> bridges = new List<BridgeCellEntry>();
         private readonly List<Entity> entities = new List<Entity>();
-        private readonly List<ResourceNodeState> resourceNodes = new List<ResourceNodeState>();
+        private readonly List<Proto.ResourceNodeState> resourceNodes = new List<Proto.ResourceNodeState>();
         private readonly List<int> openedChests = new List<int>();
         private readonly List<ChestOpening> openingChests = new List<ChestOpening>();
         private readonly List<PlayerState> playerStates = new List<PlayerState>();

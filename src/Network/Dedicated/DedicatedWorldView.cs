@@ -427,7 +427,7 @@ namespace CallaDex.Network.Dedicated
             }
             EnsureIndex();
             var gathered = new Dictionary<int, int>();
-            foreach (ResourceNodeState state in client.World.ResourceNodes)
+            foreach (Proto.ResourceNodeState state in client.World.ResourceNodes)
             {
                 gathered[state.NodeId] = state.Gathered;
             }
@@ -577,9 +577,9 @@ namespace CallaDex.Network.Dedicated
                 info.HeldResourceType = state.HeldResource >= 0
                     ? (ResourceType?)state.HeldResource : null;
                 info.HeldAmount = state.HeldAmount;
-                // Any life state other than Carried is shown as Standing.
-                info.LifeState = state.LifeState == (int)PlayerLifeState.Carried
-                    ? PlayerLifeState.Carried : PlayerLifeState.Standing;
+                // Any life state other than Executed is shown as Alive.
+                info.LifeState = state.LifeState == (int)PlayerLifeState.Executed
+                    ? PlayerLifeState.Executed : PlayerLifeState.Alive;
                 sessions.NotifyMirrorUpdated(info);
             }
             // 서버 스냅샷의 운반인과 어긋난 로컬 운반 연결은 해제한다.
@@ -595,9 +595,9 @@ namespace CallaDex.Network.Dedicated
                 {
                     continue;
                 }
-                // The local link is kept only if the server says Carried and names this same
+                // The local link is kept only if the server says Executed and names this same
                 // carrier by client id. Any mismatch, or a carrier id of 0, clears it.
-                if (state.LifeState == (int)PlayerLifeState.Carried
+                if (state.LifeState == (int)PlayerLifeState.Executed
                     && state.CarrierClientId != 0
                     && ((corpse.Carrier
                         .GetComponent<DedicatedPlayerIdentity>()?.ClientId) ==
@@ -613,7 +613,7 @@ namespace CallaDex.Network.Dedicated
             foreach (PlayerState state in client.World.PlayerStates)
             {
                 // A CarrierClientId of 0 means no carrier.
-                if (state.LifeState != (int)PlayerLifeState.Carried
+                if (state.LifeState != (int)PlayerLifeState.Executed
                     || state.CarrierClientId == 0)
                 {
                     continue;

@@ -13,6 +13,11 @@ namespace CallaDex.QA.Contracts
         EntryCommitted = 50,
         EntryReady = 60,
         InProgress = 70,
+        /// <summary>
+        /// The first phase the authority runs in play, after the pre-play EntryReady: the same
+        /// point as InProgress.
+        /// </summary>
+        Authority = InProgress,
         RuntimeCommand = 80,
     }
 
@@ -53,6 +58,8 @@ namespace CallaDex.QA.Contracts
         Conflict = 5,
         BudgetExhausted = 6,
         ClosedOrOtherExecution = 7,
+        /// <summary>The request completed, but its result is no longer held.</summary>
+        ResultForgotten = 8,
     }
 }
 

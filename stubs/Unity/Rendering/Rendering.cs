@@ -9,7 +9,7 @@ namespace UnityEngine.Rendering
     public enum GraphicsDeviceType
     {
         Direct3D11 = 2, Null = 4, OpenGLES2 = 8, OpenGLES3 = 11, PlayStation4 = 13, XboxOne = 14, Metal = 16, OpenGLCore = 17, Direct3D12 = 18,
-        Switch = 19, XboxOneD3D12 = 20, GameCoreXboxOne = 21, GameCoreXboxSeries = 22, PlayStation5 = 23, PlayStation5NGGC = 24, Vulkan = 21 + 100, WebGPU = 25
+        Vulkan = 21, Switch = 22, XboxOneD3D12 = 23, GameCoreXboxOne = 24, GameCoreXboxSeries = 25, PlayStation5 = 26, PlayStation5NGGC = 27, WebGPU = 28
     }
     public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
     public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
@@ -92,7 +92,7 @@ namespace UnityEngine.Rendering
         public bool disposed { get; private set; }
     }
 
-    // Nothing renders here, so these events are only raised if the host chooses to (see RaiseCamera).
+    // Nothing is drawn, but each frame after LateUpdate the active cameras "render" in depth order, raising these events.
     public static class RenderPipelineManager
     {
         public static event Action<ScriptableRenderContext, Camera[]> beginFrameRendering;
@@ -105,12 +105,34 @@ namespace UnityEngine.Rendering
 
         public static RenderPipeline currentPipeline => null;
 
-        // Raises the begin and end events of one camera, as a rendered frame would.
-        public static void RaiseCamera(Camera camera)
+        internal static void EnsureRendering()
         {
+            PlayerLoopHost.AfterLateUpdate -= RenderFrame;
+            PlayerLoopHost.AfterLateUpdate += RenderFrame;
+        }
+
+        internal static void RenderFrame()
+        {
+            List<Camera> cameras = new List<Camera>(Camera.allCameras);
+            if (cameras.Count == 0) return;
+            cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
             ScriptableRenderContext context = default;
-            beginCameraRendering?.Invoke(context, camera);
-            endCameraRendering?.Invoke(context, camera);
+            beginContextRendering?.Invoke(context, cameras);
+            beginFrameRendering?.Invoke(context, cameras.ToArray());
+            foreach (Camera camera in cameras)
+            {
+                if (camera == null || !camera.isActiveAndEnabled) continue;
+                Camera.current = camera;
+                try
+                {
+                    beginCameraRendering?.Invoke(context, camera);
+                    endCameraRendering?.Invoke(context, camera);
+                }
+                catch (Exception e) { Debug.LogException(e, camera); }
+                finally { Camera.current = null; }
+            }
+            endFrameRendering?.Invoke(context, cameras.ToArray());
+            endContextRendering?.Invoke(context, cameras);
         }
     }
 

@@ -100,6 +100,9 @@ namespace UnityEngine
         // A new, empty prefab root: add components and children, set fields; nothing wakes until a clone is active.
         public static GameObject CreatePrefab(string name) => MakePrefab(new GameObject(name));
 
+        // Makes an asset the host built (e.g. a prefab) what Resources.Load finds at this path, until Reset.
+        public static void RegisterResource(string path, Object asset) => Resources.Register(path, asset);
+
         // Scene objects the host builds are made inactive (SetActive(false)), given their fields, then activated
         // together here as a scene load does: Awake/OnEnable across all of them in [DefaultExecutionOrder] order.
         public static void ActivateSceneObjects(params GameObject[] roots)
@@ -119,6 +122,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.BeginFrame();
+            UnityEngine.InputSystem.InputSystem.Update();
             SceneManager.ProcessPending();
             Engine.RunStarts();
             double fixedStep = Time.fixedDeltaTime;
@@ -140,6 +144,7 @@ namespace UnityEngine
             Engine.RunInvokes();
             Engine.RunLateUpdate();
             Invoke(AfterLateUpdate);
+            Canvas.RenderCanvases();
             Coroutines.TickKind(Coroutines.Wait.EndOfFrame);
             Engine.ProcessDestroys();
         }

@@ -59,7 +59,21 @@ namespace UnityEngine
 
         internal static string Root => RootOverride ?? Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        internal static void ResetAll() { cache.Clear(); }
+        internal static void ResetAll() { cache.Clear(); registered.Clear(); }
+
+        // Assets the host built and registered under a Resources path (prefabs, which are not written as files).
+        private static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+        internal static void Register(string path, Object asset) => registered[path.Replace('\\', '/').Trim('/')] = asset;
+
+        private static Object Registered(string path, Type type)
+        {
+            if (!registered.TryGetValue(path.Replace('\\', '/').Trim('/'), out var asset) || !asset) return null;
+            if (type.IsInstanceOfType(asset)) return asset;
+            // A component type asked of a prefab is that component on its root, as in Unity.
+            if (asset is GameObject root && typeof(Component).IsAssignableFrom(type)) return root.GetComponent(type);
+            return null;
+        }
 
         public static Object Load(string path) => Load(path, typeof(Object));
 
@@ -69,6 +83,8 @@ namespace UnityEngine
         {
             if (path == null) throw new ArgumentNullException(nameof(path));
             if (systemTypeInstance == null) systemTypeInstance = typeof(Object);
+            var host = Registered(path, systemTypeInstance);
+            if (host != null) return host;
             var files = Candidates(path);
             if (files.Count == 0) return null;
             foreach (var file in files)

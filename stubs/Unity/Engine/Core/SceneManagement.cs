@@ -108,6 +108,7 @@ namespace UnityEngine.SceneManagement
         internal static void ResetAll()
         {
             scenes.Clear();
+            buildScenes.Clear();
             pending.Clear();
             active = null;
             dontDestroy = null;

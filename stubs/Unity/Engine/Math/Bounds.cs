@@ -7,39 +7,39 @@ namespace UnityEngine
     [Serializable]
     public struct Bounds : IEquatable<Bounds>, IFormattable
     {
-        private Vector3 m_Center;
-        private Vector3 m_Extents;
+        [SerializeField] private Vector3 m_Center;
+        [SerializeField] private Vector3 m_Extent;
 
         public Bounds(Vector3 center, Vector3 size)
         {
             m_Center = center;
-            m_Extents = size * 0.5f;
+            m_Extent = size * 0.5f;
         }
 
         public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+        public Vector3 size { get => m_Extent * 2f; set => m_Extent = value * 0.5f; }
+        public Vector3 extents { get => m_Extent; set => m_Extent = value; }
+        public Vector3 min { get => m_Center - m_Extent; set => SetMinMax(value, max); }
+        public Vector3 max { get => m_Center + m_Extent; set => SetMinMax(min, value); }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
-            m_Extents = (max - min) * 0.5f;
-            m_Center = min + m_Extents;
+            m_Extent = (max - min) * 0.5f;
+            m_Center = min + m_Extent;
         }
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         public void Encapsulate(Bounds bounds)
         {
-            Encapsulate(bounds.m_Center - bounds.m_Extents);
-            Encapsulate(bounds.m_Center + bounds.m_Extents);
+            Encapsulate(bounds.m_Center - bounds.m_Extent);
+            Encapsulate(bounds.m_Center + bounds.m_Extent);
         }
         public void Expand(float amount)
         {
             amount *= 0.5f;
-            m_Extents += new Vector3(amount, amount, amount);
+            m_Extent += new Vector3(amount, amount, amount);
         }
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
+        public void Expand(Vector3 amount) => m_Extent += amount * 0.5f;
 
         public bool Contains(Vector3 point)
         {
@@ -104,7 +104,7 @@ namespace UnityEngine
         public override string ToString() => ToString(null, null);
         public string ToString(string format) => ToString(format, null);
         public string ToString(string format, IFormatProvider formatProvider)
-            => "Center: " + m_Center.ToString(format, formatProvider) + ", Extents: " + m_Extents.ToString(format, formatProvider);
+            => "Center: " + m_Center.ToString(format, formatProvider) + ", Extents: " + m_Extent.ToString(format, formatProvider);
     }
 
     [Serializable]

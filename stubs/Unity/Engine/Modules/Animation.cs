@@ -436,6 +436,39 @@ namespace UnityEngine
         private readonly HashSet<int> triggers = new HashSet<int>();
         private readonly Dictionary<int, LayerState> layerStates = new Dictionary<int, LayerState>();
 
+        internal static readonly List<Animator> Live = new List<Animator>();
+        internal int boundOutputs;
+
+        internal override void OnEngineAttached()
+        {
+            base.OnEngineAttached();
+            if (!Live.Contains(this)) Live.Add(this);
+            PlayerLoopHost.AfterLateUpdate -= TickAll;
+            PlayerLoopHost.AfterLateUpdate += TickAll;
+        }
+        internal override void OnEngineCloned(Component original)
+        {
+            base.OnEngineCloned(original);
+            if (!Live.Contains(this)) Live.Add(this);
+            PlayerLoopHost.AfterLateUpdate -= TickAll;
+            PlayerLoopHost.AfterLateUpdate += TickAll;
+        }
+        internal override void OnEngineDestroyed()
+        {
+            base.OnEngineDestroyed();
+            Live.Remove(this);
+        }
+
+        // Each frame the animators that run on their own (not through a playable graph) advance their state clock.
+        private static void TickAll()
+        {
+            foreach (Animator a in Live.ToArray())
+            {
+                if (a == null || !a.isActiveAndEnabled || a.m_Controller == null || a.boundOutputs > 0) continue;
+                a.Update(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+            }
+        }
+
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set { m_Controller = value; Rebind(); } }
         public Avatar avatar { get => m_Avatar; set => m_Avatar = value; }
         public float speed { get; set; } = 1f;
@@ -451,7 +484,7 @@ namespace UnityEngine
         public bool isInitialized => m_Controller != null && gameObject != null && gameObject.activeInHierarchy;
         public bool isHuman => m_Avatar != null && m_Avatar.isHuman;
         public bool hasRootMotion => false;
-        public bool hasBoundPlayables => false;
+        public bool hasBoundPlayables => boundOutputs > 0;
         public bool isOptimizable => false;
         public float humanScale => 1f;
         public bool layersAffectMassCenter { get; set; }

@@ -110,6 +110,18 @@ namespace UnityEngine
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         private static double Now => Time.unscaledTimeAsDouble;
+
+        // Play On Awake starts the clip whenever the source becomes enabled and active; disabling stops it.
+        internal override void OnEngineEnable()
+        {
+            base.OnEngineEnable();
+            if (m_PlayOnAwake && m_Clip != null) Play();
+        }
+        internal override void OnEngineDisable()
+        {
+            base.OnEngineDisable();
+            Stop();
+        }
         private double Elapsed => paused ? pausedOffset : pausedOffset + (Now - startedAt) * Math.Abs(m_Pitch);
 
         public bool isPlaying

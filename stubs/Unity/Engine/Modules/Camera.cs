@@ -85,11 +85,13 @@ namespace UnityEngine
         {
             base.OnEngineAttached();
             if (!Live.Contains(this)) Live.Add(this);
+            RenderPipelineManager.EnsureRendering();
         }
         internal override void OnEngineCloned(Component original)
         {
             base.OnEngineCloned(original);
             if (!Live.Contains(this)) Live.Add(this);
+            RenderPipelineManager.EnsureRendering();
         }
         internal override void OnEngineDestroyed()
         {
@@ -250,6 +252,5 @@ namespace UnityEngine
         }
     }
 
-    public enum OpaqueSortMode { Default = 0, FrontToBack = 1, NoDistanceSort = 2 }
     public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2, CustomAxis = 3 }
 }

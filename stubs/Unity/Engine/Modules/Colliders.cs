@@ -31,16 +31,19 @@ namespace UnityEngine
         {
             base.OnEngineAttached();
             Live.Add(this);
+            Physics.EnsureStepping();
         }
         internal override void OnEngineCloned(Component original)
         {
             base.OnEngineCloned(original);
             Live.Add(this);
+            Physics.EnsureStepping();
         }
         internal override void OnEngineDestroyed()
         {
             base.OnEngineDestroyed();
             Live.Remove(this);
+            Physics.Forget(this);
         }
 
         internal bool IsQueryable => m_Enabled && this != null && gameObject != null && gameObject.activeInHierarchy;
@@ -54,16 +57,19 @@ namespace UnityEngine
             return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
         }
 
-        public Bounds bounds => IsQueryable || gameObject != null ? WorldShape().WorldBounds : new Bounds();
+        public Bounds bounds => IsQueryable ? WorldShape().WorldBounds : new Bounds();
 
         public Vector3 ClosestPoint(Vector3 position) => WorldShape().ClosestPoint(position);
         public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => RaycastWorld(ray.origin, ray.direction, maxDistance, out hitInfo);
+
+        // A ray (unit direction) against this collider's geometry.
+        internal virtual bool RaycastWorld(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hitInfo)
         {
             hitInfo = default;
-            if (!PhysicsGeometry.Raycast(WorldShape(), ray.origin, ray.direction, maxDistance, out float t, out Vector3 n)) return false;
-            hitInfo = new RaycastHit { m_Collider = this, m_Distance = t, m_Point = ray.GetPoint(t), m_Normal = n };
+            if (!PhysicsGeometry.Raycast(WorldShape(), origin, direction, maxDistance, out float t, out Vector3 n)) return false;
+            hitInfo = new RaycastHit { m_Collider = this, m_Distance = t, m_Point = origin + direction * t, m_Normal = n };
             return true;
         }
     }
@@ -140,13 +146,86 @@ namespace UnityEngine
         public bool convex { get => m_Convex; set => m_Convex = value; }
         public MeshColliderCookingOptions cookingOptions { get; set; }
 
-        // The mesh's bounding box stands for the mesh.
+        // Rays test the mesh's triangles (front faces, unless Physics.queriesHitBackfaces); overlaps use its bounding box.
+        internal override bool RaycastWorld(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hitInfo)
+        {
+            hitInfo = default;
+            if (m_Mesh == null || m_Mesh.vertexCount == 0) return false;
+            PhysicsShape box = WorldShape();
+            Vector3 local = box.ToLocal(origin);
+            bool inside = Math.Abs(local.x) <= box.Half.x && Math.Abs(local.y) <= box.Half.y && Math.Abs(local.z) <= box.Half.z;
+            if (!inside && !PhysicsGeometry.Raycast(box, origin, direction, maxDistance, out _, out _)) return false;
+            Matrix4x4 m = Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale);
+            Vector3[] v = m_Mesh.vertices;
+            for (int i = 0; i < v.Length; i++) v[i] = m.MultiplyPoint3x4(v[i]);
+            Vector2[] uv = m_Mesh.uv;
+            bool found = false;
+            float best = maxDistance;
+            int triangleBase = 0;
+            for (int s = 0; s < m_Mesh.subMeshCount; s++)
+            {
+                int[] tris = m_Mesh.GetTriangles(s);
+                if (m_Mesh.GetTopology(s) != MeshTopology.Triangles) { triangleBase += tris.Length / 3; continue; }
+                for (int k = 0; k + 2 < tris.Length; k += 3)
+                {
+                    int ia = tris[k], ib = tris[k + 1], ic = tris[k + 2];
+                    if (ia >= v.Length || ib >= v.Length || ic >= v.Length) continue;
+                    Vector3 a = v[ia], b = v[ib], c = v[ic];
+                    Vector3 n = Vector3.Cross(b - a, c - a);
+                    if (!m_Convex && !Physics.queriesHitBackfaces && Vector3.Dot(n, direction) >= 0f) continue;
+                    // Moller-Trumbore.
+                    Vector3 e1 = b - a, e2 = c - a;
+                    Vector3 p = Vector3.Cross(direction, e2);
+                    float det = Vector3.Dot(e1, p);
+                    if (Math.Abs(det) < 1e-12f) continue;
+                    float inv = 1f / det;
+                    Vector3 q = origin - a;
+                    float u = Vector3.Dot(q, p) * inv;
+                    if (u < 0f || u > 1f) continue;
+                    Vector3 r = Vector3.Cross(q, e1);
+                    float w = Vector3.Dot(direction, r) * inv;
+                    if (w < 0f || u + w > 1f) continue;
+                    float t = Vector3.Dot(e2, r) * inv;
+                    if (t < 0f || t > best) continue;
+                    best = t;
+                    found = true;
+                    Vector3 normal = n.normalized;
+                    if (Vector3.Dot(normal, direction) > 0f) normal = -normal;
+                    Vector2 texture = Vector2.zero;
+                    if (uv.Length == v.Length) texture = uv[ia] * (1f - u - w) + uv[ib] * u + uv[ic] * w;
+                    hitInfo = new RaycastHit
+                    {
+                        m_Collider = this, m_Distance = t, m_Point = origin + direction * t, m_Normal = normal,
+                        m_FaceID = triangleBase + k / 3, m_UV = texture, m_Barycentric = new Vector3(1f - u - w, u, w)
+                    };
+                }
+                triangleBase += tris.Length / 3;
+            }
+            return found;
+        }
+
+        // The mesh's bounding box stands for the mesh in overlaps and sweeps.
         internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
         {
             Bounds b = m_Mesh != null ? m_Mesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
             Vector3 scale = transform != null ? transform.lossyScale : Vector3.one;
             Vector3 c = position + rotation * Vector3.Scale(b.center, scale);
             return PhysicsShape.Box(c, rotation, Vector3.Scale(b.extents, AbsScale(transform)));
+        }
+    }
+
+    // The stand-in terrain is flat: a slab whose top is the terrain's height, over the terrain data's area.
+    public class TerrainCollider : Collider
+    {
+        [SerializeField] private TerrainData m_TerrainData;
+
+        public TerrainData terrainData { get => m_TerrainData; set => m_TerrainData = value; }
+
+        internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
+        {
+            Vector3 size = m_TerrainData != null ? m_TerrainData.size : Vector3.zero;
+            Vector3 center = position + new Vector3(size.x * 0.5f, -0.5f, size.z * 0.5f);
+            return PhysicsShape.Box(center, Quaternion.identity, new Vector3(size.x * 0.5f, 0.5f, size.z * 0.5f));
         }
     }
 

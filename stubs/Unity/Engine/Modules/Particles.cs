@@ -129,6 +129,12 @@ namespace UnityEngine
 
         // Module settings live in one bag per system; the module structs are views on it, as in Unity.
         internal readonly Dictionary<string, object> settings = new Dictionary<string, object>();
+        internal override void OnEngineCloned(Component original)
+        {
+            base.OnEngineCloned(original);
+            foreach (var kv in ((ParticleSystem)original).settings) settings[kv.Key] = kv.Value is Array a ? a.Clone() : kv.Value;
+        }
+
         internal T Get<T>(string key, T fallback) => settings.TryGetValue(key, out object v) && v is T t ? t : fallback;
         internal void Set<T>(string key, T value) => settings[key] = value;
 

@@ -41,7 +41,15 @@ namespace UnityEngine
         }
         public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
             => collider1 != null && collider2 != null && IgnoredPairs.Contains(Key(collider1, collider2));
-        internal static bool IsIgnored(Collider a, Collider b) => IgnoredPairs.Contains(Key(a, b));
+        internal static bool IsIgnored(Collider a, Collider b) => IgnoredPairs.Count > 0 && IgnoredPairs.Contains(Key(a, b));
+
+        // A destroyed collider leaves the ignore list and the trigger pairs.
+        internal static void Forget(Collider c)
+        {
+            int id = c.GetInstanceID();
+            IgnoredPairs.RemoveWhere(p => p.Item1 == id || p.Item2 == id);
+            TriggerPairs.RemoveWhere(p => ReferenceEquals(p.Item1, c) || ReferenceEquals(p.Item2, c));
+        }
         private static (int, int) Key(Collider a, Collider b)
         {
             int x = a.GetInstanceID(), y = b.GetInstanceID();
@@ -79,15 +87,105 @@ namespace UnityEngine
             return list;
         }
 
-        internal static void Notify(GameObject target, string method, object argument)
+        private static readonly Dictionary<(Type, string), (MethodInfo method, bool takesArgument)> MessageCache = new Dictionary<(Type, string), (MethodInfo, bool)>();
+
+        private static (MethodInfo method, bool takesArgument) FindMessage(Type type, string name, Type argumentType)
         {
-            if (target == null) return;
+            lock (MessageCache)
+            {
+                if (MessageCache.TryGetValue((type, name), out var found)) return found;
+                found = (null, false);
+                for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (m.Name != name) continue;
+                        ParameterInfo[] ps = m.GetParameters();
+                        if (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(argumentType)) { found = (m, true); break; }
+                        if (ps.Length == 0) found = (m, false);
+                    }
+                    if (found.method != null) break;
+                }
+                MessageCache[(type, name)] = found;
+                return found;
+            }
+        }
+
+        // Sends a physics message to the scripts of an active object; trigger messages reach disabled scripts too, as in Unity.
+        internal static void Notify(GameObject target, string method, object argument, bool includeDisabled = false)
+        {
+            if (target == null || !target.activeInHierarchy) return;
             foreach (MonoBehaviour b in target.GetComponents<MonoBehaviour>())
             {
-                if (b == null || !b.isActiveAndEnabled) continue;
-                MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { argument.GetType() }, null);
-                m?.Invoke(b, new[] { argument });
+                if (b == null || (!includeDisabled && !b.isActiveAndEnabled)) continue;
+                var (m, takesArgument) = FindMessage(b.GetType(), method, argument.GetType());
+                if (m == null) continue;
+                try { m.Invoke(b, takesArgument ? new[] { argument } : null); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, b); }
             }
+        }
+
+        // ---- Trigger events, after each FixedUpdate ----
+        private static readonly HashSet<(Collider, Collider)> TriggerPairs = new HashSet<(Collider, Collider)>();
+
+        internal static void EnsureStepping()
+        {
+            PlayerLoopHost.AfterFixedUpdate -= StepTriggers;
+            PlayerLoopHost.AfterFixedUpdate += StepTriggers;
+        }
+
+        // A pair reports trigger events when one is a trigger and one moves as a body (a Rigidbody or a CharacterController).
+        private static bool CanTrigger(Collider a, Collider b)
+        {
+            if (!a.isTrigger && !b.isTrigger) return false;
+            if (a.attachedRigidbody == null && b.attachedRigidbody == null && !(a is CharacterController) && !(b is CharacterController)) return false;
+            if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) return false;
+            if (IsIgnored(a, b) || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) return false;
+            return true;
+        }
+
+        private static void Send(Collider self, Collider other, string message)
+        {
+            Notify(self.gameObject, message, other, true);
+            Rigidbody body = self.attachedRigidbody;
+            if (body != null && body.gameObject != self.gameObject) Notify(body.gameObject, message, other, true);
+        }
+
+        internal static void StepTriggers()
+        {
+            List<Collider> all = Candidates(AllLayers, QueryTriggerInteraction.Collide);
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < all.Count; i++)
+            {
+                if (!all[i].isTrigger) continue;
+                PhysicsShape trigger = all[i].WorldShape();
+                for (int j = 0; j < all.Count; j++)
+                {
+                    if (i == j) continue;
+                    Collider a = all[i], b = all[j];
+                    if (b.isTrigger && j < i) continue;
+                    if (!CanTrigger(a, b)) continue;
+                    if (!PhysicsGeometry.Overlaps(trigger, b.WorldShape())) continue;
+                    now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
+                }
+            }
+            foreach (var pair in now)
+            {
+                bool entered = !TriggerPairs.Contains(pair);
+                string message = entered ? "OnTriggerEnter" : "OnTriggerStay";
+                Send(pair.Item1, pair.Item2, message);
+                Send(pair.Item2, pair.Item1, message);
+            }
+            foreach (var pair in TriggerPairs)
+            {
+                if (now.Contains(pair)) continue;
+                // A collider that was disabled, deactivated or destroyed gets no exit, as in Unity.
+                if (pair.Item1 == null || pair.Item2 == null || !pair.Item1.IsQueryable || !pair.Item2.IsQueryable) continue;
+                Send(pair.Item1, pair.Item2, "OnTriggerExit");
+                Send(pair.Item2, pair.Item1, "OnTriggerExit");
+            }
+            TriggerPairs.Clear();
+            foreach (var pair in now) TriggerPairs.Add(pair);
         }
 
         // ---- Raycasts ----
@@ -98,8 +196,7 @@ namespace UnityEngine
             if (dir == Vector3.zero) return hits;
             foreach (Collider c in Candidates(layerMask, q))
             {
-                if (PhysicsGeometry.Raycast(c.WorldShape(), origin, dir, maxDistance, out float t, out Vector3 n))
-                    hits.Add(new RaycastHit { m_Collider = c, m_Distance = t, m_Point = origin + dir * t, m_Normal = n });
+                if (c.RaycastWorld(origin, dir, maxDistance, out RaycastHit hit)) hits.Add(hit);
             }
             return hits;
         }

@@ -25,7 +25,7 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        private int m_Mask;
+        [SerializeField] private int m_Bits;
 
         private static readonly string[] LayerNames = BuildNames();
         private static string[] BuildNames()
@@ -40,10 +40,10 @@ namespace UnityEngine
             return names;
         }
 
-        public int value { get => m_Mask; set => m_Mask = value; }
+        public int value { get => m_Bits; set => m_Bits = value; }
 
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+        public static implicit operator int(LayerMask mask) => mask.m_Bits;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Bits = intVal };
 
         public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? LayerNames[layer] ?? string.Empty : string.Empty;
         public static int NameToLayer(string layerName)
@@ -73,13 +73,14 @@ namespace UnityEngine
         internal Collider m_Collider;
         internal Vector2 m_UV;
         internal int m_FaceID;
+        internal Vector3 m_Barycentric;
 
         public Collider collider => m_Collider;
         public int colliderInstanceID => m_Collider != null ? m_Collider.GetInstanceID() : 0;
         public Vector3 point { get => m_Point; set => m_Point = value; }
         public Vector3 normal { get => m_Normal; set => m_Normal = value; }
         public float distance { get => m_Distance; set => m_Distance = value; }
-        public Vector3 barycentricCoordinate { get => Vector3.zero; set { } }
+        public Vector3 barycentricCoordinate { get => m_Barycentric; set => m_Barycentric = value; }
         public int triangleIndex => m_FaceID;
         public Vector2 textureCoord => m_UV;
         public Vector2 textureCoord2 => m_UV;

@@ -189,6 +189,42 @@ namespace UnityEngine
         public static bool SupportsRenderTextureFormat(RenderTextureFormat format) => true;
     }
 
+    public sealed class GL
+    {
+        public static bool invertCulling { get; set; }
+        public static bool wireframe { get; set; }
+        public static bool sRGBWrite { get; set; }
+        public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
+        public static void PushMatrix() { }
+        public static void PopMatrix() { }
+        public static void LoadOrtho() { }
+        public static void LoadIdentity() { }
+        public static void Begin(int mode) { }
+        public static void End() { }
+        public static void Vertex3(float x, float y, float z) { }
+        public static void Vertex(Vector3 v) { }
+        public static void Color(Color c) { }
+        public static void TexCoord2(float x, float y) { }
+        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f) { }
+        public static void Flush() { }
+        public static void IssuePluginEvent(IntPtr callback, int eventID) { }
+        public static Matrix4x4 GetGPUProjectionMatrix(Matrix4x4 proj, bool renderIntoTexture) => proj;
+        public const int TRIANGLES = 4;
+        public const int TRIANGLE_STRIP = 5;
+        public const int QUADS = 7;
+        public const int LINES = 1;
+        public const int LINE_STRIP = 2;
+    }
+
+    public sealed class DynamicGI
+    {
+        public static float indirectScale { get; set; } = 1f;
+        public static float updateThreshold { get; set; } = 1f;
+        public static bool isConverged => true;
+        public static void UpdateEnvironment() { }
+        public static void SetEmissive(Renderer renderer, Color color) { }
+    }
+
     public sealed class RenderSettings : Object
     {
         public static bool fog { get; set; }

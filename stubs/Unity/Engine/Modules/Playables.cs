@@ -44,7 +44,12 @@ namespace UnityEngine.Playables
         public string GetEditorName() => data?.name;
         public void Play() { if (IsValid()) data.playing = true; }
         public void Stop() { if (IsValid()) data.playing = false; }
-        public void Destroy() { if (data != null) data.destroyed = true; }
+        public void Destroy()
+        {
+            if (data == null || data.destroyed) return;
+            data.destroyed = true;
+            foreach (Animator a in data.outputs) if (a != null && a.boundOutputs > 0) a.boundOutputs--;
+        }
         public void SetTimeUpdateMode(DirectorUpdateMode value) { if (IsValid()) data.updateMode = value; }
         public DirectorUpdateMode GetTimeUpdateMode() => IsValid() ? data.updateMode : DirectorUpdateMode.GameTime;
         public int GetOutputCount() => IsValid() ? data.outputs.Count : 0;
@@ -149,6 +154,7 @@ namespace UnityEngine.Animations
         {
             if (!graph.IsValid()) return Null;
             graph.data.outputs.Add(target);
+            if (target != null) target.boundOutputs++;
             return new AnimationPlayableOutput { graph = graph.data, target = target };
         }
 
@@ -158,8 +164,10 @@ namespace UnityEngine.Animations
         {
             if (graph == null) return;
             graph.outputs.Remove(target);
+            if (target != null && target.boundOutputs > 0) target.boundOutputs--;
             target = value;
             graph.outputs.Add(value);
+            if (value != null) value.boundOutputs++;
         }
         public void SetSourcePlayable<T>(T value) where T : struct, IPlayable
         {

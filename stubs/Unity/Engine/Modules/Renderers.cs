@@ -20,6 +20,13 @@ namespace UnityEngine
         [SerializeField] private Material[] m_Materials = new Material[1];
         private readonly Dictionary<int, MaterialPropertyBlock> blocks = new Dictionary<int, MaterialPropertyBlock>();
         private bool instanced;
+
+        internal override void OnEngineCloned(Component original)
+        {
+            base.OnEngineCloned(original);
+            instanced = false;
+            foreach (var kv in ((Renderer)original).blocks) SetPropertyBlock(kv.Value, kv.Key);
+        }
         private Bounds? m_LocalBounds;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
@@ -142,6 +149,12 @@ namespace UnityEngine
         [SerializeField] private Transform m_RootBone;
         private readonly Dictionary<int, float> weights = new Dictionary<int, float>();
 
+        internal override void OnEngineCloned(Component original)
+        {
+            base.OnEngineCloned(original);
+            foreach (var kv in ((SkinnedMeshRenderer)original).weights) weights[kv.Key] = kv.Value;
+        }
+
         public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
         public Transform[] bones { get => m_Bones; set => m_Bones = value ?? Array.Empty<Transform>(); }
         public Transform rootBone { get => m_RootBone; set => m_RootBone = value; }
@@ -173,6 +186,12 @@ namespace UnityEngine
     {
         [SerializeField] private Mesh m_Mesh;
         private bool instanced;
+
+        internal override void OnEngineCloned(Component original)
+        {
+            base.OnEngineCloned(original);
+            instanced = false;
+        }
 
         public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; instanced = false; } }
         public Mesh mesh

@@ -35,16 +35,36 @@ namespace UnityEngine
         private Vector3[] m_Normals = Array.Empty<Vector3>();
         private Vector4[] m_Tangents = Array.Empty<Vector4>();
         private Color[] m_Colors = Array.Empty<Color>();
-        private readonly Dictionary<int, List<Vector4>> m_UVs = new Dictionary<int, List<Vector4>>();
-        private readonly List<int[]> m_SubMeshes = new List<int[]> { Array.Empty<int>() };
-        private readonly List<MeshTopology> m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
+        private Dictionary<int, List<Vector4>> m_UVs = new Dictionary<int, List<Vector4>>();
+        private List<int[]> m_SubMeshes = new List<int[]> { Array.Empty<int>() };
+        private List<MeshTopology> m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
         private BoneWeight[] m_BoneWeights = Array.Empty<BoneWeight>();
         private Matrix4x4[] m_Bindposes = Array.Empty<Matrix4x4>();
         private Bounds m_Bounds;
-        private readonly List<(string name, List<(float weight, Vector3[] dv, Vector3[] dn, Vector3[] dt)> frames)> m_BlendShapes
+        private List<(string name, List<(float weight, Vector3[] dv, Vector3[] dn, Vector3[] dt)> frames)> m_BlendShapes
             = new List<(string, List<(float, Vector3[], Vector3[], Vector3[])>)>();
 
         public Mesh() { }
+
+        // Instantiate gives the copy its own geometry.
+        internal override void OnEngineCloned(Object original)
+        {
+            base.OnEngineCloned(original);
+            Mesh source = (Mesh)original;
+            m_Vertices = (Vector3[])source.m_Vertices.Clone();
+            m_Normals = (Vector3[])source.m_Normals.Clone();
+            m_Tangents = (Vector4[])source.m_Tangents.Clone();
+            m_Colors = (Color[])source.m_Colors.Clone();
+            m_UVs = new Dictionary<int, List<Vector4>>();
+            foreach (var kv in source.m_UVs) m_UVs[kv.Key] = new List<Vector4>(kv.Value);
+            m_SubMeshes = new List<int[]>();
+            foreach (int[] t in source.m_SubMeshes) m_SubMeshes.Add((int[])t.Clone());
+            m_Topologies = new List<MeshTopology>(source.m_Topologies);
+            m_BoneWeights = (BoneWeight[])source.m_BoneWeights.Clone();
+            m_Bindposes = (Matrix4x4[])source.m_Bindposes.Clone();
+            m_BlendShapes = new List<(string, List<(float, Vector3[], Vector3[], Vector3[])>)>();
+            foreach (var b in source.m_BlendShapes) m_BlendShapes.Add((b.name, new List<(float, Vector3[], Vector3[], Vector3[])>(b.frames)));
+        }
 
         public bool isReadable => true;
         public IndexFormat indexFormat { get; set; } = IndexFormat.UInt16;
@@ -223,8 +243,29 @@ namespace UnityEngine
         public MeshTopology GetTopology(int submesh) => submesh >= 0 && submesh < m_Topologies.Count ? m_Topologies[submesh] : MeshTopology.Triangles;
         public uint GetIndexCount(int submesh) => (uint)GetTriangles(submesh).Length;
 
-        public void SetBoneWeights(byte[] bonesPerVertex, BoneWeight1[] weights) { }
-        public byte[] GetBonesPerVertex()
+        public void SetBoneWeights(Unity.Collections.NativeArray<byte> bonesPerVertex, Unity.Collections.NativeArray<BoneWeight1> weights)
+        {
+            BoneWeight[] result = new BoneWeight[bonesPerVertex.Length];
+            int k = 0;
+            for (int v = 0; v < result.Length; v++)
+            {
+                int n = bonesPerVertex[v];
+                for (int j = 0; j < n; j++, k++)
+                {
+                    if (k >= weights.Length || j >= 4) continue;
+                    BoneWeight1 w = weights[k];
+                    switch (j)
+                    {
+                        case 0: result[v].boneIndex0 = w.boneIndex; result[v].weight0 = w.weight; break;
+                        case 1: result[v].boneIndex1 = w.boneIndex; result[v].weight1 = w.weight; break;
+                        case 2: result[v].boneIndex2 = w.boneIndex; result[v].weight2 = w.weight; break;
+                        default: result[v].boneIndex3 = w.boneIndex; result[v].weight3 = w.weight; break;
+                    }
+                }
+            }
+            m_BoneWeights = result;
+        }
+        public Unity.Collections.NativeArray<byte> GetBonesPerVertex()
         {
             byte[] r = new byte[m_BoneWeights.Length];
             for (int i = 0; i < r.Length; i++)
@@ -232,9 +273,9 @@ namespace UnityEngine
                 BoneWeight w = m_BoneWeights[i];
                 r[i] = (byte)((w.weight0 > 0f ? 1 : 0) + (w.weight1 > 0f ? 1 : 0) + (w.weight2 > 0f ? 1 : 0) + (w.weight3 > 0f ? 1 : 0));
             }
-            return r;
+            return new Unity.Collections.NativeArray<byte>(r, Unity.Collections.Allocator.Temp);
         }
-        public BoneWeight1[] GetAllBoneWeights()
+        public Unity.Collections.NativeArray<BoneWeight1> GetAllBoneWeights()
         {
             List<BoneWeight1> r = new List<BoneWeight1>();
             foreach (BoneWeight w in m_BoneWeights)
@@ -244,7 +285,7 @@ namespace UnityEngine
                 if (w.weight2 > 0f) r.Add(new BoneWeight1 { boneIndex = w.boneIndex2, weight = w.weight2 });
                 if (w.weight3 > 0f) r.Add(new BoneWeight1 { boneIndex = w.boneIndex3, weight = w.weight3 });
             }
-            return r.ToArray();
+            return new Unity.Collections.NativeArray<BoneWeight1>(r.ToArray(), Unity.Collections.Allocator.Temp);
         }
 
         public int GetBlendShapeIndex(string blendShapeName) => m_BlendShapes.FindIndex(b => b.name == blendShapeName);
@@ -441,10 +482,10 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        internal readonly PropertyStore props = new PropertyStore();
-        private readonly HashSet<string> keywords = new HashSet<string>();
-        private readonly Dictionary<string, string> tags = new Dictionary<string, string>();
-        private readonly Dictionary<string, bool> passes = new Dictionary<string, bool>();
+        internal PropertyStore props = new PropertyStore();
+        private HashSet<string> keywords = new HashSet<string>();
+        private Dictionary<string, string> tags = new Dictionary<string, string>();
+        private Dictionary<string, bool> passes = new Dictionary<string, bool>();
         private Shader m_Shader;
         private int m_RenderQueue = -1;
 
@@ -453,7 +494,20 @@ namespace UnityEngine
         private static readonly int MainTex = Shader.PropertyToID("_MainTex");
         private static readonly int BaseMap = Shader.PropertyToID("_BaseMap");
 
+        private Material() { }
         public Material(Shader shader) { m_Shader = shader; name = shader != null ? shader.name : string.Empty; }
+
+        // Instantiate gives the copy its own property values.
+        internal override void OnEngineCloned(Object original)
+        {
+            base.OnEngineCloned(original);
+            Material source = (Material)original;
+            props = new PropertyStore();
+            props.CopyFrom(source.props);
+            keywords = new HashSet<string>(source.keywords);
+            tags = new Dictionary<string, string>(source.tags);
+            passes = new Dictionary<string, bool>(source.passes);
+        }
         public Material(Material source)
         {
             if (source == null) return;

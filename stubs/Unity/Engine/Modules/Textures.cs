@@ -33,6 +33,8 @@ namespace UnityEngine
         public bool alphaIsTransparency { get; set; }
         public bool requestedMipmapLevel { get; set; }
 
+        // A blank texture (what Resources gives for a placeholder): one white pixel.
+        private Texture2D() : this(1, 1, TextureFormat.RGBA32, false) { m_Pixels[0] = Color.white; }
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
@@ -168,6 +170,7 @@ namespace UnityEngine
         private static RenderTexture s_Active;
         private bool created;
 
+        private RenderTexture() : this(1, 1, 0, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {

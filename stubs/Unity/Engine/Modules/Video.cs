@@ -93,6 +93,14 @@ namespace UnityEngine.Video
         public void SetDirectAudioMute(ushort trackIndex, bool mute) { }
         public bool GetDirectAudioMute(ushort trackIndex) => false;
 
+        // Play On Awake starts a video that has a source when the player becomes enabled and active.
+        internal override void OnEngineEnable()
+        {
+            base.OnEngineEnable();
+            bool hasSource = source == VideoSource.VideoClip ? clip != null : !string.IsNullOrEmpty(url);
+            if (playOnAwake && hasSource) Play();
+        }
+
         private string Problem()
         {
             if (source == VideoSource.VideoClip) return clip == null ? "No video clip." : null;

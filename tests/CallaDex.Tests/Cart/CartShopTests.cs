@@ -1,0 +1,94 @@
+using System.Reflection;
+using CallaDex.Cart;
+using CallaDex.Cosmetics;
+using UnityEngine;
+using Xunit;
+
+namespace CallaDex.Tests.Cart
+{
+    [Collection("Engine")]
+    public class CartShopTests
+    {
+        static UpgradePointWallet Wallet(int balance)
+        {
+            var wallet = new GameObject("Wallet").AddComponent<UpgradePointWallet>();
+            wallet.RestoreBalance(balance);
+            return wallet;
+        }
+
+        static CartRoster Roster()
+        {
+            var catalog = ScriptableObject.CreateInstance<CartCatalog>();
+            JsonUtility.FromJsonOverwrite("{\"carts\":[{\"kind\":0,\"baseFormation\":true},{\"kind\":1,\"baseFormation\":true},{\"kind\":3}]}", catalog);
+            var host = new GameObject("Roster");
+            host.SetActive(false);
+            var roster = host.AddComponent<CartRoster>();
+            typeof(CartRoster).GetField("catalog", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(roster, catalog);
+            host.SetActive(true);
+            roster.SetCompletedSegmentsForTest(1);
+            roster.ResetRun();
+            return roster;
+        }
+
+        [Fact]
+        public void WalletRefusesASpendAboveItsBalanceAndARefundRestoresIt()
+        {
+            PlayerLoopHost.Reset();
+            var wallet = Wallet(5);
+            Assert.False(wallet.TrySpend(6));
+            Assert.Equal(5, wallet.Balance);
+            Assert.True(wallet.TrySpend(4));
+            Assert.Equal(1, wallet.Balance);
+            wallet.Refund(4);
+            Assert.Equal(5, wallet.Balance);
+        }
+
+        [Fact]
+        public void RosterBuysACartAndCancelsThePurchaseUntilDeparture()
+        {
+            PlayerLoopHost.Reset();
+            var wallet = Wallet(10);
+            var roster = Roster();
+            int price = global::CallaDex.Network.Advance.MaintenanceShopRules.CartPrice(CartKind.Rotisserie);
+
+            Assert.True(roster.TryPurchase(CartKind.Rotisserie, wallet));
+            Assert.Contains(CartKind.Rotisserie, roster.Carts);
+            Assert.Equal(10 - price, wallet.Balance);
+
+            Assert.True(roster.TryCancelPurchase(CartKind.Rotisserie, wallet));
+            Assert.DoesNotContain(CartKind.Rotisserie, roster.Carts);
+            Assert.False(roster.Owns(CartKind.Rotisserie));
+            Assert.Equal(10, wallet.Balance);
+
+            // Once the departure confirms the purchase there is nothing left to cancel.
+            Assert.True(roster.TryPurchase(CartKind.Rotisserie, wallet));
+            Assert.True(roster.CommitDeparture());
+            Assert.False(roster.TryCancelPurchase(CartKind.Rotisserie, wallet));
+            Assert.True(roster.Owns(CartKind.Rotisserie));
+            Assert.Equal(10 - price, wallet.Balance);
+        }
+
+        [Fact]
+        public void OutfitDraftChargesOnlyTheItemsNotYetOwned()
+        {
+            PlayerLoopHost.Reset();
+            var hat = ScriptableObject.CreateInstance<CosmeticItemDefinition>();
+            JsonUtility.FromJsonOverwrite("{\"itemId\":\"hat\",\"slot\":0,\"price\":2}", hat);
+            var cape = ScriptableObject.CreateInstance<CosmeticItemDefinition>();
+            JsonUtility.FromJsonOverwrite("{\"itemId\":\"cape\",\"slot\":3,\"price\":5}", cape);
+            var wearer = new GameObject("Guest").AddComponent<PlayerCosmetics>();
+            wearer.GrantOwnership(hat);
+            var draft = new CosmeticOutfitDraft();
+            draft.Select(hat);
+            draft.Select(cape);
+
+            Assert.Equal(5, draft.PurchaseCost(wearer));
+            var wallet = Wallet(6);
+            Assert.True(CosmeticPurchase.TryApply(wearer, draft, wallet));
+            Assert.Equal(1, wallet.Balance);
+            Assert.True(wearer.Owns(cape));
+            Assert.Equal(cape, wearer.GetEquipped(CosmeticSlot.Back));
+            Assert.Equal(0, draft.PurchaseCost(wearer));
+        }
+    }
+}

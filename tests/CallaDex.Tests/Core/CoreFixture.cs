@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Reflection;
+using CallaDex.Core;
+using CallaDex.QA.Contracts;
+using UnityEngine;
+using Xunit;
+
+namespace CallaDex.Tests.Core
+{
+    /// <summary>Tests that drive the stand-in engine share its static state, so they run one at a time.</summary>
+    [CollectionDefinition("Engine", DisableParallelization = true)]
+    public sealed class EngineCollection { }
+
+    internal static class CoreFixture
+    {
+        /// <summary>A fresh engine, a fresh data folder, and the start phases of the game.</summary>
+        public static string Reset()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "calladex-core-" + Guid.NewGuid().ToString("N"));
+            System.Environment.SetEnvironmentVariable("CALLADEX_DATA", data);
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.LogToConsole = false;
+            PlayerLoopHost.RunStartPhases(typeof(GameManager).Assembly);
+            return data;
+        }
+
+        /// <summary>Freezes the launch as a QA launch, as --developer-qa on the command line does.</summary>
+        public static void FreezeQaLaunch(QaContentPolicy policy = QaContentPolicy.Full)
+        {
+            typeof(RuntimeLaunch).GetField("current", BindingFlags.Static | BindingFlags.NonPublic)
+                .SetValue(null, new RuntimeLaunchSession(Guid.NewGuid(), RuntimeLaunchOrigin.DeveloperQa, policy));
+        }
+    }
+}

@@ -1,0 +1,230 @@
+extern alias server;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using CallaDex.Core;
+using CallaDex.Network;
+using CallaDex.Network.Dedicated;
+using CallaDex.Network.Proto;
+using CallaDex.Tests.Core;
+using UnityEngine;
+using Xunit;
+using Program = CallaDex.Bootstrap.Program;
+using StandInServer = server::CallaDex.DedicatedServerStandIn.StandInServer;
+using VoiceSignalKind = CallaDex.Network.VoiceSignalKind;
+using VoiceSignalMessage = CallaDex.Network.VoiceSignalMessage;
+
+namespace CallaDex.Tests.Dedicated
+{
+    /// <summary>The game's DedicatedSessionClient against the dedicated-server stand-in on 127.0.0.1.</summary>
+    [Collection("Engine")]
+    public sealed class DedicatedSessionTests : IDisposable
+    {
+        readonly StandInServer server = new StandInServer();
+        readonly System.IO.StringWriter serverLog = new System.IO.StringWriter();
+        readonly List<DedicatedSessionClient> clients = new List<DedicatedSessionClient>();
+
+        public DedicatedSessionTests()
+        {
+            CoreFixture.Reset();
+            PlayerLoopHost.RegisterBuildScenes(Program.BuildScenes(false));
+            RuntimeEntryPoint entry = Program.LoadEntryScene();
+            Assert.True(PlayerLoopHost.RunUntil(() => GameManager.Instance != null && GameManager.Instance.RuntimeReady, 600),
+                entry.Error ?? GameManager.Instance?.InitializationError);
+            server.Log = serverLog;
+            server.Start(0);
+        }
+
+        string ServerLog()
+        {
+            lock (serverLog) return serverLog.ToString();
+        }
+
+        public void Dispose()
+        {
+            foreach (DedicatedSessionClient client in clients)
+                if (client != null) client.Disconnect(DisconnectReason.ClientQuit);
+            RoomSession.Dedicated = null;
+            server.Stop();
+            foreach (DedicatedSessionClient client in clients)
+                if (client != null) UnityEngine.Object.DestroyImmediate(client.gameObject);
+        }
+
+        // The engine clock is simulated and the socket is real, so frames are paced by the wall clock.
+        static bool RunUntil(Func<bool> condition, double seconds = 10)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.Elapsed.TotalSeconds > seconds) return false;
+                PlayerLoopHost.Frame();
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+
+        static T Await<T>(Task<T> task)
+        {
+            Assert.True(RunUntil(() => task.IsCompleted), "the connect did not finish");
+            return task.Result;
+        }
+
+        /// <summary>
+        /// The session client is one per process; a second one in the test stands for another player's
+        /// machine, so the first is let go as the active instance before the next is made.
+        /// </summary>
+        DedicatedSessionClient NewClient()
+        {
+            typeof(DedicatedSessionClient).GetProperty(nameof(DedicatedSessionClient.Active)).SetValue(null, null);
+            DedicatedSessionClient client = DedicatedSessionClient.EnsureActive();
+            client.ConfigureStandalone(server.Url, null, null);
+            clients.Add(client);
+            return client;
+        }
+
+        DedicatedSessionClient Connect(string name, JoinIntent intent, string code)
+        {
+            DedicatedSessionClient client = NewClient();
+            SessionResult result = Await(client.ConnectAsync(name, intent, code));
+            Assert.True(result.Success, result.Error);
+            RoomSession.Dedicated = new DedicatedRoomSession(client);
+            return client;
+        }
+
+        [Fact]
+        public void CreatingARoomReachesTheWaitingRoomScene()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+
+            Assert.Equal(6, host.JoinCode.Length);
+            Assert.Equal(server.RoomCodes[0], host.JoinCode);
+            Assert.NotEqual(0UL, host.LocalClientId);
+            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom),
+                "the waiting room directive was not carried out");
+            Assert.Equal(1U, host.SceneGeneration);
+            // The directive is answered with SceneReady for its scene and generation.
+            Assert.True(RunUntil(() => ServerLog().Contains($"client {host.LocalClientId} ready in scene 8 (generation 1)")));
+            Assert.Equal(CallaDex.Network.RoomPhase.WaitingRoom, host.Room.Phase);
+            Assert.True(host.Room.TryGet(host.LocalClientId, out PlayerLobbyState self) && self.IsHost);
+        }
+
+        [Fact]
+        public void ASecondPlayerJoinsByTheCodeAndBothSeeTwoMembers()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode.ToLowerInvariant());
+
+            Assert.Equal(host.JoinCode, guest.JoinCode);
+            Assert.True(RunUntil(() => host.Room.Count == 2));
+            Assert.Equal(2, guest.Room.Count);
+            Assert.True(host.Room.TryGet(guest.LocalClientId, out PlayerLobbyState seen));
+            Assert.Equal("Beta", seen.DisplayName.ToString());
+            Assert.False(seen.IsHost);
+            Assert.Equal(host.LocalClientId, guest.Room.HostClientId);
+        }
+
+        [Fact]
+        public void AWrongCodeGetsTheRejectMessage()
+        {
+            Connect("Alpha", JoinIntent.Create, null);
+            DedicatedSessionClient stranger = NewClient();
+
+            SessionResult result = Await(stranger.ConnectAsync("Gamma", JoinIntent.Join, "ZZZZZZ"));
+
+            Assert.False(result.Success);
+            Assert.Equal(DisconnectReasonMapper.ToUserMessage(RejectReason.RoomNotFound), result.Error);
+            Assert.False(stranger.IsWelcomed);
+            Assert.StartsWith("거절 RoomNotFound", stranger.LastEndDetail);
+        }
+
+        [Fact]
+        public void ReadyShowsInTheNextSnapshotOnBothSides()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
+            Assert.True(RunUntil(() => host.Room.Count == 2));
+            uint before = host.Room.Version;
+
+            RoomSession.Current.Roster.RequestReady(true);
+
+            Assert.True(RunUntil(() => host.Room.Version > before));
+            Assert.True(host.Room.TryGet(guest.LocalClientId, out PlayerLobbyState seen) && seen.IsReady);
+            Assert.True(RunUntil(() => guest.Room.TryGet(guest.LocalClientId, out PlayerLobbyState own) && own.IsReady));
+            Assert.True(host.Room.AllGuestsReady());
+        }
+
+        [Fact]
+        public void AKickedGuestIsToldWhyAndLeavesTheRoom()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
+            Assert.True(RunUntil(() => host.Room.Count == 2));
+            string ended = null;
+            guest.OnEnded += reason => ended = reason;
+
+            new DedicatedRoomSession(host).RequestKick(guest.LocalClientId);
+
+            Assert.True(RunUntil(() => ended != null && host.Room.Count == 1));
+            Assert.Equal(DisconnectReasonMapper.Kicked, ended);
+            Assert.False(guest.IsWelcomed);
+            Assert.False(guest.IsResuming);
+        }
+
+        [Fact]
+        public void AChatLineReachesTheOtherPlayer()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            Connect("Beta", JoinIntent.Join, host.JoinCode);
+            Assert.True(RunUntil(() => host.Room.Count == 2));
+            var lines = new List<string>();
+            Action<string, string> received = (name, text) => lines.Add(name + ": " + text);
+            RoomChat.Received += received;
+            try
+            {
+                Assert.True(RoomChat.Send("  안녕하세요  "));
+                // The server sends the line back to every member, the sender included: two copies
+                // mean the other client has it as well.
+                Assert.True(RunUntil(() => lines.Count == 2));
+                Assert.All(lines, line => Assert.Equal("Beta: 안녕하세요", line));
+            }
+            finally
+            {
+                RoomChat.Received -= received;
+            }
+        }
+
+        [Fact]
+        public void VoiceOfferAndAnswerPassBetweenThePlayers()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
+            Assert.True(RunUntil(() => host.Room.Count == 2));
+            var signals = new List<VoiceSignalMessage>();
+            Action<VoiceSignalMessage> received = signals.Add;
+            VoiceSignal.Received += received;
+            try
+            {
+                // The guest is the active session here, so it offers; the host answers on its own link.
+                VoiceSignalMessage offer = VoiceSignalMessage.Description(VoiceSignalKind.Offer, "v=0 offer");
+                Assert.True(VoiceSignal.Send(host.LocalClientId, in offer));
+                Assert.True(RunUntil(() => signals.Count == 1));
+                Assert.Equal(VoiceSignalKind.Offer, signals[0].Kind);
+                Assert.Equal(guest.LocalClientId, signals[0].FromClientId);
+                Assert.Equal("v=0 offer", signals[0].Sdp);
+
+                VoiceSignalMessage answer = VoiceSignalMessage.Description(VoiceSignalKind.Answer, "v=0 answer");
+                host.Send(new Envelope { VoiceSignalRequest = VoiceSignal.ToRequest(guest.LocalClientId, in answer) });
+                Assert.True(RunUntil(() => signals.Count == 2));
+                Assert.Equal(VoiceSignalKind.Answer, signals[1].Kind);
+                Assert.Equal(host.LocalClientId, signals[1].FromClientId);
+                Assert.Equal("v=0 answer", signals[1].Sdp);
+            }
+            finally
+            {
+                VoiceSignal.Received -= received;
+            }
+        }
+    }
+}

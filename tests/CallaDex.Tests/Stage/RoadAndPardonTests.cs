@@ -1,0 +1,74 @@
+using System.Reflection;
+using CallaDex.Player;
+using CallaDex.Stage;
+using UnityEngine;
+using Xunit;
+
+namespace CallaDex.Tests.Stage
+{
+    [Collection("UnityEngine")]
+    public class RoadPlacementTests
+    {
+        [Fact]
+        public void RoadIsRefusedOnAClosedRiverCellAndLaidBesideIt()
+        {
+            var world = new GameObject("World");
+            var player = new GameObject("Player");
+            try
+            {
+                var map = world.AddComponent<StageObstructionMap>();
+                var roads = world.AddComponent<RoadManager>();
+                world.AddComponent<RoadPlacementValidator>();
+                map.ConfigureRuntime(StageLayoutData.CreateFromSource(2, Resources.Load<TextAsset>("StageData/stage2-layout")), null);
+
+                var carry = player.AddComponent<PlayerRoadTileCarry>();
+                carry.AddRoadTile(2);
+                var installer = player.AddComponent<RoadInstaller>();
+                typeof(RoadInstaller).GetField("roadManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(installer, roads);
+                typeof(RoadInstaller).GetField("validator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(installer, world.GetComponent<RoadPlacementValidator>());
+                player.transform.position = RoadGrid.CellToWorld(new Vector2Int(10, 24), 0f);
+                var straight = new RoadTilePiece(RoadTileShape.Straight, 0);
+
+                Assert.True(map.IsRiverClosed(new Vector2Int(10, 25)));
+                Assert.False(installer.TryInstall(new Vector2Int(10, 25), straight));
+                Assert.Equal(RoadPlacementBlockReason.Obstructed, installer.LastBlockReason);
+                Assert.False(roads.TryGetPiece(new Vector2Int(10, 25), out _));
+                Assert.Equal(2, carry.Count);
+
+                Assert.True(installer.TryInstall(new Vector2Int(10, 24), straight));
+                Assert.True(roads.TryGetPiece(new Vector2Int(10, 24), out _));
+                Assert.Equal(1, carry.Count);
+            }
+            finally
+            {
+                Object.DestroyImmediate(player);
+                Object.DestroyImmediate(world);
+            }
+        }
+    }
+
+    public class PardonRuleTests
+    {
+        static PardonClock Waited(double seconds)
+        {
+            var clock = new PardonClock();
+            clock.Tick(0d, PardonBody.Ground);
+            clock.Tick(seconds, PardonBody.Ground);
+            return clock;
+        }
+
+        [Fact]
+        public void PardonIsRefusedForAPlayerWhoIsNotDead()
+        {
+            Assert.Equal(PardonReject.NotDead, PardonRules.Check(Waited(30d), PardonBody.Alive, 3, 2));
+        }
+
+        [Fact]
+        public void PardonWaitsTenSecondsOnTheGroundAndNeedsASurvivor()
+        {
+            Assert.Equal(PardonReject.Waiting, PardonRules.Check(Waited(9.5d), PardonBody.Ground, 2, 1));
+            Assert.Equal(PardonReject.NoSurvivor, PardonRules.Check(Waited(10d), PardonBody.Ground, 2, 0));
+            Assert.Null(PardonRules.Check(Waited(10d), PardonBody.Ground, 2, 1));
+        }
+    }
+}
