@@ -6,6 +6,9 @@ using CallaDex.QA.Contracts;
 using UnityEngine;
 using Xunit;
 
+// Every test shares the stand-in engine's static state, so none runs beside another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CallaDex.Tests.Core
 {
     /// <summary>Tests that drive the stand-in engine share its static state, so they run one at a time.</summary>

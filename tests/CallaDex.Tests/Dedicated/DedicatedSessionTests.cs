@@ -33,6 +33,9 @@ namespace CallaDex.Tests.Dedicated
             RuntimeEntryPoint entry = Program.LoadEntryScene();
             Assert.True(PlayerLoopHost.RunUntil(() => GameManager.Instance != null && GameManager.Instance.RuntimeReady, 600),
                 entry.Error ?? GameManager.Instance?.InitializationError);
+            // The first scene is up before anyone connects: a directive that arrives mid-load is refused.
+            Assert.True(PlayerLoopHost.RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene.HasValue
+                && !GameManager.Instance.SceneFlow.IsTransitioning, 600));
             server.Log = serverLog;
             server.Start(0);
         }

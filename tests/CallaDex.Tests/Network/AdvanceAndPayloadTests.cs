@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CallaDex.Tests.Network
 {
-    [Collection("UnityEngine")]
+    [Collection("Engine")]
     public class AdvanceAndPayloadTests
     {
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace CallaDex.Tests.Network
 {
-    [Collection("UnityEngine")]
+    [Collection("Engine")]
     public class SessionTests
     {
         static void Set(object target, string name, object value) =>

@@ -1,17 +1,24 @@
 using System.Reflection;
+using CallaDex.Core;
+using CallaDex.Network.Advance;
+using Envelope = CallaDex.Network.Proto.Envelope;
+using PardonResult = CallaDex.Network.Proto.PardonResult;
+using RunMode = CallaDex.Network.Proto.RunMode;
 using CallaDex.Player;
 using CallaDex.Stage;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Stage
 {
-    [Collection("UnityEngine")]
+    [Collection("Engine")]
     public class RoadPlacementTests
     {
         [Fact]
         public void RoadIsRefusedOnAClosedRiverCellAndLaidBesideIt()
         {
+            CoreFixture.Reset();
             var world = new GameObject("World");
             var player = new GameObject("Player");
             try
@@ -43,6 +50,53 @@ namespace CallaDex.Tests.Stage
             {
                 Object.DestroyImmediate(player);
                 Object.DestroyImmediate(world);
+            }
+        }
+    }
+
+    [Collection("Engine")]
+    public class PardonServiceTests
+    {
+        [Fact]
+        public void AuthorityRefusesAPardonForAPlayerWhoIsNotDead()
+        {
+            CoreFixture.Reset();
+            PlayerLoopHost.RunPhase(RuntimeInitializeLoadType.AfterSceneLoad);
+            IAdvanceLink link = AdvanceLink.Current;
+            var root = new GameObject("Stage");
+            root.SetActive(false);
+            var session = root.AddComponent<PlayerSessionManager>();
+            var stage = root.AddComponent<StageManager>();
+            typeof(StageManager).GetField("playerSessionManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(stage, session);
+            typeof(StageManager).GetField("startCountdownSeconds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(stage, 0f);
+            PlayerLoopHost.ActivateSceneObjects(root);
+            PardonResult result = null;
+            void Capture(Envelope envelope)
+            {
+                if (envelope.PayloadCase == Envelope.PayloadOneofCase.PardonResult) result = envelope.PardonResult;
+            }
+            link.Received += Capture;
+            try
+            {
+                link.Authority.BeginRun(RunMode.Campaign, false, 42UL);
+                session.AddPlayer(new PlayerInfo { PlayerId = 1, DisplayName = "A" });
+                session.SetReady(1, true);
+                Assert.Equal(StageStateType.InProgress, stage.CurrentState);
+                PlayerLoopHost.RunFrames(2);
+
+                uint request = PardonService.RequestPardon();
+                PlayerLoopHost.RunFrames(2);
+
+                Assert.NotEqual(0u, request);
+                Assert.NotNull(result);
+                Assert.Equal(request, result.RequestId);
+                Assert.Equal(CallaDex.Network.Proto.PardonReject.NotDead, result.Reason);
+            }
+            finally
+            {
+                link.Received -= Capture;
+                link.Authority.EndRun();
+                Object.DestroyImmediate(root);
             }
         }
     }

@@ -3,11 +3,12 @@ using CallaDex.Core;
 using CallaDex.Player;
 using CallaDex.Stage;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Stage
 {
-    [Collection("UnityEngine")]
+    [Collection("Engine")]
     public class StageFlowTests
     {
         static void SetField(object target, string name, object value) =>
@@ -16,6 +17,7 @@ namespace CallaDex.Tests.Stage
         [Fact]
         public void StageStartsWhenAllPlayersAreReadyAndClearsWhenTheKingArrives()
         {
+            CoreFixture.Reset();
             var root = new GameObject("Stage");
             root.SetActive(false);
             var session = root.AddComponent<PlayerSessionManager>();
@@ -47,6 +49,17 @@ namespace CallaDex.Tests.Stage
             {
                 Object.DestroyImmediate(root);
             }
+        }
+
+        [Fact]
+        public void CarriageGetsTheBonusForEachPlayerPastTheSecond()
+        {
+            var config = ScriptableObject.CreateInstance<KingConfig>();
+            float two = config.GetMoveSpeedFor(2, 1);
+            Assert.Equal(config.MoveSpeed, two, 5);
+            Assert.Equal(config.SoloMoveSpeed, config.GetMoveSpeedFor(1, 1), 5);
+            Assert.Equal(two * (1f + config.SpeedBonusPerExtraPlayer), config.GetMoveSpeedFor(3, 1), 5);
+            Assert.Equal(two * (1f + 2f * config.SpeedBonusPerExtraPlayer), config.GetMoveSpeedFor(4, 1), 5);
         }
     }
 }
