@@ -126,6 +126,11 @@ namespace CallaDex.Tests.Dedicated
             Assert.Equal("Beta", seen.DisplayName.ToString());
             Assert.False(seen.IsHost);
             Assert.Equal(host.LocalClientId, guest.Room.HostClientId);
+            // The guest's session is the game's authority now: the server decides, the host is someone else.
+            Assert.True(NetworkAuthority.IsSessionActive);
+            Assert.False(NetworkAuthority.IsAuthority);
+            Assert.False(NetworkAuthority.IsRoomHost);
+            Assert.Equal(guest.LocalClientId, NetworkAuthority.LocalClientId);
         }
 
         [Fact]
