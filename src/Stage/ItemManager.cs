@@ -94,14 +94,14 @@ namespace CallaDex.Stage
 
         private bool StageAcceptsDonation()
         {
-            // 같은 씬의 스테이지가 경기 중일 때만 공물을 받는다.
+            // 같은 씬의 스테이지가 준비 중(튜토리얼)이거나 경기 중일 때만 공물을 받는다.
             foreach (var stage in FindObjectsByType<StageManager>(FindObjectsSortMode.None))
             {
                 // Stages in other loaded scenes are ignored; if no stage shares this scene,
                 // donation is accepted.
                 if (stage.gameObject.scene != gameObject.scene) continue;
-                // Any same-scene stage outside InProgress rejects the donation.
-                if (stage.CurrentState != StageStateType.InProgress) return false;
+                // Any same-scene stage outside Prepare or InProgress rejects the donation.
+                if (stage.CurrentState is not (StageStateType.Prepare or StageStateType.InProgress)) return false;
             }
             return true;
         }

@@ -17,10 +17,13 @@ namespace CallaDex.Tests.Core
 
     internal static class CoreFixture
     {
-        /// <summary>A fresh engine, a fresh data folder, and the start phases of the game.</summary>
-        public static string Reset()
+        /// <summary>
+        /// A fresh engine, a fresh data folder (or the given one, as a later start of the program
+        /// finds it), and the start phases of the game.
+        /// </summary>
+        public static string Reset(string data = null)
         {
-            string data = Path.Combine(Path.GetTempPath(), "calladex-core-" + Guid.NewGuid().ToString("N"));
+            data ??= Path.Combine(Path.GetTempPath(), "calladex-core-" + Guid.NewGuid().ToString("N"));
             System.Environment.SetEnvironmentVariable("CALLADEX_DATA", data);
             PlayerLoopHost.Reset();
             PlayerLoopHost.LogToConsole = false;

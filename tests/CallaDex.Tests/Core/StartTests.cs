@@ -22,12 +22,33 @@ namespace CallaDex.Tests.Core
         [Fact]
         public void FirstStartOpensTheTutorialAndTheNextTheMainMenu()
         {
-            CoreFixture.Reset();
+            string data = CoreFixture.Reset();
             RuntimeEntryPoint entry = Boot(false);
             Assert.True(PlayerLoopHost.RunUntil(() => Loaded("Tutorial"), 600), entry.Error ?? GameManager.Instance?.InitializationError);
             Assert.True(GameManager.Instance.RuntimeReady);
             Assert.Equal(GameStateType.MainMenu, GameManager.Instance.CurrentState);
-            Assert.Equal(SceneId.MainMenu, FirstLaunchTutorial.InitialScene);
+
+            // The second start of the program, on the same data folder.
+            CoreFixture.Reset(data);
+            entry = Boot(false);
+            Assert.True(PlayerLoopHost.RunUntil(() => Loaded("MainMenu"), 600), entry.Error ?? GameManager.Instance?.InitializationError);
+            Assert.True(GameManager.Instance.RuntimeReady);
+            Assert.False(Loaded("Tutorial"));
+        }
+
+        [Fact]
+        public void EntryRefusesARuntimePrefabSavedActive()
+        {
+            CoreFixture.Reset();
+            PlayerLoopHost.RegisterBuildScenes(Program.BuildScenes(false));
+            PlayerLoopHost.LoadFirstScene(Program.BootstrapScenePath);
+            RuntimeComposition prefab = Program.BuildRuntimePrefab(false);
+            prefab.gameObject.SetActive(true);
+            RuntimeEntryPoint entry = Program.BuildEntryScene(prefab, RuntimeLaunchOrigin.Normal);
+            PlayerLoopHost.RunFrames(10);
+            Assert.Equal("비활성 공통 런타임 프리팹이 연결되지 않았습니다.", entry.Error);
+            Assert.True(RuntimeComposition.Active == null);
+            Assert.True(GameManager.Instance == null);
         }
 
         [Fact]

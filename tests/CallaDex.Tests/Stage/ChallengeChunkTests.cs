@@ -1,34 +1,44 @@
 using System;
 using System.Linq;
+using CallaDex.Network.Advance;
+using CallaDex.Network.Proto;
 using CallaDex.Stage;
 using UnityEngine;
 using Xunit;
 
 namespace CallaDex.Tests.Stage
 {
+    [Collection("Engine")]
     public class ChallengeChunkTests
     {
-        static ChallengeChunkGenerator.Chunk Decode(CallaDex.Network.Proto.ChallengeChunk packet)
+        static ChallengeChunkGenerator.Chunk Decode(ChallengeChunk packet)
         {
             ChallengeChunkContract.Read(packet.Json, packet.Hash);
             return JsonUtility.FromJson<ChallengeChunkGenerator.Chunk>(packet.Json);
         }
 
         [Fact]
-        public void WindowChunksJoinAcrossEveryBoundary()
+        public void AuthorityStreamsChunksThatJoinAcrossEveryBoundary()
         {
-            const ulong seed = 90210UL;
-            var window = new ChallengeChunkWindow(seed, 2);
-            Assert.True(window.AdvanceTo(2));
-            var chunks = window.Chunks.Select(Decode).ToArray();
-
-            Assert.Equal(Enumerable.Range((int)(2 - ChallengeChunkContract.Behind), (int)(ChallengeChunkContract.Ahead + ChallengeChunkContract.Behind + 1)).Select(i => (uint)i),
-                chunks.Select(c => c.index));
-            for (int i = 0; i < chunks.Length; i++)
+            IAdvanceLink link = AdvanceLink.Current;
+            try
             {
-                Assert.Equal((int)chunks[i].index * ChallengeChunkContract.ChunkLength, window.Chunks[i].OriginY);
-                ChallengeChunkGenerator.Validate(ChallengeChunkGenerator.Build(seed, chunks[i].index, 2), seed, 2);
-                if (i > 0) ChallengeChunkGenerator.ValidatePair(chunks[i - 1], chunks[i]);
+                link.Authority.BeginRun(RunMode.Challenge, false, 90210UL);
+                link.Authority.PrepareChallenge(2);
+                Assert.True(link.Authority.AdvanceChallenge(2));
+                var chunks = AdvanceLink.Session.Run.Chunks.Select(Decode).ToArray();
+
+                Assert.Equal(Enumerable.Range(1, (int)(ChallengeChunkContract.Ahead + ChallengeChunkContract.Behind + 1)).Select(i => (uint)i),
+                    chunks.Select(c => c.index));
+                for (int i = 0; i < chunks.Length; i++)
+                {
+                    Assert.Equal(ChallengeChunkGenerator.Generate(90210UL, chunks[i].index, 2), AdvanceLink.Session.Run.Chunks[i].Json);
+                    if (i > 0) ChallengeChunkGenerator.ValidatePair(chunks[i - 1], chunks[i]);
+                }
+            }
+            finally
+            {
+                link.Authority.EndRun();
             }
         }
 

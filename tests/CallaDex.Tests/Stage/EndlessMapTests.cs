@@ -1,25 +1,37 @@
 using System;
+using System.Linq;
+using CallaDex.Network.Advance;
+using CallaDex.Network.Proto;
 using CallaDex.Stage;
 using UnityEngine;
 using Xunit;
 
 namespace CallaDex.Tests.Stage
 {
+    [Collection("Engine")]
     public class EndlessMapTests
     {
         [Fact]
-        public void SameSeedGivesTheSameValidLayoutAndHash()
+        public void AuthorityPublishesALayoutThatClientsReadAndThatTheSameSeedRebuilds()
         {
-            string first = EndlessFlatMap.GenerateRuntime(4242UL, 3u, 2);
-            string second = EndlessFlatMap.GenerateRuntime(4242UL, 3u, 2);
+            IAdvanceLink link = AdvanceLink.Current;
+            try
+            {
+                link.Authority.BeginRun(RunMode.Endless, false, 4242UL);
+                link.Authority.PrepareFlatMap(1u, 2);
+                var run = AdvanceLink.Session.Run;
 
-            Assert.Equal(first, second);
-            string hash = EndlessFlatMap.Hash(first);
-            Assert.Equal(hash, EndlessFlatMap.Hash(second));
-            var layout = EndlessFlatMap.Read(first, hash);
-            Assert.Equal(3u, layout.segment);
-            EndlessFlatMap.Validate(JsonUtility.FromJson<EndlessFlatMap.Layout>(first));
-            Assert.NotEqual(first, EndlessFlatMap.GenerateRuntime(4243UL, 3u, 2));
+                var layout = EndlessFlatMap.Read(run.LayoutJson, run.LayoutHash);
+                Assert.Equal(1u, layout.segment);
+                string again = EndlessFlatMap.GenerateRuntime(4242UL, 1u, 2);
+                Assert.Equal(run.LayoutJson, again);
+                Assert.Equal(run.LayoutHash, EndlessFlatMap.Hash(again));
+                Assert.NotEqual(again, EndlessFlatMap.GenerateRuntime(4243UL, 1u, 2));
+            }
+            finally
+            {
+                link.Authority.EndRun();
+            }
         }
 
         [Fact]
@@ -34,7 +46,8 @@ namespace CallaDex.Tests.Stage
         public void ValidateRefusesALayoutWithAMissingChest()
         {
             var layout = JsonUtility.FromJson<EndlessFlatMap.Layout>(EndlessFlatMap.GenerateRuntime(11UL, 2u, 3));
-            layout.points = Array.FindAll(layout.points, p => p.type != "chest" || p != Array.Find(layout.points, q => q.type == "chest"));
+            int chest = Array.FindIndex(layout.points, p => p.type == "chest");
+            layout.points = layout.points.Where((p, i) => i != chest).ToArray();
             var error = Assert.Throws<InvalidOperationException>(() => EndlessFlatMap.Validate(layout));
             Assert.Equal("chest-count", error.Message);
         }

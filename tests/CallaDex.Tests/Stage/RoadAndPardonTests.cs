@@ -1,14 +1,14 @@
 using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Network.Advance;
+using CallaDex.Player;
+using CallaDex.Stage;
+using CallaDex.Tests.Core;
+using UnityEngine;
+using Xunit;
 using Envelope = CallaDex.Network.Proto.Envelope;
 using PardonResult = CallaDex.Network.Proto.PardonResult;
 using RunMode = CallaDex.Network.Proto.RunMode;
-using CallaDex.Player;
-using CallaDex.Stage;
-using UnityEngine;
-using CallaDex.Tests.Core;
-using Xunit;
 
 namespace CallaDex.Tests.Stage
 {

@@ -1,9 +1,8 @@
 using System.Reflection;
 using CallaDex.Core;
-using CallaDex.Player;
 using CallaDex.Stage;
-using UnityEngine;
 using CallaDex.Tests.Core;
+using UnityEngine;
 using Xunit;
 
 namespace CallaDex.Tests.Stage
