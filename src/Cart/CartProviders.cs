@@ -107,7 +107,7 @@ namespace CallaDex.Cart
             SoldMask = (byte)stock.SoldMask, ExpansionReserved = stock.ExpansionReserved
         };
         public void NetworkSerialize<T>(BufferSerializer<T> serializer) where T : IReaderWriter
-        { serializer.SerializeValue(ref Visit); serializer.SerializeValue(ref First); serializer.SerializeValue(ref Second); serializer.SerializeValue(ref Third); serializer.SerializeValue(ref SoldMask); serializer.SerializeValue(ref ExpansionReserved); }
+        { serializer.SerializeValue(ref Visit); serializer.SerializeValue(ref First); serializer.SerializeValue(ref Second); serializer.SerializeValue(ref Third); serializer.SerializeValue(ref SoldMask); serializer.SerializeValue(ref ExpansionReserved); serializer.SerializeValue(ref QaRevision); }
         public bool Equals(CartUpgradeStock other) => Visit == other.Visit && First.Equals(other.First) && Second.Equals(other.Second) && Third.Equals(other.Third) && SoldMask == other.SoldMask && ExpansionReserved == other.ExpansionReserved && QaRevision == other.QaRevision;
         public override bool Equals(object obj) => obj is CartUpgradeStock other && Equals(other);
         public override int GetHashCode() => HashCode.Combine(Visit, First, Second, Third, SoldMask, ExpansionReserved, QaRevision);

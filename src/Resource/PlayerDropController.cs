@@ -227,7 +227,7 @@ namespace CallaDex.Resource
                                     true);
                             else if (pendingCart.IsPendingPurchase)
                                 CartNetworkState.Instance.RequestBuyFunctionalCartRequest(
-                                    (byte)pendingCart.Held);
+                                    (byte)pendingCart.Held, true);
                         }
                         else
                         {

@@ -73,6 +73,13 @@ namespace CallaDex.DedicatedServerStandIn
             });
         }
 
+        /// <summary>Ends the TCP link at once, with no close handshake.</summary>
+        public void Abort()
+        {
+            Socket.Abort();
+            client.Close();
+        }
+
         async Task WriteLoopAsync()
         {
             try

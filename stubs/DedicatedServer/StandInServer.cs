@@ -90,6 +90,31 @@ namespace CallaDex.DedicatedServerStandIn
             get { lock (gate) return new List<string>(rooms.Keys); }
         }
 
+        /// <summary>
+        /// Sends an envelope to one seated client, as the game's server does with the blocks this
+        /// stand-in does not make itself (stage, world, shop, run state), given as its wire bytes.
+        /// False if nobody has that seat.
+        /// </summary>
+        public bool SendTo(ulong clientId, byte[] message)
+        {
+            var envelope = Envelope.Parser.ParseFrom(message);
+            lock (gate)
+            {
+                var connection = connections.Find(c => c.Member != null && c.Member.ClientId == clientId);
+                connection?.Send(envelope);
+                return connection != null;
+            }
+        }
+
+        /// <summary>Cuts a client's socket without a Disconnect, as a lost link does.</summary>
+        public bool Drop(ulong clientId)
+        {
+            Connection connection;
+            lock (gate) connection = connections.Find(c => c.Member != null && c.Member.ClientId == clientId);
+            connection?.Abort();
+            return connection != null;
+        }
+
         internal void Write(string line)
         {
             var log = Log;

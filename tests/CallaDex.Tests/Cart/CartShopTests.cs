@@ -69,6 +69,31 @@ namespace CallaDex.Tests.Cart
         }
 
         [Fact]
+        public void HorseAddsACartSlotAndIsRefundedUntilDeparture()
+        {
+            PlayerLoopHost.Reset();
+            var wallet = Wallet(10);
+            var roster = Roster();
+            int price = global::CallaDex.Network.Advance.MaintenanceShopRules.HorsePrice(1);
+
+            Assert.True(roster.TryBuyHorse(wallet));
+            Assert.Equal(3, roster.OptionalSlotLimit);
+            Assert.Equal(10 - price, wallet.Balance);
+            // The second horse unlocks only after the second segment.
+            Assert.False(roster.TryBuyHorse(wallet));
+            Assert.Equal(10 - price, wallet.Balance);
+
+            Assert.True(roster.TryCancelHorse(wallet));
+            Assert.Equal(2, roster.OptionalSlotLimit);
+            Assert.Equal(10, wallet.Balance);
+
+            Assert.True(roster.TryBuyHorse(wallet));
+            Assert.True(roster.CommitDeparture());
+            Assert.False(roster.TryCancelHorse(wallet));
+            Assert.Equal(1, roster.HorseStage);
+        }
+
+        [Fact]
         public void OutfitDraftChargesOnlyTheItemsNotYetOwned()
         {
             PlayerLoopHost.Reset();

@@ -4,7 +4,9 @@ using System.Reflection;
 using CallaDex.Core;
 using CallaDex.QA.Contracts;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
+using Program = CallaDex.Bootstrap.Program;
 
 // Every test shares the stand-in engine's static state, so none runs beside another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,6 +31,18 @@ namespace CallaDex.Tests.Core
             PlayerLoopHost.LogToConsole = false;
             PlayerLoopHost.RunStartPhases(typeof(GameManager).Assembly);
             return data;
+        }
+
+        /// <summary>
+        /// A normal start from the Bootstrap scene up to RuntimeReady and its first scene loaded.
+        /// </summary>
+        public static GameManager Start(string[] buildScenes = null)
+        {
+            PlayerLoopHost.RegisterBuildScenes(buildScenes ?? Program.BuildScenes(false));
+            RuntimeEntryPoint entry = Program.LoadEntryScene();
+            Assert.True(PlayerLoopHost.RunUntil(() => GameManager.Instance != null && GameManager.Instance.RuntimeReady
+                && SceneManager.sceneCount == 2 && !GameManager.Instance.SceneFlow.IsTransitioning, 600), entry.Error);
+            return GameManager.Instance;
         }
 
         /// <summary>Freezes the launch as a QA launch, as --developer-qa on the command line does.</summary>

@@ -2,27 +2,14 @@ using CallaDex.Core;
 using CallaDex.UI;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.SceneManagement;
 using Xunit;
-using Program = CallaDex.Bootstrap.Program;
 
 namespace CallaDex.Tests.Core
 {
     [Collection("Engine")]
     public class InputTests
     {
-        /// <summary>
-        /// A normal start up to RuntimeReady and its first scene loaded; the input is the
-        /// PersistentRuntime's InputManager.
-        /// </summary>
-        static InputManager Start()
-        {
-            PlayerLoopHost.RegisterBuildScenes(Program.BuildScenes(false));
-            RuntimeEntryPoint entry = Program.LoadEntryScene();
-            Assert.True(PlayerLoopHost.RunUntil(() => GameManager.Instance != null && GameManager.Instance.RuntimeReady
-                && SceneManager.sceneCount == 2 && !GameManager.Instance.SceneFlow.IsTransitioning, 600), entry.Error);
-            return GameManager.Instance.Input;
-        }
+        static InputManager Start() => CoreFixture.Start().Input;
 
         static void Tap(Key key)
         {

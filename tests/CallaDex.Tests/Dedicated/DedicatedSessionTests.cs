@@ -87,6 +87,12 @@ namespace CallaDex.Tests.Dedicated
             return client;
         }
 
+        // A block the stand-in does not make, sent as the game's server would send it.
+        void Push(ulong clientId, Envelope envelope)
+        {
+            Assert.True(server.SendTo(clientId, Google.Protobuf.MessageExtensions.ToByteArray(envelope)));
+        }
+
         DedicatedSessionClient Connect(string name, JoinIntent intent, string code)
         {
             DedicatedSessionClient client = NewClient();
@@ -233,6 +239,109 @@ namespace CallaDex.Tests.Dedicated
             {
                 VoiceSignal.Received -= received;
             }
+        }
+
+        [Fact]
+        public void ServerBlocksReachTheStageWorldAndShopMirrorsAndAnOlderStageBlockIsDropped()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            Assert.True(RunUntil(() => host.SceneGeneration == 1));
+            var road = new RoadCells { Version = 1 };
+            road.Cells.Add(new RoadCell { X = 3, Y = 4, Shape = 1, Rotation = 2 });
+
+            Push(host.LocalClientId, new Envelope { StageState = new StageState { Version = 2, State = 1, KingMood = 40, KingMaxMood = 100 } });
+            Push(host.LocalClientId, new Envelope { RoadCells = road });
+            Push(host.LocalClientId, new Envelope { ShopState = new ShopState { Version = 1 } });
+            // Sent after the newer block, the older one must not wind the stage back.
+            Push(host.LocalClientId, new Envelope { StageState = new StageState { Version = 1, State = 3, KingMood = 5 } });
+            Push(host.LocalClientId, new Envelope { RoadCells = new RoadCells { Version = 2 } });
+
+            Assert.True(RunUntil(() => host.World.Version == 2));
+            Assert.Equal(1, host.Stage.StageState);
+            Assert.Equal(40, host.Stage.KingMood);
+            Assert.Equal(100, host.Stage.KingMaxMood);
+            Assert.Equal(1, host.Stage.Applied);
+            Assert.Equal(1U, host.Shop.Snapshot.Version);
+        }
+
+        [Fact]
+        public void AResultsDirectiveWaitsForTheRunStats()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom));
+
+            Push(host.LocalClientId, new Envelope { LoadScene = new LoadScene { SceneId = (int)SceneId.Result, Generation = 2 } });
+            // A block sent after the directive shows when the directive has been read.
+            Push(host.LocalClientId, new Envelope { ShopState = new ShopState { Version = 1 } });
+            Assert.True(RunUntil(() => host.Shop.Snapshot != null));
+            PlayerLoopHost.RunFrames(30);
+            Assert.Equal(SceneId.WaitingRoom, GameManager.Instance.SceneFlow.CurrentAdditiveScene);
+            Assert.Equal(1U, host.SceneGeneration);
+
+            var stats = new RunStats { ElapsedSeconds = 61 };
+            stats.Entries.Add(new RunStatsEntry { Seat = 0, DisplayName = "Alpha", Stone = 5 });
+            Push(host.LocalClientId, new Envelope { RunStats = stats });
+
+            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.Result));
+            Assert.True(host.RunStats.HasResults);
+            Assert.Equal(2U, host.SceneGeneration);
+            Assert.True(RunUntil(() => ServerLog().Contains($"client {host.LocalClientId} ready in scene {(int)SceneId.Result} (generation 2)")));
+        }
+
+        [Fact]
+        public void ADirectiveForANumberThatIsNoSceneIsAnsweredWithSceneFailed()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom));
+
+            Push(host.LocalClientId, new Envelope { LoadScene = new LoadScene { SceneId = 999, Generation = 2 } });
+
+            Assert.True(RunUntil(() => ServerLog().Contains($"client {host.LocalClientId} failed scene 999 (generation 2)")));
+            Assert.Equal(SceneId.WaitingRoom, GameManager.Instance.SceneFlow.CurrentAdditiveScene);
+        }
+
+        [Fact]
+        public void DuringAChallengeResumeATimeoutTriesAgainAndAKickEndsTheSession()
+        {
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            var hostRoom = new DedicatedRoomSession(host);
+            hostRoom.RequestMode(RunMode.Challenge);
+            Assert.True(RunUntil(() => host.Room.Mode == RunMode.Challenge));
+            DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
+            Assert.True(RunUntil(() => host.Room.Count == 2));
+            RoomSession.Current.Roster.RequestReady(true);
+            Assert.True(RunUntil(() => host.Room.AllGuestsReady()));
+            hostRoom.StartParade();
+            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.Challenge
+                && guest.SceneGeneration == 2));
+            // The run and its stage as the server would send them once the challenge is under way.
+            Push(guest.LocalClientId, new Envelope { RunState = new RunState
+            {
+                Context = new AdvanceContext { RunId = 1, AttemptId = 1 }, Mode = RunMode.Challenge, Version = 1
+            } });
+            Push(guest.LocalClientId, new Envelope { StageState = new StageState { Version = 1, State = 1 } });
+            Assert.True(RunUntil(() => guest.Advance.Session.IsChallengeRun && guest.Stage.StageState == 1));
+            ulong seat = guest.LocalClientId;
+            string ended = null;
+            guest.OnEnded += reason => ended = reason;
+
+            Assert.True(server.Drop(seat));
+            Assert.True(RunUntil(() => guest.IsResuming));
+            Assert.True(RunUntil(() => ServerLog().Contains($"client {seat} resumed")));
+            Assert.True(RunUntil(() => guest.IsWelcomed && guest.PendingIncoming == 0));
+
+            // A server timeout while resuming keeps the resume going: the guest comes back once more.
+            Push(seat, new Envelope { Disconnect = new Disconnect { Reason = DisconnectReason.Timeout } });
+            Assert.True(RunUntil(() => ServerLog().Split($"client {seat} resumed").Length == 3, 15));
+            Assert.True(guest.IsResuming);
+            Assert.Null(ended);
+
+            // A kick while resuming ends the session at once with the kick's message.
+            hostRoom.RequestKick(seat);
+            Assert.True(RunUntil(() => ended != null));
+            Assert.Equal(DisconnectReasonMapper.Kicked, ended);
+            Assert.False(guest.IsResuming);
+            Assert.False(guest.IsWelcomed);
         }
     }
 }

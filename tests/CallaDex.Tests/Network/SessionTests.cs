@@ -22,13 +22,13 @@ namespace CallaDex.Tests.Network
             while (routine.MoveNext()) { }
         }
 
-        static T Await<T>(Task<T> task)
+        internal static T Await<T>(Task<T> task)
         {
             Assert.True(PlayerLoopHost.RunUntil(() => task.IsCompleted, 600), "the session task did not finish");
             return task.Result;
         }
 
-        sealed class Peer
+        internal sealed class Peer
         {
             public GameObject Root;
             public NetworkManager Netcode;
@@ -36,7 +36,7 @@ namespace CallaDex.Tests.Network
         }
 
         /// <summary>A NetworkManager with its transport and a ConnectionManager, as the PersistentRuntime holds them.</summary>
-        static Peer NewPeer(string name, ushort port, NetworkObject sessionRoot = null)
+        internal static Peer NewPeer(string name, ushort port, NetworkObject sessionRoot = null)
         {
             var root = new GameObject(name);
             root.SetActive(false);
@@ -53,7 +53,7 @@ namespace CallaDex.Tests.Network
         }
 
         /// <summary>The session root prefab ConnectionManager spawns: the waiting room roster and its director.</summary>
-        static NetworkObject NewSessionRoot()
+        internal static NetworkObject NewSessionRoot()
         {
             GameObject prefab = PlayerLoopHost.CreatePrefab("SessionRoot");
             NetworkObject networkObject = prefab.AddComponent<NetworkObject>();
@@ -62,7 +62,7 @@ namespace CallaDex.Tests.Network
             return networkObject;
         }
 
-        static void Close(params Peer[] peers)
+        internal static void Close(params Peer[] peers)
         {
             for (int i = peers.Length - 1; i >= 0; i--)
                 if (peers[i] != null) peers[i].Connection.Leave();
@@ -113,6 +113,39 @@ namespace CallaDex.Tests.Network
                 roster.RequestCharacterRpc(free, new RpcReceiveParams { SenderClientId = guest });
                 Assert.True(roster.TryGet(guest, out guestEntry));
                 Assert.Equal(free, guestEntry.Character);
+            }
+            finally
+            {
+                Close(host, client);
+            }
+        }
+
+        [Fact]
+        public void AKickedGuestLeavesWithTheKickMessageAndTheHostKeepsTheRoom()
+        {
+            Peer host = NewPeer("KickHost", 7798, NewSessionRoot());
+            Peer client = NewPeer("KickClient", 7798);
+            string ended = null;
+            client.Connection.OnSessionEnded += reason => ended = reason;
+            try
+            {
+                Assert.True(Await(host.Connection.HostAsync(SessionMode.Direct)).Success);
+                Assert.True(Await(client.Connection.JoinAsync("127.0.0.1:7798", SessionMode.Direct, awaitApproval: true)).Success);
+                ulong guest = client.Netcode.LocalClientId;
+                LobbyRoster roster = Object.FindAnyObjectByType<LobbyRoster>();
+                PlayerLoopHost.RunFrames(2);
+                Assert.Equal(2, roster.Count);
+
+                Assert.False(host.Connection.KickClient(NetworkManager.ServerClientId, DisconnectReasonMapper.Kicked));
+                Assert.True(host.Connection.KickClient(guest, DisconnectReasonMapper.Kicked));
+                Assert.True(PlayerLoopHost.RunUntil(() => ended != null, 120));
+
+                Assert.Equal(DisconnectReasonMapper.Kicked, ended);
+                Assert.Equal(SessionState.Offline, client.Connection.State);
+                Assert.Equal(SessionState.Room, host.Connection.State);
+                PlayerLoopHost.RunFrames(2);
+                Assert.Equal(1, roster.Count);
+                Assert.False(roster.TryGet(guest, out _));
             }
             finally
             {

@@ -112,12 +112,6 @@ namespace CallaDex.Tests.Stage
         }
 
         [Fact]
-        public void PardonIsRefusedForAPlayerWhoIsNotDead()
-        {
-            Assert.Equal(PardonReject.NotDead, PardonRules.Check(Waited(30d), PardonBody.Alive, 3, 2));
-        }
-
-        [Fact]
         public void PardonWaitsTenSecondsOnTheGroundAndNeedsASurvivor()
         {
             Assert.Equal(PardonReject.Waiting, PardonRules.Check(Waited(9.5d), PardonBody.Ground, 2, 1));

@@ -13,40 +13,113 @@ namespace CallaDex.Tests.Stage
         static void SetField(object target, string name, object value) =>
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
+        /// <summary>
+        /// A stage scene as it is placed: session, king, stage manager, an open map whose goal is
+        /// the given cell, and the king's carriage on cell (5,0) facing north with its road reader.
+        /// </summary>
+        sealed class StageScene
+        {
+            public GameObject Root, Carriage;
+            public PlayerSessionManager Session;
+            public StageManager Stage;
+            public RoadManager Roads;
+            public KingCarriageMover Mover;
+
+            public StageScene(Vector2Int goal)
+            {
+                Root = new GameObject("Stage");
+                Root.SetActive(false);
+                Session = Root.AddComponent<PlayerSessionManager>();
+                var king = Root.AddComponent<KingManager>();
+                Stage = Root.AddComponent<StageManager>();
+                Roads = Root.AddComponent<RoadManager>();
+                var layout = ScriptableObject.CreateInstance<StageLayoutData>();
+                layout.Fill(1, new Vector2Int(12, 12), goal, new Vector2Int[0], new Vector2Int[0]);
+                Root.AddComponent<StageObstructionMap>().ConfigureRuntime(layout, null);
+                SetField(Stage, "playerSessionManager", Session);
+                SetField(Stage, "kingManager", king);
+                SetField(Stage, "roadManager", Roads);
+                Carriage = new GameObject("KingCarriage");
+                Carriage.SetActive(false);
+                Carriage.transform.position = RoadGrid.CellToWorld(new Vector2Int(5, 0));
+                Carriage.AddComponent<RoadKingPathProvider>();
+                Mover = Carriage.AddComponent<KingCarriageMover>();
+                PlayerLoopHost.ActivateSceneObjects(Root);
+                PlayerLoopHost.ActivateSceneObjects(Carriage);
+                Session.AddPlayer(new PlayerInfo { PlayerId = 1, DisplayName = "A" });
+                Session.AddPlayer(new PlayerInfo { PlayerId = 2, DisplayName = "B" });
+            }
+
+            public void LayNorth(int fromRow, int toRow)
+            {
+                for (int row = fromRow; row <= toRow; row++)
+                    Assert.True(Roads.TryInstallTile(new Vector2Int(5, row), new RoadTilePiece(RoadTileShape.Straight, 0)));
+            }
+
+            public void Destroy()
+            {
+                Object.DestroyImmediate(Carriage);
+                Object.DestroyImmediate(Root);
+            }
+        }
+
         [Fact]
-        public void StageStartsWhenAllPlayersAreReadyAndClearsWhenTheKingArrives()
+        public void StageStartsWhenAllPlayersAreReadyClearsWhenTheCarriageReachesTheGoalAndEntersMaintenance()
         {
             CoreFixture.Reset();
-            var root = new GameObject("Stage");
-            root.SetActive(false);
-            var session = root.AddComponent<PlayerSessionManager>();
-            var king = root.AddComponent<KingManager>();
-            var stage = root.AddComponent<StageManager>();
-            SetField(stage, "playerSessionManager", session);
-            SetField(stage, "kingManager", king);
-            PlayerLoopHost.ActivateSceneObjects(root);
+            GameManager manager = CoreFixture.Start();
+            var scene = new StageScene(new Vector2Int(5, 4));
             try
             {
-                session.AddPlayer(new PlayerInfo { PlayerId = 1, DisplayName = "A" });
-                session.AddPlayer(new PlayerInfo { PlayerId = 2, DisplayName = "B" });
+                var stage = scene.Stage;
                 Assert.Equal(StageStateType.Prepare, stage.CurrentState);
-
-                session.SetReady(1, true);
+                scene.Session.SetReady(1, true);
                 PlayerLoopHost.RunFrames(5);
                 Assert.Equal(StageStateType.Prepare, stage.CurrentState);
                 Assert.Equal(0f, stage.CountdownRemaining);
 
-                session.SetReady(2, true);
+                scene.Session.SetReady(2, true);
                 Assert.True(stage.CountdownRemaining > 0f);
                 Assert.True(PlayerLoopHost.RunUntil(() => stage.CurrentState == StageStateType.InProgress,
                     (int)(stage.StartCountdownSeconds * 60) + 120));
 
-                king.NotifyArrivedAtDestination();
+                // The road is laid in play: the countdown's reset clears whatever lay before it.
+                scene.LayNorth(1, 4);
+                Assert.True(PlayerLoopHost.RunUntil(() => stage.CurrentState != StageStateType.InProgress, 600));
                 Assert.Equal(StageStateType.Clear, stage.CurrentState);
+                Assert.True(scene.Mover.HasArrived);
+                Assert.Equal(new Vector2Int(5, 4), RoadGrid.WorldToCell(scene.Carriage.transform.position));
+                Assert.True(manager.AwaitingMaintenanceDeparture);
+                Assert.True(PlayerLoopHost.RunUntil(() => manager.SceneFlow.CurrentAdditiveScene == SceneId.Maintenance, 600));
             }
             finally
             {
-                Object.DestroyImmediate(root);
+                scene.Destroy();
+            }
+        }
+
+        [Fact]
+        public void CarriageStoppedAtTheEndOfTheRoadExecutesEveryoneAndFailsTheStage()
+        {
+            CoreFixture.Reset();
+            var scene = new StageScene(new Vector2Int(5, 8));
+            try
+            {
+                SetField(scene.Stage, "startCountdownSeconds", 0f);
+                scene.Session.SetReady(1, true);
+                scene.Session.SetReady(2, true);
+                Assert.Equal(StageStateType.InProgress, scene.Stage.CurrentState);
+
+                scene.LayNorth(1, 2);
+                Assert.True(PlayerLoopHost.RunUntil(() => scene.Stage.CurrentState != StageStateType.InProgress, 60 * 20));
+                Assert.Equal(StageStateType.Failed, scene.Stage.CurrentState);
+                Assert.True(scene.Mover.IsBlocked);
+                Assert.Equal(new Vector2Int(5, 2), RoadGrid.WorldToCell(scene.Carriage.transform.position));
+                Assert.All(scene.Session.Players, p => Assert.Equal(PlayerLifeState.Executed, p.LifeState));
+            }
+            finally
+            {
+                scene.Destroy();
             }
         }
 

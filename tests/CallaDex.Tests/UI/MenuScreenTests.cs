@@ -3,13 +3,16 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using CallaDex.Core;
+using CallaDex.Network;
 using CallaDex.Tests.Core;
 using CallaDex.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Program = CallaDex.Bootstrap.Program;
 
 namespace CallaDex.Tests.UI
 {
@@ -44,6 +47,32 @@ namespace CallaDex.Tests.UI
 
             Assert.Equal(NetworkRoomSessionService.JoinFormatGuide, Named<TMP_Text>(menu, "Status").text);
             Assert.False(menu.IsBusy);
+        }
+
+        [Fact]
+        public void HostDialogStartHostsALanRoomAndOpensTheWaitingRoom()
+        {
+            CoreFixture.Reset();
+            FirstLaunchTutorial.RecordOpened();
+            PlayerLoopHost.RegisterBuildScenes(Program.BuildScenes(false));
+            Program.LoadEntryScene();
+            Assert.True(PlayerLoopHost.RunUntil(() => SceneManager.GetSceneByName("MainMenu").isLoaded, 600));
+            JourneyMenuView menu = BuildMenu();
+
+            ButtonWith(menu, "HOST GAME").onClick.Invoke();
+            HostNotebookView notebook = menu.GetComponentInChildren<HostNotebookView>();
+            notebook.NewGameButton.onClick.Invoke();
+            ButtonWith(notebook, "확인").onClick.Invoke();
+            Assert.True(notebook.IsModeMenuOpen);
+            notebook.LanButton.onClick.Invoke();
+
+            ConnectionManager connection = GameManager.Instance.Connection;
+            Assert.True(PlayerLoopHost.RunUntil(() => SceneManager.GetSceneByName("WaitingRoom").isLoaded, 600));
+            Assert.True(connection.IsSessionActive);
+            Assert.True(connection.IsAuthority);
+            Assert.True(connection.IsHost);
+            connection.Leave();
+            PlayerLoopHost.RunFrames(2);
         }
 
         static string SlotTitle(HostNotebookView notebook, int slot) =>

@@ -1,0 +1,141 @@
+extern alias server;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using CallaDex.Core;
+using CallaDex.Network;
+using CallaDex.Network.Dedicated;
+using CallaDex.Network.Proto;
+using CallaDex.Tests.Core;
+using CallaDex.Voice;
+using Unity.WebRTC;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+using Program = CallaDex.Bootstrap.Program;
+using StandInServer = server::CallaDex.DedicatedServerStandIn.StandInServer;
+using VoiceSignalKind = CallaDex.Network.VoiceSignalKind;
+using VoiceSignalMessage = CallaDex.Network.VoiceSignalMessage;
+
+namespace CallaDex.Tests.Voice
+{
+    /// <summary>
+    /// The game's VoiceChatService (made by the program after the first scene loads) in a dedicated
+    /// room on the server stand-in. The voice service and the room session are one per process, so
+    /// the service speaks for the guest; the host's end of the call is a peer connection the test
+    /// drives over the host's own session link.
+    /// </summary>
+    [Collection("Engine")]
+    public sealed class VoiceChatTests : IDisposable
+    {
+        readonly StandInServer server = new StandInServer();
+        readonly List<DedicatedSessionClient> clients = new List<DedicatedSessionClient>();
+
+        public VoiceChatTests()
+        {
+            CoreFixture.Reset();
+            PlayerLoopHost.RegisterBuildScenes(Program.BuildScenes(false));
+            Program.LoadEntryScene();
+            Assert.True(PlayerLoopHost.RunUntil(() => GameManager.Instance != null && GameManager.Instance.RuntimeReady
+                && GameManager.Instance.SceneFlow.CurrentAdditiveScene.HasValue && !GameManager.Instance.SceneFlow.IsTransitioning, 600));
+            server.Start(0);
+        }
+
+        public void Dispose()
+        {
+            foreach (DedicatedSessionClient client in clients) client.Disconnect(DisconnectReason.ClientQuit);
+            RoomSession.Dedicated = null;
+            server.Stop();
+            foreach (DedicatedSessionClient client in clients) UnityEngine.Object.DestroyImmediate(client.gameObject);
+        }
+
+        static bool RunUntil(Func<bool> condition, double seconds = 10)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.Elapsed.TotalSeconds > seconds) return false;
+                PlayerLoopHost.Frame();
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+
+        DedicatedSessionClient Connect(string name, JoinIntent intent, string code)
+        {
+            typeof(DedicatedSessionClient).GetProperty(nameof(DedicatedSessionClient.Active)).SetValue(null, null);
+            DedicatedSessionClient client = DedicatedSessionClient.EnsureActive();
+            client.ConfigureStandalone(server.Url, null, null);
+            clients.Add(client);
+            Task<SessionResult> connect = client.ConnectAsync(name, intent, code);
+            Assert.True(RunUntil(() => connect.IsCompleted));
+            Assert.True(connect.Result.Success, connect.Result.Error);
+            RoomSession.Dedicated = new DedicatedRoomSession(client);
+            return client;
+        }
+
+        [Fact]
+        public void TheVoiceServiceConnectsToTheOtherPlayerThroughTheServersSignalling()
+        {
+            VoiceChatService voice = VoiceChatService.Instance;
+            Assert.NotNull(voice);
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
+            Assert.True(RunUntil(() => host.Room.Count == 2 && guest.Room.Count == 2));
+
+            // The host has the lower id, so its end offers; the guest's service answers.
+            var remote = new RTCPeerConnection();
+            remote.AddTrack(new AudioStreamTrack(new GameObject("host microphone").AddComponent<AudioSource>()));
+            remote.OnIceCandidate = candidate => host.Send(new Envelope { VoiceSignalRequest = VoiceSignal.ToRequest(guest.LocalClientId,
+                VoiceSignalMessage.IceCandidate(candidate.Candidate, candidate.SdpMid, candidate.SdpMLineIndex.GetValueOrDefault())) });
+            var answered = new List<VoiceSignalMessage>();
+            Action<VoiceSignalMessage> received = message =>
+            {
+                if (message.FromClientId != guest.LocalClientId) return;
+                answered.Add(message);
+                if (message.Kind == VoiceSignalKind.Answer)
+                {
+                    var answer = new RTCSessionDescription { type = RTCSdpType.Answer, sdp = message.Sdp };
+                    remote.SetRemoteDescription(ref answer);
+                }
+                else if (message.Kind == VoiceSignalKind.IceCandidate)
+                    remote.AddIceCandidate(new RTCIceCandidate(new RTCIceCandidateInit
+                        { candidate = message.Candidate, sdpMid = message.SdpMid, sdpMLineIndex = message.SdpMLineIndex }));
+            };
+            VoiceSignal.Received += received;
+            try
+            {
+                RTCSessionDescription offer = remote.CreateOffer().Desc;
+                remote.SetLocalDescription(ref offer);
+                host.Send(new Envelope { VoiceSignalRequest = VoiceSignal.ToRequest(guest.LocalClientId,
+                    VoiceSignalMessage.Description(VoiceSignalKind.Offer, offer.sdp)) });
+
+                Assert.True(RunUntil(() => voice.ConnectedPeerCount == 1), "the guest's voice link did not connect");
+                Assert.Contains(answered, message => message.Kind == VoiceSignalKind.Answer);
+                Assert.Equal(RTCPeerConnectionState.Connected, remote.ConnectionState);
+            }
+            finally
+            {
+                VoiceSignal.Received -= received;
+                remote.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TheMicrophoneKeyReachesTheRoomAndComesBackThroughTheRoster()
+        {
+            VoiceChatService voice = VoiceChatService.Instance;
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            Assert.False(voice.IsMicrophoneEnabled);
+
+            Keyboard.current.Press(Key.T);
+            PlayerLoopHost.Frame();
+            Keyboard.current.Release(Key.T);
+
+            Assert.True(RunUntil(() => host.Room.TryGet(host.LocalClientId, out PlayerLobbyState self) && self.IsMicrophoneEnabled));
+            Assert.True(RunUntil(() => voice.IsMicrophoneEnabled));
+        }
+    }
+}
