@@ -111,7 +111,7 @@ namespace CallaDex.Items
         private ItemManager itemManager;
         private bool pickedUp;
         private bool pickupInProgress;
-        /// <summary>주울 수 있는 나무/모래 자원의 상태가 바뀔 때마다 올라가는 버전.</summary>
+        /// <summary>주울 수 있는 돌/모래 자원의 상태가 바뀔 때마다 올라가는 버전.</summary>
         internal static uint NavigationVersion { get; private set; }
         private bool navigationAvailable;
         private ResourceType navigationResource;
@@ -144,7 +144,7 @@ namespace CallaDex.Items
         private void RefreshNavigationState(Item item)
         {
             bool available = isActiveAndEnabled && item != null && item.Category == ItemCategory.Resource &&
-                (item.ResourceType == ResourceType.Wood || item.ResourceType == ResourceType.Sand) && IsInteractable;
+                (item.ResourceType == ResourceType.Stone || item.ResourceType == ResourceType.Sand) && IsInteractable;
             var position = new Vector2(transform.position.x, transform.position.z);
             // The version changes only on a real change: availability, or, while available, type,
             // amount or planar position.
@@ -259,11 +259,11 @@ namespace CallaDex.Items
         public int TryTakeResource(GameObject actor, int requested, out ResourceType resource)
         {
             resource = ResourceType.Stone;
-            // Only wood and sand stacks can be taken this way. Stone is just the out value on
+            // Only stone and sand stacks can be taken this way. Stone is also the out value on
             // failure.
             if (!HasAuthority || !isActiveAndEnabled || !IsInteractable || Item == null ||
                 Item.Category != ItemCategory.Resource || Item.Amount <= 0 || requested <= 0 ||
-                Item.ResourceType is not (ResourceType.Wood or ResourceType.Sand)) return 0;
+                Item.ResourceType is not (ResourceType.Stone or ResourceType.Sand)) return 0;
             resource = Item.ResourceType;
             int taken = Item.TryTake(requested, out bool consumed);
             if (taken <= 0) return 0;

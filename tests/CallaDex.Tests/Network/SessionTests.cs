@@ -14,6 +14,8 @@ namespace CallaDex.Tests.Network
     [Collection("Engine")]
     public class SessionTests
     {
+        public SessionTests() => CallaDex.Tests.Core.CoreFixture.Reset();
+
         static void Set(object target, string name, object value) =>
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 

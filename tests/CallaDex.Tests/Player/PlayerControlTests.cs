@@ -22,7 +22,7 @@ namespace CallaDex.Tests.Player
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
         /// <summary>The Player prefab's parts the jobs here use: body, controls, view and hands.</summary>
-        static NetworkObject PlayerPrefab()
+        internal static NetworkObject PlayerPrefab()
         {
             GameObject root = PlayerLoopHost.CreatePrefab("Player");
             var body = root.AddComponent<NetworkObject>();
@@ -84,7 +84,7 @@ namespace CallaDex.Tests.Player
             return spawned.gameObject;
         }
 
-        static void Hold(Key key, int frames)
+        internal static void Hold(Key key, int frames)
         {
             Keyboard.current.Press(key);
             PlayerLoopHost.RunFrames(frames);

@@ -158,10 +158,6 @@ namespace CallaDex.Tests.UI
             var eye = new GameObject("Camera") { tag = "MainCamera" };
             eye.AddComponent<Camera>();
             eye.transform.SetParent(player.transform, false);
-            // The Korean text face the panel copies its material from (a TMP font asset in Resources).
-            var face = ScriptableObject.CreateInstance<TMP_FontAsset>();
-            face.material = new Material(Shader.Find("TextMeshPro/Distance Field"));
-            PlayerLoopHost.RegisterResource("JourneyKoreanMedium", face);
             PlayerLoopHost.ActivateSceneObjects(root);
             link.Authority.BeginRun(RunMode.Campaign, false, 42UL);
             try
