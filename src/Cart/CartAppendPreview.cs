@@ -83,7 +83,7 @@ namespace CallaDex.Cart
         void OnDestroy()
         {
             DestroyGhost();
-            ghostFactory.Dispose(System.Array.Empty<GameObject>());
+            ghostFactory.Dispose();
         }
 
         public void Show(Vector3 position, Quaternion rotation)

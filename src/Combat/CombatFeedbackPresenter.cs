@@ -226,7 +226,7 @@ namespace CallaDex.Combat
         static void PlaySound(SoundDefinition sound, Vector3 point)
         {
             if (sound == null || !sound.HasClips || !Application.isPlaying) return;
-            var audio = AudioManager.Resolve(null);
+            var audio = AudioManager.Resolve();
             if (audio != null) audio.PlayOneShot(sound, point);
         }
 

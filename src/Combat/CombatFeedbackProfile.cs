@@ -57,7 +57,7 @@ namespace CallaDex.Combat
             // directly.
             var profile = PresentationResourceCache<CombatFeedbackProfile>.Load(ResourcePath);
             if (profile == null) return;
-            var audio = AudioManager.Resolve(null);
+            var audio = AudioManager.Resolve();
             if (audio != null) audio.PlayOneShot(profile.Swing(weapon), body);
         }
 

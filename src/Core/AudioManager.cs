@@ -11,7 +11,7 @@ namespace CallaDex.Core
     {
         /// <summary>넘겨받은 것 → GameManager 의 것 → 장면에 있는 것 순서로 찾고,
         /// 어디에도 없으면 만들어서라도 넘겨 준다.</summary>
-        public static AudioManager Resolve(AudioManager preferred)
+        public static AudioManager Resolve(AudioManager preferred = null)
         {
             if (preferred != null) return preferred;
             if (GameManager.Instance != null && GameManager.Instance.Audio != null)

@@ -23,9 +23,8 @@ namespace CallaDex.Core
         public static string NextDefaultName(IEnumerable<string> existing)
         {
             var used = new HashSet<string>(StringComparer.Ordinal);
-            if (existing != null)
-                foreach (string name in existing)
-                    if (name != null) used.Add(name.Trim());
+            foreach (string name in existing)
+                if (name != null) used.Add(name.Trim());
             for (int number = 1; ; number++)
             {
                 string candidate = DefaultNamePrefix + number;
@@ -36,7 +35,6 @@ namespace CallaDex.Core
         /// <summary>The cleared stage count and the local time of the last save.</summary>
         public static string Subtitle(CampaignSaveData save)
         {
-            if (save == null) return string.Empty;
             DateTime updated = DateTimeOffset.FromUnixTimeSeconds(save.updatedUnixSeconds).LocalDateTime;
             return $"전장 {save.clearedStage}곳 클리어 · {updated:yyyy.MM.dd HH:mm}";
         }

@@ -31,7 +31,7 @@ namespace CallaDex.Core
         /// <summary>Writes through a temporary file, so a failed write never leaves half a save.</summary>
         public static bool Write(CampaignSaveData save)
         {
-            if (save == null || !IsValidId(save.id)) return false;
+            if (!IsValidId(save.id)) return false;
             string path = PathOf(save.id), temporary = path + ".tmp";
             // A new save needs a free slot; an existing one is always overwritten.
             if (!File.Exists(path) && CampaignSaveRules.IsFull(List().Count)) return false;

@@ -55,7 +55,6 @@ namespace CallaDex.Core
 
         public static void SetCursorVisible(object owner, bool visible)
         {
-            if (owner == null) return;
             bool changed = visible ? cursorOwners.Add(owner) : cursorOwners.Remove(owner);
             if (changed) Refresh();
         }

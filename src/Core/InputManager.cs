@@ -292,7 +292,7 @@ namespace CallaDex.Core
         /// Lookup order: the explicit instance, then the GameManager's input, then any registered
         /// instance. May return null.
         /// </summary>
-        public static InputManager Resolve(InputManager preferred)
+        public static InputManager Resolve(InputManager preferred = null)
         {
             if (preferred != null) return preferred;
             if (GameManager.Instance != null && GameManager.Instance.Input != null)

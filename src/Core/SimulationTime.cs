@@ -4,13 +4,12 @@ namespace CallaDex.Core
 {
     /// <summary>
     /// The game's simulation clock over Time. While paused, simulation time stands still and its
-    /// deltas are zero; Step lets the simulation advance by exactly one frame during a pause.
-    /// Server maps a network clock onto the same clock by taking out the time spent paused.
+    /// deltas are zero. Server maps a network clock onto the same clock by taking out the time
+    /// spent paused.
     /// </summary>
     public static class SimulationTime
     {
         private static bool paused;
-        private static int stepFrame = -1;
         // Scaled and unscaled time taken out of the clock by pauses, and where the pause began.
         private static double pausedScaled;
         private static double pausedUnscaled;
@@ -19,11 +18,8 @@ namespace CallaDex.Core
 
         public static bool Paused => paused;
 
-        /// <summary>
-        /// True when simulation runs this frame: always while not paused, and during a pause only in
-        /// the frame a Step was requested for.
-        /// </summary>
-        public static bool Advancing => !paused || stepFrame == Time.frameCount;
+        /// <summary>True when simulation runs this frame, that is while not paused.</summary>
+        public static bool Advancing => !paused;
 
         public static double timeAsDouble => (paused ? pauseStartScaled : Time.timeAsDouble) - pausedScaled;
         public static float time => (float)timeAsDouble;
@@ -60,23 +56,10 @@ namespace CallaDex.Core
             paused = value;
         }
 
-        /// <summary>
-        /// Advances a paused simulation by this frame's delta: time moves on by the frame's delta
-        /// and Advancing is true for the rest of the frame.
-        /// </summary>
-        public static void Step()
-        {
-            if (!paused || stepFrame == Time.frameCount) return;
-            stepFrame = Time.frameCount;
-            pauseStartScaled += Time.deltaTime;
-            pauseStartUnscaled += Time.unscaledDeltaTime;
-        }
-
         [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.SubsystemRegistration)]
         private static void ResetStatics()
         {
             paused = false;
-            stepFrame = -1;
             pausedScaled = pausedUnscaled = pauseStartScaled = pauseStartUnscaled = 0d;
         }
     }

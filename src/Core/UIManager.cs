@@ -18,7 +18,6 @@ namespace CallaDex.Core
 
         public void BindStageContext(StageContext context)
         {
-            if (context == null) return;
             foreach (InGameHudView hud in FindObjectsByType<InGameHudView>(FindObjectsSortMode.None))
                 if (hud.gameObject.scene == context.gameObject.scene) hud.Bind(context);
         }

@@ -104,7 +104,7 @@ namespace CallaDex.Interaction
             return false;
         }
 
-        public void EndActiveWork()
+        private void EndActiveWork()
         {
             var handler = active;
             active = null;

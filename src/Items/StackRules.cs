@@ -25,7 +25,7 @@ namespace CallaDex.Core
         /// </summary>
         public static DropResolution ResolveDrop(int incoming, int existing, bool sameStack)
         {
-            if (!sameStack || incoming <= 0 || existing < 0) return new DropResolution(0);
+            if (!sameStack || incoming <= 0) return new DropResolution(0);
             return new DropResolution(System.Math.Max(0, System.Math.Min(incoming, PileLimit - existing)));
         }
 
@@ -37,8 +37,6 @@ namespace CallaDex.Core
         /// <summary>The number of piles <paramref name="amount"/> splits into at <paramref name="limit"/> each.</summary>
         public static int StackCount(int amount, int limit)
         {
-            if (amount <= 0) return 0;
-            limit = System.Math.Max(1, limit);
             return (amount + limit - 1) / limit;
         }
 
@@ -50,7 +48,7 @@ namespace CallaDex.Core
             ResourceType itemType, int itemAmount)
         {
             if (itemAmount <= 0 || heldAmount > 0 && heldType.HasValue && heldType.Value != itemType) return 0;
-            return System.Math.Max(0, System.Math.Min(itemAmount, capacity - System.Math.Max(0, heldAmount)));
+            return System.Math.Max(0, System.Math.Min(itemAmount, capacity - heldAmount));
         }
     }
 }

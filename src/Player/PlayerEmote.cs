@@ -64,7 +64,7 @@ namespace CallaDex.Player
         private void BindInput()
         {
             // Losing control yields null, which unsubscribes any earlier manager.
-            InputManager manager = PlayerOwnership.CanControl(this) ? InputManager.Resolve(null) : null;
+            InputManager manager = PlayerOwnership.CanControl(this) ? InputManager.Resolve() : null;
             if (input == manager)
             {
                 return;

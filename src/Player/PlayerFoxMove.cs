@@ -61,7 +61,7 @@ namespace CallaDex.Player
             // the next.
             Restore();
             if (!PlayerOwnership.CanControl(this)) return;
-            action = InputManager.Resolve(null)?.FindPresentationAction("Player/FoxMove");
+            action = InputManager.Resolve()?.FindPresentationAction("Player/FoxMove");
             if (!CanPlay()) { Stop(); return; }
             // A press starts nothing here. It only asks the movement component to begin, and only
             // on the ground when not already playing.

@@ -1,6 +1,3 @@
-using System;
-using UnityEngine;
-
 namespace CallaDex.Resource
 {
     public sealed partial class MineralOutcropPatch

@@ -143,7 +143,7 @@ namespace CallaDex.Stage
 
         public void Dispose(GameObject ghost) => Dispose(new[] { ghost });
 
-        public void Dispose(IEnumerable<GameObject> ghosts)
+        public void Dispose(IEnumerable<GameObject> ghosts = null)
         {
             if (ghosts != null)
             {

@@ -255,7 +255,7 @@ namespace CallaDex.UI
 
         private void BindInput()
         {
-            InputManager resolved = InputManager.Resolve(null);
+            InputManager resolved = InputManager.Resolve();
             // Returning early on the same instance stops HandleCancel from being subscribed twice
             // to one InputManager.
             if (resolved == boundInput) return;

@@ -216,7 +216,7 @@ namespace CallaDex.UI
         internal static void RefreshInput(SoloGuideSymbolGraphic icon)
         {
             if (icon == null) return;
-            var action = InputManager.Resolve(null)?.FindPresentationAction(
+            var action = InputManager.Resolve()?.FindPresentationAction(
                 "Player/Signal");
             // Slot index 0 is passed to FindSlot; a negative slot means no binding was found, and
             // the icon is hidden.

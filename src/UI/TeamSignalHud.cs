@@ -206,7 +206,7 @@ namespace CallaDex.UI
         private void Update()
         {
             if (canvas == null) return;
-            InputManager current = InputManager.Resolve(null);
+            InputManager current = InputManager.Resolve();
             // When the InputManager instance changes, handlers move to the new one, and any
             // gesture already in progress is cancelled so that no release from the old manager is
             // waited on.

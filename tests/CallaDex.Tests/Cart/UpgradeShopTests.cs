@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.Reflection;
+using CallaDex.Cart;
+using CallaDex.Network.Advance;
+using UnityEngine;
+using Xunit;
+
+namespace CallaDex.Tests.Cart
+{
+    [Collection("Engine")]
+    public class UpgradeShopTests
+    {
+        static readonly BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        /// <summary>
+        /// The maintenance shop's services as the PersistentRuntime holds them: the team wallet, the
+        /// upgrade manager with the shipped upgrade catalog, and the roster with a catalog whose carts
+        /// have prefabs (the shop hides offers it could not build).
+        /// </summary>
+        static CartRoster Shop(int balance, int completedSegments, out UpgradePointWallet wallet, out CartUpgradeManager upgrades)
+        {
+            PlayerLoopHost.Reset();
+            wallet = new GameObject("Wallet").AddComponent<UpgradePointWallet>();
+            wallet.RestoreBalance(balance);
+
+            var upgradeHost = new GameObject("CartUpgradeManager");
+            upgradeHost.SetActive(false);
+            upgrades = upgradeHost.AddComponent<CartUpgradeManager>();
+            var upgradeCatalog = Resources.Load<CartUpgradeCatalog>("CartUpgradeCatalog");
+            Assert.NotNull(upgradeCatalog);
+            typeof(CartUpgradeManager).GetField("catalog", Field).SetValue(upgrades, upgradeCatalog);
+            typeof(CartUpgradeManager).GetField("wallet", Field).SetValue(upgrades, wallet);
+            upgradeHost.SetActive(true);
+
+            var entries = new List<string>();
+            for (int kind = 0; kind <= 3; kind++)
+                entries.Add("{\"kind\":" + kind + ",\"baseFormation\":" + (kind < 2 ? "true" : "false")
+                    + ",\"prefab\":{\"instanceID\":" + PlayerLoopHost.CreatePrefab("Cart" + kind).GetInstanceID() + "}}");
+            var catalog = ScriptableObject.CreateInstance<CartCatalog>();
+            JsonUtility.FromJsonOverwrite("{\"carts\":[" + string.Join(",", entries) + "]}", catalog);
+            var host = new GameObject("Roster");
+            host.SetActive(false);
+            var roster = host.AddComponent<CartRoster>();
+            typeof(CartRoster).GetField("catalog", Field).SetValue(roster, catalog);
+            host.SetActive(true);
+            roster.SetCompletedSegmentsForTest(completedSegments);
+            roster.ResetRun();
+            return roster;
+        }
+
+        [Fact]
+        public void TheStockOffersTheCatalogsBaseUpgradesAndABoughtOneIsPaidAndSoldOut()
+        {
+            var roster = Shop(10, 1, out var wallet, out var upgrades);
+            roster.BeginUpgradeStock(upgrades);
+
+            CartUpgradeStock stock = roster.UpgradeStock;
+            Assert.Equal(1u, stock.Visit);
+            Assert.Equal(new[] { 6, 7, 8 }, new[] { stock.First.Key, stock.Second.Key, stock.Third.Key });
+            Assert.Equal(new[] { 2, 2, 3 }, new[] { stock.First.Price, stock.Second.Price, stock.Third.Price });
+
+            // What attaching the carried part does: the wallet pays the catalog's level cost.
+            Assert.True(upgrades.TryPurchase(CartUpgradeId.CombineCapacity));
+            Assert.Equal(8, wallet.Balance);
+            Assert.Equal(1, upgrades.GetPendingLevel(CartUpgradeId.CombineCapacity));
+            // The slot is sold for this visit: the next level waits for the next stop.
+            Assert.False(upgrades.CanPurchase(CartUpgradeId.CombineCapacity, out var reason));
+            Assert.Equal(CartUpgradePurchaseBlockReason.NotOffered, reason);
+            Assert.False(upgrades.TryPurchase(CartUpgradeId.CombineCapacity));
+            Assert.Equal(8, wallet.Balance);
+        }
+
+        [Fact]
+        public void AFullTrainIsOfferedACartUpgradeAndOneExpansionForItsStage()
+        {
+            var roster = Shop(20, 2, out var wallet, out var upgrades);
+            // The base upgrades are all at their last level, so the stock deals the optional carts' upgrades.
+            upgrades.RestoreCommittedLevels(new Dictionary<CartUpgradeId, int>
+            {
+                { CartUpgradeId.CombineCapacity, 2 }, { CartUpgradeId.CraftEfficiency, 2 }, { CartUpgradeId.CraftCapacity, 1 }
+            });
+            Assert.True(roster.TryPurchase(CartKind.Revive, wallet));
+            Assert.True(roster.TryPurchase(CartKind.Rotisserie, wallet));
+            Assert.True(roster.IsFull);
+            int balance = wallet.Balance;
+            Assert.False(roster.ExpansionOffered);
+
+            roster.BeginUpgradeStock(upgrades);
+            Assert.True(roster.UpgradeStock.TryGet(100 + (int)CartKind.Rotisserie, out _));
+            Assert.True(roster.ExpansionOffered);
+
+            Assert.True(roster.TryBuyCartUpgrade(CartKind.Rotisserie, wallet));
+            balance -= MaintenanceShopRules.CartUpgradePrice(CartKind.Rotisserie);
+            Assert.Equal(balance, wallet.Balance);
+            Assert.True(roster.HasPendingCartUpgrade(CartKind.Rotisserie));
+            Assert.False(roster.TryBuyCartUpgrade(CartKind.Rotisserie, wallet));
+
+            Assert.True(roster.TryBuyExpansion(1, wallet));
+            balance -= MaintenanceShopRules.HorsePrice(1);
+            Assert.Equal(balance, wallet.Balance);
+            Assert.Equal(3, roster.OptionalSlotLimit);
+            // A stale second request for the same stage buys nothing.
+            Assert.False(roster.TryBuyExpansion(1, wallet));
+            Assert.Equal(balance, wallet.Balance);
+        }
+    }
+}

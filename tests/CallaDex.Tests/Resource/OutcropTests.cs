@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Reflection;
+using CallaDex.Core;
+using CallaDex.Resource;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace CallaDex.Tests.Resource
+{
+    [Collection("Engine")]
+    public class OutcropTests
+    {
+        static readonly BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        [Fact]
+        public void APickaxeMinesAnOutcropFaceDownToNothingAndYieldsStone()
+        {
+            PlayerLoopHost.Reset();
+            var scene = SceneManager.CreateScene("Stage1");
+            SceneManager.SetActiveScene(scene);
+            var definition = ScriptableObject.CreateInstance<ResourceNodeDefinition>();
+            JsonUtility.FromJsonOverwrite("{\"resourceType\":0,\"requiredTool\":1,\"gatherDuration\":0.5,\"gatherCount\":3,\"yieldPerGather\":1}", definition);
+
+            // Three stone nodes in a row of road cells: one continuous outcrop.
+            var nodes = new List<ResourceNode>();
+            var hosts = new List<GameObject>();
+            for (int i = 0; i < 3; i++)
+            {
+                var host = new GameObject("Stone" + i);
+                host.SetActive(false);
+                host.transform.position = new Vector3(1f + 2f * i, 0f, 1f);
+                host.AddComponent<BoxCollider>();
+                var node = host.AddComponent<ResourceNode>();
+                typeof(ResourceNode).GetField("definition", Field).SetValue(node, definition);
+                host.AddComponent<ResourceNodeInteraction>();
+                host.AddComponent<ResourceNodeChunks>();
+                nodes.Add(node);
+                hosts.Add(host);
+            }
+            PlayerLoopHost.ActivateSceneObjects(hosts.ToArray());
+
+            // What the scene-loaded hook does.
+            Assert.Equal(3, MineralOutcrop.Build(scene, false));
+            MineralOutcropPatch face = nodes[0].GetComponent<ResourceNodeChunks>().Outcrop;
+            Assert.NotNull(face);
+            int pieces = face.PieceCount;
+            Assert.True(pieces > 0);
+            Assert.Equal(pieces, face.RemainingPieces);
+
+            var gatherer = new GameObject("Gatherer").AddComponent<ResourceGatherer>();
+            var yields = new List<GatherYield>();
+            gatherer.OnYieldProduced += yields.Add;
+            gatherer.HeldTool = ToolType.Pickaxe;
+            gatherer.SetTarget(nodes[0]);
+            Assert.True(gatherer.TryStartGather());
+            gatherer.Tick(0.6f);
+            Assert.Single(yields);
+            int afterOne = face.RemainingPieces;
+            Assert.InRange(afterOne, 1, pieces - 1);
+
+            while (!nodes[0].IsDepleted && yields.Count < 5)
+            {
+                gatherer.TryStartGather();
+                gatherer.Tick(0.6f);
+            }
+            Assert.True(nodes[0].IsDepleted);
+            Assert.Equal(3, yields.Count);
+            Assert.All(yields, y => Assert.Equal(ResourceType.Stone, y.ResourceType));
+            Assert.Equal(0, face.RemainingPieces);
+            Assert.False(face.GetComponent<MeshCollider>().enabled);
+            // The neighbouring faces of the outcrop stay whole.
+            var next = nodes[1].GetComponent<ResourceNodeChunks>().Outcrop;
+            Assert.Equal(next.PieceCount, next.RemainingPieces);
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System.Linq;
+using System.Reflection;
+using CallaDex.Boss;
+using CallaDex.Core;
+using CallaDex.Network;
+using CallaDex.Tests.Core;
+using CallaDex.Tests.Network;
+using CallaDex.UI;
+using Unity.Netcode;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+using RoomPhase = CallaDex.Network.RoomPhase;
+
+namespace CallaDex.Tests.UI
+{
+    /// <summary>Screens a scene holds with their references wired, built as the scene would hold them.</summary>
+    [Collection("Engine")]
+    public class SceneViewTests
+    {
+        static void SetField(object target, string name, object value) =>
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+
+        static T Part<T>(string name, Transform parent) where T : Component
+        {
+            var part = new GameObject(name, typeof(RectTransform));
+            part.transform.SetParent(parent, false);
+            return part.GetComponent<T>() ?? part.AddComponent<T>();
+        }
+
+        [Fact]
+        public void TheBossBarAppearsWhenTheMammothWakesAndFollowsItsHp()
+        {
+            CoreFixture.Reset();
+            CoreFixture.Start();
+            var hud = new GameObject("In-game HUD").AddComponent<InGameHudView>();
+            var boss = new GameObject("Mammoth");
+            boss.SetActive(false);
+            var encounter = boss.AddComponent<MammothEncounter>();
+            PlayerLoopHost.ActivateSceneObjects(boss);
+            PlayerLoopHost.RunFrames(2);
+            Transform panel = hud.transform.Find("BossHealth");
+            Assert.False(panel.gameObject.activeSelf);
+
+            float max = encounter.Core.MaxHp;
+            Assert.True(encounter.TryApplyHit(5, 100f, 1.0, out _));
+            PlayerLoopHost.RunFrames(1);
+            Assert.True(panel.gameObject.activeSelf);
+            Assert.Equal($"{Mathf.CeilToInt(max - 100f)} / {Mathf.CeilToInt(max)}", panel.Find("Value").GetComponent<TMP_Text>().text);
+            Assert.Equal((max - 100f) / max, panel.GetComponentsInChildren<Image>(true).First(i => i.name == "Fill").fillAmount, 4);
+
+            encounter.TryApplyHit(5, max, 2.0, out _);
+            PlayerLoopHost.RunFrames(1);
+            Assert.False(panel.gameObject.activeSelf);
+        }
+        [Fact]
+        public void TheResultScreenShowsTheRunsMvpFromTheStatsTracker()
+        {
+            CoreFixture.Reset();
+            ConnectionManager connection = CoreFixture.Start().Connection;
+            try
+            {
+                Assert.True(SessionTests.Await(connection.HostAsync(SessionMode.Direct)).Success);
+                PlayerLoopHost.RunFrames(2);
+                RunStatsTracker tracker = RunStatsTracker.Instance;
+                tracker.ResetRun();
+                // The result scene's screen: the stats table and the MVP labels beside it.
+                var screen = new GameObject("Result screen");
+                screen.SetActive(false);
+                screen.AddComponent<RunStatsTableView>();
+                var view = screen.AddComponent<ResultScreenView>();
+                TMP_Text name = Part<TextMeshProUGUI>("MVP name", screen.transform), summary = Part<TextMeshProUGUI>("MVP summary", screen.transform);
+                SetField(view, "mvpNameLabel", name);
+                SetField(view, "mvpSummaryLabel", summary);
+                PlayerLoopHost.ActivateSceneObjects(screen);
+                PlayerLoopHost.RunFrames(1);
+                Assert.Equal("함께 완주했습니다", name.text);
+
+                ulong host = connection.LocalClientId;
+                tracker.RecordGather(host, ResourceType.Stone, 4);
+                tracker.RecordGather(host, ResourceType.Wood, 2);
+                tracker.RecordCarried(host, 3);
+                tracker.RecordRoadPlaced(host);
+                tracker.CompleteRun();
+                PlayerLoopHost.RunFrames(1);
+
+                Assert.Equal($"{RunResults.NameOf(RunResults.Snapshot()[0])} 님", name.text);
+                Assert.Equal("채굴 6개 · 운반 3개 · 설치 1개", summary.text);
+            }
+            finally { connection.Leave(); PlayerLoopHost.RunFrames(2); }
+        }
+        static Button LabelledButton(string name, Transform parent)
+        {
+            Button button = Part<Button>(name, parent);
+            Part<TextMeshProUGUI>("Label", button.transform);
+            return button;
+        }
+
+        [Fact]
+        public void TheWaitingRoomHudShowsTheRoomAddressAndOpensStartOnceTheGuestIsReady()
+        {
+            CoreFixture.Reset();
+            GameManager manager = CoreFixture.Start();
+            SessionTests.Peer guest = SessionTests.NewPeer("RoomGuest", 7777);
+            Object.DontDestroyOnLoad(guest.Root);
+            try
+            {
+                Assert.True(SessionTests.Await(manager.Connection.HostAsync(SessionMode.Direct)).Success);
+                Assert.True(manager.SceneFlow.LoadScene(SceneId.WaitingRoom));
+                SessionDirector director = Object.FindAnyObjectByType<SessionDirector>();
+                Assert.True(PlayerLoopHost.RunUntil(() => director.CurrentPhase == RoomPhase.WaitingRoom && !manager.SceneFlow.IsTransitioning, 600));
+                // The waiting room's HUD as its scene holds it: the room banner with the code cells and
+                // the copy button, and the start and ready buttons in the corner.
+                var root = new GameObject("Waiting room HUD", typeof(RectTransform));
+                root.SetActive(false);
+                var banner = Part<RectTransform>("Room banner", root.transform);
+                var cells = Enumerable.Range(0, 6).Select(i => (TMP_Text)Part<TextMeshProUGUI>("Code " + i, banner)).ToArray();
+                Button copy = LabelledButton("Copy", banner), start = LabelledButton("Start", root.transform), ready = LabelledButton("Ready", root.transform);
+                var hud = root.AddComponent<WaitingRoomHud>();
+                SetField(hud, "inviteCodeCharacters", cells);
+                SetField(hud, "copyButton", copy);
+                SetField(hud, "startJourneyButton", start);
+                SetField(hud, "readyButton", ready);
+                SetField(hud, "readyCheckmark", Part<RectTransform>("Ready status", root.transform).gameObject);
+                PlayerLoopHost.ActivateSceneObjects(root);
+                SessionResult joined = SessionTests.Await(guest.Connection.JoinAsync("127.0.0.1:7777", SessionMode.Direct, awaitApproval: true));
+                Assert.True(joined.Success, joined.Error);
+                // The guest stands for another process: in this one the host's connection is the active one.
+                typeof(ConnectionManager).GetField("active", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager.Connection);
+                PlayerLoopHost.RunFrames(2);
+
+                Assert.EndsWith(":7777", RoomSession.Current.JoinCode);
+                Assert.Equal(RoomSession.Current.JoinCode, banner.Find("Full invite code").GetComponent<TMP_Text>().text);
+                Assert.True(copy.gameObject.activeSelf);
+                Assert.False(ready.gameObject.activeSelf);
+                Assert.True(start.gameObject.activeSelf);
+                Assert.False(start.interactable);
+
+                var fromGuest = new RpcParams { Receive = new RpcReceiveParams { SenderClientId = guest.Netcode.LocalClientId } };
+                director.Roster.RequestReadyToggleRpc(true, director.Roster.SettingsVersion, fromGuest);
+                PlayerLoopHost.RunFrames(1);
+                Assert.True(start.interactable);
+            }
+            finally
+            {
+                guest.Connection.Leave();
+                manager.Connection.Leave();
+                PlayerLoopHost.RunFrames(2);
+                Object.DestroyImmediate(guest.Root);
+            }
+        }
+    }
+}
+
