@@ -37,7 +37,7 @@ namespace CallaDex.Core
 
         public static void Register(T item)
         {
-            if (item == null || objects.Contains(item)) return;
+            if (objects.Contains(item)) return;
             objects.Add(item);
             Version++;
         }
