@@ -38,7 +38,6 @@ namespace Unity.Collections
         }
 
         public int Length => items != null ? items.Length : 0;
-        public bool IsCreated => items != null;
 
         public T this[int index]
         {
@@ -46,9 +45,6 @@ namespace Unity.Collections
             set => items[index] = value;
         }
 
-        public T[] ToArray() => items != null ? (T[])items.Clone() : Array.Empty<T>();
-        public void CopyFrom(T[] array) => Array.Copy(array, items, Length);
-        public void CopyTo(T[] array) => Array.Copy(items, array, Length);
         public void Dispose() => items = null;
 
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)(items ?? Array.Empty<T>())).GetEnumerator();
@@ -98,24 +94,12 @@ namespace Unity.Collections
 
         public string Value => text ?? string.Empty;
         public int Length => Encoding.UTF8.GetByteCount(Value);
-        public int Capacity => UTF8MaxLengthInBytes;
-        public bool IsEmpty => Value.Length == 0;
 
         public static implicit operator FixedString32Bytes(string source) => new FixedString32Bytes(source);
-        public static bool operator ==(FixedString32Bytes a, FixedString32Bytes b) => a.Value == b.Value;
-        public static bool operator !=(FixedString32Bytes a, FixedString32Bytes b) => a.Value != b.Value;
         public bool Equals(FixedString32Bytes other) => Value == other.Value;
         public override bool Equals(object obj) => obj is FixedString32Bytes other && Equals(other);
         public override int GetHashCode() => Value.GetHashCode();
         public int CompareTo(FixedString32Bytes other) => string.CompareOrdinal(Value, other.Value);
-        public void Clear() => text = string.Empty;
-
-        /// <summary>Copies as much of the text as fits; reports Truncation when some was cut.</summary>
-        public CopyError CopyFrom(string source)
-        {
-            text = FixedStringText.Fit(source, UTF8MaxLengthInBytes);
-            return text.Length == (source ?? string.Empty).Length ? CopyError.None : CopyError.Truncation;
-        }
 
         public override string ToString() => Value;
     }
@@ -131,25 +115,11 @@ namespace Unity.Collections
         }
 
         public string Value => text ?? string.Empty;
-        public int Length => Encoding.UTF8.GetByteCount(Value);
-        public int Capacity => UTF8MaxLengthInBytes;
-        public bool IsEmpty => Value.Length == 0;
 
-        public static implicit operator FixedString64Bytes(string source) => new FixedString64Bytes(source);
-        public static bool operator ==(FixedString64Bytes a, FixedString64Bytes b) => a.Value == b.Value;
-        public static bool operator !=(FixedString64Bytes a, FixedString64Bytes b) => a.Value != b.Value;
         public bool Equals(FixedString64Bytes other) => Value == other.Value;
         public override bool Equals(object obj) => obj is FixedString64Bytes other && Equals(other);
         public override int GetHashCode() => Value.GetHashCode();
         public int CompareTo(FixedString64Bytes other) => string.CompareOrdinal(Value, other.Value);
-        public void Clear() => text = string.Empty;
-
-        /// <summary>Copies as much of the text as fits; reports Truncation when some was cut.</summary>
-        public CopyError CopyFrom(string source)
-        {
-            text = FixedStringText.Fit(source, UTF8MaxLengthInBytes);
-            return text.Length == (source ?? string.Empty).Length ? CopyError.None : CopyError.Truncation;
-        }
 
         public override string ToString() => Value;
     }
@@ -165,18 +135,11 @@ namespace Unity.Collections
         }
 
         public string Value => text ?? string.Empty;
-        public int Length => Encoding.UTF8.GetByteCount(Value);
-        public int Capacity => UTF8MaxLengthInBytes;
-        public bool IsEmpty => Value.Length == 0;
 
-        public static implicit operator FixedString128Bytes(string source) => new FixedString128Bytes(source);
-        public static bool operator ==(FixedString128Bytes a, FixedString128Bytes b) => a.Value == b.Value;
-        public static bool operator !=(FixedString128Bytes a, FixedString128Bytes b) => a.Value != b.Value;
         public bool Equals(FixedString128Bytes other) => Value == other.Value;
         public override bool Equals(object obj) => obj is FixedString128Bytes other && Equals(other);
         public override int GetHashCode() => Value.GetHashCode();
         public int CompareTo(FixedString128Bytes other) => string.CompareOrdinal(Value, other.Value);
-        public void Clear() => text = string.Empty;
 
         /// <summary>Copies as much of the text as fits; reports Truncation when some was cut.</summary>
         public CopyError CopyFrom(string source)
@@ -199,25 +162,11 @@ namespace Unity.Collections
         }
 
         public string Value => text ?? string.Empty;
-        public int Length => Encoding.UTF8.GetByteCount(Value);
-        public int Capacity => UTF8MaxLengthInBytes;
-        public bool IsEmpty => Value.Length == 0;
 
-        public static implicit operator FixedString512Bytes(string source) => new FixedString512Bytes(source);
-        public static bool operator ==(FixedString512Bytes a, FixedString512Bytes b) => a.Value == b.Value;
-        public static bool operator !=(FixedString512Bytes a, FixedString512Bytes b) => a.Value != b.Value;
         public bool Equals(FixedString512Bytes other) => Value == other.Value;
         public override bool Equals(object obj) => obj is FixedString512Bytes other && Equals(other);
         public override int GetHashCode() => Value.GetHashCode();
         public int CompareTo(FixedString512Bytes other) => string.CompareOrdinal(Value, other.Value);
-        public void Clear() => text = string.Empty;
-
-        /// <summary>Copies as much of the text as fits; reports Truncation when some was cut.</summary>
-        public CopyError CopyFrom(string source)
-        {
-            text = FixedStringText.Fit(source, UTF8MaxLengthInBytes);
-            return text.Length == (source ?? string.Empty).Length ? CopyError.None : CopyError.Truncation;
-        }
 
         public override string ToString() => Value;
     }

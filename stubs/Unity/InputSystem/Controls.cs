@@ -12,15 +12,11 @@ namespace UnityEngine.InputSystem
 
         public string name { get; internal set; }
         public string displayName { get; internal set; }
-        public string shortDisplayName => displayName;
         public InputControl parent { get; internal set; }
         public InputDevice device { get; internal set; }
         public string layout { get; internal set; }
-        public IReadOnlyList<InputControl> children => childList;
 
         public string path => parent == null ? "/" + name : parent.path + "/" + name;
-
-        public InputControl this[string childName] => TryGetChildControl(childName) ?? throw new KeyNotFoundException(childName);
 
         public InputControl TryGetChildControl(string childPath)
         {
@@ -33,15 +29,6 @@ namespace UnityEngine.InputSystem
                 return slash < 0 ? child : child.TryGetChildControl(childPath.Substring(slash + 1));
             }
             return null;
-        }
-
-        internal IEnumerable<InputControl> Descendants()
-        {
-            foreach (var child in childList)
-            {
-                yield return child;
-                foreach (var grandChild in child.Descendants()) yield return grandChild;
-            }
         }
 
         internal T AddChild<T>(T control, string controlName, string display = null) where T : InputControl
@@ -76,7 +63,6 @@ namespace UnityEngine.InputSystem
     public abstract class InputControl<TValue> : InputControl where TValue : struct
     {
         public abstract TValue ReadValue();
-        public TValue value => ReadValue();
         public override object ReadValueAsObject() => ReadValue();
     }
 
@@ -170,11 +156,6 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        public class StickControl : Vector2Control
-        {
-            public StickControl() { layout = "Stick"; }
-        }
-
         public class DeltaControl : Vector2Control
         {
             public DeltaControl() { layout = "Delta"; }
@@ -210,12 +191,6 @@ namespace UnityEngine.InputSystem
             if (string.IsNullOrEmpty(controlText)) return layout ?? path;
             if ((options & HumanReadableStringOptions.OmitDevice) != 0 || string.IsNullOrEmpty(layout)) return controlText;
             return controlText + " [" + layout + "]";
-        }
-
-        public static string TryGetDeviceLayout(string path)
-        {
-            Split(path, out string layout, out _);
-            return layout;
         }
 
         public static bool Matches(string expected, InputControl control)

@@ -25,10 +25,7 @@ namespace UnityEngine.InputSystem
         }
 
         public int deviceId { get; }
-        public bool added => System.Linq.Enumerable.Contains(InputSystem.devices, this);
-        public bool enabled => added;
         public double lastUpdateTime { get; internal set; }
-        public IEnumerable<InputControl> allControls => Descendants();
 
         public override float ReadValue() => 0f;
 
@@ -89,9 +86,6 @@ namespace UnityEngine.InputSystem
             position.QueueValue(position.ReadValue() + pendingDelta);
         }
 
-        /// <summary>Host-facing: places the pointer (no delta).</summary>
-        public void WarpCursorPosition(Vector2 screenPosition) => position.QueueValue(screenPosition);
-
         internal override void BeginUpdate()
         {
             // Delta and scroll accumulate over one update and return to zero on the next.
@@ -133,42 +127,20 @@ namespace UnityEngine.InputSystem
         public event Action<IMECompositionString> onIMECompositionChange;
 
         public KeyControl this[Key key] => keys.TryGetValue(key, out var control) ? control : throw new ArgumentOutOfRangeException(nameof(key));
-        public IEnumerable<KeyControl> allKeys => keys.Values;
         public AnyOfButtonControl anyKey { get; }
         public AnyOfButtonControl shiftKey { get; }
         public AnyOfButtonControl ctrlKey { get; }
         public AnyOfButtonControl altKey { get; }
-        public IMECompositionString imeComposition { get; private set; }
 
         public KeyControl spaceKey => keys[Key.Space];
         public KeyControl enterKey => keys[Key.Enter];
         public KeyControl numpadEnterKey => keys[Key.NumpadEnter];
-        public KeyControl tabKey => keys[Key.Tab];
         public KeyControl escapeKey => keys[Key.Escape];
-        public KeyControl backspaceKey => keys[Key.Backspace];
-        public KeyControl deleteKey => keys[Key.Delete];
         public KeyControl leftArrowKey => keys[Key.LeftArrow];
         public KeyControl rightArrowKey => keys[Key.RightArrow];
         public KeyControl upArrowKey => keys[Key.UpArrow];
         public KeyControl downArrowKey => keys[Key.DownArrow];
-        public KeyControl leftShiftKey => keys[Key.LeftShift];
-        public KeyControl rightShiftKey => keys[Key.RightShift];
-        public KeyControl leftCtrlKey => keys[Key.LeftCtrl];
-        public KeyControl rightCtrlKey => keys[Key.RightCtrl];
-        public KeyControl leftAltKey => keys[Key.LeftAlt];
-        public KeyControl rightAltKey => keys[Key.RightAlt];
-        public KeyControl wKey => keys[Key.W];
-        public KeyControl aKey => keys[Key.A];
-        public KeyControl sKey => keys[Key.S];
-        public KeyControl dKey => keys[Key.D];
-        public KeyControl eKey => keys[Key.E];
-        public KeyControl qKey => keys[Key.Q];
-        public KeyControl fKey => keys[Key.F];
-        public KeyControl f1Key => keys[Key.F1];
-        public KeyControl f2Key => keys[Key.F2];
         public KeyControl f3Key => keys[Key.F3];
-        public KeyControl f4Key => keys[Key.F4];
-        public KeyControl f5Key => keys[Key.F5];
 
         protected override void OnMakeCurrent() => current = this;
 
@@ -177,21 +149,6 @@ namespace UnityEngine.InputSystem
 
         /// <summary>Host-facing: releases a key at the next InputSystem.Update.</summary>
         public void Release(Key key) => this[key].Release();
-
-        /// <summary>Host-facing: types characters (onTextInput) at once.</summary>
-        public void SendText(string text)
-        {
-            if (text == null) return;
-            foreach (char ch in text) onTextInput?.Invoke(ch);
-        }
-
-        /// <summary>Host-facing: sets the IME composition string and raises onIMECompositionChange.</summary>
-        public void SetIMEComposition(string composition)
-        {
-            imeComposition = new IMECompositionString(composition);
-            Input.compositionString = composition ?? string.Empty;
-            onIMECompositionChange?.Invoke(imeComposition);
-        }
 
         internal override void AfterApply(int update)
         {
@@ -245,48 +202,6 @@ namespace UnityEngine.InputSystem
         }
     }
 
-    public class Gamepad : InputDevice
-    {
-        public Gamepad() : base("Gamepad")
-        {
-            leftStick = AddChild(new StickControl(), "leftStick", "Left Stick");
-            rightStick = AddChild(new StickControl(), "rightStick", "Right Stick");
-            dpad = AddChild(new Vector2Control(), "dpad", "D-Pad");
-            buttonSouth = AddChild(new ButtonControl(), "buttonSouth", "Button South");
-            buttonEast = AddChild(new ButtonControl(), "buttonEast", "Button East");
-            buttonWest = AddChild(new ButtonControl(), "buttonWest", "Button West");
-            buttonNorth = AddChild(new ButtonControl(), "buttonNorth", "Button North");
-            leftShoulder = AddChild(new ButtonControl(), "leftShoulder", "Left Shoulder");
-            rightShoulder = AddChild(new ButtonControl(), "rightShoulder", "Right Shoulder");
-            leftTrigger = AddChild(new ButtonControl(), "leftTrigger", "Left Trigger");
-            rightTrigger = AddChild(new ButtonControl(), "rightTrigger", "Right Trigger");
-            startButton = AddChild(new ButtonControl(), "start", "Start");
-            selectButton = AddChild(new ButtonControl(), "select", "Select");
-            leftStickButton = AddChild(new ButtonControl(), "leftStickPress", "Left Stick Press");
-            rightStickButton = AddChild(new ButtonControl(), "rightStickPress", "Right Stick Press");
-        }
-
-        public static Gamepad current { get; internal set; }
-
-        public StickControl leftStick { get; }
-        public StickControl rightStick { get; }
-        public Vector2Control dpad { get; }
-        public ButtonControl buttonSouth { get; }
-        public ButtonControl buttonEast { get; }
-        public ButtonControl buttonWest { get; }
-        public ButtonControl buttonNorth { get; }
-        public ButtonControl leftShoulder { get; }
-        public ButtonControl rightShoulder { get; }
-        public ButtonControl leftTrigger { get; }
-        public ButtonControl rightTrigger { get; }
-        public ButtonControl startButton { get; }
-        public ButtonControl selectButton { get; }
-        public ButtonControl leftStickButton { get; }
-        public ButtonControl rightStickButton { get; }
-
-        protected override void OnMakeCurrent() => current = this;
-    }
-
     namespace LowLevel
     {
         /// <summary>The text an IME is composing.</summary>
@@ -294,10 +209,7 @@ namespace UnityEngine.InputSystem
         {
             private readonly string text;
 
-            public IMECompositionString(string characters) { text = characters ?? string.Empty; }
-
             public int Count => text?.Length ?? 0;
-            public char this[int index] => (text ?? string.Empty)[index];
 
             public IEnumerator<char> GetEnumerator() => (text ?? string.Empty).GetEnumerator();
             System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();

@@ -49,9 +49,7 @@ namespace UnityEngine.InputSystem
         public bool enabled { get; private set; }
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
         public bool inProgress => phase == InputActionPhase.Started || phase == InputActionPhase.Performed;
-        public InputControl activeControl => actuated ? currentControl : null;
         public IReadOnlyList<InputBinding> bindings => bindingList;
-        public bool triggered => enabled && performedUpdate == InputSystem.updateCount;
 
         public IReadOnlyList<InputControl> controls
         {
@@ -76,12 +74,6 @@ namespace UnityEngine.InputSystem
         {
             bindingList.Add(new InputBinding(path, name, groups, processors, interactions));
             return new BindingSyntax(this, bindingList.Count - 1);
-        }
-
-        public CompositeSyntax AddCompositeBinding(string composite, string interactions = null, string processors = null)
-        {
-            bindingList.Add(new InputBinding(composite, name, null, processors, interactions, NameOfComposite(composite)) { isComposite = true });
-            return new CompositeSyntax(this, bindingList.Count - 1);
         }
 
         public void Enable()
@@ -122,8 +114,6 @@ namespace UnityEngine.InputSystem
             return Convert<TValue>(value);
         }
 
-        public object ReadValueAsObject() => enabled ? currentValue : null;
-
         public bool IsPressed()
         {
             if (!enabled) return false;
@@ -131,10 +121,7 @@ namespace UnityEngine.InputSystem
             return magnitude >= ButtonControl.PressPoint;
         }
 
-        public bool IsInProgress() => inProgress;
         public bool WasPressedThisFrame() => enabled && pressedUpdate == InputSystem.updateCount;
-        public bool WasReleasedThisFrame() => enabled && releasedUpdate == InputSystem.updateCount;
-        public bool WasPerformedThisFrame() => triggered;
 
         public int GetBindingIndexForControl(InputControl control)
         {
@@ -146,15 +133,6 @@ namespace UnityEngine.InputSystem
             }
             return -1;
         }
-
-        public int GetBindingIndex(InputBinding bindingMask)
-        {
-            for (int i = 0; i < bindingList.Count; i++) if (bindingMask.Matches(bindingList[i])) return i;
-            return -1;
-        }
-
-        public int GetBindingIndex(string group = null, string path = null)
-            => GetBindingIndex(new InputBinding { groups = group, path = path });
 
         public override string ToString() => actionMap != null ? actionMap.name + "/" + name : name;
 
@@ -475,13 +453,6 @@ namespace UnityEngine.InputSystem
             return (TValue)result;
         }
 
-        private static string NameOfComposite(string composite)
-        {
-            if (string.IsNullOrEmpty(composite)) return composite;
-            int paren = composite.IndexOf('(');
-            return paren >= 0 ? composite.Substring(0, paren) : composite;
-        }
-
         public struct CallbackContext
         {
             private readonly object value;
@@ -501,15 +472,9 @@ namespace UnityEngine.InputSystem
             public InputControl control { get; }
             public double time { get; }
             public double startTime { get; }
-            public double duration => time - startTime;
-            public bool started => phase == InputActionPhase.Started;
             public bool performed => phase == InputActionPhase.Performed;
-            public bool canceled => phase == InputActionPhase.Canceled;
-            public object interaction => null;
 
             public TValue ReadValue<TValue>() where TValue : struct => Convert<TValue>(value);
-            public object ReadValueAsObject() => value;
-            public bool ReadValueAsButton() => Convert<float>(value) >= ButtonControl.PressPoint;
 
             public override string ToString() => "{ action=" + action + " phase=" + phase + " control=" + control + " }";
         }
@@ -520,36 +485,6 @@ namespace UnityEngine.InputSystem
             private readonly int index;
 
             internal BindingSyntax(InputAction action, int bindingIndex) { owner = action; index = bindingIndex; }
-
-            public BindingSyntax WithGroup(string group)
-            {
-                var binding = owner.bindingList[index];
-                binding.groups = string.IsNullOrEmpty(binding.groups) ? group : binding.groups + InputBinding.Separator + group;
-                owner.bindingList[index] = binding;
-                return this;
-            }
-
-            public BindingSyntax WithInteraction(string interaction)
-            {
-                var binding = owner.bindingList[index];
-                binding.interactions = interaction;
-                owner.bindingList[index] = binding;
-                return this;
-            }
-        }
-
-        public struct CompositeSyntax
-        {
-            private readonly InputAction owner;
-            private readonly int index;
-
-            internal CompositeSyntax(InputAction action, int bindingIndex) { owner = action; index = bindingIndex; }
-
-            public CompositeSyntax With(string partName, string path, string groups = null, string processors = null)
-            {
-                owner.bindingList.Add(new InputBinding(path, owner.name, groups, processors, null, partName) { isPartOfComposite = true });
-                return this;
-            }
         }
     }
 }

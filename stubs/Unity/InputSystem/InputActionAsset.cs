@@ -19,33 +19,6 @@ namespace UnityEngine.InputSystem
         public InputActionAsset asset { get; internal set; }
         public IReadOnlyList<InputAction> actions => actionList;
         public InputBinding? bindingMask { get; set; }
-        public bool enabled
-        {
-            get
-            {
-                foreach (var action in actionList) if (action.enabled) return true;
-                return false;
-            }
-        }
-
-        public IReadOnlyList<InputBinding> bindings
-        {
-            get
-            {
-                var list = new List<InputBinding>();
-                foreach (var action in actionList) list.AddRange(action.bindingList);
-                return list;
-            }
-        }
-
-        public InputAction AddAction(string name, InputActionType type = default, string binding = null, string interactions = null,
-            string processors = null, string groups = null, string expectedControlType = null)
-        {
-            var action = new InputAction(name, type, null, interactions, processors, expectedControlType) { actionMap = this };
-            if (!string.IsNullOrEmpty(binding)) action.AddBinding(binding, groups: groups);
-            actionList.Add(action);
-            return action;
-        }
 
         internal void Add(InputAction action)
         {
@@ -77,20 +50,6 @@ namespace UnityEngine.InputSystem
         }
     }
 
-    public struct InputControlScheme
-    {
-        public InputControlScheme(string name, string bindingGroup, IReadOnlyList<string> devicePaths)
-        {
-            this.name = name;
-            this.bindingGroup = bindingGroup;
-            this.devicePaths = devicePaths;
-        }
-
-        public string name { get; }
-        public string bindingGroup { get; }
-        public IReadOnlyList<string> devicePaths { get; }
-    }
-
     /// <summary>The asset's serialized form: the .inputactions JSON layout.</summary>
     [Serializable]
     public sealed class InputActionAsset : ScriptableObject, IEnumerable<InputAction>
@@ -104,33 +63,7 @@ namespace UnityEngine.InputSystem
         [NonSerialized] private InputActionAsset runtimeOwner;
         [NonSerialized] private InputBinding? mask;
 
-        public IReadOnlyList<InputActionMap> actionMaps => Maps;
-
-        public IReadOnlyList<InputControlScheme> schemes
-        {
-            get
-            {
-                var list = new List<InputControlScheme>();
-                foreach (var scheme in controlSchemes ?? Array.Empty<SchemeData>())
-                {
-                    var paths = new List<string>();
-                    foreach (var device in scheme.devices ?? Array.Empty<DeviceData>()) paths.Add(device.devicePath);
-                    list.Add(new InputControlScheme(scheme.name, scheme.bindingGroup, paths));
-                }
-                return list;
-            }
-        }
-
         public InputBinding? bindingMask { get => mask; set => mask = value; }
-
-        public bool enabled
-        {
-            get
-            {
-                foreach (var map in Maps) if (map.enabled) return true;
-                return false;
-            }
-        }
 
         private List<InputActionMap> Maps
         {
@@ -203,78 +136,6 @@ namespace UnityEngine.InputSystem
             runtimeMaps = null;
         }
 
-        public string ToJson()
-        {
-            using (var stream = new MemoryStream())
-            {
-                using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true }))
-                {
-                    writer.WriteStartObject();
-                    writer.WriteString("name", name ?? string.Empty);
-                    writer.WriteStartArray("maps");
-                    foreach (var map in Maps)
-                    {
-                        writer.WriteStartObject();
-                        writer.WriteString("name", map.name);
-                        writer.WriteString("id", map.id.ToString());
-                        writer.WriteStartArray("actions");
-                        foreach (var action in map.actions)
-                        {
-                            writer.WriteStartObject();
-                            writer.WriteString("name", action.name);
-                            writer.WriteString("type", action.type.ToString());
-                            writer.WriteString("id", action.id.ToString());
-                            writer.WriteString("expectedControlType", action.expectedControlType ?? string.Empty);
-                            writer.WriteString("processors", action.processors ?? string.Empty);
-                            writer.WriteString("interactions", action.interactions ?? string.Empty);
-                            writer.WriteBoolean("initialStateCheck", action.wantsInitialStateCheck);
-                            writer.WriteEndObject();
-                        }
-                        writer.WriteEndArray();
-                        writer.WriteStartArray("bindings");
-                        foreach (var binding in map.bindings)
-                        {
-                            writer.WriteStartObject();
-                            writer.WriteString("name", binding.name ?? string.Empty);
-                            writer.WriteString("id", binding.id.ToString());
-                            writer.WriteString("path", binding.path ?? string.Empty);
-                            writer.WriteString("interactions", binding.interactions ?? string.Empty);
-                            writer.WriteString("processors", binding.processors ?? string.Empty);
-                            writer.WriteString("groups", binding.groups ?? string.Empty);
-                            writer.WriteString("action", binding.action ?? string.Empty);
-                            writer.WriteBoolean("isComposite", binding.isComposite);
-                            writer.WriteBoolean("isPartOfComposite", binding.isPartOfComposite);
-                            writer.WriteEndObject();
-                        }
-                        writer.WriteEndArray();
-                        writer.WriteEndObject();
-                    }
-                    writer.WriteEndArray();
-                    writer.WriteStartArray("controlSchemes");
-                    foreach (var scheme in controlSchemes ?? Array.Empty<SchemeData>())
-                    {
-                        writer.WriteStartObject();
-                        writer.WriteString("name", scheme.name ?? string.Empty);
-                        writer.WriteString("bindingGroup", scheme.bindingGroup ?? string.Empty);
-                        writer.WriteStartArray("devices");
-                        foreach (var device in scheme.devices ?? Array.Empty<DeviceData>())
-                        {
-                            writer.WriteStartObject();
-                            writer.WriteString("devicePath", device.devicePath ?? string.Empty);
-                            writer.WriteBoolean("isOptional", device.isOptional);
-                            writer.WriteBoolean("isOR", device.isOR);
-                            writer.WriteEndObject();
-                        }
-                        writer.WriteEndArray();
-                        writer.WriteEndObject();
-                    }
-                    writer.WriteEndArray();
-                    writer.WriteEndObject();
-                }
-                return Encoding.UTF8.GetString(stream.ToArray());
-            }
-        }
-
         /// <summary>"Map/Action", a bare action name (first map that has it) or an action id.</summary>
         public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
         {
@@ -308,13 +169,6 @@ namespace UnityEngine.InputSystem
             return null;
         }
 
-        public int FindControlSchemeIndex(string schemeName)
-        {
-            for (int i = 0; i < (controlSchemes?.Length ?? 0); i++)
-                if (string.Equals(controlSchemes[i].name, schemeName, StringComparison.OrdinalIgnoreCase)) return i;
-            return -1;
-        }
-
         public void Enable() { foreach (var map in Maps) map.Enable(); }
         public void Disable() { if (runtimeMaps != null && ReferenceEquals(runtimeOwner, this)) foreach (var map in runtimeMaps) map.Disable(); }
 
@@ -325,8 +179,6 @@ namespace UnityEngine.InputSystem
         }
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        private void OnDestroy() => Disable();
 
         private void Build()
         {
@@ -434,8 +286,6 @@ namespace UnityEngine.InputSystem
         [SerializeField] private string m_ActionId;
         [NonSerialized] private InputAction standalone;
 
-        public InputActionAsset asset => m_Asset;
-
         public InputAction action
         {
             get
@@ -456,20 +306,12 @@ namespace UnityEngine.InputSystem
             if (target != null && m_Asset == null) standalone = target;
         }
 
-        public void Set(InputActionAsset asset, string mapName, string actionName)
-        {
-            m_Asset = asset;
-            m_ActionId = asset?.FindAction(mapName + "/" + actionName, true).id.ToString();
-        }
-
         public static InputActionReference Create(InputAction action)
         {
             var reference = CreateInstance<InputActionReference>();
             reference.Set(action);
             return reference;
         }
-
-        public static implicit operator InputAction(InputActionReference reference) => reference?.action;
 
         public override string ToString() => action != null ? action.ToString() : base.ToString();
     }

@@ -41,11 +41,8 @@ namespace UnityEngine.InputSystem
         /// <summary>The override when one is set (an empty override unbinds), else the path.</summary>
         public string effectivePath => overridePath ?? path;
         public string effectiveInteractions => overrideInteractions ?? interactions;
-        public bool hasOverrides => overridePath != null || overrideInteractions != null;
 
         public static InputBinding MaskByGroup(string group) => new InputBinding { groups = group };
-
-        public static InputBinding MaskByGroups(params string[] groups) => new InputBinding { groups = string.Join(Separator.ToString(), groups) };
 
         /// <summary>True when every field set on this mask is met by the binding (groups: any shared group).</summary>
         public bool Matches(InputBinding binding)
@@ -68,22 +65,6 @@ namespace UnityEngine.InputSystem
                 if (!any) return false;
             }
             return true;
-        }
-
-        public string ToDisplayString(InputBinding.DisplayStringOptions options = default, InputControl control = null)
-        {
-            if (isComposite) return name ?? path;
-            return InputControlPath.ToHumanReadableString(effectivePath,
-                (options & DisplayStringOptions.DontOmitDevice) != 0 ? InputControlPath.HumanReadableStringOptions.None : InputControlPath.HumanReadableStringOptions.OmitDevice, control);
-        }
-
-        [Flags]
-        public enum DisplayStringOptions
-        {
-            DontUseShortDisplayNames = 1 << 0,
-            DontOmitDevice = 1 << 1,
-            DontIncludeInteractions = 1 << 2,
-            IgnoreBindingOverrides = 1 << 3,
         }
 
         public bool Equals(InputBinding other) => string.Equals(effectivePath, other.effectivePath) && string.Equals(groups, other.groups)

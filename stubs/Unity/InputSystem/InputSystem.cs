@@ -27,8 +27,6 @@ namespace UnityEngine.InputSystem
         /// <summary>Runs after each update.</summary>
         public static event Action onAfterUpdate;
 
-        public static IReadOnlyList<InputDevice> devices => deviceList;
-
         /// <summary>Counts InputSystem.Update calls; wasPressedThisFrame compares with it.</summary>
         public static int updateCount { get; private set; }
 
@@ -38,8 +36,6 @@ namespace UnityEngine.InputSystem
         private static readonly System.Diagnostics.Stopwatch Clock = System.Diagnostics.Stopwatch.StartNew();
 
         internal static double Now => timeSource != null ? timeSource() : Clock.Elapsed.TotalSeconds;
-
-        public static double currentTime => Now;
 
         public static TDevice AddDevice<TDevice>(string name = null) where TDevice : InputDevice, new()
         {
@@ -55,23 +51,6 @@ namespace UnityEngine.InputSystem
             deviceList.Add(device);
             device.MakeCurrent();
             onDeviceChange?.Invoke(device, InputDeviceChange.Added);
-        }
-
-        public static void RemoveDevice(InputDevice device)
-        {
-            if (device == null || !deviceList.Remove(device)) return;
-            if (Keyboard.current == device) Keyboard.current = Find<Keyboard>();
-            if (Mouse.current == device) Mouse.current = Find<Mouse>();
-            if (Gamepad.current == device) Gamepad.current = Find<Gamepad>();
-            onDeviceChange?.Invoke(device, InputDeviceChange.Removed);
-        }
-
-        public static TDevice GetDevice<TDevice>() where TDevice : InputDevice => Find<TDevice>();
-
-        private static T Find<T>() where T : InputDevice
-        {
-            for (int i = deviceList.Count - 1; i >= 0; i--) if (deviceList[i] is T match) return match;
-            return null;
         }
 
         /// <summary>Resolves a binding path ("&lt;Keyboard&gt;/space", "&lt;Mouse&gt;/delta") on the devices present.</summary>
@@ -140,15 +119,6 @@ namespace UnityEngine.InputSystem
                 if (action.enabled) action.Process(updateCount);
             }
             onAfterUpdate?.Invoke();
-        }
-
-        /// <summary>Releases every control and clears the queue (between tests or scenes).</summary>
-        public static void ResetDevices()
-        {
-            queue.Clear();
-            foreach (var device in deviceList)
-                foreach (var control in device.allControls)
-                    if (control is AxisControl axis && !(control is AnyOfButtonControl)) Queue(axis, 0f);
         }
     }
 }

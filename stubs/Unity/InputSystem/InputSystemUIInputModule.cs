@@ -18,8 +18,6 @@ namespace UnityEngine.InputSystem.UI
         public InputActionReference submit { get; set; }
         public InputActionReference cancel { get; set; }
         public bool deselectOnBackgroundClick { get; set; } = true;
-        public float moveRepeatDelay { get; set; } = 0.5f;
-        public float moveRepeatRate { get; set; } = 0.1f;
 
         /// <summary>Uses the default UI bindings: mouse pointer, left click, wheel, arrow keys, Enter and Escape.</summary>
         public void AssignDefaultActions()
@@ -33,12 +31,6 @@ namespace UnityEngine.InputSystem.UI
             move = InputActionReference.Create(asset.FindAction("UI/Navigate"));
             submit = InputActionReference.Create(asset.FindAction("UI/Submit"));
             cancel = InputActionReference.Create(asset.FindAction("UI/Cancel"));
-        }
-
-        public void UnassignActions()
-        {
-            actionsAsset = null;
-            point = leftClick = scrollWheel = move = submit = cancel = null;
         }
 
         public override bool IsPointerOverGameObject(int pointerId) => pointer != null && pointer.pointerEnter != null;

@@ -1,23 +1,5 @@
 // Stand-in for the Input System's interactions namespace: the interaction names a binding or action lists (hold, press, tap); InputAction applies them.
 namespace UnityEngine.InputSystem.Interactions
 {
-    public class HoldInteraction
-    {
-        public float duration;
-        public float pressPoint;
-    }
-
-    public class PressInteraction
-    {
-        public float pressPoint;
-        public PressBehavior behavior;
-    }
-
-    public class TapInteraction
-    {
-        public float duration;
-        public float pressPoint;
-    }
-
     public enum PressBehavior { PressOnly = 0, ReleaseOnly = 1, PressAndRelease = 2 }
 }

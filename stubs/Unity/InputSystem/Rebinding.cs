@@ -22,89 +22,10 @@ namespace UnityEngine.InputSystem
                 if (!action.bindings[i].isComposite && mask.Matches(action.bindings[i])) { action.SetBindingOverride(i, newPath); return; }
         }
 
-        public static void ApplyBindingOverride(this InputAction action, int bindingIndex, InputBinding bindingOverride)
-            => action.ApplyBindingOverride(bindingIndex, bindingOverride.overridePath);
-
         public static void RemoveBindingOverride(this InputAction action, int bindingIndex)
         {
             if (action == null) throw new ArgumentNullException(nameof(action));
             action.ClearBindingOverride(bindingIndex);
-        }
-
-        public static void RemoveAllBindingOverrides(this InputAction action)
-        {
-            for (int i = 0; i < action.bindings.Count; i++) action.ClearBindingOverride(i);
-        }
-
-        public static void RemoveAllBindingOverrides(this IEnumerable<InputAction> actions)
-        {
-            foreach (var action in actions) action.RemoveAllBindingOverrides();
-        }
-
-        public static string GetBindingDisplayString(this InputAction action, int bindingIndex, InputBinding.DisplayStringOptions options = default)
-        {
-            if (action == null || bindingIndex < 0 || bindingIndex >= action.bindings.Count) return string.Empty;
-            var binding = action.bindings[bindingIndex];
-            if (!binding.isComposite) return binding.ToDisplayString(options);
-            var parts = new List<string>();
-            for (int i = bindingIndex + 1; i < action.bindings.Count && action.bindings[i].isPartOfComposite; i++)
-                parts.Add(action.bindings[i].ToDisplayString(options));
-            return string.Join("/", parts);
-        }
-
-        public static string GetBindingDisplayString(this InputAction action, InputBinding.DisplayStringOptions options = default, string group = null)
-        {
-            if (action == null) return string.Empty;
-            var mask = group != null ? InputBinding.MaskByGroup(group) : default(InputBinding?);
-            var parts = new List<string>();
-            for (int i = 0; i < action.bindings.Count; i++)
-            {
-                var binding = action.bindings[i];
-                if (binding.isPartOfComposite) continue;
-                if (mask != null && !binding.isComposite && !mask.Value.Matches(binding)) continue;
-                var text = action.GetBindingDisplayString(i, options);
-                if (!string.IsNullOrEmpty(text)) parts.Add(text);
-            }
-            return string.Join(" | ", parts);
-        }
-
-        /// <summary>Overrides as JSON {"bindings":[{"action":"Map/Action","id":"...","path":"..."}]}.</summary>
-        public static string SaveBindingOverridesAsJson(this IEnumerable<InputAction> actions)
-        {
-            var builder = new StringBuilder("{\"bindings\":[");
-            bool first = true;
-            foreach (var action in actions)
-            {
-                foreach (var binding in action.bindings)
-                {
-                    if (binding.overridePath == null) continue;
-                    if (!first) builder.Append(',');
-                    first = false;
-                    builder.Append("{\"action\":").Append(System.Text.Json.JsonSerializer.Serialize(action.ToString()))
-                        .Append(",\"id\":\"").Append(binding.id).Append("\",\"path\":")
-                        .Append(System.Text.Json.JsonSerializer.Serialize(binding.overridePath)).Append('}');
-                }
-            }
-            return builder.Append("]}").ToString();
-        }
-
-        public static void LoadBindingOverridesFromJson(this IEnumerable<InputAction> actions, string json, bool removeExisting = true)
-        {
-            var list = new List<InputAction>(actions);
-            if (removeExisting) foreach (var action in list) action.RemoveAllBindingOverrides();
-            if (string.IsNullOrEmpty(json)) return;
-            using (var document = System.Text.Json.JsonDocument.Parse(json))
-            {
-                if (!document.RootElement.TryGetProperty("bindings", out var entries)) return;
-                foreach (var entry in entries.EnumerateArray())
-                {
-                    if (!entry.TryGetProperty("id", out var idElement) || !Guid.TryParse(idElement.GetString(), out var id)) continue;
-                    string path = entry.TryGetProperty("path", out var pathElement) ? pathElement.GetString() : null;
-                    foreach (var action in list)
-                        for (int i = 0; i < action.bindings.Count; i++)
-                            if (action.bindings[i].id == id) action.SetBindingOverride(i, path);
-                }
-            }
         }
 
         public static RebindingOperation PerformInteractiveRebinding(this InputAction action, int bindingIndex = -1)
@@ -133,21 +54,16 @@ namespace UnityEngine.InputSystem
             public InputAction action { get; private set; }
             public int bindingIndex { get; private set; } = -1;
             public InputControl selectedControl { get; private set; }
-            public IReadOnlyList<InputControl> candidates => candidateList;
             public bool started { get; private set; }
             public bool completed { get; private set; }
             public bool canceled { get; private set; }
-            public string expectedControlTypeName => expectedControlType;
 
             public RebindingOperation WithAction(InputAction target) { action = target; return this; }
             public RebindingOperation WithTargetBinding(int index) { bindingIndex = index; return this; }
             public RebindingOperation WithExpectedControlType(string layoutName) { expectedControlType = layoutName; return this; }
             public RebindingOperation WithControlsHavingToMatchPath(string path) { includePaths.Add(path); return this; }
-            public RebindingOperation WithControlsExcluding(string path) { excludePaths.Add(path); return this; }
             public RebindingOperation WithCancelingThrough(string path) { cancelPaths.Add(path); return this; }
-            public RebindingOperation WithCancelingThrough(InputControl control) { cancelPaths.Add(control.LayoutPath); return this; }
             public RebindingOperation WithTimeout(float seconds) { timeout = seconds; return this; }
-            public RebindingOperation OnMatchWaitForAnother(float seconds) => this;
             public RebindingOperation OnPotentialMatch(Action<RebindingOperation> callback) { onPotentialMatch = callback; return this; }
             public RebindingOperation OnApplyBinding(Action<RebindingOperation, string> callback) { onApplyBinding = callback; return this; }
             public RebindingOperation OnComplete(Action<RebindingOperation> callback) { onComplete = callback; return this; }

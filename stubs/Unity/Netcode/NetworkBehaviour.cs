@@ -20,8 +20,6 @@ namespace Unity.Netcode
             }
         }
 
-        public bool HasNetworkObject => NetworkObject != null;
-
         public NetworkManager NetworkManager
         {
             get
@@ -32,23 +30,10 @@ namespace Unity.Netcode
         }
 
         public bool IsServer => NetworkManager != null && NetworkManager.IsServer;
-        public bool IsClient => NetworkManager != null && NetworkManager.IsClient;
-        public bool IsHost => NetworkManager != null && NetworkManager.IsHost;
         public bool IsOwner => NetworkObject != null && NetworkObject.IsSpawned && NetworkObject.IsOwner;
-        public bool IsOwnedByServer => NetworkObject != null && NetworkObject.IsOwnedByServer;
-        public bool IsLocalPlayer => NetworkObject != null && NetworkObject.IsLocalPlayer;
         public bool IsSpawned => NetworkObject != null && NetworkObject.IsSpawned;
-        public bool HasAuthority => IsServer;
         public ulong OwnerClientId => NetworkObject != null ? NetworkObject.OwnerClientId : NetworkManager.ServerClientId;
         public ulong NetworkObjectId => NetworkObject != null ? NetworkObject.NetworkObjectId : 0;
-        public ushort NetworkBehaviourId
-        {
-            get
-            {
-                var owner = NetworkObject;
-                return owner != null ? (ushort)Math.Max(0, owner.ChildBehaviours().IndexOf(this)) : (ushort)0;
-            }
-        }
 
         public RpcTarget RpcTarget => new RpcTarget(NetworkManager);
 

@@ -93,18 +93,14 @@ namespace Unity.Netcode
         public bool IsClient => isClient;
         public bool IsHost => isServer && isClient;
         public bool IsListening { get; private set; }
-        public bool IsConnectedClient => isConnectedClient;
-        public bool IsApproved => isConnectedClient;
         public bool ShutdownInProgress { get; private set; }
         public ulong LocalClientId { get; internal set; }
         public string DisconnectReason { get; private set; } = string.Empty;
         public NetworkSpawnManager SpawnManager => spawnManager;
         public NetworkSceneManager SceneManager { get; private set; }
         public CustomMessagingManager CustomMessagingManager { get; private set; }
-        public NetworkTransport NetworkTransport => NetworkConfig.NetworkTransport;
 
         public NetworkTime ServerTime => new NetworkTime(NetworkConfig.TickRate, Session != null ? Session.Elapsed : 0d);
-        public NetworkTime LocalTime => ServerTime;
 
         public IReadOnlyDictionary<ulong, NetworkClient> ConnectedClients
         {
@@ -133,15 +129,6 @@ namespace Unity.Netcode
             }
         }
 
-        public NetworkClient LocalClient
-        {
-            get
-            {
-                if (Session != null && (isServer || isConnectedClient) && Session.Clients.TryGetValue(LocalClientId, out var client)) return client;
-                return null;
-            }
-        }
-
         private void Awake()
         {
             if (Singleton == null) Singleton = this;
@@ -158,14 +145,7 @@ namespace Unity.Netcode
             if (Singleton == this) Singleton = null;
         }
 
-        public void SetSingleton()
-        {
-            Singleton = this;
-        }
-
         public bool StartHost() => StartListening(true);
-
-        public bool StartServer() => StartListening(false);
 
         private bool StartListening(bool host)
         {
@@ -382,8 +362,6 @@ namespace Unity.Netcode
             if (member != this) member.OnClientConnectedCallback?.Invoke(clientId);
         }
 
-        public void DisconnectClient(ulong clientId) => DisconnectClient(clientId, null);
-
         public void DisconnectClient(ulong clientId, string reason)
         {
             if (!isServer) throw new NotServerException("Only server can disconnect remote clients. Please use `Shutdown()` instead.");
@@ -487,12 +465,6 @@ namespace Unity.Netcode
             if (wasServer) OnServerStopped?.Invoke(wasHost);
             if (wasClient) OnClientStopped?.Invoke(wasHost);
         }
-
-        internal void RaiseTransportFailure()
-        {
-            OnTransportFailure?.Invoke();
-            if (IsListening) ShutdownInternal();
-        }
     }
 
     public enum LogLevel
@@ -522,19 +494,6 @@ namespace Unity.Netcode
     {
         public ulong ClientId;
         public NetworkObject PlayerObject;
-        public bool IsConnected => true;
-        public List<NetworkObject> OwnedObjects
-        {
-            get
-            {
-                var owned = new List<NetworkObject>();
-                var manager = PlayerObject != null ? PlayerObject.NetworkManager : null;
-                if (manager?.Session != null)
-                    foreach (var networkObject in manager.Session.Spawned.Values)
-                        if (networkObject.OwnerClientId == ClientId) owned.Add(networkObject);
-                return owned;
-            }
-        }
     }
 
     public struct NetworkTime
@@ -549,12 +508,6 @@ namespace Unity.Netcode
 
         public uint TickRate { get; }
         public double Time => time;
-        public float TimeAsFloat => (float)time;
-        public double FixedTime => Tick * FixedDeltaTimeAsDouble;
-        public float FixedDeltaTime => (float)FixedDeltaTimeAsDouble;
-        public double FixedDeltaTimeAsDouble => 1.0 / (TickRate == 0 ? 30u : TickRate);
-        public int Tick => (int)Math.Floor(time * (TickRate == 0 ? 30u : TickRate));
-        public double TickOffset => time - FixedTime;
     }
 
     [Serializable]
@@ -591,7 +544,6 @@ namespace Unity.Netcode
     public class NetworkPrefabsList : ScriptableObject
     {
         public List<NetworkPrefab> PrefabList = new List<NetworkPrefab>();
-        public void Add(NetworkPrefab prefab) => PrefabList.Add(prefab);
     }
 
     [Serializable]
@@ -599,31 +551,11 @@ namespace Unity.Netcode
     {
         public List<NetworkPrefabsList> NetworkPrefabsLists = new List<NetworkPrefabsList>();
         private readonly List<NetworkPrefab> prefabs = new List<NetworkPrefab>();
-
-        public IReadOnlyList<NetworkPrefab> Prefabs
-        {
-            get
-            {
-                var all = new List<NetworkPrefab>(prefabs);
-                foreach (var list in NetworkPrefabsLists) if (list != null) all.AddRange(list.PrefabList);
-                return all;
-            }
-        }
-
-        public void Add(NetworkPrefab prefab) => prefabs.Add(prefab);
-        public void Remove(GameObject prefab) => prefabs.RemoveAll(p => p.Prefab == prefab);
-        public bool Contains(GameObject prefab)
-        {
-            foreach (var p in Prefabs) if (p.Prefab == prefab) return true;
-            return false;
-        }
     }
 
     /// <summary>Base of the transports a NetworkManager can use; here a transport only names the endpoint of the in-process session.</summary>
     public abstract class NetworkTransport : MonoBehaviour
     {
-        public virtual ulong ServerClientId => NetworkManager.ServerClientId;
-
         /// <summary>The endpoint a server of this transport listens on, or null with a reason.</summary>
         internal abstract string ListenEndpoint(out string error);
 

@@ -30,24 +30,14 @@ namespace Unity.Netcode
 
         /// <summary>The manager that spawned this object (the server), else the process's singleton.</summary>
         public NetworkManager NetworkManager => spawnedBy != null ? spawnedBy : NetworkManager.Singleton;
-        public NetworkManager NetworkManagerOwner { get => spawnedBy; set => spawnedBy = value; }
 
         public bool IsOwner => NetworkManager != null && OwnerClientId == NetworkManager.LocalClientId;
-        public bool IsOwnedByServer => OwnerClientId == NetworkManager.ServerClientId;
-        public bool IsLocalPlayer => IsPlayerObject && IsOwner;
-        public bool HasAuthority => NetworkManager != null && NetworkManager.IsServer;
 
         public void Spawn(bool destroyWithScene = false) => Spawn(ResolveServer(), NetworkManager.ServerClientId, destroyWithScene, false);
 
         public void SpawnWithOwnership(ulong clientId, bool destroyWithScene = false) => Spawn(ResolveServer(), clientId, destroyWithScene, false);
 
         public void SpawnAsPlayerObject(ulong clientId, bool destroyWithScene = false) => Spawn(ResolveServer(), clientId, destroyWithScene, true);
-
-        public static NetworkObject InstantiateAndSpawn(GameObject networkPrefab, NetworkManager networkManager, ulong ownerClientId = NetworkManager.ServerClientId,
-            bool destroyWithScene = false, bool isPlayerObject = false, bool forceOverride = false, Vector3 position = default, Quaternion rotation = default)
-        {
-            return networkManager.SpawnManager.InstantiateAndSpawn(networkPrefab.GetComponent<NetworkObject>(), ownerClientId, destroyWithScene, isPlayerObject, forceOverride, position, rotation);
-        }
 
         private NetworkManager ResolveServer()
         {
@@ -135,25 +125,6 @@ namespace Unity.Netcode
                 behaviour.OnOwnershipChangedInternal(previous, newOwnerClientId);
             }
         }
-
-        public void RemoveOwnership() => ChangeOwnership(NetworkManager.ServerClientId);
-
-        public bool TrySetParent(Transform parent, bool worldPositionStays = true)
-        {
-            var parentObject = parent != null ? parent.GetComponentInParent<NetworkObject>() : null;
-            if (parent != null && (parentObject == null || !parentObject.IsSpawned)) return false;
-            transform.SetParent(parent, worldPositionStays);
-            foreach (var behaviour in ChildBehaviours()) behaviour.OnNetworkObjectParentChanged(parentObject);
-            return true;
-        }
-
-        public bool TrySetParent(GameObject parent, bool worldPositionStays = true) => TrySetParent(parent != null ? parent.transform : null, worldPositionStays);
-        public bool TrySetParent(NetworkObject parent, bool worldPositionStays = true) => TrySetParent(parent != null ? parent.transform : null, worldPositionStays);
-        public bool TryRemoveParent(bool worldPositionStays = true) => TrySetParent((Transform)null, worldPositionStays);
-
-        public bool IsNetworkVisibleTo(ulong clientId) => CheckObjectVisibility == null || CheckObjectVisibility(clientId);
-        public void NetworkShow(ulong clientId) { }
-        public void NetworkHide(ulong clientId) { }
 
         internal List<NetworkBehaviour> ChildBehaviours()
         {

@@ -85,8 +85,6 @@ namespace Unity.Netcode
 
         public Dictionary<ulong, NetworkObject> SpawnedObjects => NetworkManager.Session != null ? NetworkManager.Session.Spawned : None;
 
-        public HashSet<NetworkObject> SpawnedObjectsList => new HashSet<NetworkObject>(SpawnedObjects.Values);
-
         public NetworkObject GetPlayerNetworkObject(ulong clientId)
         {
             var session = NetworkManager.Session;
@@ -95,14 +93,6 @@ namespace Unity.Netcode
         }
 
         public NetworkObject GetLocalPlayerObject() => GetPlayerNetworkObject(NetworkManager.LocalClientId);
-
-        public List<NetworkObject> GetClientOwnedObjects(ulong clientId)
-        {
-            var owned = new List<NetworkObject>();
-            foreach (var networkObject in SpawnedObjects.Values)
-                if (networkObject.OwnerClientId == clientId) owned.Add(networkObject);
-            return owned;
-        }
 
         /// <summary>Spawns the not yet spawned NetworkObjects of the loaded scenes (or of one scene), as in-scene objects.</summary>
         internal void SpawnSceneObjects(string sceneName)
@@ -159,12 +149,6 @@ namespace Unity.Netcode
             handlers.Remove(name);
         }
 
-        public void SendNamedMessageToAll(string messageName, FastBufferWriter messageStream, NetworkDelivery networkDelivery = NetworkDelivery.ReliableSequenced)
-        {
-            if (!manager.IsServer) throw new NotServerException("Clients may not send messages via SendNamedMessageToAll. Use SendNamedMessage instead.");
-            SendNamedMessage(messageName, manager.ConnectedClientsIds, messageStream, networkDelivery);
-        }
-
         public void SendNamedMessage(string messageName, ulong clientId, FastBufferWriter messageStream, NetworkDelivery networkDelivery = NetworkDelivery.ReliableSequenced)
         {
             Deliver(messageName, clientId, messageStream.ToArray());
@@ -176,22 +160,6 @@ namespace Unity.Netcode
             if (!manager.IsServer) throw new NotServerException("Clients may not send messages to multiple clients.");
             var bytes = messageStream.ToArray();
             foreach (var clientId in clientIds) Deliver(messageName, clientId, bytes);
-        }
-
-        public void SendUnnamedMessage(ulong clientId, FastBufferWriter messageBuffer, NetworkDelivery networkDelivery = NetworkDelivery.ReliableSequenced)
-        {
-            var session = manager.Session;
-            var target = session?.MemberFor(clientId);
-            if (target == null) return;
-            var sender = manager.LocalClientId;
-            var bytes = messageBuffer.ToArray();
-            target.Post(() =>
-            {
-                if (target.Session != session) return;
-                var handler = target.CustomMessagingManager?.OnUnnamedMessage;
-                if (handler == null) return;
-                using (var reader = new FastBufferReader(bytes, Unity.Collections.Allocator.Temp)) handler(sender, reader);
-            });
         }
 
         private void Deliver(string messageName, ulong clientId, byte[] bytes)

@@ -35,7 +35,6 @@ namespace Unity.Netcode
         public string Name { get; internal set; }
         public NetworkVariableReadPermission ReadPerm { get; }
         public NetworkVariableWritePermission WritePerm { get; }
-        public NetworkBehaviour GetBehaviour() => Behaviour;
         internal NetworkBehaviour Behaviour { get; set; }
 
         public void Initialize(NetworkBehaviour networkBehaviour)
@@ -44,20 +43,6 @@ namespace Unity.Netcode
         }
 
         public virtual void SetDirty(bool isDirty) => this.isDirty = isDirty;
-        public virtual bool IsDirty() => isDirty;
-        public virtual void ResetDirty() => isDirty = false;
-
-        public bool CanClientRead(ulong clientId)
-        {
-            if (ReadPerm == NetworkVariableReadPermission.Everyone) return true;
-            return Behaviour == null || clientId == Behaviour.OwnerClientId || clientId == NetworkManager.ServerClientId;
-        }
-
-        public bool CanClientWrite(ulong clientId)
-        {
-            if (WritePerm == NetworkVariableWritePermission.Server) return clientId == NetworkManager.ServerClientId;
-            return Behaviour == null || clientId == Behaviour.OwnerClientId;
-        }
 
         public virtual void Dispose()
         {
@@ -92,19 +77,6 @@ namespace Unity.Netcode
                 if (EqualityComparer<T>.Default.Equals(internalValue, value)) return;
                 Set(value);
             }
-        }
-
-        public T PreviousValue => previousValue;
-
-        /// <summary>Raises OnValueChanged when the value was changed in place (a mutable T) since the last check.</summary>
-        public bool CheckDirtyState(bool forceCheck = false)
-        {
-            if (!forceCheck && EqualityComparer<T>.Default.Equals(previousValue, internalValue)) return false;
-            var before = previousValue;
-            previousValue = internalValue;
-            SetDirty(true);
-            OnValueChanged?.Invoke(before, internalValue);
-            return true;
         }
 
         private void Set(T value)
@@ -155,15 +127,6 @@ namespace Unity.Netcode
 
         public NetworkList() : base()
         {
-        }
-
-        public NetworkList(
-            IEnumerable<T> values = default,
-            NetworkVariableReadPermission readPerm = DefaultReadPerm,
-            NetworkVariableWritePermission writePerm = DefaultWritePerm)
-            : base(readPerm, writePerm)
-        {
-            if (values != null) list.AddRange(values);
         }
 
         public int Count => list.Count;

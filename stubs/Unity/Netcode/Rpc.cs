@@ -61,12 +61,6 @@ namespace Unity.Netcode
     }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class ServerRpcAttribute : RpcAttribute
-    {
-        public ServerRpcAttribute() : base(SendTo.Server) { RequireOwnership = true; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method)]
     public class ClientRpcAttribute : RpcAttribute
     {
         public ClientRpcAttribute() : base(SendTo.ClientsAndHost) { }
@@ -83,7 +77,6 @@ namespace Unity.Netcode
 
         public IReadOnlyList<ulong> ClientIds { get; }
         public RpcTargetUse Use { get; }
-        public virtual void Dispose() { }
     }
 
     /// <summary>The RpcTarget property of a NetworkBehaviour: builders of receiver sets.</summary>
@@ -93,28 +86,13 @@ namespace Unity.Netcode
 
         internal RpcTarget(NetworkManager manager) { this.manager = manager; }
 
-        public BaseRpcTarget Server => new BaseRpcTarget(new[] { NetworkManager.ServerClientId }, RpcTargetUse.Persistent);
-        public BaseRpcTarget Everyone => new BaseRpcTarget(manager != null ? manager.ConnectedClientsIds : Array.Empty<ulong>(), RpcTargetUse.Persistent);
-        public BaseRpcTarget ClientsAndHost => Everyone;
-        public BaseRpcTarget Me => new BaseRpcTarget(new[] { manager != null ? manager.LocalClientId : 0UL }, RpcTargetUse.Persistent);
-
         public BaseRpcTarget Single(ulong clientId, RpcTargetUse use) => new BaseRpcTarget(new[] { clientId }, use);
-        public BaseRpcTarget Group(IEnumerable<ulong> clientIds, RpcTargetUse use) => new BaseRpcTarget(new List<ulong>(clientIds), use);
-        public BaseRpcTarget Group(ulong[] clientIds, RpcTargetUse use) => new BaseRpcTarget((ulong[])clientIds.Clone(), use);
-        public BaseRpcTarget Not(ulong excludedClientId, RpcTargetUse use)
-        {
-            var ids = new List<ulong>();
-            if (manager != null) foreach (var id in manager.ConnectedClientsIds) if (id != excludedClientId) ids.Add(id);
-            return new BaseRpcTarget(ids, use);
-        }
     }
 
     public struct RpcSendParams
     {
         public BaseRpcTarget Target;
         public bool? LocalDeferMode;
-
-        public static implicit operator RpcSendParams(BaseRpcTarget target) => new RpcSendParams { Target = target };
     }
 
     public struct RpcReceiveParams
@@ -127,24 +105,8 @@ namespace Unity.Netcode
         public RpcSendParams Send;
         public RpcReceiveParams Receive;
 
-        public static implicit operator RpcParams(RpcSendParams send) => new RpcParams { Send = send };
         public static implicit operator RpcParams(BaseRpcTarget target) => new RpcParams { Send = new RpcSendParams { Target = target } };
         public static implicit operator RpcParams(RpcReceiveParams receive) => new RpcParams { Receive = receive };
-    }
-
-    public struct ServerRpcSendParams
-    {
-    }
-
-    public struct ServerRpcReceiveParams
-    {
-        public ulong SenderClientId;
-    }
-
-    public struct ServerRpcParams
-    {
-        public ServerRpcSendParams Send;
-        public ServerRpcReceiveParams Receive;
     }
 
     public struct ClientRpcSendParams

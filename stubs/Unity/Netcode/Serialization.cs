@@ -20,7 +20,6 @@ namespace Unity.Netcode
     public interface IReaderWriter
     {
         bool IsReader { get; }
-        bool IsWriter { get; }
         FastBufferReader GetFastBufferReader();
         FastBufferWriter GetFastBufferWriter();
     }
@@ -40,7 +39,6 @@ namespace Unity.Netcode
         public struct ForEnums { }
         public struct ForStructs { }
         public struct ForNetworkSerializable { }
-        public struct ForFixedStrings { }
 
         private ByteBuffer buffer;
 
@@ -54,22 +52,11 @@ namespace Unity.Netcode
         }
 
         public bool IsInitialized => buffer != null && !buffer.Disposed;
-        public int Position { get => buffer.Position; set => buffer.Position = value; }
         public int Length => Math.Max(buffer.Length, buffer.Position);
-        public int Capacity => buffer.Data.Length;
-        public int MaxCapacity => buffer.MaxCapacity;
 
         public void Dispose()
         {
             if (buffer != null) buffer.Disposed = true;
-        }
-
-        public void Seek(int where) => buffer.Position = Math.Max(0, Math.Min(where, Length));
-        public void Truncate(int where = -1)
-        {
-            if (where < 0) where = buffer.Position;
-            buffer.Length = Math.Min(buffer.Length, where);
-            if (buffer.Position > where) buffer.Position = where;
         }
 
         public bool TryBeginWrite(int bytes)
@@ -82,22 +69,12 @@ namespace Unity.Netcode
             return true;
         }
 
-        public bool TryBeginWriteValue<T>(in T value) where T : unmanaged => TryBeginWrite(Marshal.SizeOf<T>());
-
         public byte[] ToArray()
         {
             var copy = new byte[Length];
             Array.Copy(buffer.Data, copy, copy.Length);
             return copy;
         }
-
-        public void WriteBytesSafe(byte[] value, int size = -1, int offset = 0)
-        {
-            if (size < 0) size = value.Length - offset;
-            WriteRaw(new ReadOnlySpan<byte>(value, offset, size));
-        }
-
-        public void WriteByteSafe(byte value) => WriteRaw(new ReadOnlySpan<byte>(new[] { value }));
 
         internal void WriteRaw(ReadOnlySpan<byte> bytes)
         {
@@ -122,22 +99,6 @@ namespace Unity.Netcode
 
         public void WriteValueSafe<T>(in T value, ForPrimitives unused = default) where T : unmanaged, IComparable, IConvertible, IComparable<T>, IEquatable<T> => WriteUnmanaged(value);
         public void WriteValueSafe<T>(T[] value, ForPrimitives unused = default) where T : unmanaged, IComparable, IConvertible, IComparable<T>, IEquatable<T> => WriteUnmanagedArray(value);
-        public void WriteValueSafe<T>(in T value, ForEnums unused = default) where T : unmanaged, Enum => WriteUnmanaged(value);
-        public void WriteValueSafe<T>(T[] value, ForEnums unused = default) where T : unmanaged, Enum => WriteUnmanagedArray(value);
-        public void WriteValueSafe<T>(in T value, ForStructs unused = default) where T : unmanaged, INetworkSerializeByMemcpy => WriteUnmanaged(value);
-        public void WriteValueSafe<T>(T[] value, ForStructs unused = default) where T : unmanaged, INetworkSerializeByMemcpy => WriteUnmanagedArray(value);
-
-        public void WriteValueSafe<T>(in T value, ForNetworkSerializable unused = default) where T : INetworkSerializable
-        {
-            var copy = value;
-            copy.NetworkSerialize(new BufferSerializer<BufferSerializerWriter>(new BufferSerializerWriter(this)));
-        }
-
-        public void WriteValueSafe<T>(T[] value, ForNetworkSerializable unused = default) where T : INetworkSerializable
-        {
-            WriteUnmanaged(value.Length);
-            foreach (var item in value) WriteValueSafe(item, default(ForNetworkSerializable));
-        }
 
         public void WriteValueSafe(string s, bool oneByteChars = false)
         {
@@ -145,16 +106,6 @@ namespace Unity.Netcode
             WriteUnmanaged(bytes.Length);
             WriteRaw(bytes);
         }
-
-        public void WriteValueSafe(in Vector2 value) => WriteUnmanaged(value);
-        public void WriteValueSafe(in Vector3 value) => WriteUnmanaged(value);
-        public void WriteValueSafe(in Vector4 value) => WriteUnmanaged(value);
-        public void WriteValueSafe(in Quaternion value) => WriteUnmanaged(value);
-        public void WriteValueSafe(in Color value) => WriteUnmanaged(value);
-        public void WriteValueSafe(in FixedString32Bytes value) => WriteValueSafe(value.Value);
-        public void WriteValueSafe(in FixedString64Bytes value) => WriteValueSafe(value.Value);
-        public void WriteValueSafe(in FixedString128Bytes value) => WriteValueSafe(value.Value);
-        public void WriteValueSafe(in FixedString512Bytes value) => WriteValueSafe(value.Value);
     }
 
     public struct FastBufferReader : IDisposable
@@ -169,42 +120,14 @@ namespace Unity.Netcode
             this.buffer = new ByteBuffer { Data = data, Length = length, MaxCapacity = length };
         }
 
-        public FastBufferReader(FastBufferWriter writer, Allocator copyAllocator, int length = -1, int offset = 0)
-            : this(writer.ToArray(), copyAllocator, length, offset)
-        {
-        }
-
-        public FastBufferReader(FastBufferReader reader, Allocator copyAllocator, int length = -1, int offset = 0)
-            : this(reader.ToArray(), copyAllocator, length, offset)
-        {
-        }
-
         public bool IsInitialized => buffer != null && !buffer.Disposed;
-        public int Position => buffer.Position;
-        public int Length => buffer.Length;
 
         public void Dispose()
         {
             if (buffer != null) buffer.Disposed = true;
         }
 
-        public void Seek(int where) => buffer.Position = Math.Max(0, Math.Min(where, buffer.Length));
         public bool TryBeginRead(int bytes) => buffer.Position + bytes <= buffer.Length;
-        public bool TryBeginReadValue<T>(in T value) where T : unmanaged => TryBeginRead(Marshal.SizeOf<T>());
-
-        public byte[] ToArray()
-        {
-            var copy = new byte[buffer.Length];
-            Array.Copy(buffer.Data, copy, copy.Length);
-            return copy;
-        }
-
-        public void ReadBytesSafe(ref byte[] value, int size, int offset = 0)
-        {
-            ReadRaw(size).CopyTo(new Span<byte>(value, offset, size));
-        }
-
-        public void ReadByteSafe(out byte value) => value = ReadRaw(1)[0];
 
         internal ReadOnlySpan<byte> ReadRaw(int count)
         {
@@ -232,59 +155,12 @@ namespace Unity.Netcode
 
         public void ReadValueSafe<T>(out T value, FastBufferWriter.ForPrimitives unused = default) where T : unmanaged, IComparable, IConvertible, IComparable<T>, IEquatable<T> => value = ReadUnmanaged<T>();
         public void ReadValueSafe<T>(out T[] value, FastBufferWriter.ForPrimitives unused = default) where T : unmanaged, IComparable, IConvertible, IComparable<T>, IEquatable<T> => value = ReadUnmanagedArray<T>();
-        public void ReadValueSafe<T>(out T value, FastBufferWriter.ForEnums unused = default) where T : unmanaged, Enum => value = ReadUnmanaged<T>();
-        public void ReadValueSafe<T>(out T[] value, FastBufferWriter.ForEnums unused = default) where T : unmanaged, Enum => value = ReadUnmanagedArray<T>();
-        public void ReadValueSafe<T>(out T value, FastBufferWriter.ForStructs unused = default) where T : unmanaged, INetworkSerializeByMemcpy => value = ReadUnmanaged<T>();
-        public void ReadValueSafe<T>(out T[] value, FastBufferWriter.ForStructs unused = default) where T : unmanaged, INetworkSerializeByMemcpy => value = ReadUnmanagedArray<T>();
-
-        public void ReadValueSafe<T>(out T value, FastBufferWriter.ForNetworkSerializable unused = default) where T : INetworkSerializable, new()
-        {
-            value = new T();
-            value.NetworkSerialize(new BufferSerializer<BufferSerializerReader>(new BufferSerializerReader(this)));
-        }
-
-        public void ReadValueSafe<T>(out T[] value, FastBufferWriter.ForNetworkSerializable unused = default) where T : INetworkSerializable, new()
-        {
-            int count = ReadUnmanaged<int>();
-            value = new T[count];
-            for (int i = 0; i < count; i++) ReadValueSafe(out value[i], default(FastBufferWriter.ForNetworkSerializable));
-        }
 
         public void ReadValueSafe(out string s, bool oneByteChars = false)
         {
             int count = ReadUnmanaged<int>();
             s = Encoding.UTF8.GetString(ReadRaw(count));
         }
-
-        public void ReadValueSafe(out Vector2 value) => value = ReadUnmanaged<Vector2>();
-        public void ReadValueSafe(out Vector3 value) => value = ReadUnmanaged<Vector3>();
-        public void ReadValueSafe(out Vector4 value) => value = ReadUnmanaged<Vector4>();
-        public void ReadValueSafe(out Quaternion value) => value = ReadUnmanaged<Quaternion>();
-        public void ReadValueSafe(out Color value) => value = ReadUnmanaged<Color>();
-        public void ReadValueSafe(out FixedString32Bytes value) { ReadValueSafe(out string s); value = new FixedString32Bytes(s); }
-        public void ReadValueSafe(out FixedString64Bytes value) { ReadValueSafe(out string s); value = new FixedString64Bytes(s); }
-        public void ReadValueSafe(out FixedString128Bytes value) { ReadValueSafe(out string s); value = new FixedString128Bytes(s); }
-        public void ReadValueSafe(out FixedString512Bytes value) { ReadValueSafe(out string s); value = new FixedString512Bytes(s); }
-    }
-
-    public struct BufferSerializerWriter : IReaderWriter
-    {
-        private FastBufferWriter writer;
-        public BufferSerializerWriter(FastBufferWriter writer) { this.writer = writer; }
-        public bool IsReader => false;
-        public bool IsWriter => true;
-        public FastBufferReader GetFastBufferReader() => throw new InvalidOperationException("Cannot retrieve a FastBufferReader from a serializer where IsReader = false");
-        public FastBufferWriter GetFastBufferWriter() => writer;
-    }
-
-    public struct BufferSerializerReader : IReaderWriter
-    {
-        private FastBufferReader reader;
-        public BufferSerializerReader(FastBufferReader reader) { this.reader = reader; }
-        public bool IsReader => true;
-        public bool IsWriter => false;
-        public FastBufferReader GetFastBufferReader() => reader;
-        public FastBufferWriter GetFastBufferWriter() => throw new InvalidOperationException("Cannot retrieve a FastBufferWriter from a serializer where IsWriter = false");
     }
 
     /// <summary>Reads or writes each value in the order the struct names them, as the one serializer both ways.</summary>
@@ -292,14 +168,9 @@ namespace Unity.Netcode
     {
         private TReaderWriter implementation;
 
-        public BufferSerializer(TReaderWriter implementation) { this.implementation = implementation; }
-
         public bool IsReader => implementation.IsReader;
-        public bool IsWriter => implementation.IsWriter;
         public FastBufferReader GetFastBufferReader() => implementation.GetFastBufferReader();
         public FastBufferWriter GetFastBufferWriter() => implementation.GetFastBufferWriter();
-
-        public bool PreCheck(int amount) => IsReader ? GetFastBufferReader().TryBeginRead(amount) : GetFastBufferWriter().TryBeginWrite(amount);
 
         private void Unmanaged<T>(ref T value) where T : unmanaged
         {
@@ -355,9 +226,5 @@ namespace Unity.Netcode
         public void SerializeValue(ref FixedString64Bytes value) { var s = value.Value; SerializeValue(ref s); value = new FixedString64Bytes(s); }
         public void SerializeValue(ref FixedString128Bytes value) { var s = value.Value; SerializeValue(ref s); value = new FixedString128Bytes(s); }
         public void SerializeValue(ref FixedString512Bytes value) { var s = value.Value; SerializeValue(ref s); value = new FixedString512Bytes(s); }
-
-        public void SerializeValueSafe<T>(ref T value, FastBufferWriter.ForPrimitives unused = default) where T : unmanaged, IComparable, IConvertible, IComparable<T>, IEquatable<T> => Unmanaged(ref value);
-        public void SerializeValueSafe<T>(ref T value, FastBufferWriter.ForEnums unused = default) where T : unmanaged, Enum => Unmanaged(ref value);
-        public void SerializeValueSafe(ref string s, bool oneByteChars = false) => SerializeValue(ref s, oneByteChars);
     }
 }

@@ -6,19 +6,13 @@ namespace Unity.Services.Authentication
 {
     public class SignInOptions
     {
-        public bool CreateAccount { get; set; } = true;
     }
 
     public interface IAuthenticationService
     {
         bool IsSignedIn { get; }
-        bool IsAuthorized { get; }
         string PlayerId { get; }
-        string AccessToken { get; }
-        event Action SignedIn;
-        event Action SignedOut;
         Task SignInAnonymouslyAsync(SignInOptions options = null);
-        void SignOut(bool clearCredentials = false);
     }
 
     public sealed class AuthenticationService : IAuthenticationService

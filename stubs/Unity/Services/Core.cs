@@ -15,14 +15,6 @@ namespace Unity.Services.Core
     public class InitializationOptions
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
-        public InitializationOptions SetOption(string key, object value)
-        {
-            values[key] = value;
-            return this;
-        }
-
-        public bool TryGetOption(string key, out object value) => values.TryGetValue(key, out value);
     }
 
     public static class UnityServices
@@ -36,17 +28,5 @@ namespace Unity.Services.Core
             State = ServicesInitializationState.Initialized;
             return Task.CompletedTask;
         }
-    }
-
-    public class RequestFailedException : Exception
-    {
-        public RequestFailedException(int errorCode, string message) : base(message) { ErrorCode = errorCode; }
-        public RequestFailedException(int errorCode, string message, Exception innerException) : base(message, innerException) { ErrorCode = errorCode; }
-        public int ErrorCode { get; }
-    }
-
-    public class ServicesInitializationException : Exception
-    {
-        public ServicesInitializationException(string message) : base(message) { }
     }
 }

@@ -57,9 +57,6 @@ namespace Unity.Services.Lobbies
     {
         Task<Lobby> CreateLobbyAsync(string lobbyName, int maxPlayers, CreateLobbyOptions options = null);
         Task<Lobby> JoinLobbyByCodeAsync(string lobbyCode, JoinLobbyByCodeOptions options = null);
-        Task<Lobby> GetLobbyAsync(string lobbyId);
-        Task<QueryResponse> QueryLobbiesAsync(QueryLobbiesOptions options = null);
-        Task<Lobby> UpdateLobbyAsync(string lobbyId, UpdateLobbyOptions options);
         Task SendHeartbeatPingAsync(string lobbyId);
         Task DeleteLobbyAsync(string lobbyId);
         Task RemovePlayerAsync(string lobbyId, string playerId);
@@ -262,15 +259,6 @@ namespace Unity.Services.Lobbies.Models
             Member = 2,
             Private = 3
         }
-
-        public PlayerDataObject(VisibilityOptions visibility, string value = null)
-        {
-            Visibility = visibility;
-            Value = value;
-        }
-
-        public VisibilityOptions Visibility { get; }
-        public string Value { get; }
     }
 
     public class Player
@@ -291,7 +279,6 @@ namespace Unity.Services.Lobbies.Models
         public string LobbyCode { get; set; }
         public string Name { get; set; }
         public int MaxPlayers { get; set; }
-        public int AvailableSlots => MaxPlayers - (Players?.Count ?? 0);
         public bool IsPrivate { get; set; }
         public bool IsLocked { get; set; }
         public string HostId { get; set; }

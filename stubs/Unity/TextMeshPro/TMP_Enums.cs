@@ -51,8 +51,6 @@ namespace TMPro
 
     public enum TextOverflowModes { Overflow = 0, Ellipsis = 1, Masking = 2, Truncate = 3, ScrollRect = 4, Page = 5, Linked = 6 }
 
-    public enum TextRenderFlags { DontRender = 0x0, Render = 0xFF }
-
     public interface ITextPreprocessor
     {
         string PreprocessText(string text);
@@ -145,15 +143,6 @@ namespace TMPro
         public TMP_TextInfo() { }
 
         public TMP_TextInfo(TMP_Text textComponent) { this.textComponent = textComponent; }
-
-        public void ClearMeshInfo(bool updateMesh)
-        {
-            for (int i = 0; i < meshInfo.Length; i++)
-            {
-                if (meshInfo[i].colors32 != null) Array.Clear(meshInfo[i].colors32, 0, meshInfo[i].colors32.Length);
-                if (meshInfo[i].vertices != null) Array.Clear(meshInfo[i].vertices, 0, meshInfo[i].vertices.Length);
-            }
-        }
     }
 
     [Serializable]
@@ -219,7 +208,6 @@ namespace TMPro
         public bool isMultiAtlasTexturesEnabled;
 
         public FaceInfo faceInfo { get => m_FaceInfo; set => m_FaceInfo = value; }
-        public List<TMP_Character> characterTable => m_CharacterTable;
 
         public Dictionary<uint, TMP_Character> characterLookupTable
         {
@@ -233,32 +221,13 @@ namespace TMPro
                 return lookup;
             }
         }
-
-        public bool HasCharacter(char character, bool searchFallbacks = false, bool tryAddCharacter = false) => true;
-        public bool HasCharacters(string text) => true;
-        public bool TryAddCharacters(string characters, bool includeFontFeatures = false) => true;
-
-        public static TMP_FontAsset CreateFontAsset(Font font)
-        {
-            var asset = CreateInstance<TMP_FontAsset>();
-            asset.sourceFontFile = font;
-            asset.name = font != null ? font.name : "Font Asset";
-            return asset;
-        }
     }
-
-    public class TMP_SpriteAsset : TMP_Asset { }
-
-    public class TMP_StyleSheet : ScriptableObject { }
 
     /// <summary>Project settings of TextMeshPro; the default font is a blank asset named after the package's.</summary>
     public class TMP_Settings : ScriptableObject
     {
         private static TMP_FontAsset defaultFont;
 
-        private static TMP_Settings settings;
-
-        public static TMP_Settings instance => settings ??= CreateInstance<TMP_Settings>();
         public static TMP_FontAsset defaultFontAsset
         {
             get
@@ -276,19 +245,10 @@ namespace TMPro
             }
             set => defaultFont = value;
         }
-
-        public static float defaultFontSize => 36f;
-        public static bool enableWordWrapping => true;
-        public static bool enableKerning => true;
-        public static List<TMP_FontAsset> fallbackFontAssets { get; } = new List<TMP_FontAsset>();
     }
 
     /// <summary>The renderer-side submesh of a 3D text (extra materials); carries nothing here.</summary>
     public class TMP_SubMesh : MonoBehaviour
     {
-        public TMP_FontAsset fontAsset { get; set; }
-        public Material sharedMaterial { get; set; }
     }
-
-    public class TMP_SubMeshUI : UnityEngine.UI.MaskableGraphic { }
 }

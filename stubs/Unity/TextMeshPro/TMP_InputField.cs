@@ -11,7 +11,6 @@ namespace TMPro
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum InputType { Standard, AutoCorrect, Password }
-        public enum CharacterValidation { None, Digit, Integer, Decimal, Alphanumeric, Name, Regex, EmailAddress, CustomValidator }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
@@ -19,8 +18,6 @@ namespace TMPro
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SelectionEvent : UnityEvent<string> { }
-        [Serializable] public class TextSelectionEvent : UnityEvent<string, int, int> { }
-        [Serializable] public class TouchScreenKeyboardEvent : UnityEvent<int> { }
 
         [SerializeField] private TMP_Text m_TextComponent;
         [SerializeField] private RectTransform m_TextViewport;
@@ -45,31 +42,20 @@ namespace TMPro
         public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
         public ContentType contentType { get => m_ContentType; set => m_ContentType = value; }
         public LineType lineType { get => m_LineType; set => m_LineType = value; }
-        public InputType inputType { get; set; }
-        public CharacterValidation characterValidation { get; set; }
         public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); SetText(text, true); } }
         public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
         public bool richText { get => m_RichText; set { m_RichText = value; if (m_TextComponent != null) m_TextComponent.richText = value; } }
-        public bool multiLine => m_LineType != LineType.SingleLine;
         public bool isFocused => focused;
         public bool wasCanceled { get; private set; }
         public bool onFocusSelectAll { get; set; } = true;
         public bool resetOnDeActivation { get; set; } = true;
         public bool restoreOriginalTextOnEscape { get; set; } = true;
-        public bool shouldHideMobileInput { get; set; }
-        public bool shouldHideSoftKeyboard { get; set; }
-        public bool isRichTextEditingAllowed { get; set; }
         public Color caretColor { get; set; } = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
         public bool customCaretColor { get; set; }
         public Color selectionColor { get; set; } = new Color(168f / 255f, 206f / 255f, 255f / 255f, 192f / 255f);
-        public int caretWidth { get; set; } = 1;
-        public float caretBlinkRate { get; set; } = 0.85f;
         public int caretPosition { get; set; }
-        public int stringPosition { get => caretPosition; set => caretPosition = value; }
         public int selectionAnchorPosition { get; set; }
         public int selectionFocusPosition { get; set; }
-        public float pointSize { get => m_TextComponent != null ? m_TextComponent.fontSize : 0f; set { if (m_TextComponent != null) m_TextComponent.fontSize = value; } }
-        public TMP_FontAsset fontAsset { get => m_TextComponent != null ? m_TextComponent.font : null; set { if (m_TextComponent != null) m_TextComponent.font = value; } }
         public OnValidateInput onValidateInput { get; set; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit ??= new SubmitEvent(); set => m_OnEndEdit = value; }
         public SubmitEvent onSubmit { get => m_OnSubmit ??= new SubmitEvent(); set => m_OnSubmit = value; }
@@ -103,9 +89,6 @@ namespace TMPro
             }
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text) && string.IsNullOrEmpty(focused ? Input.compositionString : null);
         }
-
-        public void MoveTextEnd(bool shift) => caretPosition = m_Text.Length;
-        public void MoveTextStart(bool shift) => caretPosition = 0;
 
         public void ActivateInputField()
         {

@@ -71,8 +71,6 @@ namespace TMPro
             set { instanceMaterial = value; m_sharedMaterial = value; SetMaterialDirty(); }
         }
 
-        public Material[] fontSharedMaterials { get => new[] { fontSharedMaterial }; set { if (value != null && value.Length > 0) fontSharedMaterial = value[0]; } }
-
         public float fontSize { get => m_fontSize; set { if (m_fontSize == value) return; m_fontSize = value; Dirty(); } }
         public float fontSizeMin { get => m_fontSizeMin; set { m_fontSizeMin = value; Dirty(); } }
         public float fontSizeMax { get => m_fontSizeMax; set { m_fontSizeMax = value; Dirty(); } }
@@ -80,16 +78,6 @@ namespace TMPro
         public FontStyles fontStyle { get => m_fontStyle; set { m_fontStyle = value; Dirty(); } }
         public FontWeight fontWeight { get => m_fontWeight; set { m_fontWeight = value; Dirty(); } }
         public TextAlignmentOptions alignment { get => m_textAlignment; set { m_textAlignment = value; Dirty(); } }
-        public HorizontalAlignmentOptions horizontalAlignment
-        {
-            get => (HorizontalAlignmentOptions)((int)m_textAlignment & 0xFF);
-            set => alignment = (TextAlignmentOptions)(((int)m_textAlignment & 0xFF00) | (int)value);
-        }
-        public VerticalAlignmentOptions verticalAlignment
-        {
-            get => (VerticalAlignmentOptions)((int)m_textAlignment & 0xFF00);
-            set => alignment = (TextAlignmentOptions)(((int)m_textAlignment & 0xFF) | (int)value);
-        }
         public TextWrappingModes textWrappingMode { get => m_TextWrappingMode; set { m_TextWrappingMode = value; Dirty(); } }
         public bool enableWordWrapping
         {
@@ -105,11 +93,8 @@ namespace TMPro
         public float lineSpacing { get => m_lineSpacing; set { m_lineSpacing = value; Dirty(); } }
         public float paragraphSpacing { get => m_paragraphSpacing; set { m_paragraphSpacing = value; Dirty(); } }
         public int maxVisibleCharacters { get => m_maxVisibleCharacters; set { if (m_maxVisibleCharacters == value) return; m_maxVisibleCharacters = value; havePropertiesChanged = true; SetVerticesDirty(); } }
-        public int maxVisibleLines { get => m_maxVisibleLines; set { m_maxVisibleLines = value; Dirty(); } }
         public float outlineWidth { get => m_outlineWidth; set { m_outlineWidth = value; havePropertiesChanged = true; SetVerticesDirty(); } }
         public Color32 outlineColor { get => m_outlineColor; set { m_outlineColor = value; havePropertiesChanged = true; SetVerticesDirty(); } }
-        public Color32 faceColor { get => m_faceColor; set { m_faceColor = value; havePropertiesChanged = true; SetVerticesDirty(); } }
-        public bool isRightToLeftText { get => m_isRightToLeft; set { m_isRightToLeft = value; Dirty(); } }
         public bool havePropertiesChanged { get; set; } = true;
         public bool isTextOverflowing { get; private set; }
         public ITextPreprocessor textPreprocessor { get => preprocessor; set { preprocessor = value; Dirty(); } }
@@ -137,8 +122,6 @@ namespace TMPro
 
         public virtual float preferredWidth => GetPreferredValues().x;
         public virtual float preferredHeight => GetPreferredValues().y;
-        public float renderedWidth => GetRenderedValues().x;
-        public float renderedHeight => GetRenderedValues().y;
         public virtual float minWidth => 0f;
         public virtual float minHeight => 0f;
         public virtual float flexibleWidth => -1f;
@@ -147,13 +130,7 @@ namespace TMPro
         public virtual void CalculateLayoutInputHorizontal() { }
         public virtual void CalculateLayoutInputVertical() { }
 
-        public void SetText(string sourceText) => text = sourceText;
-        public void SetText(string sourceText, bool syncTextInputBox) => text = sourceText;
-        public void SetText(StringBuilder sourceText) => text = sourceText?.ToString();
-
-        public void SetText(string format, float arg0) => text = Format(format, arg0);
         public void SetText(string format, float arg0, float arg1) => text = Format(format, arg0, arg1);
-        public void SetText(string format, float arg0, float arg1, float arg2) => text = Format(format, arg0, arg1, arg2);
 
         /// <summary>TMP's format: {0}, {0:2} (two decimals) replaced by the arguments.</summary>
         private static string Format(string format, params float[] args)
@@ -182,16 +159,7 @@ namespace TMPro
             return builder.ToString();
         }
 
-        public string GetParsedText()
-        {
-            var parsed = Parse(Preprocessed(m_text), m_fontSize);
-            var builder = new StringBuilder(parsed.Count);
-            foreach (var glyph in parsed) builder.Append(glyph.Character);
-            return builder.ToString();
-        }
-
         public Vector2 GetPreferredValues() => GetPreferredValues(m_text, float.PositiveInfinity, float.PositiveInfinity);
-        public Vector2 GetPreferredValues(float width, float height) => GetPreferredValues(m_text, width, height);
         public Vector2 GetPreferredValues(string text) => GetPreferredValues(text, float.PositiveInfinity, float.PositiveInfinity);
 
         /// <summary>The size the text needs, wrapped at the given width (margins included).</summary>
@@ -209,24 +177,6 @@ namespace TMPro
             return new Vector2(widest + m_margin.x + m_margin.z, total + m_margin.y + m_margin.w);
         }
 
-        public Vector2 GetRenderedValues() => GetRenderedValues(true);
-
-        public Vector2 GetRenderedValues(bool onlyVisibleCharacters)
-        {
-            var current = textInfo;
-            float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
-            for (int i = 0; i < current.characterCount; i++)
-            {
-                var c = current.characterInfo[i];
-                if (onlyVisibleCharacters && !c.isVisible) continue;
-                minX = Mathf.Min(minX, c.bottomLeft.x);
-                maxX = Mathf.Max(maxX, c.topRight.x);
-                minY = Mathf.Min(minY, c.bottomLeft.y);
-                maxY = Mathf.Max(maxY, c.topRight.y);
-            }
-            return minX > maxX ? Vector2.zero : new Vector2(maxX - minX, maxY - minY);
-        }
-
         /// <summary>Lays the text out now and raises OnPreRenderText, as the mesh update does.</summary>
         public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
         {
@@ -234,11 +184,6 @@ namespace TMPro
             OnPreRenderText?.Invoke(info);
             havePropertiesChanged = false;
         }
-
-        public virtual void UpdateVertexData() { }
-        public virtual void UpdateVertexData(TMP_VertexDataUpdateFlags flags) { }
-        public virtual void UpdateMeshPadding() { }
-        public virtual void ClearMesh() { }
 
         public override void Rebuild(CanvasUpdate update)
         {
@@ -287,8 +232,6 @@ namespace TMPro
             public float Height;
             public float MaxSize;
         }
-
-        private float Scale(float size) => size;
 
         /// <summary>Characters with their size, colour and advance after rich-text tags.</summary>
         private List<ParsedGlyph> Parse(string source, float baseSize)
@@ -715,9 +658,6 @@ namespace TMPro
         }
     }
 
-    [Flags]
-    public enum TMP_VertexDataUpdateFlags { None = 0x0, Vertices = 0x1, Uv0 = 0x2, Uv2 = 0x4, Uv4 = 0x8, Colors32 = 0x10, All = 0xFF }
-
     internal static class TextMetricsProxy
     {
         internal static float Advance(char ch, float size) => UnityEngine.UI.TextMetricsAccess.Advance(ch, size);
@@ -738,10 +678,6 @@ namespace TMPro
     [RequireComponent(typeof(RectTransform))]
     public class TextMeshPro : TMP_Text
     {
-        public new Renderer renderer => GetComponent<Renderer>();
-        public int sortingOrder { get => renderer != null ? renderer.sortingOrder : 0; set { if (renderer != null) renderer.sortingOrder = value; } }
-        public int sortingLayerID { get => renderer != null ? renderer.sortingLayerID : 0; set { if (renderer != null) renderer.sortingLayerID = value; } }
-
         protected override void OnEnable()
         {
             base.OnEnable();

@@ -10,59 +10,6 @@ using UnityEngine;
 
 namespace Unity.Networking.Transport
 {
-    public enum NetworkFamily
-    {
-        Invalid,
-        Ipv4,
-        Ipv6
-    }
-
-    public struct NetworkEndpoint : IEquatable<NetworkEndpoint>
-    {
-        private string address;
-
-        public ushort Port { get; private set; }
-        public NetworkFamily Family { get; private set; }
-        public string Address => address == null ? string.Empty : address + ":" + Port;
-        internal string Host => address ?? string.Empty;
-        public bool IsValid => Family != NetworkFamily.Invalid;
-        public bool IsAny => address == "0.0.0.0" || address == "::";
-        public bool IsLoopback => address != null && IPAddress.TryParse(address, out var ip) && IPAddress.IsLoopback(ip);
-
-        public static NetworkEndpoint AnyIpv4 => Parse("0.0.0.0", 0);
-        public static NetworkEndpoint LoopbackIpv4 => Parse("127.0.0.1", 0);
-        public static NetworkEndpoint AnyIpv6 => Parse("::", 0, NetworkFamily.Ipv6);
-        public static NetworkEndpoint LoopbackIpv6 => Parse("::1", 0, NetworkFamily.Ipv6);
-
-        public NetworkEndpoint WithPort(ushort port)
-        {
-            var copy = this;
-            copy.Port = port;
-            return copy;
-        }
-
-        public static bool TryParse(string address, ushort port, out NetworkEndpoint endpoint, NetworkFamily family = NetworkFamily.Ipv4)
-        {
-            endpoint = default;
-            if (string.IsNullOrEmpty(address) || !IPAddress.TryParse(address, out var ip)) return false;
-            var actual = ip.AddressFamily == AddressFamily.InterNetworkV6 ? NetworkFamily.Ipv6 : NetworkFamily.Ipv4;
-            if (actual != family) return false;
-            endpoint = new NetworkEndpoint { address = ip.ToString(), Port = port, Family = actual };
-            return true;
-        }
-
-        public static NetworkEndpoint Parse(string address, ushort port, NetworkFamily family = NetworkFamily.Ipv4)
-        {
-            return TryParse(address, port, out var endpoint, family) ? endpoint : default;
-        }
-
-        public bool Equals(NetworkEndpoint other) => address == other.address && Port == other.Port && Family == other.Family;
-        public override bool Equals(object obj) => obj is NetworkEndpoint other && Equals(other);
-        public override int GetHashCode() => (address ?? string.Empty).GetHashCode() ^ Port;
-        public static bool operator ==(NetworkEndpoint a, NetworkEndpoint b) => a.Equals(b);
-        public static bool operator !=(NetworkEndpoint a, NetworkEndpoint b) => !a.Equals(b);
-        public override string ToString() => Address;
-    }
 }
 
 namespace Unity.Networking.Transport.Relay
@@ -90,7 +37,6 @@ namespace Unity.Networking.Transport.Relay
         public byte[] HMACKey { get; }
         public bool IsSecure { get; }
         public bool IsWebSocket { get; }
-        public NetworkEndpoint Endpoint => NetworkEndpoint.TryParse(Host, Port, out var endpoint) ? endpoint : default;
     }
 }
 
@@ -110,9 +56,6 @@ namespace Unity.Netcode.Transports.UTP
             public string Address;
             public ushort Port;
             public string ServerListenAddress;
-
-            public NetworkEndpoint ServerEndPoint => NetworkEndpoint.Parse(Address, Port);
-            public NetworkEndpoint ListenEndPoint => NetworkEndpoint.Parse(string.IsNullOrEmpty(ServerListenAddress) ? Address : ServerListenAddress, Port);
         }
 
         public const int InitialMaxPacketQueueSize = 128;
@@ -132,8 +75,6 @@ namespace Unity.Netcode.Transports.UTP
         [NonSerialized] private bool hasRelayData;
         [NonSerialized] private RelayServerData relayData;
 
-        public ProtocolType Protocol => m_ProtocolType;
-
         public void SetConnectionData(string ipv4Address, ushort port, string listenAddress = null)
         {
             ConnectionData = new ConnectionAddressData
@@ -145,26 +86,11 @@ namespace Unity.Netcode.Transports.UTP
             SetProtocol(ProtocolType.UnityTransport);
         }
 
-        public void SetConnectionData(NetworkEndpoint endPoint, NetworkEndpoint listenEndPoint = default)
-        {
-            SetConnectionData(endPoint.Host, endPoint.Port, listenEndPoint.IsValid ? listenEndPoint.Host : null);
-        }
-
         public void SetRelayServerData(RelayServerData serverData)
         {
             relayData = serverData;
             hasRelayData = true;
             SetProtocol(ProtocolType.RelayUnityTransport);
-        }
-
-        public void SetHostRelayData(string ipAddress, ushort port, byte[] allocationIdBytes, byte[] key, byte[] connectionData, bool isSecure = false)
-        {
-            SetRelayServerData(new RelayServerData(ipAddress, port, allocationIdBytes, connectionData, connectionData, key, isSecure, UseWebSockets));
-        }
-
-        public void SetClientRelayData(string ipAddress, ushort port, byte[] allocationIdBytes, byte[] key, byte[] connectionData, byte[] hostConnectionData, bool isSecure = false)
-        {
-            SetRelayServerData(new RelayServerData(ipAddress, port, allocationIdBytes, connectionData, hostConnectionData, key, isSecure, UseWebSockets));
         }
 
         public void SetProtocol(ProtocolType inProtocol)

@@ -6,9 +6,6 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
-    [Flags]
-    public enum AdditionalCanvasShaderChannels { None = 0, TexCoord1 = 1, TexCoord2 = 2, TexCoord3 = 4, Normal = 8, Tangent = 16 }
-
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum HorizontalWrapMode { Wrap, Overflow }
@@ -34,18 +31,8 @@ namespace UnityEngine
 
         public RenderMode renderMode { get => mode; set { mode = value; FitToScreen(); } }
         public int sortingOrder { get; set; }
-        public int renderOrder => sortingOrder;
-        public bool overrideSorting { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public int targetDisplay { get; set; }
         public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
-        public bool pixelPerfect { get; set; }
-        public bool overridePixelPerfect { get; set; }
-        public float referencePixelsPerUnit { get; set; } = 100f;
-        public float normalizedSortingGridSize { get; set; } = 0.1f;
-        public AdditionalCanvasShaderChannels additionalShaderChannels { get; set; }
         public bool vertexColorAlwaysGammaSpace { get; set; }
 
         public float scaleFactor
@@ -77,10 +64,6 @@ namespace UnityEngine
             }
         }
 
-        public Rect pixelRect => new Rect(0f, 0f, Screen.width, Screen.height);
-
-        public Camera rootCanvasCamera => renderMode == RenderMode.ScreenSpaceOverlay ? null : worldCamera;
-
         internal override void OnEngineEnable()
         {
             if (!active.Contains(this)) active.Add(this);
@@ -90,9 +73,6 @@ namespace UnityEngine
         internal override void OnEngineDisable() => active.Remove(this);
 
         internal override void OnEngineDestroyed() => active.Remove(this);
-
-        /// <summary>Canvases enabled now.</summary>
-        internal static IReadOnlyList<Canvas> Active => active;
 
         /// <summary>A root screen-space canvas covers the screen: its rect is the screen divided by the scale factor.</summary>
         internal void FitToScreen()
@@ -108,10 +88,6 @@ namespace UnityEngine
             rect.localScale = new Vector3(scale, scale, scale);
             if (renderMode == RenderMode.ScreenSpaceOverlay) rect.position = new Vector3(width * 0.5f, height * 0.5f, 0f);
         }
-
-        public static Material GetDefaultCanvasMaterial() => UI.Graphic.defaultGraphicMaterial;
-
-        public static Material GetETC1SupportedCanvasMaterial() => UI.Graphic.defaultGraphicMaterial;
 
         /// <summary>Runs the pre-render step now: willRenderCanvases, then layout and graphic rebuilds.</summary>
         public static void ForceUpdateCanvases() => RenderCanvases();
@@ -136,22 +112,6 @@ namespace UnityEngine
 
         public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) => blocksRaycasts;
 
-        /// <summary>The product of the enabled groups' alpha from this transform up (stopping at ignoreParentGroups).</summary>
-        internal static float GroupAlpha(Transform start)
-        {
-            float result = 1f;
-            for (var t = start; t != null; t = t.parent)
-            {
-                foreach (var group in t.GetComponents<CanvasGroup>())
-                {
-                    if (!group.enabled) continue;
-                    result *= group.alpha;
-                    if (group.ignoreParentGroups) return result;
-                }
-            }
-            return result;
-        }
-
         internal static bool GroupsAllow(Transform start, Func<CanvasGroup, bool> rule)
         {
             for (var t = start; t != null; t = t.parent)
@@ -175,30 +135,13 @@ namespace UnityEngine
         private readonly List<UIVertex> vertices = new List<UIVertex>();
         private readonly List<int> indices = new List<int>();
 
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
-        public bool hasPopInstruction { get; set; }
-        public int materialCount { get; set; }
-        public int absoluteDepth => transform != null ? transform.GetSiblingIndex() : 0;
-        public bool hasMoved => false;
-        public int vertexCount => vertices.Count;
         public Texture texture { get; private set; }
         public Material material { get; private set; }
 
         public void SetColor(Color value) => color = value;
         public Color GetColor() => color;
         public void SetAlpha(float value) => alpha = value;
-        public float GetAlpha() => alpha;
-        public float GetInheritedAlpha() => alpha * CanvasGroup.GroupAlpha(transform);
-        public void SetTexture(Texture value) => texture = value;
         public void SetMaterial(Material value, Texture tex) { material = value; texture = tex; }
-        public void SetMaterial(Material value, int index) => material = value;
-        public Material GetMaterial(int index = 0) => material;
-        public void Clear() { vertices.Clear(); indices.Clear(); }
-        public void EnableRectClipping(Rect clipRect) { }
-        public void DisableRectClipping() { }
-
-        public void SetMesh(Mesh mesh) { }
 
         /// <summary>The geometry the owning graphic populated last.</summary>
         internal void SetGeometry(List<UIVertex> verts, List<int> tris)
@@ -208,7 +151,5 @@ namespace UnityEngine
             indices.Clear();
             indices.AddRange(tris);
         }
-
-        public void GetVertices(List<UIVertex> result) { result.Clear(); result.AddRange(vertices); }
     }
 }

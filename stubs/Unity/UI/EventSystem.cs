@@ -21,7 +21,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerMoveHandler : IEventSystemHandler { void OnPointerMove(PointerEventData eventData); }
     public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
@@ -38,7 +37,6 @@ namespace UnityEngine.EventSystems
     public abstract class AbstractEventData
     {
         protected bool m_Used;
-        public virtual bool used => m_Used;
         public virtual void Reset() => m_Used = false;
         public virtual void Use() => m_Used = true;
     }
@@ -49,7 +47,6 @@ namespace UnityEngine.EventSystems
 
         public BaseEventData(EventSystem eventSystem) { system = eventSystem; }
 
-        public BaseInputModule currentInputModule => system != null ? system.currentInputModule : null;
         public GameObject selectedObject
         {
             get => system != null ? system.currentSelectedGameObject : null;
@@ -68,7 +65,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
@@ -85,14 +81,11 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
         public int clickCount { get; set; }
         public Vector2 scrollDelta { get; set; }
         public bool useDragThreshold { get; set; } = true;
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public float pressure { get; set; } = 1f;
-        public Camera enterEventCamera => pointerCurrentRaycast.module != null ? pointerCurrentRaycast.module.eventCamera : null;
         public Camera pressEventCamera => pointerPressRaycast.module != null ? pointerPressRaycast.module.eventCamera : null;
 
         private GameObject press;
@@ -101,9 +94,6 @@ namespace UnityEngine.EventSystems
             get => press;
             set { if (press == value) return; lastPress = press; press = value; }
         }
-
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-        public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
     }
 
     public struct RaycastResult
@@ -122,22 +112,6 @@ namespace UnityEngine.EventSystems
         public Vector2 screenPosition;
         public int displayIndex;
 
-        public bool isValid => module != null && gameObject != null;
-
-        public void Clear()
-        {
-            target = null;
-            module = null;
-            distance = 0f;
-            index = 0f;
-            depth = 0;
-            sortingLayer = 0;
-            sortingOrder = 0;
-            worldNormal = Vector3.up;
-            worldPosition = Vector3.zero;
-            screenPosition = Vector2.zero;
-        }
-
         public override string ToString() => gameObject == null ? string.Empty : "Name: " + gameObject.name;
     }
 
@@ -149,8 +123,6 @@ namespace UnityEngine.EventSystems
 
         public abstract Camera eventCamera { get; }
         public virtual int sortOrderPriority => int.MinValue;
-        public virtual int renderOrderPriority => int.MinValue;
-        public BaseRaycaster rootRaycaster => this;
 
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
 
@@ -162,10 +134,6 @@ namespace UnityEngine.EventSystems
     public class BaseInput : UIBehaviour
     {
         public virtual string compositionString => Input.compositionString;
-        public virtual Vector2 compositionCursorPos { get; set; }
-        public virtual bool mousePresent => InputSystem.Mouse.current != null;
-        public virtual Vector2 mousePosition => InputSystem.Mouse.current != null ? InputSystem.Mouse.current.position.ReadValue() : Vector2.zero;
-        public virtual Vector2 mouseScrollDelta => InputSystem.Mouse.current != null ? InputSystem.Mouse.current.scroll.ReadValue() : Vector2.zero;
     }
 
     [RequireComponent(typeof(EventSystem))]
@@ -178,11 +146,7 @@ namespace UnityEngine.EventSystems
         protected EventSystem eventSystem => GetComponent<EventSystem>();
 
         public abstract void Process();
-        public virtual bool IsModuleSupported() => true;
-        public virtual bool ShouldActivateModule() => enabled && gameObject.activeInHierarchy;
         public virtual void ActivateModule() { }
-        public virtual void DeactivateModule() { }
-        public virtual void UpdateModule() { }
         public virtual bool IsPointerOverGameObject(int pointerId) => false;
 
         protected override void OnEnable() { base.OnEnable(); eventSystem?.UpdateModules(); }
@@ -228,7 +192,6 @@ namespace UnityEngine.EventSystems
         }
 
         public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
         public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject => selected;
         public GameObject lastSelectedGameObject { get; private set; }
@@ -284,18 +247,6 @@ namespace UnityEngine.EventSystems
             });
         }
 
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            var mouse = InputSystem.Mouse.current;
-            if (mouse == null) return false;
-            var data = new PointerEventData(this) { position = mouse.position.ReadValue() };
-            var results = new List<RaycastResult>();
-            RaycastAll(data, results);
-            return results.Count > 0;
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -337,7 +288,6 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerMoveHandler> pointerMoveHandler { get; } = (h, d) => h.OnPointerMove(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
@@ -446,11 +396,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-
-        public bool ignoreReversedGraphics { get; set; } = true;
-        public BlockingObjects blockingObjects { get; set; }
-
         private Canvas Canvas => GetComponent<Canvas>();
 
         public override Camera eventCamera

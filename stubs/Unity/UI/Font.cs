@@ -10,18 +10,11 @@ namespace UnityEngine
         public Material material { get; set; }
         public string[] fontNames { get; set; } = new string[0];
         public int fontSize { get; private set; }
-        public bool dynamic { get; private set; } = true;
-        public int ascent => Mathf.RoundToInt(fontSize * 0.8f);
-        public int lineHeight => Mathf.RoundToInt(fontSize * 1.2f);
 
         public static Font CreateDynamicFontFromOSFont(string fontname, int size)
             => new Font(fontname) { fontNames = new[] { fontname }, fontSize = size };
 
         public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size)
             => new Font(fontnames != null && fontnames.Length > 0 ? fontnames[0] : string.Empty) { fontNames = fontnames ?? new string[0], fontSize = size };
-
-        public static string[] GetOSInstalledFontNames() => new string[0];
-
-        public bool HasCharacter(char c) => true;
     }
 }

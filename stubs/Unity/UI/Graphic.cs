@@ -47,7 +47,6 @@ namespace UnityEngine.EventSystems
         protected virtual void OnCanvasHierarchyChanged() { }
 
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => this == null;
 
         internal void RectTransformDimensionsChanged() => OnRectTransformDimensionsChange();
     }
@@ -62,21 +61,12 @@ namespace UnityEngine.UI
 
         public VertexHelper() { }
 
-        public VertexHelper(Mesh m) { }
-
         public int currentVertCount => vertices.Count;
-        public int currentIndexCount => indices.Count;
 
         public void Clear() { vertices.Clear(); indices.Clear(); }
 
-        public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = vertices[i];
-        public void SetUIVertex(UIVertex vertex, int i) => vertices[i] = vertex;
-
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent)
             => vertices.Add(new UIVertex { position = position, color = color, uv0 = uv0, uv1 = uv1, normal = normal, tangent = tangent });
-
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector4 uv2, Vector4 uv3, Vector3 normal, Vector4 tangent)
-            => vertices.Add(new UIVertex { position = position, color = color, uv0 = uv0, uv1 = uv1, uv2 = uv2, uv3 = uv3, normal = normal, tangent = tangent });
 
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0)
             => AddVert(position, color, uv0, Vector4.zero, Vector3.back, new Vector4(1f, 0f, 0f, -1f));
@@ -89,36 +79,6 @@ namespace UnityEngine.UI
             indices.Add(idx1);
             indices.Add(idx2);
         }
-
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int start = currentVertCount;
-            for (int i = 0; i < 4; i++) AddVert(verts[i]);
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
-
-        public void AddUIVertexStream(List<UIVertex> verts, List<int> idx)
-        {
-            if (verts != null) vertices.AddRange(verts);
-            if (idx != null) indices.AddRange(idx);
-        }
-
-        public void AddUIVertexTriangleStream(List<UIVertex> verts)
-        {
-            if (verts == null) return;
-            int start = currentVertCount;
-            vertices.AddRange(verts);
-            for (int i = 0; i < verts.Count; i++) indices.Add(start + i);
-        }
-
-        public void GetUIVertexStream(List<UIVertex> stream)
-        {
-            stream.Clear();
-            foreach (int index in indices) stream.Add(vertices[index]);
-        }
-
-        public void FillMesh(Mesh mesh) { }
 
         public void Dispose() => Clear();
 
@@ -152,9 +112,6 @@ namespace UnityEngine.UI
 
         internal static void MarkGraphic(Graphic graphic) { if (!graphics.Contains(graphic)) graphics.Add(graphic); }
         internal static void MarkLayout(RectTransform rect) { if (rect != null && !layouts.Contains(rect)) layouts.Add(rect); }
-
-        public static bool IsRebuildingLayout() => false;
-        public static bool IsRebuildingGraphics() => false;
 
         internal static void PerformUpdate()
         {
@@ -197,7 +154,6 @@ namespace UnityEngine.UI
         }
 
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public Vector4 raycastPadding { get => m_RaycastPadding; set => m_RaycastPadding = value; }
 
         public virtual Material material
         {
@@ -220,10 +176,6 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform;
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
         public Canvas canvas => GetComponentInParent<Canvas>();
-        public int depth => transform != null ? transform.GetSiblingIndex() : -1;
-
-        /// <summary>The vertices built by the last rebuild (the game's OnPopulateMesh output).</summary>
-        public IReadOnlyList<UIVertex> populatedVertices => lastVertices;
 
         public virtual void SetAllDirty()
         {
@@ -299,8 +251,6 @@ namespace UnityEngine.UI
 
         public Rect GetPixelAdjustedRect() => rectTransform != null ? rectTransform.rect : new Rect();
 
-        public Vector2 PixelAdjustPoint(Vector2 point) => point;
-
         public virtual void SetNativeSize() { }
 
         public virtual bool Raycast(Vector2 sp, Camera eventCamera)
@@ -324,8 +274,6 @@ namespace UnityEngine.UI
                 useAlpha ? targetColor.a : current.a);
             canvasRenderer.SetColor(next);
         }
-
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
 
         protected override void OnEnable()
         {
@@ -363,13 +311,6 @@ namespace UnityEngine.UI
         internal static void Register(Graphic graphic) { if (!graphics.Contains(graphic)) graphics.Add(graphic); }
         internal static void Unregister(Graphic graphic) => graphics.Remove(graphic);
 
-        public static IList<Graphic> GetGraphicsForCanvas(Canvas canvas)
-        {
-            var list = new List<Graphic>();
-            foreach (var graphic in graphics) if (graphic != null && graphic.canvas == canvas) list.Add(graphic);
-            return list;
-        }
-
         internal static IReadOnlyList<Graphic> All => graphics;
     }
 
@@ -387,29 +328,15 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_Maskable = true;
 
-        public bool maskable { get => m_Maskable; set { m_Maskable = value; SetMaterialDirty(); } }
-        public bool isMaskingGraphic { get; set; }
-        public MaskableGraphic.CullStateChangedEvent onCullStateChanged { get; set; } = new CullStateChangedEvent();
-
         public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
         public virtual void RecalculateMasking() => SetMaterialDirty();
         public virtual void RecalculateClipping() { }
-        public virtual void SetClipRect(Rect clipRect, bool validRect) { }
-        public virtual void Cull(Rect clipRect, bool validRect) { }
-
-        [Serializable]
-        public class CullStateChangedEvent : Events.UnityEvent<bool> { }
     }
 
     public class Image : MaskableGraphic, ICanvasRaycastFilter, ILayoutElement
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
-        public enum Origin90 { BottomLeft, TopLeft, TopRight, BottomRight }
-        public enum Origin180 { Bottom, Left, Top, Right }
-        public enum Origin360 { Bottom, Right, Top, Left }
 
         [SerializeField] private Sprite m_Sprite;
         [NonSerialized] private Sprite m_OverrideSprite;
@@ -428,15 +355,10 @@ namespace UnityEngine.UI
         public Sprite overrideSprite { get => m_OverrideSprite != null ? m_OverrideSprite : sprite; set { m_OverrideSprite = value; SetAllDirty(); } }
         public Type type { get => m_Type; set { m_Type = value; SetVerticesDirty(); } }
         public bool preserveAspect { get => m_PreserveAspect; set { m_PreserveAspect = value; SetVerticesDirty(); } }
-        public bool fillCenter { get => m_FillCenter; set { m_FillCenter = value; SetVerticesDirty(); } }
         public FillMethod fillMethod { get => m_FillMethod; set { m_FillMethod = value; SetVerticesDirty(); } }
         public float fillAmount { get => m_FillAmount; set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
-        public bool fillClockwise { get => m_FillClockwise; set { m_FillClockwise = value; SetVerticesDirty(); } }
         public int fillOrigin { get => m_FillOrigin; set { m_FillOrigin = value; SetVerticesDirty(); } }
-        public float alphaHitTestMinimumThreshold { get => m_AlphaHitTestMinimumThreshold; set => m_AlphaHitTestMinimumThreshold = value; }
-        public bool useSpriteMesh { get => m_UseSpriteMesh; set { m_UseSpriteMesh = value; SetVerticesDirty(); } }
         public float pixelsPerUnitMultiplier { get => m_PixelsPerUnitMultiplier; set { m_PixelsPerUnitMultiplier = Mathf.Max(0.01f, value); SetVerticesDirty(); } }
-        public bool hasBorder => false;
 
         public override Texture mainTexture => overrideSprite != null && overrideSprite.texture != null ? overrideSprite.texture : base.mainTexture;
 
@@ -522,19 +444,9 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_AlignByGeometry;
 
         public virtual string text { get => m_Text; set { value ??= string.Empty; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        public Font font { get => m_Font; set { m_Font = value; SetAllDirty(); } }
-        public int fontSize { get => m_FontSize; set { m_FontSize = value; SetVerticesDirty(); SetLayoutDirty(); } }
-        public FontStyle fontStyle { get => m_FontStyle; set { m_FontStyle = value; SetVerticesDirty(); } }
-        public TextAnchor alignment { get => m_Alignment; set { m_Alignment = value; SetVerticesDirty(); } }
         public bool supportRichText { get => m_RichText; set { m_RichText = value; SetVerticesDirty(); } }
         public float lineSpacing { get => m_LineSpacing; set { m_LineSpacing = value; SetVerticesDirty(); } }
         public HorizontalWrapMode horizontalOverflow { get => m_HorizontalOverflow; set { m_HorizontalOverflow = value; SetVerticesDirty(); } }
-        public VerticalWrapMode verticalOverflow { get => m_VerticalOverflow; set { m_VerticalOverflow = value; SetVerticesDirty(); } }
-        public bool resizeTextForBestFit { get => m_BestFit; set { m_BestFit = value; SetVerticesDirty(); } }
-        public int resizeTextMinSize { get => m_MinSize; set => m_MinSize = value; }
-        public int resizeTextMaxSize { get => m_MaxSize; set => m_MaxSize = value; }
-        public bool alignByGeometry { get => m_AlignByGeometry; set => m_AlignByGeometry = value; }
-        public float pixelsPerUnit => 1f;
 
         public override Texture mainTexture => m_Font != null && m_Font.material != null && m_Font.material.mainTexture != null ? m_Font.material.mainTexture : base.mainTexture;
 
@@ -674,9 +586,6 @@ namespace UnityEngine.UI
 
         public bool showMaskGraphic { get => m_ShowMaskGraphic; set => m_ShowMaskGraphic = value; }
         public RectTransform rectTransform => transform as RectTransform;
-        public Graphic graphic => GetComponent<Graphic>();
-
-        public virtual bool MaskEnabled() => IsActive() && graphic != null;
 
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
             => !isActiveAndEnabled || RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
@@ -688,22 +597,16 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class RectMask2D : UIBehaviour, ICanvasRaycastFilter, IClipper
     {
-        public Vector4 padding { get; set; }
-        public Vector2Int softness { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
-        public Rect canvasRect => rectTransform != null ? rectTransform.rect : new Rect();
 
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
             => !isActiveAndEnabled || RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
 
         public virtual void PerformClipping() { }
-        public void AddClippable(IClippable clippable) { }
-        public void RemoveClippable(IClippable clippable) { }
     }
 
     public interface IClipper
     {
-        void PerformClipping();
     }
 }
 

@@ -37,7 +37,6 @@ namespace UnityEngine.UI
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum InputType { Standard, AutoCorrect, Password }
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
@@ -60,13 +59,6 @@ namespace UnityEngine.UI
         private string originalText;
         private InputSystem.Keyboard boundKeyboard;
 
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-        public Graphic placeholder { get => m_Placeholder; set { m_Placeholder = value; UpdateLabel(); } }
-        public ContentType contentType { get => m_ContentType; set => m_ContentType = value; }
-        public LineType lineType { get => m_LineType; set => m_LineType = value; }
-        public int characterLimit { get => m_CharacterLimit; set { m_CharacterLimit = Math.Max(0, value); SetText(text, true); } }
-        public bool readOnly { get => m_ReadOnly; set => m_ReadOnly = value; }
-        public bool multiLine => m_LineType != LineType.SingleLine;
         public bool isFocused => focused;
         public int caretPosition { get; set; }
         public OnValidateInput onValidateInput { get; set; }
@@ -75,8 +67,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged { get => m_OnValueChanged ??= new OnChangeEvent(); set => m_OnValueChanged = value; }
 
         public string text { get => m_Text; set => SetText(value, true); }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         private void SetText(string value, bool sendCallback)
         {
@@ -87,8 +77,6 @@ namespace UnityEngine.UI
             UpdateLabel();
             if (sendCallback) onValueChanged.Invoke(m_Text);
         }
-
-        public void ForceLabelUpdate() => UpdateLabel();
 
         protected void UpdateLabel()
         {

@@ -16,9 +16,6 @@ namespace UnityEngine
         public int horizontal => left + right;
         public int vertical => top + bottom;
 
-        public Rect Add(Rect rect) => new Rect(rect.x - left, rect.y - bottom, rect.width + horizontal, rect.height + vertical);
-        public Rect Remove(Rect rect) => new Rect(rect.x + left, rect.y + bottom, rect.width - horizontal, rect.height - vertical);
-
         public override string ToString() => "RectOffset (l:" + left + " r:" + right + " t:" + top + " b:" + bottom + ")";
     }
 }
@@ -259,9 +256,6 @@ namespace UnityEngine.UI
         public bool childForceExpandHeight { get => m_ChildForceExpandHeight; set { m_ChildForceExpandHeight = value; SetDirty(); } }
         public bool childControlWidth { get => m_ChildControlWidth; set { m_ChildControlWidth = value; SetDirty(); } }
         public bool childControlHeight { get => m_ChildControlHeight; set { m_ChildControlHeight = value; SetDirty(); } }
-        public bool childScaleWidth { get => m_ChildScaleWidth; set { m_ChildScaleWidth = value; SetDirty(); } }
-        public bool childScaleHeight { get => m_ChildScaleHeight; set { m_ChildScaleHeight = value; SetDirty(); } }
-        public bool reverseArrangement { get => m_ReverseArrangement; set { m_ReverseArrangement = value; SetDirty(); } }
 
         private void Sizes(RectTransform child, int axis, bool control, bool expand, out float min, out float preferred, out float flexible)
         {
@@ -381,8 +375,6 @@ namespace UnityEngine.UI
 
         public Vector2 cellSize { get => m_CellSize; set { m_CellSize = value; SetDirty(); } }
         public Vector2 spacing { get => m_Spacing; set { m_Spacing = value; SetDirty(); } }
-        public Corner startCorner { get => m_StartCorner; set { m_StartCorner = value; SetDirty(); } }
-        public Axis startAxis { get => m_StartAxis; set { m_StartAxis = value; SetDirty(); } }
         public Constraint constraint { get => m_Constraint; set { m_Constraint = value; SetDirty(); } }
         public int constraintCount { get => m_ConstraintCount; set { m_ConstraintCount = Mathf.Max(1, value); SetDirty(); } }
 
@@ -436,7 +428,6 @@ namespace UnityEngine.UI
         [SerializeField] private FitMode m_HorizontalFit;
         [SerializeField] private FitMode m_VerticalFit;
 
-        public FitMode horizontalFit { get => m_HorizontalFit; set { m_HorizontalFit = value; SetDirty(); } }
         public FitMode verticalFit { get => m_VerticalFit; set { m_VerticalFit = value; SetDirty(); } }
 
         public virtual void SetLayoutHorizontal() => Fit(0);
@@ -523,12 +514,9 @@ namespace UnityEngine.UI
         [SerializeField] private float m_DynamicPixelsPerUnit = 1f;
 
         public ScaleMode uiScaleMode { get => m_UiScaleMode; set { m_UiScaleMode = value; Handle(); } }
-        public float scaleFactor { get => m_ScaleFactor; set { m_ScaleFactor = Mathf.Max(0.01f, value); Handle(); } }
         public Vector2 referenceResolution { get => m_ReferenceResolution; set { m_ReferenceResolution = value; Handle(); } }
         public ScreenMatchMode screenMatchMode { get => m_ScreenMatchMode; set { m_ScreenMatchMode = value; Handle(); } }
         public float matchWidthOrHeight { get => m_MatchWidthOrHeight; set { m_MatchWidthOrHeight = value; Handle(); } }
-        public float referencePixelsPerUnit { get => m_ReferencePixelsPerUnit; set => m_ReferencePixelsPerUnit = value; }
-        public float dynamicPixelsPerUnit { get => m_DynamicPixelsPerUnit; set => m_DynamicPixelsPerUnit = value; }
 
         protected override void OnEnable() => Handle();
 

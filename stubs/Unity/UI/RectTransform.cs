@@ -15,8 +15,6 @@ namespace UnityEngine
         private Vector2 sizeDeltaValue = new Vector2(100f, 100f);
         private Rect lastRect;
 
-        public static event Action<RectTransform> reapplyDrivenProperties;
-
         public Vector2 anchorMin { get => anchorMinValue; set => Reshape(() => anchorMinValue = value); }
         public Vector2 anchorMax { get => anchorMaxValue; set => Reshape(() => anchorMaxValue = value); }
         public Vector2 pivot { get => pivotValue; set => Reshape(() => pivotValue = value); }
@@ -36,17 +34,6 @@ namespace UnityEngine
                 var local = localPosition;
                 localPosition = new Vector3(reference.x + value.x, reference.y + value.y, local.z);
                 NotifyDimensions();
-            }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { var a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set
-            {
-                anchoredPosition = new Vector2(value.x, value.y);
-                var local = localPosition;
-                localPosition = new Vector3(local.x, local.y, value.z);
             }
         }
 
@@ -90,22 +77,6 @@ namespace UnityEngine
             sizeDelta = delta;
         }
 
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchor = end ? 1f : 0f;
-            var min = anchorMin; min[axis] = anchor;
-            var max = anchorMax; max[axis] = anchor;
-            anchorMin = min;
-            anchorMax = max;
-            var delta = sizeDelta; delta[axis] = size;
-            sizeDelta = delta;
-            var position = anchoredPosition;
-            position[axis] = end ? -inset - size * (1f - pivot[axis]) : inset + size * pivot[axis];
-            anchoredPosition = position;
-        }
-
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {
             if (fourCornersArray == null || fourCornersArray.Length < 4) { Debug.LogError("Calling GetLocalCorners with an array that is null or has less than 4 elements."); return; }
@@ -122,8 +93,6 @@ namespace UnityEngine
             GetLocalCorners(fourCornersArray);
             for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
         }
-
-        public void ForceUpdateRectTransforms() => NotifyDimensions();
 
         protected override void OnParentChanged(Transform oldParent) => NotifyDimensions();
 
@@ -198,16 +167,6 @@ namespace UnityEngine
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
             => ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
 
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
-        {
-            if (cam == null) return new Vector2(worldPoint.x, worldPoint.y);
-            var screen = cam.WorldToScreenPoint(worldPoint);
-            return new Vector2(screen.x, screen.y);
-        }
-
-        public static Vector2 PixelAdjustPoint(Vector2 point, Transform elementTransform, Canvas canvas)
-            => new Vector2(Mathf.Round(point.x), Mathf.Round(point.y));
-
         public static Bounds CalculateRelativeRectTransformBounds(Transform root, Transform child)
         {
             var corners = new Vector3[4];
@@ -229,7 +188,5 @@ namespace UnityEngine
             bounds.Encapsulate(max);
             return bounds;
         }
-
-        public static Bounds CalculateRelativeRectTransformBounds(Transform trans) => CalculateRelativeRectTransformBounds(trans, trans);
     }
 }

@@ -38,10 +38,6 @@ namespace UnityEngine.UI
     [Serializable]
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
-        public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     [Serializable]
@@ -51,7 +47,6 @@ namespace UnityEngine.UI
         public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
 
         public Mode mode { get; set; }
-        public bool wrapAround { get; set; }
         public Selectable selectOnUp { get; set; }
         public Selectable selectOnDown { get; set; }
         public Selectable selectOnLeft { get; set; }
@@ -68,11 +63,6 @@ namespace UnityEngine.UI
     [Serializable]
     public class AnimationTriggers
     {
-        public string normalTrigger { get; set; } = "Normal";
-        public string highlightedTrigger { get; set; } = "Highlighted";
-        public string pressedTrigger { get; set; } = "Pressed";
-        public string selectedTrigger { get; set; } = "Selected";
-        public string disabledTrigger { get; set; } = "Disabled";
     }
 
     [DisallowMultipleComponent]
@@ -98,16 +88,10 @@ namespace UnityEngine.UI
         private bool hasSelection;
         private bool groupsAllowInteraction = true;
 
-        public static Selectable[] allSelectablesArray => selectables.ToArray();
-        public static int allSelectableCount => selectables.Count;
-
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
         public Transition transition { get => m_Transition; set { m_Transition = value; OnSetProperty(); } }
         public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
-        public SpriteState spriteState { get => m_SpriteState; set { m_SpriteState = value; OnSetProperty(); } }
-        public AnimationTriggers animationTriggers { get => m_AnimationTriggers; set => m_AnimationTriggers = value; }
         public Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; OnSetProperty(); } }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
 
         public bool interactable
         {
@@ -139,9 +123,6 @@ namespace UnityEngine.UI
             groupsAllowInteraction = transform == null || CanvasGroup.GroupsAllow(transform, group => group.interactable);
             return groupsAllowInteraction && m_Interactable;
         }
-
-        protected bool IsHighlighted() => IsActive() && IsInteractable() && isPointerInside && !isPointerDown && !hasSelection;
-        protected bool IsPressed() => IsActive() && IsInteractable() && isPointerDown;
 
         protected override void Awake()
         {
@@ -314,18 +295,6 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged { get => m_OnValueChanged ??= new ToggleEvent(); set => m_OnValueChanged = value; }
 
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null && IsActive()) m_Group.RegisterToggle(this);
-                if (value != null && isOn && IsActive()) value.NotifyToggleOn(this);
-            }
-        }
-
         public bool isOn { get => m_IsOn; set => Set(value, true); }
 
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
@@ -400,20 +369,6 @@ namespace UnityEngine.UI
         public void RegisterToggle(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
         public void UnregisterToggle(Toggle toggle) => toggles.Remove(toggle);
         public bool AnyTogglesOn() => toggles.Exists(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => toggles.FindAll(t => t.isOn);
-        public Toggle GetFirstActiveToggle() => toggles.Find(t => t.isOn);
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var toggle in toggles.ToArray())
-            {
-                if (sendCallback) toggle.isOn = false;
-                else toggle.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
-        }
     }
 
     public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
@@ -434,7 +389,6 @@ namespace UnityEngine.UI
 
         public RectTransform fillRect { get => m_FillRect; set { m_FillRect = value; UpdateVisuals(); } }
         public RectTransform handleRect { get => m_HandleRect; set { m_HandleRect = value; UpdateVisuals(); } }
-        public Direction direction { get => m_Direction; set { m_Direction = value; UpdateVisuals(); } }
         public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); UpdateVisuals(); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); UpdateVisuals(); } }
         public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value); UpdateVisuals(); } }
@@ -526,7 +480,6 @@ namespace UnityEngine.UI
         public RectTransform handleRect { get => m_HandleRect; set { m_HandleRect = value; UpdateVisuals(); } }
         public Direction direction { get => m_Direction; set { m_Direction = value; UpdateVisuals(); } }
         public float size { get => m_Size; set { m_Size = Mathf.Clamp01(value); UpdateVisuals(); } }
-        public int numberOfSteps { get => m_NumberOfSteps; set { m_NumberOfSteps = value; Set(m_Value); } }
         public ScrollEvent onValueChanged { get => m_OnValueChanged ??= new ScrollEvent(); set => m_OnValueChanged = value; }
 
         public float value
@@ -606,27 +559,10 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
-        public float elasticity { get; set; } = 0.1f;
-        public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
         public float scrollSensitivity { get; set; } = 1f;
         public Vector2 velocity { get; set; }
-        public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
         public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
-        public float horizontalScrollbarSpacing { get; set; }
-        public float verticalScrollbarSpacing { get; set; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged ??= new ScrollRectEvent(); set => m_OnValueChanged = value; }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get => m_HorizontalScrollbar;
-            set
-            {
-                if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontalNormalizedPosition);
-                m_HorizontalScrollbar = value;
-                if (value != null) value.onValueChanged.AddListener(SetHorizontalNormalizedPosition);
-            }
-        }
 
         public Scrollbar verticalScrollbar
         {

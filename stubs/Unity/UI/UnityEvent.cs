@@ -6,8 +6,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -27,10 +25,6 @@ namespace UnityEngine.Events
         protected Delegate[] Snapshot() => listeners.ToArray();
 
         public void RemoveAllListeners() => listeners.Clear();
-
-        public int GetPersistentEventCount() => 0;
-
-        internal int ListenerCount => listeners.Count;
     }
 
     [Serializable]
@@ -47,21 +41,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) { foreach (var call in Snapshot()) ((UnityAction<T0>)call)(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var call in Snapshot()) ((UnityAction<T0, T1>)call)(arg0, arg1); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var call in Snapshot()) ((UnityAction<T0, T1, T2>)call)(arg0, arg1, arg2); }
     }
 }

@@ -57,19 +57,6 @@ namespace Unity.WebRTC
         public RTCIceGatheringState GatheringState { get; private set; } = RTCIceGatheringState.New;
         public RTCSessionDescription LocalDescription { get; private set; }
         public RTCSessionDescription RemoteDescription { get; private set; }
-        public RTCSessionDescription CurrentLocalDescription => LocalDescription;
-        public RTCSessionDescription CurrentRemoteDescription => RemoteDescription;
-
-        public RTCConfiguration GetConfiguration() => configuration;
-
-        public RTCErrorType SetConfiguration(ref RTCConfiguration configuration)
-        {
-            this.configuration = configuration;
-            return RTCErrorType.None;
-        }
-
-        public IEnumerable<RTCRtpSender> GetSenders() => senders.ToArray();
-        public IEnumerable<RTCRtpTransceiver> GetTransceivers() => transceivers.ToArray();
 
         public RTCRtpSender AddTrack(MediaStreamTrack track, MediaStream stream = null)
         {
@@ -78,11 +65,6 @@ namespace Unity.WebRTC
             senders.Add(sender);
             Queue(() => OnNegotiationNeeded?.Invoke());
             return sender;
-        }
-
-        public RTCErrorType RemoveTrack(RTCRtpSender sender)
-        {
-            return senders.Remove(sender) ? RTCErrorType.None : RTCErrorType.InvalidParameter;
         }
 
         public RTCSessionDescriptionAsyncOperation CreateOffer()
@@ -109,12 +91,6 @@ namespace Unity.WebRTC
             op.Desc = new RTCSessionDescription { type = RTCSdpType.Answer, sdp = BuildSdp("active") };
             op.Done();
             return op;
-        }
-
-        public RTCSetSessionDescriptionAsyncOperation SetLocalDescription()
-        {
-            var description = SignalingState == RTCSignalingState.HaveRemoteOffer ? CreateAnswer().Desc : CreateOffer().Desc;
-            return SetLocalDescription(ref description);
         }
 
         public RTCSetSessionDescriptionAsyncOperation SetLocalDescription(ref RTCSessionDescription desc)
@@ -199,11 +175,6 @@ namespace Unity.WebRTC
             op.Value = report;
             op.Done();
             return op;
-        }
-
-        public void RestartIce()
-        {
-            Queue(() => OnNegotiationNeeded?.Invoke());
         }
 
         public void Close()

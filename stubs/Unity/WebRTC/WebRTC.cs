@@ -22,7 +22,6 @@ namespace Unity.WebRTC
     public enum RTCErrorType { None, UnsupportedOperation, UnsupportedParameter, InvalidParameter, InvalidRange, SyntaxError, InvalidState, InvalidModification, NetworkError, ResourceExhausted, InternalError, OperationErrorWithData }
     public enum RTCIceCandidateType { Host, Srflx, Prflx, Relay }
     public enum RTCIceProtocol { Udp, Tcp }
-    public enum RTCRtpTransceiverDirection { SendRecv, SendOnly, RecvOnly, Inactive, Stopped }
 
     public struct RTCIceServer
     {
@@ -97,7 +96,6 @@ namespace Unity.WebRTC
         public RTCIceCandidateType? Type { get; }
         public string UserNameFragment { get; }
 
-        public RTCIceCandidateInit ToJSON() => new RTCIceCandidateInit { candidate = Candidate, sdpMid = SdpMid, sdpMLineIndex = SdpMLineIndex };
         public void Dispose() { }
     }
 
@@ -178,7 +176,6 @@ namespace Unity.WebRTC
         private readonly Dictionary<string, RTCStats> stats = new Dictionary<string, RTCStats>();
 
         public IDictionary<string, RTCStats> Stats => stats;
-        public RTCStats Get(string id) => stats[id];
         public bool TryGetValue(string id, out RTCStats stat) => stats.TryGetValue(id ?? string.Empty, out stat);
         internal void Add(RTCStats stat) => stats[stat.Id] = stat;
         public void Dispose() => stats.Clear();
@@ -200,8 +197,6 @@ namespace Unity.WebRTC
         public TrackState ReadyState { get; private set; } = TrackState.Live;
         public bool IsDisposed { get; private set; }
 
-        public virtual void Stop() => ReadyState = TrackState.Ended;
-
         public virtual void Dispose()
         {
             IsDisposed = true;
@@ -220,18 +215,13 @@ namespace Unity.WebRTC
         }
 
         public AudioSource Source { get; }
-        public bool Loopback { get; set; }
     }
 
     public class MediaStream : IDisposable
     {
         private readonly List<MediaStreamTrack> tracks = new List<MediaStreamTrack>();
 
-        public string Id { get; } = Guid.NewGuid().ToString("N");
         public bool AddTrack(MediaStreamTrack track) { if (tracks.Contains(track)) return false; tracks.Add(track); return true; }
-        public bool RemoveTrack(MediaStreamTrack track) => tracks.Remove(track);
-        public IEnumerable<MediaStreamTrack> GetTracks() => tracks.ToArray();
-        public IEnumerable<AudioStreamTrack> GetAudioTracks() { foreach (var t in tracks) if (t is AudioStreamTrack a) yield return a; }
         public void Dispose() => tracks.Clear();
     }
 
@@ -239,7 +229,6 @@ namespace Unity.WebRTC
     {
         internal RTCRtpSender(MediaStreamTrack track) { Track = track; }
         public MediaStreamTrack Track { get; internal set; }
-        public bool ReplaceTrack(MediaStreamTrack track) { Track = track; return true; }
         public void Dispose() { }
     }
 
@@ -255,8 +244,6 @@ namespace Unity.WebRTC
         internal RTCRtpTransceiver(RTCRtpSender sender, RTCRtpReceiver receiver) { Sender = sender; Receiver = receiver; }
         public RTCRtpSender Sender { get; }
         public RTCRtpReceiver Receiver { get; }
-        public RTCRtpTransceiverDirection Direction { get; set; } = RTCRtpTransceiverDirection.SendRecv;
-        public string Mid => "0";
         public void Dispose() { }
     }
 
@@ -269,7 +256,6 @@ namespace Unity.WebRTC
         }
 
         public MediaStreamTrack Track => Transceiver.Receiver.Track;
-        public RTCRtpReceiver Receiver => Transceiver.Receiver;
         public RTCRtpTransceiver Transceiver { get; }
         public IEnumerable<MediaStream> Streams { get; }
     }
@@ -290,24 +276,6 @@ namespace Unity.WebRTC
         {
             Tracks.Remove(source);
             if (track != null) Tracks.Add(source, track);
-        }
-
-        public static AudioStreamTrack GetTrack(this AudioSource source) => Tracks.TryGetValue(source, out var track) ? track : null;
-    }
-
-    public static class WebRTC
-    {
-        public static void Initialize(bool limitTextureSize = true) { }
-        public static void Dispose() { }
-
-        /// <summary>Runs the pending peer-connection events once a frame, as Unity's WebRTC.Update coroutine does.</summary>
-        public static IEnumerator Update()
-        {
-            while (true)
-            {
-                RTCPeerConnection.Pump();
-                yield return null;
-            }
         }
     }
 

@@ -11,16 +11,8 @@ namespace UnityEngine
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, PS4 = 25, XboxOne = 27, Switch = 32, LinuxServer = 43, WindowsServer = 44, OSXServer = 45
     }
 
-    public enum SystemLanguage { English = 10, Unknown = 43 }
-
-    public enum ApplicationInstallMode { Unknown = 0, Store = 1, DeveloperBuild = 2, Adhoc = 3, Enterprise = 4, Editor = 5 }
-
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
     [Flags]
     public enum UserAuthorization { WebCam = 1, Microphone = 2 }
-
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
 
     public static class Application
     {
@@ -30,37 +22,20 @@ namespace UnityEngine
         public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
         public static event Func<bool> wantsToQuit;
-        public static event Action unloading;
         public static event Action<bool> focusChanged;
-        public static event Action lowMemory;
 
         internal static bool quitRequested;
         internal static int quitExitCode;
         private static bool focused = true;
-        private static int mainThreadId = Environment.CurrentManagedThreadId;
 
         public static bool isPlaying => true;
         public static bool isEditor => false;
         public static bool isBatchMode => false;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
         public static bool isFocused => focused;
-        public static bool isLoadingLevel => SceneManagement.SceneManager.HasPending;
-        public static bool genuine => true;
-        public static bool genuineCheckAvailable => false;
         public static string version { get; internal set; } = "1.0.0";
         public static string productName { get; internal set; } = "CallaDex";
-        public static string companyName { get; internal set; } = "CallaDex";
-        public static string identifier { get; internal set; } = "com.calladex.game";
-        public static string unityVersion => "6000.0.0f1";
-        public static string buildGUID => string.Empty;
-        public static string absoluteURL => string.Empty;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
-        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static ApplicationInstallMode installMode => ApplicationInstallMode.Unknown;
 
         public static RuntimePlatform platform
         {
@@ -74,15 +49,6 @@ namespace UnityEngine
 
         public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, '/');
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string temporaryCachePath
-        {
-            get
-            {
-                var p = Path.Combine(persistentDataPath, "Temp");
-                Directory.CreateDirectory(p);
-                return p;
-            }
-        }
 
         // The CALLADEX_DATA folder, or a "data" folder beside the program.
         public static string persistentDataPath
@@ -97,7 +63,6 @@ namespace UnityEngine
         }
 
         public static bool CanStreamedLevelBeLoaded(string levelName) => SceneManagement.SceneManager.CanLoad(levelName);
-        public static bool CanStreamedLevelBeLoaded(int levelIndex) => levelIndex >= 0 && levelIndex < SceneManagement.SceneManager.sceneCountInBuildSettings;
 
         public static void Quit() => Quit(0);
 
@@ -113,10 +78,6 @@ namespace UnityEngine
             Engine.Broadcast(m => m.OnApplicationQuit);
             quitting?.Invoke();
         }
-
-        public static void Unload() { unloading?.Invoke(); }
-
-        public static void OpenURL(string url) { }
 
         public static bool HasUserAuthorization(UserAuthorization mode) => true;
 

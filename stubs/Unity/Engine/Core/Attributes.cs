@@ -28,14 +28,6 @@ namespace UnityEngine
         public HeaderAttribute(string header) { this.header = header; }
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public class SpaceAttribute : PropertyAttribute
-    {
-        public readonly float height;
-        public SpaceAttribute() { height = 8f; }
-        public SpaceAttribute(float height) { this.height = height; }
-    }
-
     [AttributeUsage(AttributeTargets.Field, Inherited = true)]
     public sealed class MinAttribute : PropertyAttribute
     {
@@ -60,24 +52,6 @@ namespace UnityEngine
         public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true)]
-    public sealed class MultilineAttribute : PropertyAttribute
-    {
-        public readonly int lines;
-        public MultilineAttribute() { lines = 3; }
-        public MultilineAttribute(int lines) { this.lines = lines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true)]
-    public sealed class DelayedAttribute : PropertyAttribute { }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true)]
-    public sealed class InspectorNameAttribute : PropertyAttribute
-    {
-        public readonly string displayName;
-        public InspectorNameAttribute(string displayName) { this.displayName = displayName; }
-    }
-
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, Inherited = true)]
     public sealed class HideInInspector : Attribute { }
 
@@ -88,8 +62,6 @@ namespace UnityEngine
         public Type m_Type1;
         public Type m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
@@ -103,57 +75,12 @@ namespace UnityEngine
         public int order { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public string componentMenu { get; }
-        public int componentOrder { get; }
-        public AddComponentMenu(string menuName) { componentMenu = menuName; }
-        public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute
-    {
-        public readonly string menuItem;
-        public ContextMenu(string itemName) { menuItem = itemName; }
-        public ContextMenu(string itemName, bool isValidateFunction) { menuItem = itemName; }
-        public ContextMenu(string itemName, bool isValidateFunction, int priority) { menuItem = itemName; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class ContextMenuItemAttribute : PropertyAttribute
-    {
-        public readonly string name;
-        public readonly string function;
-        public ContextMenuItemAttribute(string name, string function) { this.name = name; this.function = function; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Enum)]
-    public class HelpURLAttribute : Attribute
-    {
-        public string URL { get; }
-        public HelpURLAttribute(string url) { URL = url; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
-    public sealed class SelectionBaseAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteAlways : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DefaultExecutionOrder : Attribute
     {
         public int order { get; }
         public DefaultExecutionOrder(int order) { this.order = order; }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class PreferBinarySerialization : Attribute { }
 
     public enum RuntimeInitializeLoadType
     {

@@ -26,7 +26,6 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -62,20 +61,6 @@ namespace UnityEngine
         public override void Reset() { until = -1; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         private bool allowActivation = true;
@@ -85,7 +70,6 @@ namespace UnityEngine
 
         public bool isDone => finished;
         public float progress => finished ? 1f : progressValue;
-        public int priority { get; set; }
 
         public bool allowSceneActivation
         {

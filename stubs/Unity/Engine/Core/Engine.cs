@@ -100,23 +100,9 @@ namespace UnityEngine
             return list;
         }
 
-        internal static List<Object> Find(Type type, bool includeInactive, bool sort)
-        {
-            var list = new List<Object>();
-            foreach (var o in Snapshot()) if (type.IsInstanceOfType(o) && Visible(o, includeInactive)) list.Add(o);
-            if (sort) list.Sort((a, b) => a.instanceId.CompareTo(b.instanceId));
-            return list;
-        }
-
         internal static T FindFirst<T>(bool includeInactive) where T : Object
         {
             foreach (var o in Snapshot()) if (o is T t && Visible(o, includeInactive)) return t;
-            return null;
-        }
-
-        internal static Object FindFirst(Type type, bool includeInactive)
-        {
-            foreach (var o in Snapshot()) if (type.IsInstanceOfType(o) && Visible(o, includeInactive)) return o;
             return null;
         }
 

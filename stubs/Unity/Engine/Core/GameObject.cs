@@ -86,8 +86,6 @@ namespace UnityEngine
             }
         }
 
-        public ulong sceneCullingMask => ulong.MaxValue;
-
         public bool CompareTag(string tag) => tagValue == tag;
 
         public void SetActive(bool value)
@@ -114,12 +112,7 @@ namespace UnityEngine
             c.OnEngineAttached();
         }
 
-        internal int IndexOfComponent(Component c) => components.IndexOf(c);
-
         public int GetComponentCount() => components.Count;
-        public Component GetComponentAtIndex(int index) => components[index];
-        public T GetComponentAtIndex<T>(int index) where T : Component => (T)components[index];
-        public int GetComponentIndex(Component component) => components.IndexOf(component);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -194,21 +187,9 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components) if (!c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            return null;
-        }
-
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
-            return component != null;
-        }
-
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
             return component != null;
         }
 
@@ -225,19 +206,6 @@ namespace UnityEngine
             foreach (var c in components) if (c is T t && !c.destroyed) results.Add(t);
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            GetComponents(type, list);
-            return list.ToArray();
-        }
-
-        public void GetComponents(Type type, List<Component> results)
-        {
-            results.Clear();
-            foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) results.Add(c);
-        }
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -250,18 +218,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (var g in Walk(this, includeInactive))
-            {
-                var t = g.GetComponent(type);
-                if (t != null) return t;
-            }
-            return null;
-        }
-
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -271,21 +227,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
             foreach (var g in Walk(this, includeInactive))
                 foreach (var c in g.components) if (c is T t && !c.destroyed) results.Add(t);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            foreach (var g in Walk(this, includeInactive))
-                foreach (var c in g.components) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
         }
 
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
@@ -300,21 +246,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            for (Transform t = transformRef; t != null; t = t.parentRef)
-            {
-                if (!includeInactive && !t.go.activeInHierarchy) continue;
-                var c = t.go.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
 
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
@@ -331,17 +262,6 @@ namespace UnityEngine
                 if (!includeInactive && !t.go.activeInHierarchy) continue;
                 foreach (var c in t.go.components) if (c is T x && !c.destroyed) results.Add(x);
             }
-        }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            for (Transform t = transformRef; t != null; t = t.parentRef)
-            {
-                if (!includeInactive && !t.go.activeInHierarchy) continue;
-                foreach (var c in t.go.components) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            }
-            return list.ToArray();
         }
 
         // Depth-first over this object and its descendants; inactive branches skipped unless includeInactive.
@@ -382,21 +302,6 @@ namespace UnityEngine
                 else if (g.objectName == path) return g;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var g in Engine.LiveGameObjects()) if (g.activeInHierarchy && g.tagValue == tag) return g;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (var g in Engine.LiveGameObjects()) if (g.activeInHierarchy && g.tagValue == tag) list.Add(g);
-            return list.ToArray();
         }
     }
 }

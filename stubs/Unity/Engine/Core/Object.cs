@@ -20,20 +20,14 @@ namespace UnityEngine
 
         internal EntityId(ulong raw) { this.raw = raw; }
 
-        public static EntityId None => default;
-        public bool IsValid() => raw != 0;
         public ulong GetRawData() => raw;
         public bool Equals(EntityId other) => raw == other.raw;
         public override bool Equals(object obj) => obj is EntityId other && Equals(other);
         public override int GetHashCode() => raw.GetHashCode();
         public int CompareTo(EntityId other) => raw.CompareTo(other.raw);
         public override string ToString() => raw.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        public static bool operator ==(EntityId a, EntityId b) => a.raw == b.raw;
-        public static bool operator !=(EntityId a, EntityId b) => a.raw != b.raw;
         public static bool operator <(EntityId a, EntityId b) => a.raw < b.raw;
         public static bool operator >(EntityId a, EntityId b) => a.raw > b.raw;
-        public static bool operator <=(EntityId a, EntityId b) => a.raw <= b.raw;
-        public static bool operator >=(EntityId a, EntityId b) => a.raw >= b.raw;
     }
 
     public class Object
@@ -51,8 +45,6 @@ namespace UnityEngine
             instanceId = ++nextInstanceId;
             Engine.Register(this);
         }
-
-        internal static void ResetIds() { nextInstanceId = 0; }
 
         internal void AssignNewId() { instanceId = ++nextInstanceId; }
 
@@ -142,11 +134,6 @@ namespace UnityEngine
         }
 
         // ---- Instantiate --------------------------------------------------------------------------------------
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent, false, null, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
@@ -158,25 +145,11 @@ namespace UnityEngine
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Engine.Find<T>(false, sortMode == FindObjectsSortMode.InstanceID).ToArray();
         public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => Engine.Find<T>(findObjectsInactive == FindObjectsInactive.Include, false).ToArray();
         public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object => Engine.Find<T>(findObjectsInactive == FindObjectsInactive.Include, sortMode == FindObjectsSortMode.InstanceID).ToArray();
-        public static Object[] FindObjectsByType(Type type, FindObjectsSortMode sortMode) => Engine.Find(type, false, sortMode == FindObjectsSortMode.InstanceID).ToArray();
-        public static Object[] FindObjectsByType(Type type, FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) => Engine.Find(type, findObjectsInactive == FindObjectsInactive.Include, sortMode == FindObjectsSortMode.InstanceID).ToArray();
 
         public static T FindAnyObjectByType<T>() where T : Object => Engine.FindFirst<T>(false);
         public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => Engine.FindFirst<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static Object FindAnyObjectByType(Type type) => Engine.FindFirst(type, false);
-        public static Object FindAnyObjectByType(Type type, FindObjectsInactive findObjectsInactive) => Engine.FindFirst(type, findObjectsInactive == FindObjectsInactive.Include);
         public static T FindFirstObjectByType<T>() where T : Object => Engine.FindFirst<T>(false);
         public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => Engine.FindFirst<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static Object FindFirstObjectByType(Type type) => Engine.FindFirst(type, false);
-
-        [Obsolete("Use FindAnyObjectByType or FindFirstObjectByType.")]
-        public static T FindObjectOfType<T>() where T : Object => Engine.FindFirst<T>(false);
-        [Obsolete("Use FindAnyObjectByType or FindFirstObjectByType.")]
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => Engine.FindFirst<T>(includeInactive);
-        [Obsolete("Use FindObjectsByType.")]
-        public static T[] FindObjectsOfType<T>() where T : Object => Engine.Find<T>(false, true).ToArray();
-        [Obsolete("Use FindObjectsByType.")]
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Engine.Find<T>(includeInactive, true).ToArray();
     }
 
     public class MissingReferenceException : Exception
@@ -185,16 +158,9 @@ namespace UnityEngine
         public MissingReferenceException(string message) : base(message) { }
     }
 
-    public class MissingComponentException : Exception
-    {
-        public MissingComponentException() { }
-        public MissingComponentException(string message) : base(message) { }
-    }
-
     public class UnityException : Exception
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception inner) : base(message, inner) { }
     }
 }

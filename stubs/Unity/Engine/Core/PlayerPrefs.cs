@@ -57,14 +57,9 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Remove(key); Data.ints[key] = value; }
-        public static void SetFloat(string key, float value) { Remove(key); Data.floats[key] = value; }
         public static void SetString(string key, string value) { Remove(key); Data.strings[key] = value ?? string.Empty; }
 
-        public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Data.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key) => GetString(key, string.Empty);
         public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
 
         public static bool HasKey(string key)
@@ -74,14 +69,6 @@ namespace UnityEngine
         }
 
         public static void DeleteKey(string key) => Remove(key);
-
-        public static void DeleteAll()
-        {
-            var d = Data;
-            d.ints.Clear();
-            d.floats.Clear();
-            d.strings.Clear();
-        }
 
         public static void Save()
         {

@@ -38,15 +38,8 @@ namespace UnityEngine
         }
 
         public byte[] bytes => (byte[])data.Clone();
-        public long dataSize => data.Length;
 
         public override string ToString() => text;
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object loaded;
-        public Object asset => loaded;
     }
 
     public static class Resources
@@ -75,8 +68,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -95,49 +86,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var request = new ResourceRequest { loaded = Load(path, type) };
-            request.Complete();
-            return request;
-        }
-
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var all = LoadAll(path, typeof(T));
-            var result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-            return result;
-        }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            var list = new List<Object>();
-            var dir = ResolveDirectory(path ?? string.Empty);
-            if (dir != null)
-            {
-                var files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
-                Array.Sort(files, StringComparer.Ordinal);
-                foreach (var f in files)
-                {
-                    if (f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) continue;
-                    var o = LoadFile(f, systemTypeInstance);
-                    if (o != null) list.Add(o);
-                }
-            }
-            else
-            {
-                var o = Load(path ?? string.Empty, systemTypeInstance);
-                if (o != null) list.Add(o);
-            }
-            return list.ToArray();
-        }
-
         public static T GetBuiltinResource<T>(string path) where T : Object => (T)GetBuiltinResource(typeof(T), path);
 
         public static Object GetBuiltinResource(Type type, string path)
@@ -148,22 +96,6 @@ namespace UnityEngine
             if (o != null) cache[key] = o;
             return o;
         }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            if (assetToUnload == null) return;
-            foreach (var kv in new List<KeyValuePair<(string, Type), Object>>(cache))
-                if (ReferenceEquals(kv.Value, assetToUnload)) cache.Remove(kv.Key);
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Engine.Find<T>(true, false).ToArray();
 
         // ---- files --------------------------------------------------------------------------------------------
         private static List<string> Candidates(string path)

@@ -10,18 +10,6 @@ namespace UnityEngine.SceneManagement
     [Flags]
     public enum LocalPhysicsMode { None = 0, Physics2D = 1, Physics3D = 2 }
 
-    [Flags]
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
-
-    public struct LoadSceneParameters
-    {
-        public LoadSceneMode loadSceneMode { get; set; }
-        public LocalPhysicsMode localPhysicsMode { get; set; }
-
-        public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; localPhysicsMode = LocalPhysicsMode.None; }
-        public LoadSceneParameters(LoadSceneMode mode, LocalPhysicsMode physicsMode) { loadSceneMode = mode; localPhysicsMode = physicsMode; }
-    }
-
     internal sealed class SceneData
     {
         internal int handle;
@@ -43,11 +31,7 @@ namespace UnityEngine.SceneManagement
         public int handle => data?.handle ?? 0;
         public string name => data?.name;
         public string path => data?.path;
-        public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data != null && data.loaded;
-        public bool isDirty => false;
-        public bool isSubScene => false;
-        public int rootCount => data == null ? 0 : Engine.RootsOf(data).Count;
 
         public bool IsValid() => data != null && (data.loaded || data.dontDestroyOnLoad);
 
@@ -114,8 +98,6 @@ namespace UnityEngine.SceneManagement
             dontDestroy = null;
             nextHandle = 0;
         }
-
-        internal static bool HasPending => pending.Count > 0;
 
         internal static void ProcessPending()
         {
@@ -186,7 +168,6 @@ namespace UnityEngine.SceneManagement
         // ---- API ----------------------------------------------------------------------------------------------
         public static int sceneCount => scenes.Count;
         public static int loadedSceneCount => scenes.FindAll(s => s.loaded).Count;
-        public static int sceneCountInBuildSettings => buildScenes.Count;
 
         public static Scene GetActiveScene() => new Scene(active);
 
@@ -210,18 +191,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name)
         {
             foreach (var s in scenes) if (s.name == name || s.path == name) return new Scene(s);
-            return default;
-        }
-
-        public static Scene GetSceneByPath(string scenePath)
-        {
-            foreach (var s in scenes) if (s.path == scenePath) return new Scene(s);
-            return default;
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (var s in scenes) if (s.buildIndex == buildIndex && buildIndex >= 0) return new Scene(s);
             return default;
         }
 
@@ -252,23 +221,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(() => LoadNow(sceneName, mode));
         }
 
-        public static Scene LoadScene(string sceneName, LoadSceneParameters parameters)
-        {
-            LoadScene(sceneName, parameters.loadSceneMode);
-            return default;
-        }
-
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            var path = SceneUtility.GetScenePathByBuildIndex(sceneBuildIndex);
-            if (string.IsNullOrEmpty(path)) { Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings"); return; }
-            LoadScene(path, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (!CheckLoadable(sceneName)) return null;
@@ -279,30 +231,12 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters parameters) => LoadSceneAsync(sceneName, parameters.loadSceneMode);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            var path = SceneUtility.GetScenePathByBuildIndex(sceneBuildIndex);
-            if (string.IsNullOrEmpty(path)) { Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings"); return null; }
-            return LoadSceneAsync(path, mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneParameters parameters) => LoadSceneAsync(sceneBuildIndex, parameters.loadSceneMode);
-
         private static bool CheckLoadable(string sceneName)
         {
             if (CanLoad(sceneName)) return true;
             Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
             return false;
         }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) => UnloadSceneAsync(scene);
-        public static AsyncOperation UnloadSceneAsync(string sceneName, UnloadSceneOptions options) => UnloadSceneAsync(sceneName);
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
@@ -314,18 +248,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(op.Tick);
             return op;
         }
-
-        [Obsolete("Use UnloadSceneAsync.")]
-        public static bool UnloadScene(Scene scene)
-        {
-            var d = scene.Data;
-            if (d == null || !d.loaded || scenes.Count <= 1) return false;
-            UnloadNow(d, true);
-            return true;
-        }
-
-        [Obsolete("Use UnloadSceneAsync.")]
-        public static bool UnloadScene(string sceneName) => UnloadScene(GetSceneByName(sceneName));
 
         private sealed class SceneOperation : AsyncOperation
         {

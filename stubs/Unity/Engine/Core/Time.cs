@@ -21,32 +21,10 @@ namespace UnityEngine
         public static float unscaledTime => (float)unscaled;
         public static double unscaledTimeAsDouble => unscaled;
         public static float unscaledDeltaTime => (float)step;
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedTime => (float)fixedTimeValue;
-        public static double fixedTimeAsDouble => fixedTimeValue;
-        public static float fixedUnscaledTime => (float)fixedTimeValue;
-        public static float fixedUnscaledDeltaTime => fixedDelta;
-        public static bool inFixedTimeStep => inFixedStep;
         public static int frameCount => frames;
         public static float realtimeSinceStartup => (float)realtime;
         public static double realtimeSinceStartupAsDouble => realtime;
-        public static float timeSinceLevelLoad => (float)(scaledTime - levelLoadTime);
-        public static double timeSinceLevelLoadAsDouble => scaledTime - levelLoadTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float maximumParticleDeltaTime { get; set; } = 0.03f;
-        public static int captureFramerate { get; set; }
-        public static float captureDeltaTime { get; set; }
         internal static double levelLoadTime;
-
-        public static float timeScale
-        {
-            get => scale;
-            set
-            {
-                if (value < 0f || float.IsNaN(value)) throw new ArgumentException("Time.timeScale is out of range. Needs to be between 0 and 100.");
-                scale = value;
-            }
-        }
 
         public static float fixedDeltaTime
         {

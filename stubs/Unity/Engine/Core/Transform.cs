@@ -134,8 +134,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string n) => Find(n);
-
         public int GetSiblingIndex()
         {
             if (parentRef != null) return parentRef.children.IndexOf(this);
@@ -158,11 +156,6 @@ namespace UnityEngine
 
         protected virtual void OnSiblingOrderChanged() { }
 
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null, true);
-        }
-
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // ---- local pose ---------------------------------------------------------------------------------------
@@ -182,12 +175,6 @@ namespace UnityEngine
         {
             get => localScaleValue;
             set { localScaleValue = value; Changed(); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get => localRotationValue.eulerAngles;
-            set { localRotationValue = Quaternion.Euler(value); Changed(); }
         }
 
         private static Quaternion Normalize(Quaternion q)
@@ -258,18 +245,6 @@ namespace UnityEngine
             Changed();
         }
 
-        public void GetPositionAndRotation(out Vector3 position, out Quaternion rotation)
-        {
-            position = this.position;
-            rotation = this.rotation;
-        }
-
-        public void GetLocalPositionAndRotation(out Vector3 localPosition, out Quaternion localRotation)
-        {
-            localPosition = localPositionValue;
-            localRotation = localRotationValue;
-        }
-
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -289,8 +264,6 @@ namespace UnityEngine
             return p;
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             if (parentRef != null) p = parentRef.InverseTransformPoint(p);
@@ -298,12 +271,8 @@ namespace UnityEngine
             return InverseScale(p, localScaleValue);
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
 
         public Vector3 TransformVector(Vector3 v)
         {
@@ -312,8 +281,6 @@ namespace UnityEngine
             return v;
         }
 
-        public Vector3 TransformVector(float x, float y, float z) => TransformVector(new Vector3(x, y, z));
-
         public Vector3 InverseTransformVector(Vector3 v)
         {
             if (parentRef != null) v = parentRef.InverseTransformVector(v);
@@ -321,26 +288,9 @@ namespace UnityEngine
             return InverseScale(v, localScaleValue);
         }
 
-        public Vector3 InverseTransformVector(float x, float y, float z) => InverseTransformVector(new Vector3(x, y, z));
-
         private static Vector3 InverseScale(Vector3 v, Vector3 s) => new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 
         // ---- motion -------------------------------------------------------------------------------------------
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position = relativeTo == Space.World ? position + translation : position + TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            position = relativeTo != null ? position + relativeTo.TransformDirection(translation) : position + translation;
-        }
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -351,12 +301,6 @@ namespace UnityEngine
 
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRotation = localRotationValue * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             var q = Quaternion.AngleAxis(angle, axis);
@@ -364,8 +308,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
 
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

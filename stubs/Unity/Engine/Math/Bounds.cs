@@ -39,7 +39,6 @@ namespace UnityEngine
             amount *= 0.5f;
             m_Extent += new Vector3(amount, amount, amount);
         }
-        public void Expand(Vector3 amount) => m_Extent += amount * 0.5f;
 
         public bool Contains(Vector3 point)
         {
@@ -56,9 +55,7 @@ namespace UnityEngine
             Vector3 lo = min, hi = max;
             return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
         }
-        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
 
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
         public bool IntersectRay(Ray ray, out float distance)
         {
             // Slab test.
@@ -102,48 +99,7 @@ namespace UnityEngine
         public override int GetHashCode() => center.GetHashCode() ^ (extents.GetHashCode() << 2);
 
         public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
         public string ToString(string format, IFormatProvider formatProvider)
             => "Center: " + m_Center.ToString(format, formatProvider) + ", Extents: " + m_Extent.ToString(format, formatProvider);
-    }
-
-    [Serializable]
-    public struct BoundsInt : IEquatable<BoundsInt>
-    {
-        private Vector3Int m_Position;
-        private Vector3Int m_Size;
-
-        public BoundsInt(int xMin, int yMin, int zMin, int sizeX, int sizeY, int sizeZ)
-        {
-            m_Position = new Vector3Int(xMin, yMin, zMin);
-            m_Size = new Vector3Int(sizeX, sizeY, sizeZ);
-        }
-        public BoundsInt(Vector3Int position, Vector3Int size)
-        {
-            m_Position = position;
-            m_Size = size;
-        }
-
-        public Vector3Int position { get => m_Position; set => m_Position = value; }
-        public Vector3Int size { get => m_Size; set => m_Size = value; }
-        public Vector3Int min => m_Position;
-        public Vector3Int max => m_Position + m_Size;
-        public int xMin => m_Position.x;
-        public int yMin => m_Position.y;
-        public int zMin => m_Position.z;
-        public int xMax => m_Position.x + m_Size.x;
-        public int yMax => m_Position.y + m_Size.y;
-        public int zMax => m_Position.z + m_Size.z;
-        public Vector3 center => new Vector3(m_Position.x + m_Size.x / 2f, m_Position.y + m_Size.y / 2f, m_Position.z + m_Size.z / 2f);
-
-        public bool Contains(Vector3Int p)
-            => p.x >= xMin && p.y >= yMin && p.z >= zMin && p.x < xMax && p.y < yMax && p.z < zMax;
-
-        public static bool operator ==(BoundsInt a, BoundsInt b) => a.m_Position == b.m_Position && a.m_Size == b.m_Size;
-        public static bool operator !=(BoundsInt a, BoundsInt b) => !(a == b);
-        public bool Equals(BoundsInt other) => this == other;
-        public override bool Equals(object other) => other is BoundsInt b && Equals(b);
-        public override int GetHashCode() => m_Position.GetHashCode() ^ (m_Size.GetHashCode() << 2);
-        public override string ToString() => "Position: " + m_Position + ", Size: " + m_Size;
     }
 }

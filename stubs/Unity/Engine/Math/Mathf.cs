@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float Tan(float f) => (float)Math.Tan(f);
         public static float Asin(float f) => (float)Math.Asin(f);
         public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Abs(float f) => Math.Abs(f);
@@ -31,13 +30,6 @@ namespace UnityEngine
             return m;
         }
         public static int Min(int a, int b) => a < b ? a : b;
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
         public static float Max(float a, float b) => a > b ? a : b;
         public static float Max(params float[] values)
         {
@@ -47,18 +39,9 @@ namespace UnityEngine
             return m;
         }
         public static int Max(int a, int b) => a > b ? a : b;
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
-        }
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Exp(float power) => (float)Math.Exp(power);
         public static float Log(float f, float p) => (float)Math.Log(f, p);
-        public static float Log(float f) => (float)Math.Log(f);
-        public static float Log10(float f) => (float)Math.Log10(f);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f);
@@ -107,21 +90,9 @@ namespace UnityEngine
             t = -2f * t * t * t + 3f * t * t;
             return to * t + from * (1f - t);
         }
-        public static float Gamma(float value, float absmax, float gamma)
-        {
-            bool negative = value < 0f;
-            float abs = Abs(value);
-            if (abs > absmax) return negative ? -abs : abs;
-            float result = Pow(abs / absmax, gamma) * absmax;
-            return negative ? -result : result;
-        }
         public static bool Approximately(float a, float b)
             => Abs(b - a) < Max(0.000001f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-            => SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             // Critically damped spring, approximated by a third-order expansion of exp(-omega * dt).
@@ -144,15 +115,6 @@ namespace UnityEngine
             }
             return output;
         }
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
-            => SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-            => SmoothDampAngle(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            target = current + DeltaAngle(current, target);
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
-        }
 
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
         public static float PingPong(float t, float length)
@@ -168,7 +130,6 @@ namespace UnityEngine
             return delta;
         }
 
-        public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
         public static int NextPowerOfTwo(int value)
         {
             if (value <= 0) return 0;
@@ -183,11 +144,6 @@ namespace UnityEngine
             int prev = next >> 1;
             return next - value < value - prev ? next : (prev == 0 ? next : prev);
         }
-
-        public static float LinearToGammaSpace(float value)
-            => value <= 0.0031308f ? value * 12.92f : 1.055f * Pow(value, 1f / 2.4f) - 0.055f;
-        public static float GammaToLinearSpace(float value)
-            => value <= 0.04045f ? value / 12.92f : Pow((value + 0.055f) / 1.055f, 2.4f);
 
         // Ken Perlin's improved gradient noise in two dimensions, mapped to about 0..1.
         private static readonly int[] Perm = BuildPermutation();
@@ -231,6 +187,5 @@ namespace UnityEngine
             float n = LerpUnclamped(x1, x2, v);
             return (n + 1f) * 0.5f;
         }
-        public static float PerlinNoise1D(float x) => PerlinNoise(x, 0f);
     }
 }

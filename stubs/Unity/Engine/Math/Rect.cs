@@ -16,32 +16,13 @@ namespace UnityEngine
         {
             m_XMin = x; m_YMin = y; m_Width = width; m_Height = height;
         }
-        public Rect(Vector2 position, Vector2 size)
-        {
-            m_XMin = position.x; m_YMin = position.y; m_Width = size.x; m_Height = size.y;
-        }
-        public Rect(Rect source)
-        {
-            m_XMin = source.m_XMin; m_YMin = source.m_YMin; m_Width = source.m_Width; m_Height = source.m_Height;
-        }
 
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-
-        public void Set(float x, float y, float width, float height)
-        {
-            m_XMin = x; m_YMin = y; m_Width = width; m_Height = height;
-        }
 
         public float x { get => m_XMin; set => m_XMin = value; }
         public float y { get => m_YMin; set => m_YMin = value; }
         public float width { get => m_Width; set => m_Width = value; }
         public float height { get => m_Height; set => m_Height = value; }
-        public Vector2 position
-        {
-            get => new Vector2(m_XMin, m_YMin);
-            set { m_XMin = value.x; m_YMin = value.y; }
-        }
         public Vector2 size
         {
             get => new Vector2(m_Width, m_Height);
@@ -84,37 +65,6 @@ namespace UnityEngine
         }
 
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        public bool Contains(Vector3 point) => Contains((Vector2)point);
-        public bool Contains(Vector3 point, bool allowInverse)
-        {
-            if (!allowInverse) return Contains(point);
-            bool xAxis = (width < 0f && point.x <= xMin && point.x > xMax) || (width >= 0f && point.x >= xMin && point.x < xMax);
-            bool yAxis = (height < 0f && point.y <= yMin && point.y > yMax) || (height >= 0f && point.y >= yMin && point.y < yMax);
-            return xAxis && yAxis;
-        }
-
-        private static Rect OrderMinMax(Rect rect)
-        {
-            if (rect.xMin > rect.xMax) { float t = rect.xMin; rect.xMin = rect.xMax; rect.xMax = t; }
-            if (rect.yMin > rect.yMax) { float t = rect.yMin; rect.yMin = rect.yMax; rect.yMax = t; }
-            return rect;
-        }
-        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        public bool Overlaps(Rect other, bool allowInverse)
-        {
-            Rect self = this;
-            if (allowInverse)
-            {
-                self = OrderMinMax(self);
-                other = OrderMinMax(other);
-            }
-            return self.Overlaps(other);
-        }
-
-        public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
-            => new Vector2(Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x), Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
-        public static Vector2 PointToNormalized(Rect rectangle, Vector2 point)
-            => new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
 
         public static bool operator ==(Rect lhs, Rect rhs) => lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
         public static bool operator !=(Rect lhs, Rect rhs) => !(lhs == rhs);
@@ -123,50 +73,11 @@ namespace UnityEngine
         public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
 
         public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
         public string ToString(string format, IFormatProvider formatProvider)
         {
             if (string.IsNullOrEmpty(format)) format = "F2";
             if (formatProvider == null) formatProvider = CultureInfo.InvariantCulture.NumberFormat;
             return "(x:" + x.ToString(format, formatProvider) + ", y:" + y.ToString(format, formatProvider) + ", width:" + width.ToString(format, formatProvider) + ", height:" + height.ToString(format, formatProvider) + ")";
         }
-    }
-
-    [Serializable]
-    public struct RectInt : IEquatable<RectInt>
-    {
-        private int m_XMin;
-        private int m_YMin;
-        private int m_Width;
-        private int m_Height;
-
-        public RectInt(int xMin, int yMin, int width, int height)
-        {
-            m_XMin = xMin; m_YMin = yMin; m_Width = width; m_Height = height;
-        }
-        public RectInt(Vector2Int position, Vector2Int size)
-        {
-            m_XMin = position.x; m_YMin = position.y; m_Width = size.x; m_Height = size.y;
-        }
-
-        public int x { get => m_XMin; set => m_XMin = value; }
-        public int y { get => m_YMin; set => m_YMin = value; }
-        public int width { get => m_Width; set => m_Width = value; }
-        public int height { get => m_Height; set => m_Height = value; }
-        public int xMin => Math.Min(m_XMin, m_XMin + m_Width);
-        public int yMin => Math.Min(m_YMin, m_YMin + m_Height);
-        public int xMax => Math.Max(m_XMin, m_XMin + m_Width);
-        public int yMax => Math.Max(m_YMin, m_YMin + m_Height);
-        public Vector2Int position => new Vector2Int(m_XMin, m_YMin);
-        public Vector2Int size => new Vector2Int(m_Width, m_Height);
-        public Vector2 center => new Vector2(x + m_Width / 2f, y + m_Height / 2f);
-
-        public bool Contains(Vector2Int position) => position.x >= xMin && position.y >= yMin && position.x < xMax && position.y < yMax;
-        public bool Overlaps(RectInt other) => other.xMin < xMax && other.xMax > xMin && other.yMin < yMax && other.yMax > yMin;
-
-        public bool Equals(RectInt other) => m_XMin == other.m_XMin && m_YMin == other.m_YMin && m_Width == other.m_Width && m_Height == other.m_Height;
-        public override bool Equals(object other) => other is RectInt r && Equals(r);
-        public override int GetHashCode() => m_XMin ^ (m_YMin << 8) ^ (m_Width << 16) ^ (m_Height << 24);
-        public override string ToString() => "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")";
     }
 }

@@ -6,13 +6,8 @@ using UnityEngine.Audio;
 namespace UnityEngine
 {
     public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
-    public enum AudioVelocityUpdateMode { Auto = 0, Fixed = 1, Dynamic = 2 }
     public enum AudioSourceCurveType { CustomRolloff = 0, SpatialBlend = 1, ReverbZoneMix = 2, Spread = 3 }
-    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
-    public enum AudioClipLoadType { DecompressOnLoad = 0, CompressedInMemory = 1, Streaming = 2 }
     public enum AudioSpeakerMode { Mono = 1, Stereo = 2, Quad = 3, Surround = 4, Mode5point1 = 5, Mode7point1 = 6, Prologic = 7 }
-    public enum FFTWindow { Rectangular = 0, Triangle = 1, Hamming = 2, Hanning = 3, Blackman = 4, BlackmanHarris = 5 }
-    public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, IT = 10, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21, XMA = 22, VAG = 23, AUDIOQUEUE = 24 }
 
     public sealed class AudioClip : Object
     {
@@ -26,17 +21,9 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? samples / (float)frequency : 0f;
-        public bool ambisonic => false;
-        public bool preloadAudioData { get; set; } = true;
-        public bool loadInBackground => false;
-        public AudioClipLoadType loadType => AudioClipLoadType.DecompressOnLoad;
-        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
-        public bool isReadyToPlay => true;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
             => Create(name, lengthSamples, channels, frequency, stream, null, null);
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback)
-            => Create(name, lengthSamples, channels, frequency, stream, pcmreadercallback, null);
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback, PCMSetPositionCallback pcmsetpositioncallback)
         {
             if (channels <= 0) throw new ArgumentException("Number of channels in created clip must be greater than 0.");
@@ -51,13 +38,6 @@ namespace UnityEngine
             return clip;
         }
 
-        public bool GetData(float[] data, int offsetSamples)
-        {
-            if (data == null || m_Data.Length == 0) return false;
-            int start = ((offsetSamples % samples) + samples) % samples * channels;
-            for (int i = 0; i < data.Length; i++) data[i] = m_Data[(start + i) % m_Data.Length];
-            return true;
-        }
         public bool SetData(float[] data, int offsetSamples)
         {
             if (data == null || m_Data.Length == 0) return false;
@@ -65,8 +45,6 @@ namespace UnityEngine
             for (int i = 0; i < data.Length; i++) m_Data[(start + i) % m_Data.Length] = data[i];
             return true;
         }
-        public bool LoadAudioData() => true;
-        public bool UnloadAudioData() => true;
     }
 
     public class AudioSource : Behaviour
@@ -89,24 +67,11 @@ namespace UnityEngine
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
         public float spatialBlend { get; set; }
-        public float spread { get; set; }
-        public float panStereo { get; set; }
-        public float reverbZoneMix { get; set; } = 1f;
         public float dopplerLevel { get; set; } = 1f;
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
-        public int priority { get; set; } = 128;
         public AudioRolloffMode rolloffMode { get; set; }
-        public AudioVelocityUpdateMode velocityUpdateMode { get; set; }
-        public bool bypassEffects { get; set; }
-        public bool bypassListenerEffects { get; set; }
-        public bool bypassReverbZones { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool spatialize { get; set; }
-        public bool spatializePostEffects { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         private static double Now => Time.unscaledTimeAsDouble;
@@ -140,7 +105,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool isVirtual => false;
 
         public float time
         {
@@ -170,11 +134,6 @@ namespace UnityEngine
             pausedOffset = 0;
             startedAt = Now;
         }
-        public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) => Play();
-        public void PlayScheduled(double time) => Play();
-        public void SetScheduledStartTime(double time) { }
-        public void SetScheduledEndTime(double time) { }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -188,37 +147,11 @@ namespace UnityEngine
             pausedOffset = 0;
             oneShots.Clear();
         }
-        public void Stop(bool stopOneShots) { playing = false; paused = false; pausedOffset = 0; if (stopOneShots) oneShots.Clear(); }
-        public void Pause()
-        {
-            if (!playing || paused) return;
-            pausedOffset = Elapsed;
-            paused = true;
-        }
-        public void UnPause()
-        {
-            if (!paused) return;
-            paused = false;
-            startedAt = Now;
-        }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
-
-        public void GetOutputData(float[] samples, int channel) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
-        public void GetSpectrumData(float[] samples, int channel, FFTWindow window) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
-        public void SetCustomCurve(AudioSourceCurveType type, AnimationCurve curve) => curves[type] = curve;
-        public AnimationCurve GetCustomCurve(AudioSourceCurveType type) => curves.TryGetValue(type, out AnimationCurve c) ? c : AnimationCurve.Constant(0f, 1f, 1f);
-        public bool SetSpatializerFloat(int index, float value) => false;
-        public bool GetSpatializerFloat(int index, out float value) { value = 0f; return false; }
     }
 
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-        public AudioVelocityUpdateMode velocityUpdateMode { get; set; }
-        public static void GetOutputData(float[] samples, int channel) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
-        public static void GetSpectrumData(float[] samples, int channel, FFTWindow window) { if (samples != null) Array.Clear(samples, 0, samples.Length); }
     }
 
     public struct AudioConfiguration
@@ -242,17 +175,12 @@ namespace UnityEngine
         public static event AudioConfigurationChangeHandler OnAudioConfigurationChanged;
 
         public static int outputSampleRate => config.sampleRate;
-        public static AudioSpeakerMode speakerMode { get => config.speakerMode; set => config.speakerMode = value; }
-        public static AudioSpeakerMode driverCapabilities => AudioSpeakerMode.Stereo;
-        public static double dspTime => Time.realtimeSinceStartupAsDouble;
-        public static AudioConfiguration GetConfiguration() => config;
         public static bool Reset(AudioConfiguration configuration)
         {
             config = configuration;
             OnAudioConfigurationChanged?.Invoke(false);
             return true;
         }
-        public static void GetDSPBufferSize(out int bufferLength, out int numBuffers) { bufferLength = config.dspBufferSize; numBuffers = 4; }
     }
 
     // There is no capture hardware here: no device is listed, and a started recording is a silent clip.
@@ -305,29 +233,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixer : Object
-    {
-        private readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public AudioMixerUpdateMode updateMode { get; set; }
-        public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => parameters.Remove(name);
-        public AudioMixerGroup[] FindMatchingGroups(string subPath) => Array.Empty<AudioMixerGroup>();
-        public AudioMixerSnapshot FindSnapshot(string name) => null;
-        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach) { }
-    }
-
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer { get; set; }
     }
-
-    public class AudioMixerSnapshot : Object
-    {
-        public AudioMixer audioMixer { get; set; }
-        public void TransitionTo(float timeToReach) { }
-    }
-
-    public enum AudioMixerUpdateMode { Normal = 0, UnscaledTime = 1 }
 }

@@ -5,16 +5,12 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     [Flags]
     public enum CameraType { Game = 1, SceneView = 2, Preview = 4, VR = 8, Reflection = 16 }
-    [Flags]
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
 
     public class Camera : Behaviour
     {
         public enum MonoOrStereoscopicEye { Left = 0, Right = 1, Mono = 2 }
-        public enum GateFitMode { Vertical = 1, Horizontal = 2, Fill = 3, Overscan = 4, None = 0 }
 
         internal static readonly List<Camera> Live = new List<Camera>();
 
@@ -29,28 +25,9 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture { get; set; }
-        public int targetDisplay { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public CameraType cameraType { get; set; } = CameraType.Game;
-        public DepthTextureMode depthTextureMode { get; set; }
-        public bool allowHDR { get; set; } = true;
-        public bool allowMSAA { get; set; } = true;
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool usePhysicalProperties { get; set; }
-        public float focalLength { get; set; } = 50f;
-        public Vector2 sensorSize { get; set; } = new Vector2(36f, 24f);
-        public Vector2 lensShift { get; set; }
-        public GateFitMode gateFit { get; set; } = GateFitMode.Horizontal;
-        public float stereoSeparation { get; set; } = 0.022f;
-        public bool stereoEnabled => false;
-        public OpaqueSortMode opaqueSortMode { get; set; }
-        public TransparencySortMode transparencySortMode { get; set; }
-        public float[] layerCullDistances { get; set; } = new float[32];
-        public bool layerCullSpherical { get; set; }
 
         public static Camera current { get; internal set; }
 
@@ -71,14 +48,6 @@ namespace UnityEngine
                 foreach (Camera c in Live) if (c != null && c.isActiveAndEnabled) r.Add(c);
                 return r.ToArray();
             }
-        }
-        public static int allCamerasCount => allCameras.Length;
-        public static int GetAllCameras(Camera[] cameras)
-        {
-            Camera[] all = allCameras;
-            int n = Math.Min(cameras.Length, all.Length);
-            Array.Copy(all, cameras, n);
-            return n;
         }
 
         internal override void OnEngineAttached()
@@ -101,8 +70,6 @@ namespace UnityEngine
 
         public int pixelWidth => Math.Max(1, (int)Math.Round(TargetWidth * rect.width));
         public int pixelHeight => Math.Max(1, (int)Math.Round(TargetHeight * rect.height));
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
         private float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
         private float TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public Rect pixelRect
@@ -115,9 +82,6 @@ namespace UnityEngine
             get => m_Aspect ?? pixelWidth / (float)pixelHeight;
             set => m_Aspect = value;
         }
-        public void ResetAspect() => m_Aspect = null;
-
-        public Vector3 velocity => Vector3.zero;
 
         public Matrix4x4 worldToCameraMatrix
         {
@@ -129,7 +93,6 @@ namespace UnityEngine
             }
             set => m_WorldToCamera = value;
         }
-        public void ResetWorldToCameraMatrix() => m_WorldToCamera = null;
         public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 
         public Matrix4x4 projectionMatrix
@@ -146,9 +109,6 @@ namespace UnityEngine
             }
             set => m_Projection = value;
         }
-        public Matrix4x4 nonJitteredProjectionMatrix { get => projectionMatrix; set => projectionMatrix = value; }
-        public Matrix4x4 previousViewProjectionMatrix => projectionMatrix * worldToCameraMatrix;
-        public void ResetProjectionMatrix() => m_Projection = null;
         public Matrix4x4 CalculateObliqueMatrix(Vector4 clipPlane)
         {
             // Lengyel's oblique near-plane clipping, in camera space.
@@ -161,8 +121,6 @@ namespace UnityEngine
             p.m23 = c.w - p.m33;
             return p;
         }
-        public Matrix4x4 GetStereoProjectionMatrix(int eye) => projectionMatrix;
-        public Matrix4x4 GetStereoViewMatrix(int eye) => worldToCameraMatrix;
 
         // ---- conversions ----
         public Vector3 WorldToViewportPoint(Vector3 position) => WorldToViewportPoint(position, MonoOrStereoscopicEye.Mono);
@@ -207,7 +165,6 @@ namespace UnityEngine
             return cameraToWorldMatrix.MultiplyPoint3x4(camPoint);
         }
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
-        public Vector3 ScreenToWorldPoint(Vector3 position, MonoOrStereoscopicEye eye) => ScreenToWorldPoint(position);
         public Ray ViewportPointToRay(Vector3 pos) => ViewportPointToRay(pos, MonoOrStereoscopicEye.Mono);
         public Ray ViewportPointToRay(Vector3 pos, MonoOrStereoscopicEye eye)
         {
@@ -216,41 +173,5 @@ namespace UnityEngine
             return new Ray(near, far - near);
         }
         public Ray ScreenPointToRay(Vector3 pos) => ViewportPointToRay(ScreenToViewportPoint(pos));
-        public Ray ScreenPointToRay(Vector3 pos, MonoOrStereoscopicEye eye) => ScreenPointToRay(pos);
-        public Ray ScreenPointToRay(Vector2 pos) => ScreenPointToRay((Vector3)pos);
-
-        public void CalculateFrustumCorners(Rect viewport, float z, MonoOrStereoscopicEye eye, Vector3[] outCorners)
-        {
-            if (outCorners == null || outCorners.Length < 4) return;
-            Vector3 a = transform.InverseTransformPoint(ViewportToWorldPoint(new Vector3(viewport.xMin, viewport.yMin, z)));
-            Vector3 b = transform.InverseTransformPoint(ViewportToWorldPoint(new Vector3(viewport.xMin, viewport.yMax, z)));
-            Vector3 c = transform.InverseTransformPoint(ViewportToWorldPoint(new Vector3(viewport.xMax, viewport.yMax, z)));
-            Vector3 d = transform.InverseTransformPoint(ViewportToWorldPoint(new Vector3(viewport.xMax, viewport.yMin, z)));
-            outCorners[0] = a; outCorners[1] = b; outCorners[2] = c; outCorners[3] = d;
-        }
-
-        public static float VerticalToHorizontalFieldOfView(float verticalFieldOfView, float aspectRatio)
-            => 2f * Mathf.Atan(Mathf.Tan(verticalFieldOfView * Mathf.Deg2Rad * 0.5f) * aspectRatio) * Mathf.Rad2Deg;
-        public static float HorizontalToVerticalFieldOfView(float horizontalFieldOfView, float aspectRatio)
-            => 2f * Mathf.Atan(Mathf.Tan(horizontalFieldOfView * Mathf.Deg2Rad * 0.5f) / aspectRatio) * Mathf.Rad2Deg;
-        public static float FocalLengthToFieldOfView(float focalLength, float sensorSize) => 2f * Mathf.Atan(sensorSize * 0.5f / focalLength) * Mathf.Rad2Deg;
-        public static float FieldOfViewToFocalLength(float fieldOfView, float sensorSize) => sensorSize * 0.5f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f);
-
-        public void Render() { }
-        public void RenderWithShader(Shader shader, string replacementTag) { }
-        public void SetReplacementShader(Shader shader, string replacementTag) { }
-        public void ResetReplacementShader() { }
-        public bool TryGetCullingParameters(out ScriptableCullingParameters cullingParameters) { cullingParameters = default; return true; }
-        public void CopyFrom(Camera other)
-        {
-            if (other == null) return;
-            fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane;
-            orthographic = other.orthographic; orthographicSize = other.orthographicSize; depth = other.depth;
-            cullingMask = other.cullingMask; clearFlags = other.clearFlags; backgroundColor = other.backgroundColor;
-            rect = other.rect; targetTexture = other.targetTexture; m_Aspect = other.m_Aspect;
-            transform.SetPositionAndRotation(other.transform.position, other.transform.rotation);
-        }
     }
-
-    public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2, CustomAxis = 3 }
 }

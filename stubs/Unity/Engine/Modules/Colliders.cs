@@ -15,17 +15,8 @@ namespace UnityEngine
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
-        public float contactOffset { get => m_ContactOffset; set => m_ContactOffset = value; }
-        public PhysicsMaterial sharedMaterial { get => m_Material; set => m_Material = value; }
-        public PhysicsMaterial material { get => m_Material; set => m_Material = value; }
-        public LayerMask includeLayers { get; set; }
-        public LayerMask excludeLayers { get; set; }
-        public int layerOverridePriority { get; set; }
-        public bool providesContacts { get; set; }
-        public bool hasModifiableContacts { get; set; }
 
         public Rigidbody attachedRigidbody => gameObject != null ? gameObject.GetComponentInParent<Rigidbody>() : null;
-        public ArticulationBody attachedArticulationBody => null;
 
         internal override void OnEngineAttached()
         {
@@ -60,7 +51,6 @@ namespace UnityEngine
         public Bounds bounds => IsQueryable ? WorldShape().WorldBounds : new Bounds();
 
         public Vector3 ClosestPoint(Vector3 position) => WorldShape().ClosestPoint(position);
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => RaycastWorld(ray.origin, ray.direction, maxDistance, out hitInfo);
 
@@ -73,8 +63,6 @@ namespace UnityEngine
             return true;
         }
     }
-
-    public class ArticulationBody : Behaviour { }
 
     public class BoxCollider : Collider
     {
@@ -97,7 +85,6 @@ namespace UnityEngine
         [SerializeField] private Vector3 m_Center;
         [SerializeField] private float m_Radius = 0.5f;
 
-        public Vector3 center { get => m_Center; set => m_Center = value; }
         public float radius { get => m_Radius; set => m_Radius = value; }
 
         internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
@@ -144,7 +131,6 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
         public bool convex { get => m_Convex; set => m_Convex = value; }
-        public MeshColliderCookingOptions cookingOptions { get; set; }
 
         // Rays test the mesh's triangles (front faces, unless Physics.queriesHitBackfaces); overlaps use its bounding box.
         internal override bool RaycastWorld(Vector3 origin, Vector3 direction, float maxDistance, out RaycastHit hitInfo)
@@ -219,8 +205,6 @@ namespace UnityEngine
     {
         [SerializeField] private TerrainData m_TerrainData;
 
-        public TerrainData terrainData { get => m_TerrainData; set => m_TerrainData = value; }
-
         internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
         {
             Vector3 size = m_TerrainData != null ? m_TerrainData.size : Vector3.zero;
@@ -246,15 +230,10 @@ namespace UnityEngine
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public float radius { get => m_Radius; set => m_Radius = value; }
         public float height { get => m_Height; set => m_Height = value; }
-        public float slopeLimit { get => m_SlopeLimit; set => m_SlopeLimit = value; }
         public float stepOffset { get => m_StepOffset; set => m_StepOffset = value; }
         public float skinWidth { get => m_SkinWidth; set => m_SkinWidth = value; }
-        public float minMoveDistance { get => m_MinMoveDistance; set => m_MinMoveDistance = value; }
-        public bool detectCollisions { get; set; } = true;
-        public bool enableOverlapRecovery { get; set; } = true;
         public Vector3 velocity => m_Velocity;
         public bool isGrounded => (m_Flags & CollisionFlags.Below) != 0;
-        public CollisionFlags collisionFlags => m_Flags;
 
         internal override PhysicsShape WorldShapeAt(Vector3 position, Quaternion rotation)
             => CapsuleCollider.CapsuleShape(transform, position, rotation, m_Center, m_Radius, m_Height, 1);
@@ -317,16 +296,6 @@ namespace UnityEngine
             foreach (ControllerColliderHit hit in hits) Physics.Notify(gameObject, "OnControllerColliderHit", hit);
             return m_Flags;
         }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            float dt = Time.deltaTime;
-            if (isGrounded) m_SimpleMoveFall = 0f;
-            m_SimpleMoveFall += Physics.gravity.y * dt;
-            Vector3 motion = new Vector3(speed.x, 0f, speed.z) * dt + new Vector3(0f, m_SimpleMoveFall * dt, 0f);
-            Move(motion);
-            return isGrounded;
-        }
     }
 
     public class Rigidbody : Component
@@ -344,91 +313,7 @@ namespace UnityEngine
         private Vector3 m_AngularVelocity;
         private bool m_Sleeping;
 
-        public float mass { get => m_Mass; set => m_Mass = Math.Max(1e-7f, value); }
-        public float drag { get => m_Drag; set => m_Drag = value; }
-        public float linearDamping { get => m_Drag; set => m_Drag = value; }
-        public float angularDrag { get => m_AngularDrag; set => m_AngularDrag = value; }
-        public float angularDamping { get => m_AngularDrag; set => m_AngularDrag = value; }
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-        public RigidbodyInterpolation interpolation { get => m_Interpolate; set => m_Interpolate = value; }
-        public RigidbodyConstraints constraints { get => m_Constraints; set => m_Constraints = value; }
-        public CollisionDetectionMode collisionDetectionMode { get => m_CollisionDetection; set => m_CollisionDetection = value; }
-        public bool freezeRotation
-        {
-            get => (m_Constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
-            set => m_Constraints = value ? m_Constraints | RigidbodyConstraints.FreezeRotation : m_Constraints & ~RigidbodyConstraints.FreezeRotation;
-        }
-        public bool detectCollisions { get; set; } = true;
-        public float maxAngularVelocity { get; set; } = 7f;
-        public float maxDepenetrationVelocity { get; set; } = 1e32f;
-        public float sleepThreshold { get; set; } = 0.005f;
-        public Vector3 centerOfMass { get; set; }
-        public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
-        public Vector3 inertiaTensor { get; set; } = Vector3.one;
-
-        public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
-        public Vector3 linearVelocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
-        public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
-
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-
-        public void MovePosition(Vector3 position) => transform.position = position;
-        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-        public void Move(Vector3 position, Quaternion rotation) => transform.SetPositionAndRotation(position, rotation);
-
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            if (m_IsKinematic) return;
-            float dt = Time.fixedDeltaTime;
-            switch (mode)
-            {
-                case ForceMode.Force: m_Velocity += force / m_Mass * dt; break;
-                case ForceMode.Acceleration: m_Velocity += force * dt; break;
-                case ForceMode.Impulse: m_Velocity += force / m_Mass; break;
-                case ForceMode.VelocityChange: m_Velocity += force; break;
-            }
-            m_Sleeping = false;
-        }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            if (m_IsKinematic) return;
-            float dt = Time.fixedDeltaTime;
-            switch (mode)
-            {
-                case ForceMode.Force: m_AngularVelocity += torque / m_Mass * dt; break;
-                case ForceMode.Acceleration: m_AngularVelocity += torque * dt; break;
-                case ForceMode.Impulse: m_AngularVelocity += torque / m_Mass; break;
-                case ForceMode.VelocityChange: m_AngularVelocity += torque; break;
-            }
-        }
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) => AddForce(force, mode);
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-            Vector3 d = transform.position - explosionPosition;
-            float dist = d.magnitude;
-            if (explosionRadius > 0f && dist > explosionRadius) return;
-            float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-            Vector3 dir = dist > 1e-6f ? d / dist : Vector3.up;
-            dir = (dir + Vector3.up * upwardsModifier).normalized;
-            AddForce(dir * explosionForce * falloff, mode);
-        }
-        public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
-        public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => GetPointVelocity(transform.TransformPoint(relativePoint));
-        public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
-        public void WakeUp() => m_Sleeping = false;
-        public bool IsSleeping() => m_Sleeping;
-        public void ResetCenterOfMass() => centerOfMass = Vector3.zero;
-        public void ResetInertiaTensor() => inertiaTensor = Vector3.one;
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            Collider c = GetComponentInChildren<Collider>();
-            return c != null ? c.ClosestPointOnBounds(position) : transform.position;
-        }
     }
 }

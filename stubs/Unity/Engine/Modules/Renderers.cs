@@ -8,9 +8,6 @@ namespace UnityEngine
 {
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3, Rectangle = 3, Disc = 4 }
     public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
-    public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
-    public enum LineAlignment { View = 0, TransformZ = 1, Local = 1 }
-    public enum LineTextureMode { Stretch = 0, Tile = 1, DistributePerSegment = 2, RepeatPerSegment = 3, Static = 4 }
     public enum SkinQuality { Auto = 0, Bone1 = 1, Bones2 = 2, Bones4 = 4 }
     public enum MotionVectorGenerationMode { Camera = 0, Object = 1, ForceNoMotion = 2 }
 
@@ -30,24 +27,14 @@ namespace UnityEngine
         private Bounds? m_LocalBounds;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isVisible => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
         public bool forceRenderingOff { get; set; }
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
-        public bool staticShadowCaster { get; set; }
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int rendererPriority { get; set; }
         public uint renderingLayerMask { get; set; } = 1;
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
         public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
         public MotionVectorGenerationMode motionVectorGenerationMode { get; set; }
-        public Transform probeAnchor { get; set; }
-        public int lightmapIndex { get; set; } = -1;
-        public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
-        public Matrix4x4 worldToLocalMatrix => transform.worldToLocalMatrix;
 
         internal virtual Bounds MeshLocalBounds()
         {
@@ -55,7 +42,6 @@ namespace UnityEngine
             return f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
         }
         public Bounds localBounds { get => m_LocalBounds ?? MeshLocalBounds(); set => m_LocalBounds = value; }
-        public void ResetLocalBounds() => m_LocalBounds = null;
         public Bounds bounds
         {
             get
@@ -70,7 +56,6 @@ namespace UnityEngine
             }
             set => m_LocalBounds = new Bounds(transform.InverseTransformPoint(value.center), value.size);
         }
-        public void ResetBounds() => m_LocalBounds = null;
 
         public Material sharedMaterial
         {
@@ -86,35 +71,9 @@ namespace UnityEngine
             get => (Material[])m_Materials.Clone();
             set => m_Materials = value != null ? (Material[])value.Clone() : Array.Empty<Material>();
         }
-        // The first access gives this renderer its own copies, as Unity's renderer.material does.
-        private void Instance()
-        {
-            if (instanced) return;
-            instanced = true;
-            for (int i = 0; i < m_Materials.Length; i++)
-            {
-                if (m_Materials[i] == null) continue;
-                Material copy = new Material(m_Materials[i]);
-                copy.name = m_Materials[i].name + " (Instance)";
-                m_Materials[i] = copy;
-            }
-        }
-        public Material material
-        {
-            get { Instance(); return sharedMaterial; }
-            set { sharedMaterial = value; instanced = true; }
-        }
-        public Material[] materials
-        {
-            get { Instance(); return sharedMaterials; }
-            set { sharedMaterials = value; instanced = true; }
-        }
-        public void GetMaterials(List<Material> m) { m.Clear(); m.AddRange(materials); }
         public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(m_Materials); }
-        public void SetMaterials(List<Material> materials) => sharedMaterials = materials?.ToArray();
         public void SetSharedMaterials(List<Material> materials) => sharedMaterials = materials?.ToArray();
 
-        public bool HasPropertyBlock() => blocks.Count > 0;
         public void SetPropertyBlock(MaterialPropertyBlock properties) => SetPropertyBlock(properties, -1);
         public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex)
         {
@@ -134,13 +93,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
-        public int subMeshStartIndex => 0;
-        public float scaleInLightmap { get; set; } = 1f;
-        public ReceiveGI receiveGI { get; set; }
     }
-
-    public enum ReceiveGI { Lightmaps = 1, LightProbes = 2 }
 
     public class SkinnedMeshRenderer : Renderer
     {
@@ -160,7 +113,6 @@ namespace UnityEngine
         public Transform rootBone { get => m_RootBone; set => m_RootBone = value; }
         public SkinQuality quality { get; set; }
         public bool updateWhenOffscreen { get; set; }
-        public bool skinnedMotionVectors { get; set; } = true;
         public bool forceMatrixRecalculationPerRender { get; set; }
         internal override Bounds MeshLocalBounds() => m_Mesh != null ? m_Mesh.bounds : new Bounds();
 
@@ -194,44 +146,12 @@ namespace UnityEngine
         }
 
         public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; instanced = false; } }
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh == null)
-                {
-                    m_Mesh = new Mesh();
-                    instanced = true;
-                }
-                else if (!instanced)
-                {
-                    Mesh copy = new Mesh { name = m_Mesh.name + " Instance" };
-                    copy.vertices = m_Mesh.vertices;
-                    copy.normals = m_Mesh.normals;
-                    copy.colors = m_Mesh.colors;
-                    copy.uv = m_Mesh.uv;
-                    copy.tangents = m_Mesh.tangents;
-                    copy.subMeshCount = m_Mesh.subMeshCount;
-                    for (int i = 0; i < m_Mesh.subMeshCount; i++) copy.SetTriangles(m_Mesh.GetTriangles(i), i);
-                    copy.bounds = m_Mesh.bounds;
-                    m_Mesh = copy;
-                    instanced = true;
-                }
-                return m_Mesh;
-            }
-            set { m_Mesh = value; instanced = true; }
-        }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public SpriteDrawMode drawMode { get; set; }
-        public Vector2 size { get; set; } = Vector2.one;
-        public SpriteMaskInteraction maskInteraction { get; set; }
         internal override Bounds MeshLocalBounds() => sprite != null ? sprite.bounds : new Bounds();
     }
 
@@ -240,26 +160,9 @@ namespace UnityEngine
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float bounceIntensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public float innerSpotAngle { get; set; } = 21.8f;
-        public float colorTemperature { get; set; } = 6570f;
-        public bool useColorTemperature { get; set; }
         public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
-        public float shadowBias { get; set; } = 0.05f;
-        public float shadowNormalBias { get; set; } = 0.4f;
-        public LightShadowResolution shadowResolution { get; set; } = LightShadowResolution.FromQualitySettings;
         public int cullingMask { get; set; } = -1;
-        public uint renderingLayerMask { get; set; } = 1;
-        public LightRenderMode renderMode { get; set; }
-        public Texture cookie { get; set; }
-        public float cookieSize { get; set; } = 10f;
-        public Flare flare { get; set; }
     }
-
-    public class Flare : Object { }
 
     public class LineRenderer : Renderer
     {
@@ -283,32 +186,17 @@ namespace UnityEngine
         public AnimationCurve widthCurve { get; set; } = AnimationCurve.Constant(0f, 1f, 1f);
         public Color startColor { get; set; } = Color.white;
         public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
         public int numCapVertices { get; set; }
-        public int numCornerVertices { get; set; }
-        public LineAlignment alignment { get; set; }
-        public LineTextureMode textureMode { get; set; }
-        public Vector2 textureScale { get; set; } = Vector2.one;
-        public bool generateLightingData { get; set; }
-        public float shadowBias { get; set; }
 
         public void SetPosition(int index, Vector3 position)
         {
             if (index >= 0 && index < m_Positions.Length) m_Positions[index] = position;
         }
-        public Vector3 GetPosition(int index) => index >= 0 && index < m_Positions.Length ? m_Positions[index] : Vector3.zero;
         public void SetPositions(Vector3[] positions)
         {
             if (positions == null) return;
             for (int i = 0; i < positions.Length && i < m_Positions.Length; i++) m_Positions[i] = positions[i];
         }
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, m_Positions.Length);
-            Array.Copy(m_Positions, positions, n);
-            return n;
-        }
-        public void Simplify(float tolerance) { }
         internal override Bounds MeshLocalBounds()
         {
             if (m_Positions.Length == 0) return new Bounds();
@@ -320,57 +208,20 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float time { get; set; } = 5f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public AnimationCurve widthCurve { get; set; } = AnimationCurve.Constant(0f, 1f, 1f);
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public float minVertexDistance { get; set; } = 0.1f;
-        public bool emitting { get; set; } = true;
-        public bool autodestruct { get; set; }
-        public int numCapVertices { get; set; }
-        public int numCornerVertices { get; set; }
-        public LineAlignment alignment { get; set; }
-        public LineTextureMode textureMode { get; set; }
-        public int positionCount => 0;
-        public void Clear() { }
-        public void AddPosition(Vector3 position) { }
     }
 
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawRay(Ray r) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawMesh(Mesh mesh, Vector3 position = default, Quaternion rotation = default, Vector3 scale = default) { }
-        public static void DrawWireMesh(Mesh mesh, Vector3 position = default, Quaternion rotation = default, Vector3 scale = default) { }
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling = true) { }
-        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
     }
 
     public static class Graphics
     {
         public static void Blit(Texture source, RenderTexture dest) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
-        public static void Blit(Texture source, Material mat, int pass = -1) { }
-        public static void CopyTexture(Texture src, Texture dst) { }
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex = 0, MaterialPropertyBlock properties = null) { }
-        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count = -1, MaterialPropertyBlock properties = null) { }
-        public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat = null) { }
     }
-
-    public enum LightShadowResolution { FromQualitySettings = -1, Low = 0, Medium = 1, High = 2, VeryHigh = 3 }
 }

@@ -30,11 +30,7 @@ namespace Unity.Netcode.Components
         /// <summary>The server's check of a change an owner asks for: it returns what the server accepts.</summary>
         public Func<Vector3, Quaternion, Vector3, (Vector3 pos, Quaternion rotOut, Vector3 scale)> OnClientRequestChange;
 
-        public bool CanCommitToTransform => IsServerAuthoritative() ? IsServer : IsOwner;
-
         protected virtual bool OnIsServerAuthoritative() => AuthorityMode == AuthorityModes.Server;
-
-        public bool IsServerAuthoritative() => OnIsServerAuthoritative();
 
         public override void OnNetworkSpawn()
         {
@@ -76,12 +72,6 @@ namespace Unity.Netcode.Components
                 else transform.rotation = rotIn.Value;
             }
             if (scaleIn.HasValue) transform.localScale = scaleIn.Value;
-        }
-
-        public void Teleport(Vector3 newPosition, Quaternion newRotation, Vector3 newScale)
-        {
-            if (!CanCommitToTransform) throw new Exception("Teleporting on non-authoritative side is not allowed!");
-            SetState(newPosition, newRotation, newScale, false);
         }
     }
 }
