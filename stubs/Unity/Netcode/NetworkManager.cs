@@ -41,7 +41,6 @@ namespace Unity.Netcode
         {
             public bool Approved;
             public bool CreatePlayerObject;
-            public uint? PlayerPrefabHash;
             public Vector3? Position;
             public Quaternion? Rotation;
             public bool Pending;

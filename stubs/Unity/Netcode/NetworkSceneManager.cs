@@ -72,8 +72,6 @@ namespace Unity.Netcode
 
         public VerifySceneBeforeLoadingDelegateHandler VerifySceneBeforeLoading;
         public VerifySceneBeforeUnloadingDelegateHandler VerifySceneBeforeUnloading;
-        public bool ActiveSceneSynchronizationEnabled;
-        public bool PostSynchronizationSceneUnloading;
 
         private readonly NetworkManager manager;
         private bool eventInProgress;

@@ -54,7 +54,6 @@ namespace Unity.Netcode
         public delegate void OnValueChangedDelegate(T previousValue, T newValue);
 
         public OnValueChangedDelegate OnValueChanged;
-        public Func<T, T, bool> CheckExceedsDirtinessThreshold;
 
         private T internalValue;
         private T previousValue;

@@ -23,11 +23,8 @@ namespace Unity.Services.Authentication
         public static IAuthenticationService Instance => instance;
 
         public bool IsSignedIn => playerId != null;
-        public bool IsAuthorized => IsSignedIn;
         public string PlayerId => playerId;
-        public string AccessToken => playerId != null ? "local-" + playerId : null;
         public event Action SignedIn;
-        public event Action SignedOut;
 
         public Task SignInAnonymouslyAsync(SignInOptions options = null)
         {
@@ -37,13 +34,6 @@ namespace Unity.Services.Authentication
                 SignedIn?.Invoke();
             }
             return Task.CompletedTask;
-        }
-
-        public void SignOut(bool clearCredentials = false)
-        {
-            if (playerId == null) return;
-            playerId = null;
-            SignedOut?.Invoke();
         }
     }
 }

@@ -14,7 +14,6 @@ namespace Unity.Services.Core
 
     public class InitializationOptions
     {
-        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
     }
 
     public static class UnityServices

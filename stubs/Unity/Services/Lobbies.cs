@@ -39,20 +39,6 @@ namespace Unity.Services.Lobbies
         public Player Player { get; set; }
     }
 
-    public class QueryLobbiesOptions
-    {
-        public int Count { get; set; } = 10;
-    }
-
-    public class UpdateLobbyOptions
-    {
-        public string Name { get; set; }
-        public int? MaxPlayers { get; set; }
-        public bool? IsPrivate { get; set; }
-        public bool? IsLocked { get; set; }
-        public Dictionary<string, DataObject> Data { get; set; }
-    }
-
     public interface ILobbyService
     {
         Task<Lobby> CreateLobbyAsync(string lobbyName, int maxPlayers, CreateLobbyOptions options = null);
@@ -116,51 +102,6 @@ namespace Unity.Services.Lobbies
                     found.LastUpdated = DateTime.UtcNow;
                 }
                 return Task.FromResult(found.Copy());
-            }
-        }
-
-        public Task<Lobby> GetLobbyAsync(string lobbyId)
-        {
-            lock (lobbies)
-            {
-                return lobbyId != null && lobbies.TryGetValue(lobbyId, out var lobby)
-                    ? Task.FromResult(lobby.Copy())
-                    : Fail<Lobby>(LobbyExceptionReason.LobbyNotFound, "Lobby not found.");
-            }
-        }
-
-        public Task<QueryResponse> QueryLobbiesAsync(QueryLobbiesOptions options = null)
-        {
-            lock (lobbies)
-            {
-                var results = new List<Lobby>();
-                foreach (var lobby in lobbies.Values)
-                {
-                    if (lobby.IsPrivate) continue;
-                    if (results.Count >= (options?.Count ?? 10)) break;
-                    results.Add(lobby.Copy());
-                }
-                return Task.FromResult(new QueryResponse { Results = results });
-            }
-        }
-
-        public Task<Lobby> UpdateLobbyAsync(string lobbyId, UpdateLobbyOptions options)
-        {
-            lock (lobbies)
-            {
-                if (lobbyId == null || !lobbies.TryGetValue(lobbyId, out var lobby))
-                    return Fail<Lobby>(LobbyExceptionReason.LobbyNotFound, "Lobby not found.");
-                if (options != null)
-                {
-                    if (options.Name != null) lobby.Name = options.Name;
-                    if (options.MaxPlayers.HasValue) lobby.MaxPlayers = options.MaxPlayers.Value;
-                    if (options.IsPrivate.HasValue) lobby.IsPrivate = options.IsPrivate.Value;
-                    if (options.IsLocked.HasValue) lobby.IsLocked = options.IsLocked.Value;
-                    if (options.Data != null)
-                        foreach (var pair in options.Data) lobby.Data[pair.Key] = pair.Value;
-                }
-                lobby.LastUpdated = DateTime.UtcNow;
-                return Task.FromResult(lobby.Copy());
             }
         }
 
@@ -294,10 +235,5 @@ namespace Unity.Services.Lobbies.Models
             copy.Data = new Dictionary<string, DataObject>(Data);
             return copy;
         }
-    }
-
-    public class QueryResponse
-    {
-        public List<Lobby> Results { get; set; }
     }
 }

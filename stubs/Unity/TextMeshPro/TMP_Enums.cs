@@ -129,10 +129,8 @@ namespace TMPro
     {
         public TMP_Text textComponent;
         public int characterCount;
-        public int spriteCount;
         public int spaceCount;
         public int wordCount;
-        public int linkCount;
         public int lineCount;
         public int pageCount;
         public int materialCount;

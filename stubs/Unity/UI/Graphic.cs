@@ -601,8 +601,6 @@ namespace UnityEngine.UI
 
         public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
             => !isActiveAndEnabled || RectTransformUtility.RectangleContainsScreenPoint(rectTransform, sp, eventCamera);
-
-        public virtual void PerformClipping() { }
     }
 
     public interface IClipper

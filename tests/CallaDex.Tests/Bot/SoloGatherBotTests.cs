@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Bot;
 using CallaDex.Core;
 using CallaDex.Items;
@@ -16,9 +15,6 @@ namespace CallaDex.Tests.Bot
     [Collection("Engine")]
     public class SoloGatherBotTests
     {
-        static void SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         static ItemPickup Tool(ToolType tool, Vector2Int cell)
         {
             var definition = ScriptableObject.CreateInstance<ItemDefinition>();
@@ -41,8 +37,8 @@ namespace CallaDex.Tests.Bot
             var session = root.AddComponent<PlayerSessionManager>();
             var king = root.AddComponent<KingManager>();
             var stage = root.AddComponent<StageManager>();
-            SetField(stage, "playerSessionManager", session);
-            SetField(stage, "kingManager", king);
+            CoreFixture.Set(stage, "playerSessionManager", session);
+            CoreFixture.Set(stage, "kingManager", king);
             root.AddComponent<ItemSpawner>();
             var layout = ScriptableObject.CreateInstance<StageLayoutData>();
             layout.Fill(3, new Vector2Int(8, 8), new Vector2Int(-1, -1), new Vector2Int[0], new Vector2Int[0]);

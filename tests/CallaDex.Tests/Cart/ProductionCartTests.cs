@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Cart;
 using CallaDex.Core;
 using CallaDex.Interaction;
@@ -7,6 +6,7 @@ using CallaDex.Player;
 using CallaDex.Resource;
 using CallaDex.Stage;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Cart
@@ -18,13 +18,10 @@ namespace CallaDex.Tests.Cart
     [Collection("Engine")]
     public class ProductionCartTests
     {
-        static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         static ItemDefinition Item(ItemCategory category)
         {
             var item = ScriptableObject.CreateInstance<ItemDefinition>();
-            Set(item, "category", category);
+            CoreFixture.Set(item, "category", category);
             return item;
         }
 
@@ -61,13 +58,13 @@ namespace CallaDex.Tests.Cart
             PlayerLoopHost.Reset();
             var recipe = ScriptableObject.CreateInstance<CartRecipe>();
             JsonUtility.FromJsonOverwrite("{\"resourceInputs\":[{\"resourceType\":0,\"amount\":1},{\"resourceType\":2,\"amount\":1}],\"storageCapacity\":3,\"outputAmount\":1,\"processDuration\":2}", recipe);
-            Set(recipe, "outputDefinition", Item(ItemCategory.RoadTile));
+            CoreFixture.Set(recipe, "outputDefinition", Item(ItemCategory.RoadTile));
             var body = new GameObject("CraftCart");
             body.SetActive(false);
             body.transform.position = new Vector3(0f, 0f, 20f);
             var cart = body.AddComponent<TrainCart>();
-            Set(cart, "recipe", recipe);
-            Set(cart, "role", CartRole.Craft);
+            CoreFixture.Set(cart, "recipe", recipe);
+            CoreFixture.Set(cart, "role", CartRole.Craft);
             body.AddComponent<CartItemOutput>();
             Point<ResourceDeliveryPoint>(body.transform, 0f);
             Point<CartOutputPickupPoint>(body.transform, 5f);
@@ -106,12 +103,12 @@ namespace CallaDex.Tests.Cart
             body.SetActive(false);
             body.transform.position = new Vector3(2.5f, 0f, 2f);
             var cart = body.AddComponent<FunctionalCart>();
-            Set(cart, "kind", kind);
+            CoreFixture.Set(cart, "kind", kind);
             input = Point<FunctionalCartPort>(body.transform, 0f);
-            Set(input, "cart", cart);
+            CoreFixture.Set(input, "cart", cart);
             output = Point<FunctionalCartPort>(body.transform, 5f);
-            Set(output, "cart", cart);
-            Set(output, "output", true);
+            CoreFixture.Set(output, "cart", cart);
+            CoreFixture.Set(output, "output", true);
             return cart;
         }
 
@@ -121,9 +118,9 @@ namespace CallaDex.Tests.Cart
             PlayerLoopHost.Reset();
             var cart = Functional(CartKind.Rotisserie, out _, out _);
             ItemDefinition raw = Item(ItemCategory.Loot), golden = Item(ItemCategory.Loot), burnt = Item(ItemCategory.Loot);
-            Set(cart, "rawChicken", raw);
-            Set(cart, "goldenChicken", golden);
-            Set(cart, "burntChicken", burnt);
+            CoreFixture.Set(cart, "rawChicken", raw);
+            CoreFixture.Set(cart, "goldenChicken", golden);
+            CoreFixture.Set(cart, "burntChicken", burnt);
             PlayerLoopHost.ActivateSceneObjects(cart.gameObject);
             var player = Player(0f);
             var loot = player.GetComponent<PlayerLootCarry>();
@@ -202,7 +199,7 @@ namespace CallaDex.Tests.Cart
             body.transform.position = new Vector3(0f, 0f, 1.5f);
             body.AddComponent<BoxCollider>();
             var cart = body.AddComponent<ReviveCart>();
-            Set(body.AddComponent<CartTrainFollower>(), "front", carriage.transform);
+            CoreFixture.Set(body.AddComponent<CartTrainFollower>(), "front", carriage.transform);
             PlayerLoopHost.ActivateSceneObjects(presence);
 
             var teammate = new GameObject("Teammate");

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Reflection;
 using CallaDex.Core;
 using CallaDex.QA.Contracts;
@@ -43,6 +45,26 @@ namespace CallaDex.Tests.Core
             Assert.True(PlayerLoopHost.RunUntil(() => GameManager.Instance != null && GameManager.Instance.RuntimeReady
                 && SceneManager.sceneCount == 2 && !GameManager.Instance.SceneFlow.IsTransitioning, 600), entry.Error);
             return GameManager.Instance;
+        }
+
+        /// <summary>Sets a serialized field as the asset or scene would hold it.</summary>
+        public static void Set(object target, string name, object value) =>
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+
+        /// <summary>The scene flow has reached the given additive scene and is not loading another.</summary>
+        public static bool Settled(SceneFlowManager flow, SceneId scene) => flow.CurrentAdditiveScene == scene && !flow.IsTransitioning;
+
+        /// <summary>Runs frames paced by the wall clock, for a real socket beside the simulated engine clock.</summary>
+        public static bool RunUntilRealtime(Func<bool> condition, double seconds = 10)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.Elapsed.TotalSeconds > seconds) return false;
+                PlayerLoopHost.Frame();
+                Thread.Sleep(1);
+            }
+            return true;
         }
 
         /// <summary>Freezes the launch as a QA launch, as --developer-qa on the command line does.</summary>

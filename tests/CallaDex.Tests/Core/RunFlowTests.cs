@@ -13,8 +13,6 @@ namespace CallaDex.Tests.Core
     [Collection("Engine")]
     public class RunFlowTests
     {
-        static bool Settled(SceneFlowManager flow, SceneId scene) => flow.CurrentAdditiveScene == scene && !flow.IsTransitioning;
-
         /// <summary>The crew enters Gameplay and the stage scene loads; its StageContext registers as the scene object does.</summary>
         static GameManager PlayStage(StageDefinition stage)
         {
@@ -22,7 +20,7 @@ namespace CallaDex.Tests.Core
             CampaignSaveSession.BeginNew("행차 1");
             manager.RequestState(GameStateType.Gameplay);
             Assert.True(manager.SceneFlow.LoadScene(stage.SceneId));
-            Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, stage.SceneId), 600));
+            Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, stage.SceneId), 600));
             new GameObject("StageContext").AddComponent<StageContext>();
             Assert.Equal(stage.SceneName, manager.ActiveStage.gameObject.scene.name);
             return manager;
@@ -36,7 +34,7 @@ namespace CallaDex.Tests.Core
             GameManager manager = PlayStage(first);
 
             manager.EnterMaintenance();
-            Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, SceneId.Maintenance), 600));
+            Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, SceneId.Maintenance), 600));
             Assert.True(SceneManager.GetSceneByName("IntermissionSandbox").isLoaded);
             Assert.False(SceneManager.GetSceneByName(first.SceneName).isLoaded);
             Assert.True(manager.AwaitingMaintenanceDeparture);
@@ -56,7 +54,7 @@ namespace CallaDex.Tests.Core
             Assert.Equal(stages.Count, manager.CurrentStageIndex);
 
             manager.EnterMaintenance();
-            Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, SceneId.Result), 600));
+            Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, SceneId.Result), 600));
             Assert.Equal(GameStateType.Result, manager.CurrentState);
             Assert.False(SceneManager.GetSceneByName("IntermissionSandbox").isLoaded);
         }
@@ -83,7 +81,7 @@ namespace CallaDex.Tests.Core
             Assert.Contains("빌드에 없습니다", failure);
             Assert.True(shownAtFailure);
 
-            Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, SceneId.MainMenu) && !overlay.IsVisible, 600));
+            Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, SceneId.MainMenu) && !overlay.IsVisible, 600));
             Assert.Equal(GameStateType.MainMenu, manager.CurrentState);
         }
     }

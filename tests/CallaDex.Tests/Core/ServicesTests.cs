@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Core.Audio;
 using UnityEngine;
@@ -11,10 +10,6 @@ namespace CallaDex.Tests.Core
     [Collection("Engine")]
     public class ServicesTests
     {
-        /// <summary>Sets a serialized field as the asset or scene would hold it.</summary>
-        internal static void Set(object target, string field, object value)
-            => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         [Fact]
         public void ASoundPlaysOnAPooledVoiceAtItsChannelVolumeUntilItEnds()
         {
@@ -25,9 +20,9 @@ namespace CallaDex.Tests.Core
             GameSettings.Preview(values);
             AudioClip clip = AudioClip.Create("Hit", 4410, 1, 44100, false);
             var sound = ScriptableObject.CreateInstance<SoundDefinition>();
-            Set(sound, "variants", new[] { clip });
-            Set(sound, "channel", AudioChannel.Sfx);
-            Set(sound, "maxConcurrent", 1);
+            CoreFixture.Set(sound, "variants", new[] { clip });
+            CoreFixture.Set(sound, "channel", AudioChannel.Sfx);
+            CoreFixture.Set(sound, "maxConcurrent", 1);
 
             audio.PlayOneShot(sound, new Vector3(1, 2, 3));
             audio.PlayOneShot(sound, Vector3.zero);

@@ -1,8 +1,6 @@
 extern alias server;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using System.Threading.Tasks;
 using CallaDex.Core;
 using CallaDex.Network;
@@ -55,22 +53,9 @@ namespace CallaDex.Tests.Dedicated
                 if (client != null) UnityEngine.Object.DestroyImmediate(client.gameObject);
         }
 
-        // The engine clock is simulated and the socket is real, so frames are paced by the wall clock.
-        static bool RunUntil(Func<bool> condition, double seconds = 10)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.Elapsed.TotalSeconds > seconds) return false;
-                PlayerLoopHost.Frame();
-                Thread.Sleep(1);
-            }
-            return true;
-        }
-
         static T Await<T>(Task<T> task)
         {
-            Assert.True(RunUntil(() => task.IsCompleted), "the connect did not finish");
+            Assert.True(CoreFixture.RunUntilRealtime(() => task.IsCompleted), "the connect did not finish");
             return task.Result;
         }
 
@@ -110,11 +95,11 @@ namespace CallaDex.Tests.Dedicated
             Assert.Equal(6, host.JoinCode.Length);
             Assert.Equal(server.RoomCodes[0], host.JoinCode);
             Assert.NotEqual(0UL, host.LocalClientId);
-            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom),
+            Assert.True(CoreFixture.RunUntilRealtime(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom),
                 "the waiting room directive was not carried out");
             Assert.Equal(1U, host.SceneGeneration);
             // The directive is answered with SceneReady for its scene and generation.
-            Assert.True(RunUntil(() => ServerLog().Contains($"client {host.LocalClientId} ready in scene 8 (generation 1)")));
+            Assert.True(CoreFixture.RunUntilRealtime(() => ServerLog().Contains($"client {host.LocalClientId} ready in scene 8 (generation 1)")));
             Assert.Equal(CallaDex.Network.RoomPhase.WaitingRoom, host.Room.Phase);
             Assert.True(host.Room.TryGet(host.LocalClientId, out PlayerLobbyState self) && self.IsHost);
         }
@@ -126,7 +111,7 @@ namespace CallaDex.Tests.Dedicated
             DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode.ToLowerInvariant());
 
             Assert.Equal(host.JoinCode, guest.JoinCode);
-            Assert.True(RunUntil(() => host.Room.Count == 2));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Count == 2));
             Assert.Equal(2, guest.Room.Count);
             Assert.True(host.Room.TryGet(guest.LocalClientId, out PlayerLobbyState seen));
             Assert.Equal("Beta", seen.DisplayName.ToString());
@@ -158,14 +143,14 @@ namespace CallaDex.Tests.Dedicated
         {
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
             DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
-            Assert.True(RunUntil(() => host.Room.Count == 2));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Count == 2));
             uint before = host.Room.Version;
 
             RoomSession.Current.Roster.RequestReady(true);
 
-            Assert.True(RunUntil(() => host.Room.Version > before));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Version > before));
             Assert.True(host.Room.TryGet(guest.LocalClientId, out PlayerLobbyState seen) && seen.IsReady);
-            Assert.True(RunUntil(() => guest.Room.TryGet(guest.LocalClientId, out PlayerLobbyState own) && own.IsReady));
+            Assert.True(CoreFixture.RunUntilRealtime(() => guest.Room.TryGet(guest.LocalClientId, out PlayerLobbyState own) && own.IsReady));
             Assert.True(host.Room.AllGuestsReady());
         }
 
@@ -174,13 +159,13 @@ namespace CallaDex.Tests.Dedicated
         {
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
             DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
-            Assert.True(RunUntil(() => host.Room.Count == 2));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Count == 2));
             string ended = null;
             guest.OnEnded += reason => ended = reason;
 
             new DedicatedRoomSession(host).RequestKick(guest.LocalClientId);
 
-            Assert.True(RunUntil(() => ended != null && host.Room.Count == 1));
+            Assert.True(CoreFixture.RunUntilRealtime(() => ended != null && host.Room.Count == 1));
             Assert.Equal(DisconnectReasonMapper.Kicked, ended);
             Assert.False(guest.IsWelcomed);
             Assert.False(guest.IsResuming);
@@ -191,7 +176,7 @@ namespace CallaDex.Tests.Dedicated
         {
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
             Connect("Beta", JoinIntent.Join, host.JoinCode);
-            Assert.True(RunUntil(() => host.Room.Count == 2));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Count == 2));
             var lines = new List<string>();
             Action<string, string> received = (name, text) => lines.Add(name + ": " + text);
             RoomChat.Received += received;
@@ -200,7 +185,7 @@ namespace CallaDex.Tests.Dedicated
                 Assert.True(RoomChat.Send("  안녕하세요  "));
                 // The server sends the line back to every member, the sender included: two copies
                 // mean the other client has it as well.
-                Assert.True(RunUntil(() => lines.Count == 2));
+                Assert.True(CoreFixture.RunUntilRealtime(() => lines.Count == 2));
                 Assert.All(lines, line => Assert.Equal("Beta: 안녕하세요", line));
             }
             finally
@@ -214,7 +199,7 @@ namespace CallaDex.Tests.Dedicated
         {
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
             DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
-            Assert.True(RunUntil(() => host.Room.Count == 2));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Count == 2));
             var signals = new List<VoiceSignalMessage>();
             Action<VoiceSignalMessage> received = signals.Add;
             VoiceSignal.Received += received;
@@ -223,14 +208,14 @@ namespace CallaDex.Tests.Dedicated
                 // The guest is the active session here, so it offers; the host answers on its own link.
                 VoiceSignalMessage offer = VoiceSignalMessage.Description(VoiceSignalKind.Offer, "v=0 offer");
                 Assert.True(VoiceSignal.Send(host.LocalClientId, in offer));
-                Assert.True(RunUntil(() => signals.Count == 1));
+                Assert.True(CoreFixture.RunUntilRealtime(() => signals.Count == 1));
                 Assert.Equal(VoiceSignalKind.Offer, signals[0].Kind);
                 Assert.Equal(guest.LocalClientId, signals[0].FromClientId);
                 Assert.Equal("v=0 offer", signals[0].Sdp);
 
                 VoiceSignalMessage answer = VoiceSignalMessage.Description(VoiceSignalKind.Answer, "v=0 answer");
                 host.Send(new Envelope { VoiceSignalRequest = VoiceSignal.ToRequest(guest.LocalClientId, in answer) });
-                Assert.True(RunUntil(() => signals.Count == 2));
+                Assert.True(CoreFixture.RunUntilRealtime(() => signals.Count == 2));
                 Assert.Equal(VoiceSignalKind.Answer, signals[1].Kind);
                 Assert.Equal(host.LocalClientId, signals[1].FromClientId);
                 Assert.Equal("v=0 answer", signals[1].Sdp);
@@ -245,7 +230,7 @@ namespace CallaDex.Tests.Dedicated
         public void ServerBlocksReachTheStageWorldAndShopMirrorsAndAnOlderStageBlockIsDropped()
         {
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
-            Assert.True(RunUntil(() => host.SceneGeneration == 1));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.SceneGeneration == 1));
             var road = new RoadCells { Version = 1 };
             road.Cells.Add(new RoadCell { X = 3, Y = 4, Shape = 1, Rotation = 2 });
 
@@ -256,7 +241,7 @@ namespace CallaDex.Tests.Dedicated
             Push(host.LocalClientId, new Envelope { StageState = new StageState { Version = 1, State = 3, KingMood = 5 } });
             Push(host.LocalClientId, new Envelope { RoadCells = new RoadCells { Version = 2 } });
 
-            Assert.True(RunUntil(() => host.World.Version == 2));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.World.Version == 2));
             Assert.Equal(1, host.Stage.StageState);
             Assert.Equal(40, host.Stage.KingMood);
             Assert.Equal(100, host.Stage.KingMaxMood);
@@ -268,12 +253,12 @@ namespace CallaDex.Tests.Dedicated
         public void AResultsDirectiveWaitsForTheRunStats()
         {
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
-            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom));
+            Assert.True(CoreFixture.RunUntilRealtime(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom));
 
             Push(host.LocalClientId, new Envelope { LoadScene = new LoadScene { SceneId = (int)SceneId.Result, Generation = 2 } });
             // A block sent after the directive shows when the directive has been read.
             Push(host.LocalClientId, new Envelope { ShopState = new ShopState { Version = 1 } });
-            Assert.True(RunUntil(() => host.Shop.Snapshot != null));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Shop.Snapshot != null));
             PlayerLoopHost.RunFrames(30);
             Assert.Equal(SceneId.WaitingRoom, GameManager.Instance.SceneFlow.CurrentAdditiveScene);
             Assert.Equal(1U, host.SceneGeneration);
@@ -282,21 +267,21 @@ namespace CallaDex.Tests.Dedicated
             stats.Entries.Add(new RunStatsEntry { Seat = 0, DisplayName = "Alpha", Stone = 5 });
             Push(host.LocalClientId, new Envelope { RunStats = stats });
 
-            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.Result));
+            Assert.True(CoreFixture.RunUntilRealtime(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.Result));
             Assert.True(host.RunStats.HasResults);
             Assert.Equal(2U, host.SceneGeneration);
-            Assert.True(RunUntil(() => ServerLog().Contains($"client {host.LocalClientId} ready in scene {(int)SceneId.Result} (generation 2)")));
+            Assert.True(CoreFixture.RunUntilRealtime(() => ServerLog().Contains($"client {host.LocalClientId} ready in scene {(int)SceneId.Result} (generation 2)")));
         }
 
         [Fact]
         public void ADirectiveForANumberThatIsNoSceneIsAnsweredWithSceneFailed()
         {
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
-            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom));
+            Assert.True(CoreFixture.RunUntilRealtime(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.WaitingRoom));
 
             Push(host.LocalClientId, new Envelope { LoadScene = new LoadScene { SceneId = 999, Generation = 2 } });
 
-            Assert.True(RunUntil(() => ServerLog().Contains($"client {host.LocalClientId} failed scene 999 (generation 2)")));
+            Assert.True(CoreFixture.RunUntilRealtime(() => ServerLog().Contains($"client {host.LocalClientId} failed scene 999 (generation 2)")));
             Assert.Equal(SceneId.WaitingRoom, GameManager.Instance.SceneFlow.CurrentAdditiveScene);
         }
 
@@ -306,13 +291,13 @@ namespace CallaDex.Tests.Dedicated
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
             var hostRoom = new DedicatedRoomSession(host);
             hostRoom.RequestMode(RunMode.Challenge);
-            Assert.True(RunUntil(() => host.Room.Mode == RunMode.Challenge));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Mode == RunMode.Challenge));
             DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
-            Assert.True(RunUntil(() => host.Room.Count == 2));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Count == 2));
             RoomSession.Current.Roster.RequestReady(true);
-            Assert.True(RunUntil(() => host.Room.AllGuestsReady()));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.AllGuestsReady()));
             hostRoom.StartParade();
-            Assert.True(RunUntil(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.Challenge
+            Assert.True(CoreFixture.RunUntilRealtime(() => GameManager.Instance.SceneFlow.CurrentAdditiveScene == SceneId.Challenge
                 && guest.SceneGeneration == 2));
             // The run and its stage as the server would send them once the challenge is under way.
             Push(guest.LocalClientId, new Envelope { RunState = new RunState
@@ -320,25 +305,25 @@ namespace CallaDex.Tests.Dedicated
                 Context = new AdvanceContext { RunId = 1, AttemptId = 1 }, Mode = RunMode.Challenge, Version = 1
             } });
             Push(guest.LocalClientId, new Envelope { StageState = new StageState { Version = 1, State = 1 } });
-            Assert.True(RunUntil(() => guest.Advance.Session.IsChallengeRun && guest.Stage.StageState == 1));
+            Assert.True(CoreFixture.RunUntilRealtime(() => guest.Advance.Session.IsChallengeRun && guest.Stage.StageState == 1));
             ulong seat = guest.LocalClientId;
             string ended = null;
             guest.OnEnded += reason => ended = reason;
 
             Assert.True(server.Drop(seat));
-            Assert.True(RunUntil(() => guest.IsResuming));
-            Assert.True(RunUntil(() => ServerLog().Contains($"client {seat} resumed")));
-            Assert.True(RunUntil(() => guest.IsWelcomed && guest.PendingIncoming == 0));
+            Assert.True(CoreFixture.RunUntilRealtime(() => guest.IsResuming));
+            Assert.True(CoreFixture.RunUntilRealtime(() => ServerLog().Contains($"client {seat} resumed")));
+            Assert.True(CoreFixture.RunUntilRealtime(() => guest.IsWelcomed && guest.PendingIncoming == 0));
 
             // A server timeout while resuming keeps the resume going: the guest comes back once more.
             Push(seat, new Envelope { Disconnect = new Disconnect { Reason = DisconnectReason.Timeout } });
-            Assert.True(RunUntil(() => ServerLog().Split($"client {seat} resumed").Length == 3, 15));
+            Assert.True(CoreFixture.RunUntilRealtime(() => ServerLog().Split($"client {seat} resumed").Length == 3, 15));
             Assert.True(guest.IsResuming);
             Assert.Null(ended);
 
             // A kick while resuming ends the session at once with the kick's message.
             hostRoom.RequestKick(seat);
-            Assert.True(RunUntil(() => ended != null));
+            Assert.True(CoreFixture.RunUntilRealtime(() => ended != null));
             Assert.Equal(DisconnectReasonMapper.Kicked, ended);
             Assert.False(guest.IsResuming);
             Assert.False(guest.IsWelcomed);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Enemy;
 using CallaDex.Items;
@@ -17,11 +16,6 @@ namespace CallaDex.Tests.Enemy
     [Collection("Engine")]
     public class EnemySpawnServiceTests
     {
-        const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        static void SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, Field).SetValue(target, value);
-
         /// <summary>A run seed whose stage-3 stream makes the first round succeed and draw a role roll in [from, to).</summary>
         static ulong SeedFor(uint from, uint to)
         {
@@ -45,16 +39,16 @@ namespace CallaDex.Tests.Enemy
             var loot = ScriptableObject.CreateInstance<ItemDefinition>();
             JsonUtility.FromJsonOverwrite("{\"category\":3,\"displayName\":\"Crown\"}", loot);
             var catalog = ScriptableObject.CreateInstance<ItemCatalog>();
-            SetField(catalog, "definitions", new[] { loot });
+            CoreFixture.Set(catalog, "definitions", new[] { loot });
 
             var root = new GameObject("Stage");
             root.SetActive(false);
             var session = root.AddComponent<PlayerSessionManager>();
             var stage = root.AddComponent<StageManager>();
-            SetField(stage, "playerSessionManager", session);
-            SetField(stage, "kingManager", root.AddComponent<KingManager>());
-            SetField(stage, "startCountdownSeconds", 0f);
-            SetField(root.AddComponent<ItemSpawner>(), "catalog", catalog);
+            CoreFixture.Set(stage, "playerSessionManager", session);
+            CoreFixture.Set(stage, "kingManager", root.AddComponent<KingManager>());
+            CoreFixture.Set(stage, "startCountdownSeconds", 0f);
+            CoreFixture.Set(root.AddComponent<ItemSpawner>(), "catalog", catalog);
             var layout = ScriptableObject.CreateInstance<StageLayoutData>();
             layout.Fill(3, new Vector2Int(30, 30), new Vector2Int(-1, -1), new Vector2Int[0], new Vector2Int[0]);
             root.AddComponent<StageObstructionMap>().ConfigureRuntime(layout, null);

@@ -24,10 +24,10 @@ namespace CallaDex.Tests.Environment
             var crackle = new GameObject("Crackle").AddComponent<AudioSource>();
             crackle.transform.SetParent(root.transform, false);
             var fire = root.AddComponent<Campfire>();
-            ServicesTests.Set(fire, "fireLight", light);
-            ServicesTests.Set(fire, "bedSource", bed);
-            ServicesTests.Set(fire, "crackleSource", crackle);
-            ServicesTests.Set(fire, "crackleClips", new[] { AudioClip.Create("Crackle", 441000, 1, 44100, false) });
+            CoreFixture.Set(fire, "fireLight", light);
+            CoreFixture.Set(fire, "bedSource", bed);
+            CoreFixture.Set(fire, "crackleSource", crackle);
+            CoreFixture.Set(fire, "crackleClips", new[] { AudioClip.Create("Crackle", 441000, 1, 44100, false) });
             root.SetActive(true);
 
             Assert.True(bed.isPlaying);

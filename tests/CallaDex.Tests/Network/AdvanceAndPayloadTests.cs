@@ -3,6 +3,7 @@ using CallaDex.Network;
 using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Network
@@ -48,6 +49,7 @@ namespace CallaDex.Tests.Network
         [Fact]
         public void StandaloneLinkCarriesATeamUpgradeRequestToTheAuthorityAndItsResultBack()
         {
+            CoreFixture.Reset();
             IAdvanceLink link = AdvanceLink.Current;
             Assert.True(link.IsAuthority);
             var root = new GameObject("TeamUpgradeService");

@@ -9,9 +9,6 @@ namespace CallaDex.Tests.Network
     [Collection("Engine")]
     public class SessionDirectorTests
     {
-        static bool Settled(SceneFlowManager flow, SceneId scene) =>
-            !flow.IsTransitioning && flow.CurrentAdditiveScene == scene;
-
         [Fact]
         public void TheDirectorTakesTheRoomToTheStageAndBackToTheWaitingRoom()
         {
@@ -25,7 +22,7 @@ namespace CallaDex.Tests.Network
                 Assert.True(manager.SceneFlow.LoadScene(SceneId.WaitingRoom));
                 SessionDirector director = Object.FindAnyObjectByType<SessionDirector>();
                 Assert.NotNull(director);
-                Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, SceneId.WaitingRoom)
+                Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, SceneId.WaitingRoom)
                     && director.CurrentPhase == RoomPhase.WaitingRoom, 600));
 
                 Assert.True(director.BeginDeparture());
@@ -36,7 +33,7 @@ namespace CallaDex.Tests.Network
                 Assert.NotEqual(SceneId.WaitingRoom, manager.SceneFlow.CurrentAdditiveScene);
 
                 Assert.True(director.ReturnToWaitingRoom());
-                Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, SceneId.WaitingRoom)
+                Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, SceneId.WaitingRoom)
                     && director.CurrentPhase == RoomPhase.WaitingRoom, 600));
                 Assert.False(director.GameStarted);
                 Assert.Equal(SessionState.Room, connection.State);

@@ -1,12 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading.Tasks;
 using CallaDex.Cart;
 using CallaDex.Network;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Network
@@ -15,9 +15,6 @@ namespace CallaDex.Tests.Network
     public class SessionTests
     {
         public SessionTests() => CallaDex.Tests.Core.CoreFixture.Reset();
-
-        static void Set(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
         static void Drain(IEnumerator routine)
         {
@@ -46,9 +43,9 @@ namespace CallaDex.Tests.Network
             var netcode = root.AddComponent<NetworkManager>();
             netcode.NetworkConfig.NetworkTransport = transport;
             var connection = root.AddComponent<ConnectionManager>();
-            Set(connection, "netcode", netcode);
-            Set(connection, "directPort", port);
-            if (sessionRoot != null) Set(connection, "sessionRootPrefab", sessionRoot);
+            CoreFixture.Set(connection, "netcode", netcode);
+            CoreFixture.Set(connection, "directPort", port);
+            if (sessionRoot != null) CoreFixture.Set(connection, "sessionRootPrefab", sessionRoot);
             PlayerLoopHost.ActivateSceneObjects(root);
             Drain(connection.Initialize());
             return new Peer { Root = root, Netcode = netcode, Connection = connection };

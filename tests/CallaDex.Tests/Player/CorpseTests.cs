@@ -1,5 +1,3 @@
-using System.IO;
-using System.Reflection;
 using CallaDex.Cart;
 using CallaDex.Combat;
 using CallaDex.Core;
@@ -8,9 +6,9 @@ using CallaDex.Player;
 using CallaDex.Stage;
 using CallaDex.Tests.Network;
 using Unity.Netcode;
-using Unity.Netcode.Transports.UTP;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Player
@@ -18,27 +16,13 @@ namespace CallaDex.Tests.Player
     [Collection("Engine")]
     public class CorpseTests
     {
-        static void Set(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         /// <summary>
         /// A host seating the host player (seat 0) and a teammate of client 1 (seat 1) around the
         /// session root, with the stage's session, replicated stage state and revival carts.
         /// </summary>
         static SessionTests.Peer HostWithTwoPlayers(out NetworkPlayer carrier, out NetworkPlayer teammate, out RevivalCartManager revival)
         {
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.LogToConsole = false;
-            PlayerLoopHost.RunStartPhases(typeof(GameManager).Assembly);
-            PlayerLoopHost.RegisterBuildScenes("Field");
-            PlayerLoopHost.LoadFirstScene("Field");
-            var input = new GameObject("Input").AddComponent<InputManager>();
-            input.gameObject.SetActive(false);
-            var path = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Input", "CallaDexControls.inputactions");
-            Set(input, "inputActions", InputActionAsset.FromJson(File.ReadAllText(path)));
-            var floor = new GameObject("Floor").AddComponent<BoxCollider>();
-            floor.size = new Vector3(100f, 1f, 100f);
-            floor.transform.position = new Vector3(0f, -0.5f, 0f);
+            GameObject input = PlayerControlTests.FieldWithInput();
             var stage = new GameObject("Stage");
             stage.SetActive(false);
             stage.AddComponent<NetworkObject>();
@@ -46,14 +30,14 @@ namespace CallaDex.Tests.Player
             var session = stage.AddComponent<PlayerSessionManager>();
             revival = stage.AddComponent<RevivalCartManager>();
             revival.BindPlayerSession(session);
-            PlayerLoopHost.ActivateSceneObjects(input.gameObject, stage);
+            PlayerLoopHost.ActivateSceneObjects(input, stage);
             GameObject root = PlayerLoopHost.CreatePrefab("SessionRoot");
             NetworkObject sessionRoot = root.AddComponent<NetworkObject>();
             NetworkObject prefab = PlayerControlTests.PlayerPrefab();
             prefab.gameObject.AddComponent<PlayerExecutionState>();
             prefab.gameObject.AddComponent<PlayerCorpse>();
             prefab.gameObject.AddComponent<PlayerCorpseCarrier>();
-            Set(root.AddComponent<PlayerSpawnDirector>(), "playerPrefab", prefab);
+            CoreFixture.Set(root.AddComponent<PlayerSpawnDirector>(), "playerPrefab", prefab);
             SessionTests.Peer host = SessionTests.NewPeer("Host", 7796, sessionRoot);
             Assert.True(SessionTests.Await(host.Connection.HostAsync(SessionMode.Direct)).Success);
 

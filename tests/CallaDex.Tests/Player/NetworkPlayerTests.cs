@@ -7,6 +7,7 @@ using Unity.Collections;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Player
@@ -14,9 +15,6 @@ namespace CallaDex.Tests.Player
     [Collection("Engine")]
     public class NetworkPlayerTests
     {
-        static void Set(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         /// <summary>The owner's outfit request as the server receives it.</summary>
         static void RequestOutfit(NetworkPlayer player, string outfit) =>
             typeof(NetworkPlayer).GetMethod("RequestCosmeticOutfitRpc", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -33,7 +31,7 @@ namespace CallaDex.Tests.Player
             var netcode = host.AddComponent<NetworkManager>();
             netcode.NetworkConfig.NetworkTransport = transport;
             var wallet = host.AddComponent<UpgradePointWallet>();
-            Set(host.AddComponent<CartUpgradeManager>(), "wallet", wallet);
+            CoreFixture.Set(host.AddComponent<CartUpgradeManager>(), "wallet", wallet);
             PlayerLoopHost.ActivateSceneObjects(host);
             wallet.RestoreBalance(5);
             Assert.True(netcode.StartHost());

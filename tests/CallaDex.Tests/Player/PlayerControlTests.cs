@@ -11,6 +11,7 @@ using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Player
@@ -18,9 +19,6 @@ namespace CallaDex.Tests.Player
     [Collection("Engine")]
     public class PlayerControlTests
     {
-        static void Set(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         /// <summary>The Player prefab's parts the jobs here use: body, controls, view and hands.</summary>
         internal static NetworkObject PlayerPrefab()
         {
@@ -32,7 +30,7 @@ namespace CallaDex.Tests.Player
             root.AddComponent<PlayerMovement>();
             var pivot = new GameObject("CameraPivot").transform;
             pivot.SetParent(root.transform, false);
-            Set(root.AddComponent<PlayerLook>(), "cameraPivot", pivot);
+            CoreFixture.Set(root.AddComponent<PlayerLook>(), "cameraPivot", pivot);
             root.AddComponent<ResourceGatherer>();
             root.AddComponent<PlayerAttackInput>();
             // The model's Animator, its controller authored with the emote's Twerk switch.
@@ -48,35 +46,44 @@ namespace CallaDex.Tests.Player
         }
 
         /// <summary>
+        /// A fresh engine with the game's start hooks (the combat authority and its receivers install
+        /// themselves after the first scene loads), the Field scene, a floor and the game's input,
+        /// left inactive for the caller to activate with its scene objects.
+        /// </summary>
+        internal static GameObject FieldWithInput()
+        {
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.LogToConsole = false;
+            PlayerLoopHost.RunStartPhases(typeof(GameManager).Assembly);
+            PlayerLoopHost.RegisterBuildScenes("Field");
+            PlayerLoopHost.LoadFirstScene("Field");
+            var input = new GameObject("Input").AddComponent<InputManager>();
+            input.gameObject.SetActive(false);
+            var path = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Input", "CallaDexControls.inputactions");
+            CoreFixture.Set(input, "inputActions", InputActionAsset.FromJson(File.ReadAllText(path)));
+            var floor = new GameObject("Floor").AddComponent<BoxCollider>();
+            floor.size = new Vector3(100f, 1f, 100f);
+            floor.transform.position = new Vector3(0f, -0.5f, 0f);
+            return input.gameObject;
+        }
+
+        /// <summary>
         /// A host with the game's input and a floor; the session root's PlayerSpawnDirector seats
         /// the host (client 0) from its roster entry.
         /// </summary>
         static GameObject HostAndSpawn(out NetworkManager netcode)
         {
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.LogToConsole = false;
-            // The game's start hooks: the combat authority and its receivers install themselves
-            // after the first scene loads.
-            PlayerLoopHost.RunStartPhases(typeof(GameManager).Assembly);
-            PlayerLoopHost.RegisterBuildScenes("Field");
-            PlayerLoopHost.LoadFirstScene("Field");
+            GameObject input = FieldWithInput();
             var host = new GameObject("Host");
             host.SetActive(false);
             netcode = host.AddComponent<NetworkManager>();
             netcode.NetworkConfig.NetworkTransport = host.AddComponent<UnityTransport>();
-            var input = new GameObject("Input").AddComponent<InputManager>();
-            input.gameObject.SetActive(false);
-            var path = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Input", "CallaDexControls.inputactions");
-            Set(input, "inputActions", InputActionAsset.FromJson(File.ReadAllText(path)));
-            var floor = new GameObject("Floor").AddComponent<BoxCollider>();
-            floor.size = new Vector3(100f, 1f, 100f);
-            floor.transform.position = new Vector3(0f, -0.5f, 0f);
             var root = new GameObject("SessionRoot");
             root.SetActive(false);
             root.AddComponent<NetworkObject>();
             var director = root.AddComponent<PlayerSpawnDirector>();
-            Set(director, "playerPrefab", PlayerPrefab());
-            PlayerLoopHost.ActivateSceneObjects(host, input.gameObject, root);
+            CoreFixture.Set(director, "playerPrefab", PlayerPrefab());
+            PlayerLoopHost.ActivateSceneObjects(host, input, root);
             Assert.True(netcode.StartHost());
 
             NetworkObject spawned = director.SpawnFor(new PlayerLobbyState { ClientId = 0, Seat = 0, DisplayName = "p" });

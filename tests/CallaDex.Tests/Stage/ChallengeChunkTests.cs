@@ -4,6 +4,7 @@ using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
 using CallaDex.Stage;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Stage
@@ -20,6 +21,7 @@ namespace CallaDex.Tests.Stage
         [Fact]
         public void AuthorityStreamsChunksThatJoinAcrossEveryBoundary()
         {
+            CoreFixture.Reset();
             IAdvanceLink link = AdvanceLink.Current;
             try
             {

@@ -4,6 +4,7 @@ using CallaDex.Network.Advance;
 using CallaDex.Network.Proto;
 using CallaDex.Stage;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.Stage
@@ -14,6 +15,7 @@ namespace CallaDex.Tests.Stage
         [Fact]
         public void AuthorityPublishesALayoutThatClientsReadAndThatTheSameSeedRebuilds()
         {
+            CoreFixture.Reset();
             IAdvanceLink link = AdvanceLink.Current;
             try
             {

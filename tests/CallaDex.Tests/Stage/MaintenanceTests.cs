@@ -12,8 +12,6 @@ namespace CallaDex.Tests.Stage
     [Collection("Engine")]
     public class MaintenanceTests
     {
-        static bool Settled(SceneFlowManager flow, SceneId scene) => flow.CurrentAdditiveScene == scene && !flow.IsTransitioning;
-
         [Fact]
         public void TheCrewInTheReadyZoneDepartsForTheNextStageWhenTheCountdownRunsOut()
         {
@@ -23,11 +21,11 @@ namespace CallaDex.Tests.Stage
             CampaignSaveSession.BeginNew("행차 1");
             manager.RequestState(GameStateType.Gameplay);
             Assert.True(manager.SceneFlow.LoadScene(stages[0].SceneId));
-            Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, stages[0].SceneId), 600));
+            Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, stages[0].SceneId), 600));
             new GameObject("StageContext").AddComponent<StageContext>();
             manager.PlayerSession.AddPlayer(new PlayerInfo { PlayerId = 0, DisplayName = "A" });
             manager.EnterMaintenance();
-            Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, SceneId.Maintenance), 600));
+            Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, SceneId.Maintenance), 600));
 
             // The maintenance scene's ready zone with its departure context, and the player.
             Scene maintenance = SceneManager.GetSceneByName("IntermissionSandbox");
@@ -49,11 +47,11 @@ namespace CallaDex.Tests.Stage
 
             // Outside the zone the crew waits however long the countdown would take.
             PlayerLoopHost.RunSeconds(6f);
-            Assert.True(Settled(manager.SceneFlow, SceneId.Maintenance));
+            Assert.True(CoreFixture.Settled(manager.SceneFlow, SceneId.Maintenance));
             Assert.Equal(1, manager.CurrentStageIndex);
 
             player.transform.position = Vector3.zero;
-            Assert.True(PlayerLoopHost.RunUntil(() => Settled(manager.SceneFlow, stages[1].SceneId), 900));
+            Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(manager.SceneFlow, stages[1].SceneId), 900));
             Assert.Equal(2, manager.CurrentStageIndex);
             Assert.False(SceneManager.GetSceneByName("IntermissionSandbox").isLoaded);
             Assert.False(manager.AwaitingMaintenanceDeparture);

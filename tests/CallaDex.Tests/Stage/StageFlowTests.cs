@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Stage;
 using CallaDex.Tests.Core;
@@ -10,9 +9,6 @@ namespace CallaDex.Tests.Stage
     [Collection("Engine")]
     public class StageFlowTests
     {
-        static void SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-
         /// <summary>
         /// A stage scene as it is placed: session, king, stage manager, an open map whose goal is
         /// the given cell, and the king's carriage on cell (5,0) facing north with its road reader.
@@ -36,9 +32,9 @@ namespace CallaDex.Tests.Stage
                 var layout = ScriptableObject.CreateInstance<StageLayoutData>();
                 layout.Fill(1, new Vector2Int(12, 12), goal, new Vector2Int[0], new Vector2Int[0]);
                 Root.AddComponent<StageObstructionMap>().ConfigureRuntime(layout, null);
-                SetField(Stage, "playerSessionManager", Session);
-                SetField(Stage, "kingManager", king);
-                SetField(Stage, "roadManager", Roads);
+                CoreFixture.Set(Stage, "playerSessionManager", Session);
+                CoreFixture.Set(Stage, "kingManager", king);
+                CoreFixture.Set(Stage, "roadManager", Roads);
                 Carriage = new GameObject("KingCarriage");
                 Carriage.SetActive(false);
                 Carriage.transform.position = RoadGrid.CellToWorld(new Vector2Int(5, 0));
@@ -105,7 +101,7 @@ namespace CallaDex.Tests.Stage
             var scene = new StageScene(new Vector2Int(5, 8));
             try
             {
-                SetField(scene.Stage, "startCountdownSeconds", 0f);
+                CoreFixture.Set(scene.Stage, "startCountdownSeconds", 0f);
                 scene.Session.SetReady(1, true);
                 scene.Session.SetReady(2, true);
                 Assert.Equal(StageStateType.InProgress, scene.Stage.CurrentState);

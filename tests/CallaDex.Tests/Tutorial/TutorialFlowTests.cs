@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Items;
 using CallaDex.Player;
@@ -13,9 +12,6 @@ namespace CallaDex.Tests.Tutorial
     [Collection("Engine")]
     public class TutorialFlowTests
     {
-        static void SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         [Fact]
         public void DonateStepCompletesWhenTheKingTakesTributeWhileTheTutorialHoldsPrepare()
         {
@@ -25,11 +21,11 @@ namespace CallaDex.Tests.Tutorial
             var session = root.AddComponent<PlayerSessionManager>();
             var king = root.AddComponent<KingManager>();
             var stage = root.AddComponent<StageManager>();
-            SetField(stage, "playerSessionManager", session);
-            SetField(stage, "kingManager", king);
-            SetField(stage, "autoStartWhenReady", false);
+            CoreFixture.Set(stage, "playerSessionManager", session);
+            CoreFixture.Set(stage, "kingManager", king);
+            CoreFixture.Set(stage, "autoStartWhenReady", false);
             var items = root.AddComponent<ItemManager>();
-            SetField(items, "kingManager", king);
+            CoreFixture.Set(items, "kingManager", king);
             var tribute = new GameObject("King tribute").AddComponent<TributeDonationPoint>();
             tribute.transform.SetParent(root.transform, false);
 
@@ -37,7 +33,7 @@ namespace CallaDex.Tests.Tutorial
             player.AddComponent<PlayerLook>();
             var loot = player.AddComponent<PlayerLootCarry>();
             var director = root.AddComponent<TutorialDirector>();
-            SetField(director, "steps", new[]
+            CoreFixture.Set(director, "steps", new[]
             {
                 new TutorialStep { Trigger = TutorialTrigger.Donate, HoldSeconds = 0f },
                 new TutorialStep { Trigger = TutorialTrigger.SendPing, HoldSeconds = 0f },

@@ -20,10 +20,7 @@ namespace CallaDex.Tests.UI
     [Collection("Engine")]
     public class HudTests
     {
-        static void SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
-        static T Part<T>(string name, Transform parent) where T : Component
+        internal static T Part<T>(string name, Transform parent) where T : Component
         {
             var part = new GameObject(name, typeof(RectTransform));
             part.transform.SetParent(parent, false);
@@ -85,8 +82,8 @@ namespace CallaDex.Tests.UI
             var root = new GameObject("Stage");
             root.SetActive(false);
             var stage = root.AddComponent<StageManager>();
-            SetField(stage, "kingManager", root.AddComponent<KingManager>());
-            SetField(stage, "autoStartWhenReady", false);
+            CoreFixture.Set(stage, "kingManager", root.AddComponent<KingManager>());
+            CoreFixture.Set(stage, "autoStartWhenReady", false);
             var player = new GameObject("Player");
             player.transform.SetParent(root.transform, false);
             player.AddComponent<PlayerLook>();
@@ -123,11 +120,11 @@ namespace CallaDex.Tests.UI
             root.SetActive(false);
             var stage = root.AddComponent<StageManager>();
             var king = root.AddComponent<KingManager>();
-            SetField(stage, "kingManager", king);
-            SetField(stage, "autoStartWhenReady", false);
+            CoreFixture.Set(stage, "kingManager", king);
+            CoreFixture.Set(stage, "autoStartWhenReady", false);
             var context = root.AddComponent<StageContext>();
-            SetField(context, "stageManager", stage);
-            SetField(context, "kingManager", king);
+            CoreFixture.Set(context, "stageManager", stage);
+            CoreFixture.Set(context, "kingManager", king);
             PlayerLoopHost.ActivateSceneObjects(hudHost, root);
             PlayerLoopHost.RunFrames(2);
             Assert.Same(context, typeof(InGameHudView).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hud));
@@ -148,8 +145,8 @@ namespace CallaDex.Tests.UI
             root.SetActive(false);
             var session = root.AddComponent<PlayerSessionManager>();
             var stage = root.AddComponent<StageManager>();
-            SetField(stage, "playerSessionManager", session);
-            SetField(stage, "startCountdownSeconds", 0f);
+            CoreFixture.Set(stage, "playerSessionManager", session);
+            CoreFixture.Set(stage, "startCountdownSeconds", 0f);
             var player = new GameObject("Player");
             player.transform.SetParent(root.transform, false);
             player.AddComponent<PlayerLook>();

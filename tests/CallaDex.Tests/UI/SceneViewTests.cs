@@ -20,16 +20,6 @@ namespace CallaDex.Tests.UI
     [Collection("Engine")]
     public class SceneViewTests
     {
-        static void SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
-        static T Part<T>(string name, Transform parent) where T : Component
-        {
-            var part = new GameObject(name, typeof(RectTransform));
-            part.transform.SetParent(parent, false);
-            return part.GetComponent<T>() ?? part.AddComponent<T>();
-        }
-
         [Fact]
         public void TheBossBarAppearsWhenTheMammothWakesAndFollowsItsHp()
         {
@@ -71,9 +61,9 @@ namespace CallaDex.Tests.UI
                 screen.SetActive(false);
                 screen.AddComponent<RunStatsTableView>();
                 var view = screen.AddComponent<ResultScreenView>();
-                TMP_Text name = Part<TextMeshProUGUI>("MVP name", screen.transform), summary = Part<TextMeshProUGUI>("MVP summary", screen.transform);
-                SetField(view, "mvpNameLabel", name);
-                SetField(view, "mvpSummaryLabel", summary);
+                TMP_Text name = HudTests.Part<TextMeshProUGUI>("MVP name", screen.transform), summary = HudTests.Part<TextMeshProUGUI>("MVP summary", screen.transform);
+                CoreFixture.Set(view, "mvpNameLabel", name);
+                CoreFixture.Set(view, "mvpSummaryLabel", summary);
                 PlayerLoopHost.ActivateSceneObjects(screen);
                 PlayerLoopHost.RunFrames(1);
                 Assert.Equal("함께 완주했습니다", name.text);
@@ -93,8 +83,8 @@ namespace CallaDex.Tests.UI
         }
         static Button LabelledButton(string name, Transform parent)
         {
-            Button button = Part<Button>(name, parent);
-            Part<TextMeshProUGUI>("Label", button.transform);
+            Button button = HudTests.Part<Button>(name, parent);
+            HudTests.Part<TextMeshProUGUI>("Label", button.transform);
             return button;
         }
 
@@ -115,15 +105,15 @@ namespace CallaDex.Tests.UI
                 // the copy button, and the start and ready buttons in the corner.
                 var root = new GameObject("Waiting room HUD", typeof(RectTransform));
                 root.SetActive(false);
-                var banner = Part<RectTransform>("Room banner", root.transform);
-                var cells = Enumerable.Range(0, 6).Select(i => (TMP_Text)Part<TextMeshProUGUI>("Code " + i, banner)).ToArray();
+                var banner = HudTests.Part<RectTransform>("Room banner", root.transform);
+                var cells = Enumerable.Range(0, 6).Select(i => (TMP_Text)HudTests.Part<TextMeshProUGUI>("Code " + i, banner)).ToArray();
                 Button copy = LabelledButton("Copy", banner), start = LabelledButton("Start", root.transform), ready = LabelledButton("Ready", root.transform);
                 var hud = root.AddComponent<WaitingRoomHud>();
-                SetField(hud, "inviteCodeCharacters", cells);
-                SetField(hud, "copyButton", copy);
-                SetField(hud, "startJourneyButton", start);
-                SetField(hud, "readyButton", ready);
-                SetField(hud, "readyCheckmark", Part<RectTransform>("Ready status", root.transform).gameObject);
+                CoreFixture.Set(hud, "inviteCodeCharacters", cells);
+                CoreFixture.Set(hud, "copyButton", copy);
+                CoreFixture.Set(hud, "startJourneyButton", start);
+                CoreFixture.Set(hud, "readyButton", ready);
+                CoreFixture.Set(hud, "readyCheckmark", HudTests.Part<RectTransform>("Ready status", root.transform).gameObject);
                 PlayerLoopHost.ActivateSceneObjects(root);
                 SessionResult joined = SessionTests.Await(guest.Connection.JoinAsync("127.0.0.1:7777", SessionMode.Direct, awaitApproval: true));
                 Assert.True(joined.Success, joined.Error);

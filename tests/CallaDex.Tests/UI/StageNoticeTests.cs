@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Enemy;
 using CallaDex.Network;
@@ -20,9 +19,6 @@ namespace CallaDex.Tests.UI
     [Collection("Engine")]
     public class StageNoticeTests
     {
-        static void SetField(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         static string Text(Component root, string name) =>
             root.GetComponentsInChildren<TMP_Text>(true).First(t => t.name == name).text;
 
@@ -38,8 +34,8 @@ namespace CallaDex.Tests.UI
                 root.SetActive(false);
                 var session = root.AddComponent<PlayerSessionManager>();
                 var stage = root.AddComponent<StageManager>();
-                SetField(stage, "playerSessionManager", session);
-                SetField(stage, "kingManager", root.AddComponent<KingManager>());
+                CoreFixture.Set(stage, "playerSessionManager", session);
+                CoreFixture.Set(stage, "kingManager", root.AddComponent<KingManager>());
                 // The HUD as the stage scene holds it: the prepare notice and its view beneath it.
                 var hud = new GameObject("HUD");
                 hud.SetActive(false);
@@ -105,11 +101,11 @@ namespace CallaDex.Tests.UI
             root.SetActive(false);
             var stage = root.AddComponent<StageManager>();
             var king = root.AddComponent<KingManager>();
-            SetField(stage, "kingManager", king);
-            SetField(stage, "autoStartWhenReady", false);
+            CoreFixture.Set(stage, "kingManager", king);
+            CoreFixture.Set(stage, "autoStartWhenReady", false);
             var context = root.AddComponent<StageContext>();
-            SetField(context, "stageManager", stage);
-            SetField(context, "kingManager", king);
+            CoreFixture.Set(context, "stageManager", stage);
+            CoreFixture.Set(context, "kingManager", king);
             PlayerLoopHost.ActivateSceneObjects(root);
             PlayerLoopHost.RunFrames(1);
             var view = stage.GetComponent<GameOverView>();

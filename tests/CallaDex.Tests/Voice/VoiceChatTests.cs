@@ -1,8 +1,6 @@
 extern alias server;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using System.Threading.Tasks;
 using CallaDex.Core;
 using CallaDex.Network;
@@ -14,7 +12,6 @@ using Unity.WebRTC;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
-using Program = CallaDex.Bootstrap.Program;
 using StandInServer = server::CallaDex.DedicatedServerStandIn.StandInServer;
 using VoiceSignalKind = CallaDex.Network.VoiceSignalKind;
 using VoiceSignalMessage = CallaDex.Network.VoiceSignalMessage;
@@ -36,10 +33,7 @@ namespace CallaDex.Tests.Voice
         public VoiceChatTests()
         {
             CoreFixture.Reset();
-            PlayerLoopHost.RegisterBuildScenes(Program.BuildScenes(false));
-            Program.LoadEntryScene();
-            Assert.True(PlayerLoopHost.RunUntil(() => GameManager.Instance != null && GameManager.Instance.RuntimeReady
-                && GameManager.Instance.SceneFlow.CurrentAdditiveScene.HasValue && !GameManager.Instance.SceneFlow.IsTransitioning, 600));
+            CoreFixture.Start();
             server.Start(0);
         }
 
@@ -51,18 +45,6 @@ namespace CallaDex.Tests.Voice
             foreach (DedicatedSessionClient client in clients) UnityEngine.Object.DestroyImmediate(client.gameObject);
         }
 
-        static bool RunUntil(Func<bool> condition, double seconds = 10)
-        {
-            var watch = Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (watch.Elapsed.TotalSeconds > seconds) return false;
-                PlayerLoopHost.Frame();
-                Thread.Sleep(1);
-            }
-            return true;
-        }
-
         DedicatedSessionClient Connect(string name, JoinIntent intent, string code)
         {
             typeof(DedicatedSessionClient).GetProperty(nameof(DedicatedSessionClient.Active)).SetValue(null, null);
@@ -70,7 +52,7 @@ namespace CallaDex.Tests.Voice
             client.ConfigureStandalone(server.Url, null, null);
             clients.Add(client);
             Task<SessionResult> connect = client.ConnectAsync(name, intent, code);
-            Assert.True(RunUntil(() => connect.IsCompleted));
+            Assert.True(CoreFixture.RunUntilRealtime(() => connect.IsCompleted));
             Assert.True(connect.Result.Success, connect.Result.Error);
             RoomSession.Dedicated = new DedicatedRoomSession(client);
             return client;
@@ -83,7 +65,7 @@ namespace CallaDex.Tests.Voice
             Assert.NotNull(voice);
             DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
             DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
-            Assert.True(RunUntil(() => host.Room.Count == 2 && guest.Room.Count == 2));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Count == 2 && guest.Room.Count == 2));
 
             // The host has the lower id, so its end offers; the guest's service answers.
             var remote = new RTCPeerConnection();
@@ -112,7 +94,7 @@ namespace CallaDex.Tests.Voice
                 host.Send(new Envelope { VoiceSignalRequest = VoiceSignal.ToRequest(guest.LocalClientId,
                     VoiceSignalMessage.Description(VoiceSignalKind.Offer, offer.sdp)) });
 
-                Assert.True(RunUntil(() => voice.ConnectedPeerCount == 1), "the guest's voice link did not connect");
+                Assert.True(CoreFixture.RunUntilRealtime(() => voice.ConnectedPeerCount == 1), "the guest's voice link did not connect");
                 Assert.Contains(answered, message => message.Kind == VoiceSignalKind.Answer);
                 Assert.Equal(RTCPeerConnectionState.Connected, remote.ConnectionState);
             }
@@ -134,8 +116,8 @@ namespace CallaDex.Tests.Voice
             PlayerLoopHost.Frame();
             Keyboard.current.Release(Key.T);
 
-            Assert.True(RunUntil(() => host.Room.TryGet(host.LocalClientId, out PlayerLobbyState self) && self.IsMicrophoneEnabled));
-            Assert.True(RunUntil(() => voice.IsMicrophoneEnabled));
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.TryGet(host.LocalClientId, out PlayerLobbyState self) && self.IsMicrophoneEnabled));
+            Assert.True(CoreFixture.RunUntilRealtime(() => voice.IsMicrophoneEnabled));
         }
     }
 }

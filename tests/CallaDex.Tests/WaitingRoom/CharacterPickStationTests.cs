@@ -1,10 +1,10 @@
-using System.Reflection;
 using CallaDex.Interaction;
 using CallaDex.Network;
 using CallaDex.Tests.Network;
 using CallaDex.WaitingRoom;
 using Unity.Netcode;
 using UnityEngine;
+using CallaDex.Tests.Core;
 using Xunit;
 
 namespace CallaDex.Tests.WaitingRoom
@@ -12,9 +12,6 @@ namespace CallaDex.Tests.WaitingRoom
     [Collection("Engine")]
     public class CharacterPickStationTests
     {
-        static void Set(object target, string name, object value) =>
-            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         [Fact]
         public void PlayerInteractingWithAStationGetsItsCharacterAndTheMannequinLeavesTheChair()
         {
@@ -32,7 +29,7 @@ namespace CallaDex.Tests.WaitingRoom
             mannequin.transform.SetParent(chair.transform, false);
             mannequin.AddComponent<BoxCollider>();
             CharacterPickStation station = chair.AddComponent<CharacterPickStation>();
-            Set(station, "mannequin", mannequin);
+            CoreFixture.Set(station, "mannequin", mannequin);
             var player = new GameObject("Player");
             player.SetActive(false);
             NetworkObject body = player.AddComponent<NetworkObject>();
@@ -44,7 +41,7 @@ namespace CallaDex.Tests.WaitingRoom
                 LobbyRoster roster = Object.FindAnyObjectByType<LobbyRoster>();
                 Assert.True(roster.TryGet(NetworkManager.ServerClientId, out PlayerLobbyState mine));
                 CharacterId wanted = mine.Character == (int)CharacterId.Cat ? CharacterId.Rabbit : CharacterId.Cat;
-                Set(station, "character", wanted);
+                CoreFixture.Set(station, "character", wanted);
                 PlayerLoopHost.ActivateSceneObjects(scene);
                 PlayerLoopHost.ActivateSceneObjects(chair);
                 PlayerLoopHost.ActivateSceneObjects(player);

@@ -23,8 +23,6 @@ namespace UnityEngine.Playables
         public GraphData graph;
         public RuntimeAnimatorController controller;
         public readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-        public readonly Dictionary<int, int> ints = new Dictionary<int, int>();
-        public readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
         public double time;
         public double speed = 1.0;
         public bool Valid => graph != null && !graph.destroyed;

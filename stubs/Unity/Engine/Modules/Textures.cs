@@ -18,7 +18,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         private Color[] m_Pixels;
-        private static Texture2D s_White, s_Black, s_Gray, s_Red, s_Normal;
+        private static Texture2D s_White;
 
         public TextureFormat format { get; private set; }
 
