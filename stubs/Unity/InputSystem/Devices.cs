@@ -1,4 +1,4 @@
-// Stand-in for the Input System's devices: Keyboard, Mouse and Gamepad whose controls the host presses through queued values.
+// Stand-in for the Input System's devices: Keyboard and Mouse whose controls the host presses through queued values.
 using System;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Controls;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine scheduler and yield instructions (WaitForSeconds, WaitUntil, AsyncOperation, ...).
+// Stand-in for Unity's coroutine scheduler and yield instructions (WaitForSeconds, AsyncOperation, ...).
 using System;
 using System.Collections;
 using System.Collections.Generic;

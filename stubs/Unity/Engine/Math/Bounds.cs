@@ -1,4 +1,4 @@
-// Stand-in for Unity's Bounds and BoundsInt: axis-aligned boxes.
+// Stand-in for Unity's Bounds: axis-aligned boxes.
 using System;
 using System.Globalization;
 

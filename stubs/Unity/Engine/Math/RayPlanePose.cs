@@ -1,4 +1,4 @@
-// Stand-in for Unity's Ray, Ray2D, Plane and Pose: geometry primitives.
+// Stand-in for Unity's Ray, Plane and Pose: geometry primitives.
 using System;
 using System.Globalization;
 

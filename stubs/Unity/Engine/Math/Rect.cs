@@ -1,4 +1,4 @@
-// Stand-in for Unity's Rect and RectInt: 2D rectangles (x, y, width, height).
+// Stand-in for Unity's Rect: 2D rectangles (x, y, width, height).
 using System;
 using System.Globalization;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics value types: LayerMask, RaycastHit, Collision, enums.
+// Stand-in for Unity's physics value types: LayerMask, RaycastHit, enums.
 using System;
 using System.Collections.Generic;
 
