@@ -32,13 +32,8 @@ namespace CallaDex.Tests.Bot
         public void TheStoneSignalSendsTheBotForThePickaxeAndItMinesTheStone()
         {
             CoreFixture.Reset();
-            var root = new GameObject("Stage");
-            root.SetActive(false);
-            var session = root.AddComponent<PlayerSessionManager>();
-            var king = root.AddComponent<KingManager>();
-            var stage = root.AddComponent<StageManager>();
-            CoreFixture.Set(stage, "playerSessionManager", session);
-            CoreFixture.Set(stage, "kingManager", king);
+            var stage = Stage.StageFlowTests.StageRoot(out var session, out _);
+            var root = stage.gameObject;
             root.AddComponent<ItemSpawner>();
             var layout = ScriptableObject.CreateInstance<StageLayoutData>();
             layout.Fill(3, new Vector2Int(8, 8), new Vector2Int(-1, -1), new Vector2Int[0], new Vector2Int[0]);

@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Cart;
 using CallaDex.Core;
 using CallaDex.Network.Advance;
@@ -14,17 +13,12 @@ namespace CallaDex.Tests.Cart
     [Collection("Engine")]
     public class BombAndShopTests
     {
-        static readonly BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-
         static ResourceNode Tree(GameObject root, int id, Vector3 position)
         {
-            var definition = ScriptableObject.CreateInstance<ResourceNodeDefinition>();
-            JsonUtility.FromJsonOverwrite("{\"resourceType\":2,\"requiredTool\":3,\"gatherDuration\":0.5,\"gatherCount\":3,\"yieldPerGather\":1}", definition);
-            var tree = new GameObject("Tree" + id);
-            tree.transform.SetParent(root.transform, false);
-            tree.transform.position = position;
-            var node = tree.AddComponent<ResourceNode>();
-            typeof(ResourceNode).GetField("definition", Field).SetValue(node, definition);
+            var node = Resource.GatherTests.Node("Tree" + id, ResourceType.Wood, ToolType.Axe, 3, 1, position);
+            node.transform.SetParent(root.transform, false);
+            node.transform.position = position;
+            node.gameObject.SetActive(true);
             node.ConfigureRuntimeId(id);
             return node;
         }
@@ -36,12 +30,9 @@ namespace CallaDex.Tests.Cart
             // The self-installing bomb services, as after the first scene load.
             PlayerLoopHost.RunPhase(RuntimeInitializeLoadType.AfterSceneLoad);
             IAdvanceLink link = AdvanceLink.Current;
-            var root = new GameObject("Stage");
-            root.SetActive(false);
-            var session = root.AddComponent<PlayerSessionManager>();
-            var stage = root.AddComponent<StageManager>();
-            typeof(StageManager).GetField("playerSessionManager", Field).SetValue(stage, session);
-            typeof(StageManager).GetField("startCountdownSeconds", Field).SetValue(stage, 0f);
+            var stage = Stage.StageFlowTests.StageRoot(out var session, out _);
+            var root = stage.gameObject;
+            CoreFixture.Set(stage, "startCountdownSeconds", 0f);
             var near = Tree(root, 11, new Vector3(2f, 0f, 0f));
             var far = Tree(root, 12, new Vector3(20f, 0f, 0f));
             PlayerLoopHost.ActivateSceneObjects(root);

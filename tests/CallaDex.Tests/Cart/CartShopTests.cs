@@ -1,6 +1,6 @@
-using System.Reflection;
 using CallaDex.Cart;
 using CallaDex.Cosmetics;
+using CallaDex.Tests.Core;
 using UnityEngine;
 using Xunit;
 
@@ -9,39 +9,29 @@ namespace CallaDex.Tests.Cart
     [Collection("Engine")]
     public class CartShopTests
     {
-        static UpgradePointWallet Wallet(int balance)
+        internal static UpgradePointWallet Wallet(int balance)
         {
             var wallet = new GameObject("Wallet").AddComponent<UpgradePointWallet>();
             wallet.RestoreBalance(balance);
             return wallet;
         }
 
-        static CartRoster Roster()
+        /// <summary>The cart roster over a catalog of the given carts, after the given segments, its run begun.</summary>
+        internal static CartRoster Roster(string carts, int completedSegments)
         {
             var catalog = ScriptableObject.CreateInstance<CartCatalog>();
-            JsonUtility.FromJsonOverwrite("{\"carts\":[{\"kind\":0,\"baseFormation\":true},{\"kind\":1,\"baseFormation\":true},{\"kind\":3}]}", catalog);
+            JsonUtility.FromJsonOverwrite("{\"carts\":[" + carts + "]}", catalog);
             var host = new GameObject("Roster");
             host.SetActive(false);
             var roster = host.AddComponent<CartRoster>();
-            typeof(CartRoster).GetField("catalog", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(roster, catalog);
+            CoreFixture.Set(roster, "catalog", catalog);
             host.SetActive(true);
-            roster.SetCompletedSegmentsForTest(1);
+            roster.SetCompletedSegmentsForTest(completedSegments);
             roster.ResetRun();
             return roster;
         }
 
-        [Fact]
-        public void WalletRefusesASpendAboveItsBalanceAndARefundRestoresIt()
-        {
-            PlayerLoopHost.Reset();
-            var wallet = Wallet(5);
-            Assert.False(wallet.TrySpend(6));
-            Assert.Equal(5, wallet.Balance);
-            Assert.True(wallet.TrySpend(4));
-            Assert.Equal(1, wallet.Balance);
-            wallet.Refund(4);
-            Assert.Equal(5, wallet.Balance);
-        }
+        static CartRoster Roster() => Roster("{\"kind\":0,\"baseFormation\":true},{\"kind\":1,\"baseFormation\":true},{\"kind\":3}", 1);
 
         [Fact]
         public void RosterBuysACartAndCancelsThePurchaseUntilDeparture()
@@ -50,6 +40,12 @@ namespace CallaDex.Tests.Cart
             var wallet = Wallet(10);
             var roster = Roster();
             int price = global::CallaDex.Network.Advance.MaintenanceShopRules.CartPrice(CartKind.Rotisserie);
+
+            // A wallet short of the price buys nothing and keeps its points.
+            var poor = Wallet(price - 1);
+            Assert.False(roster.TryPurchase(CartKind.Rotisserie, poor));
+            Assert.Equal(price - 1, poor.Balance);
+            Assert.False(roster.Owns(CartKind.Rotisserie));
 
             Assert.True(roster.TryPurchase(CartKind.Rotisserie, wallet));
             Assert.Contains(CartKind.Rotisserie, roster.Carts);

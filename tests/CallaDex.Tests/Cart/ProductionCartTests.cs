@@ -18,7 +18,7 @@ namespace CallaDex.Tests.Cart
     [Collection("Engine")]
     public class ProductionCartTests
     {
-        static ItemDefinition Item(ItemCategory category)
+        internal static ItemDefinition Item(ItemCategory category)
         {
             var item = ScriptableObject.CreateInstance<ItemDefinition>();
             CoreFixture.Set(item, "category", category);

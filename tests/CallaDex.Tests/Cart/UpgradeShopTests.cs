@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CallaDex.Cart;
 using CallaDex.Network.Advance;
+using CallaDex.Tests.Core;
 using UnityEngine;
 using Xunit;
 
@@ -10,8 +10,6 @@ namespace CallaDex.Tests.Cart
     [Collection("Engine")]
     public class UpgradeShopTests
     {
-        static readonly BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-
         /// <summary>
         /// The maintenance shop's services as the PersistentRuntime holds them: the team wallet, the
         /// upgrade manager with the shipped upgrade catalog, and the roster with a catalog whose carts
@@ -20,32 +18,22 @@ namespace CallaDex.Tests.Cart
         static CartRoster Shop(int balance, int completedSegments, out UpgradePointWallet wallet, out CartUpgradeManager upgrades)
         {
             PlayerLoopHost.Reset();
-            wallet = new GameObject("Wallet").AddComponent<UpgradePointWallet>();
-            wallet.RestoreBalance(balance);
+            wallet = CartShopTests.Wallet(balance);
 
             var upgradeHost = new GameObject("CartUpgradeManager");
             upgradeHost.SetActive(false);
             upgrades = upgradeHost.AddComponent<CartUpgradeManager>();
             var upgradeCatalog = Resources.Load<CartUpgradeCatalog>("CartUpgradeCatalog");
             Assert.NotNull(upgradeCatalog);
-            typeof(CartUpgradeManager).GetField("catalog", Field).SetValue(upgrades, upgradeCatalog);
-            typeof(CartUpgradeManager).GetField("wallet", Field).SetValue(upgrades, wallet);
+            CoreFixture.Set(upgrades, "catalog", upgradeCatalog);
+            CoreFixture.Set(upgrades, "wallet", wallet);
             upgradeHost.SetActive(true);
 
             var entries = new List<string>();
             for (int kind = 0; kind <= 3; kind++)
                 entries.Add("{\"kind\":" + kind + ",\"baseFormation\":" + (kind < 2 ? "true" : "false")
                     + ",\"prefab\":{\"instanceID\":" + PlayerLoopHost.CreatePrefab("Cart" + kind).GetInstanceID() + "}}");
-            var catalog = ScriptableObject.CreateInstance<CartCatalog>();
-            JsonUtility.FromJsonOverwrite("{\"carts\":[" + string.Join(",", entries) + "]}", catalog);
-            var host = new GameObject("Roster");
-            host.SetActive(false);
-            var roster = host.AddComponent<CartRoster>();
-            typeof(CartRoster).GetField("catalog", Field).SetValue(roster, catalog);
-            host.SetActive(true);
-            roster.SetCompletedSegmentsForTest(completedSegments);
-            roster.ResetRun();
-            return roster;
+            return CartShopTests.Roster(string.Join(",", entries), completedSegments);
         }
 
         [Fact]

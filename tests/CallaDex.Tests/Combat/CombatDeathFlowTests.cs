@@ -1,6 +1,7 @@
-using System.Reflection;
 using CallaDex.Combat;
+using CallaDex.Core;
 using CallaDex.Player;
+using CallaDex.Tests.Core;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
 using UnityEngine;
@@ -11,14 +12,12 @@ namespace CallaDex.Tests.Combat
     [Collection("Engine")]
     public class CombatDeathFlowTests
     {
-        static int SeatOf(ulong playerId) => (int)typeof(CombatDeathFlow)
-            .GetMethod("SeatOf", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { playerId });
-
         [Fact]
         public void ADeathForAPlayerIdThatMapsToNoClientTakesNoSeat()
         {
-            PlayerLoopHost.Reset();
-            PlayerLoopHost.LogToConsole = false;
+            CoreFixture.Reset();
+            // The self-installing death flow, as after the first scene load.
+            PlayerLoopHost.RunPhase(RuntimeInitializeLoadType.AfterSceneLoad);
             var host = new GameObject("Host");
             host.SetActive(false);
             var netcode = host.AddComponent<NetworkManager>();
@@ -27,6 +26,9 @@ namespace CallaDex.Tests.Combat
             Assert.True(netcode.StartHost());
             try
             {
+                var session = new GameObject("Session").AddComponent<PlayerSessionManager>();
+                session.AddPlayer(new PlayerInfo { PlayerId = 0, DisplayName = "host" });
+                session.AddPlayer(new PlayerInfo { PlayerId = 2, DisplayName = "p" });
                 var body = new GameObject("Player");
                 body.AddComponent<NetworkObject>();
                 var player = body.AddComponent<NetworkPlayer>();
@@ -34,9 +36,17 @@ namespace CallaDex.Tests.Combat
                 player.ServerInitialize(2, 4, "p", Vector3.zero, 0f);
                 PlayerLoopHost.RunFrames(1);
 
-                // Advance id 5 is client 4; id 0 names no client at all.
-                Assert.Equal(2, SeatOf(5));
-                Assert.Equal(-1, SeatOf(0));
+                // Advance id 0 names no client at all: no seat is executed.
+                CombatDeathFlow.Queue(0, CombatDeathCause.Combat);
+                CombatDeathFlow.CompleteDue();
+                Assert.Equal(PlayerLifeState.Alive, session.FindBySeat(0).LifeState);
+                Assert.Equal(PlayerLifeState.Alive, session.FindBySeat(2).LifeState);
+
+                // Advance id 5 is client 4, who sits in seat 2.
+                CombatDeathFlow.Queue(5, CombatDeathCause.Combat);
+                CombatDeathFlow.CompleteDue();
+                Assert.Equal(PlayerLifeState.Alive, session.FindBySeat(0).LifeState);
+                Assert.Equal(PlayerLifeState.Executed, session.FindBySeat(2).LifeState);
             }
             finally
             {

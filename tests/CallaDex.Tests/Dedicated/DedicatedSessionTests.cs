@@ -63,7 +63,7 @@ namespace CallaDex.Tests.Dedicated
         /// The session client is one per process; a second one in the test stands for another player's
         /// machine, so the first is let go as the active instance before the next is made.
         /// </summary>
-        DedicatedSessionClient NewClient()
+        internal static DedicatedSessionClient NewClient(StandInServer server, List<DedicatedSessionClient> clients)
         {
             typeof(DedicatedSessionClient).GetProperty(nameof(DedicatedSessionClient.Active)).SetValue(null, null);
             DedicatedSessionClient client = DedicatedSessionClient.EnsureActive();
@@ -72,20 +72,25 @@ namespace CallaDex.Tests.Dedicated
             return client;
         }
 
+        DedicatedSessionClient NewClient() => NewClient(server, clients);
+
         // A block the stand-in does not make, sent as the game's server would send it.
         void Push(ulong clientId, Envelope envelope)
         {
             Assert.True(server.SendTo(clientId, Google.Protobuf.MessageExtensions.ToByteArray(envelope)));
         }
 
-        DedicatedSessionClient Connect(string name, JoinIntent intent, string code)
+        /// <summary>A new session client connected to the stand-in, its room the process's room session.</summary>
+        internal static DedicatedSessionClient Connect(StandInServer server, List<DedicatedSessionClient> clients, string name, JoinIntent intent, string code)
         {
-            DedicatedSessionClient client = NewClient();
+            DedicatedSessionClient client = NewClient(server, clients);
             SessionResult result = Await(client.ConnectAsync(name, intent, code));
             Assert.True(result.Success, result.Error);
             RoomSession.Dedicated = new DedicatedRoomSession(client);
             return client;
         }
+
+        DedicatedSessionClient Connect(string name, JoinIntent intent, string code) => Connect(server, clients, name, intent, code);
 
         [Fact]
         public void CreatingARoomReachesTheWaitingRoomScene()

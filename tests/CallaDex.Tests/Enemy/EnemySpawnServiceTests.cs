@@ -41,12 +41,8 @@ namespace CallaDex.Tests.Enemy
             var catalog = ScriptableObject.CreateInstance<ItemCatalog>();
             CoreFixture.Set(catalog, "definitions", new[] { loot });
 
-            var root = new GameObject("Stage");
-            root.SetActive(false);
-            var session = root.AddComponent<PlayerSessionManager>();
-            var stage = root.AddComponent<StageManager>();
-            CoreFixture.Set(stage, "playerSessionManager", session);
-            CoreFixture.Set(stage, "kingManager", root.AddComponent<KingManager>());
+            var stage = Stage.StageFlowTests.StageRoot(out var session, out _);
+            var root = stage.gameObject;
             CoreFixture.Set(stage, "startCountdownSeconds", 0f);
             CoreFixture.Set(root.AddComponent<ItemSpawner>(), "catalog", catalog);
             var layout = ScriptableObject.CreateInstance<StageLayoutData>();

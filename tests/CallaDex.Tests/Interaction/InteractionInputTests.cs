@@ -1,5 +1,3 @@
-using System.IO;
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Interaction;
 using CallaDex.Resource;
@@ -23,13 +21,8 @@ namespace CallaDex.Tests.Interaction
 
         static InputManager Input()
         {
-            var host = new GameObject("Input");
-            host.SetActive(false);
-            var input = host.AddComponent<InputManager>();
-            var path = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Input", "CallaDexControls.inputactions");
-            typeof(InputManager).GetField("inputActions", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(input, InputActionAsset.FromJson(File.ReadAllText(path)));
-            host.SetActive(true);
+            InputManager input = Tests.Player.PlayerControlTests.GameInput();
+            input.gameObject.SetActive(true);
             return input;
         }
 

@@ -1,10 +1,9 @@
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Items;
 using CallaDex.Player;
 using CallaDex.Resource;
+using CallaDex.Tests.Core;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -14,8 +13,6 @@ namespace CallaDex.Tests.Items
     [Collection("Engine")]
     public class CarryTests
     {
-        static readonly BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-
         /// <summary>Ground, a spawner whose catalog knows stone stacks, and a player with hands and the drop key.</summary>
         static PlayerDropController World(out ItemSpawner spawner, out ItemDefinition stone)
         {
@@ -25,34 +22,19 @@ namespace CallaDex.Tests.Items
             ground.transform.localScale = new Vector3(40f, 1f, 40f);
             ground.AddComponent<BoxCollider>();
 
-            var prefab = PlayerLoopHost.CreatePrefab("StonePile");
-            prefab.AddComponent<SphereCollider>().radius = 0.2f;
-            prefab.AddComponent<Item>();
-            prefab.AddComponent<ItemPickup>();
-            stone = ScriptableObject.CreateInstance<ItemDefinition>();
-            JsonUtility.FromJsonOverwrite("{\"category\":0,\"resourceType\":0,\"stackable\":true,\"maxStack\":3}", stone);
-            typeof(ItemDefinition).GetField("worldPrefab", Field).SetValue(stone, prefab);
-            var catalog = ScriptableObject.CreateInstance<ItemCatalog>();
-            typeof(ItemCatalog).GetField("definitions", Field).SetValue(catalog, new[] { stone });
-            var spawnerHost = new GameObject("Spawner");
-            spawnerHost.SetActive(false);
-            spawner = spawnerHost.AddComponent<ItemSpawner>();
-            typeof(ItemSpawner).GetField("catalog", Field).SetValue(spawner, catalog);
-
-            var inputHost = new GameObject("Input");
-            inputHost.SetActive(false);
-            var input = inputHost.AddComponent<InputManager>();
-            var path = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Input", "CallaDexControls.inputactions");
-            typeof(InputManager).GetField("inputActions", Field).SetValue(input, InputActionAsset.FromJson(File.ReadAllText(path)));
+            stone = ChestTests.Definition("{\"category\":0,\"resourceType\":0,\"stackable\":true,\"maxStack\":3}");
+            stone.WorldPrefab.AddComponent<SphereCollider>().radius = 0.2f;
+            spawner = ChestTests.Spawner(stone);
+            InputManager input = Player.PlayerControlTests.GameInput();
 
             var player = new GameObject("Player");
             player.SetActive(false);
             player.transform.position = new Vector3(0f, 1f, 0f);
             player.AddComponent<PlayerCarry>();
             var drop = player.AddComponent<PlayerDropController>();
-            typeof(PlayerDropController).GetField("inputManager", Field).SetValue(drop, input);
-            typeof(PlayerDropController).GetField("itemSpawner", Field).SetValue(drop, spawner);
-            PlayerLoopHost.ActivateSceneObjects(spawnerHost, inputHost, player);
+            CoreFixture.Set(drop, "inputManager", input);
+            CoreFixture.Set(drop, "itemSpawner", spawner);
+            PlayerLoopHost.ActivateSceneObjects(spawner.gameObject, input.gameObject, player);
             return drop;
         }
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using CallaDex.BattleRules.Runtime;
 using CallaDex.Cart;
 using CallaDex.Items;
@@ -14,17 +13,28 @@ namespace CallaDex.Tests.Items
     [Collection("Engine")]
     public class ChestTests
     {
-        static readonly BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        static ItemDefinition Definition(string json)
+        /// <summary>An item definition from its asset text, with a world prefab that is an Item and its pickup.</summary>
+        internal static ItemDefinition Definition(string json)
         {
             var definition = ScriptableObject.CreateInstance<ItemDefinition>();
             JsonUtility.FromJsonOverwrite(json, definition);
             var prefab = PlayerLoopHost.CreatePrefab("Drop");
             prefab.AddComponent<Item>();
             prefab.AddComponent<ItemPickup>();
-            typeof(ItemDefinition).GetField("worldPrefab", Field).SetValue(definition, prefab);
+            CoreFixture.Set(definition, "worldPrefab", prefab);
             return definition;
+        }
+
+        /// <summary>An ItemSpawner whose catalog holds the given definitions, left inactive.</summary>
+        internal static ItemSpawner Spawner(params ItemDefinition[] definitions)
+        {
+            var catalog = ScriptableObject.CreateInstance<ItemCatalog>();
+            CoreFixture.Set(catalog, "definitions", definitions);
+            var host = new GameObject("Spawner");
+            host.SetActive(false);
+            var spawner = host.AddComponent<ItemSpawner>();
+            CoreFixture.Set(spawner, "catalog", catalog);
+            return spawner;
         }
 
         [Fact]
@@ -35,17 +45,13 @@ namespace CallaDex.Tests.Items
             var definitions = SlotCartRules.Current.tributes
                 .Select(row => Definition("{\"sheetId\":\"" + row.sheetId + "\",\"category\":3,\"chestDrop\":true,\"searchSeconds\":1}"))
                 .Append(Definition("{\"category\":4}")).ToArray();
-            var catalog = ScriptableObject.CreateInstance<ItemCatalog>();
-            typeof(ItemCatalog).GetField("definitions", Field).SetValue(catalog, definitions);
-            var spawnerHost = new GameObject("Spawner");
-            spawnerHost.SetActive(false);
-            typeof(ItemSpawner).GetField("catalog", Field).SetValue(spawnerHost.AddComponent<ItemSpawner>(), catalog);
+            ItemSpawner spawner = Spawner(definitions);
             var chestHost = new GameObject("Chest");
             chestHost.SetActive(false);
             chestHost.AddComponent<BoxCollider>();
             var chest = chestHost.AddComponent<LootChest>();
             chest.ConfigureProcedural();
-            PlayerLoopHost.ActivateSceneObjects(spawnerHost, chestHost);
+            PlayerLoopHost.ActivateSceneObjects(spawner.gameObject, chestHost);
 
             // A run seed whose first chest bonus ticket wins acorns.
             ulong seed = 1;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Network;
-using CallaDex.Tests.Core;
 using Unity.Collections;
 using Unity.Netcode;
 using UnityEngine;
@@ -28,25 +26,13 @@ namespace CallaDex.Tests.Network
         [Fact]
         public void DuringTheStageTheHostRelaysTeamSignalsToEveryoneUnderTheSendersSeat()
         {
-            CoreFixture.Reset();
-            GameManager manager = CoreFixture.Start();
-            SessionTests.Peer guest = SessionTests.NewPeer("SignalGuest", 7777);
-            Object.DontDestroyOnLoad(guest.Root);
-            // The guest stands for another process: this process's ConnectionManager stays the host's
-            // (the newcomer's Awake took ConnectionManager.Active, so scene loads would see a client).
-            typeof(ConnectionManager).GetField("active", BindingFlags.Static | BindingFlags.NonPublic)
-                .SetValue(null, manager.Connection);
+            GameManager manager = null;
+            SessionTests.Peer guest = null;
             var received = new List<TeamSignalMessage>();
             System.Action<TeamSignalMessage> onSignal = received.Add;
             try
             {
-                Assert.True(SessionTests.Await(manager.Connection.HostAsync(SessionMode.Direct)).Success);
-                Assert.True(manager.SceneFlow.LoadScene(SceneId.WaitingRoom));
-                SessionDirector director = Object.FindAnyObjectByType<SessionDirector>();
-                Assert.True(PlayerLoopHost.RunUntil(() => director.CurrentPhase == RoomPhase.WaitingRoom
-                    && !manager.SceneFlow.IsTransitioning, 600));
-                Assert.True(SessionTests.Await(guest.Connection.JoinAsync("127.0.0.1:7777", SessionMode.Direct, awaitApproval: true)).Success);
-                PlayerLoopHost.RunFrames(2);
+                SessionDirector director = WaitingRoomTests.OpenRoomWithGuest(out manager, out guest);
                 LobbyRoster roster = director.Roster;
                 ulong guestId = guest.Netcode.LocalClientId;
                 Assert.True(roster.TryGet(guestId, out PlayerLobbyState guestEntry));
@@ -88,10 +74,7 @@ namespace CallaDex.Tests.Network
             finally
             {
                 TeamSignal.Received -= onSignal;
-                guest.Connection.Leave();
-                manager.Connection.Leave();
-                PlayerLoopHost.RunFrames(2);
-                Object.DestroyImmediate(guest.Root);
+                WaitingRoomTests.CloseRoom(manager, guest);
             }
         }
     }

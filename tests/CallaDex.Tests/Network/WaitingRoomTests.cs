@@ -24,13 +24,15 @@ namespace CallaDex.Tests.Network
         /// The game's own start hosts a room and opens the waiting room; a guest of the same process
         /// joins it. Returns the director of the session root.
         /// </summary>
-        static SessionDirector OpenRoomWithGuest(out GameManager manager, out SessionTests.Peer guest)
+        internal static SessionDirector OpenRoomWithGuest(out GameManager manager, out SessionTests.Peer guest)
         {
             CoreFixture.Reset();
             manager = CoreFixture.Start();
             guest = SessionTests.NewPeer("RoomGuest", 7777);
             // The guest stands for another process: scene changes of this one leave it alone.
             Object.DontDestroyOnLoad(guest.Root);
+            // In this process the host's connection stays the active one (the newcomer's Awake took it).
+            typeof(ConnectionManager).GetField("active", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager.Connection);
             Assert.True(SessionTests.Await(manager.Connection.HostAsync(SessionMode.Direct)).Success);
             Assert.True(manager.SceneFlow.LoadScene(SceneId.WaitingRoom));
             SessionDirector director = Object.FindAnyObjectByType<SessionDirector>();
@@ -44,7 +46,7 @@ namespace CallaDex.Tests.Network
             return director;
         }
 
-        static void CloseRoom(GameManager manager, SessionTests.Peer guest)
+        internal static void CloseRoom(GameManager manager, SessionTests.Peer guest)
         {
             guest?.Connection.Leave();
             manager?.Connection.Leave();

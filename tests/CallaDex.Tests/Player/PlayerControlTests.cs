@@ -45,6 +45,17 @@ namespace CallaDex.Tests.Player
             return body;
         }
 
+        /// <summary>The InputManager with the game's shipped control map, left inactive.</summary>
+        internal static InputManager GameInput()
+        {
+            var host = new GameObject("Input");
+            host.SetActive(false);
+            var input = host.AddComponent<InputManager>();
+            var path = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Input", "CallaDexControls.inputactions");
+            CoreFixture.Set(input, "inputActions", InputActionAsset.FromJson(File.ReadAllText(path)));
+            return input;
+        }
+
         /// <summary>
         /// A fresh engine with the game's start hooks (the combat authority and its receivers install
         /// themselves after the first scene loads), the Field scene, a floor and the game's input,
@@ -57,10 +68,7 @@ namespace CallaDex.Tests.Player
             PlayerLoopHost.RunStartPhases(typeof(GameManager).Assembly);
             PlayerLoopHost.RegisterBuildScenes("Field");
             PlayerLoopHost.LoadFirstScene("Field");
-            var input = new GameObject("Input").AddComponent<InputManager>();
-            input.gameObject.SetActive(false);
-            var path = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Input", "CallaDexControls.inputactions");
-            CoreFixture.Set(input, "inputActions", InputActionAsset.FromJson(File.ReadAllText(path)));
+            InputManager input = GameInput();
             var floor = new GameObject("Floor").AddComponent<BoxCollider>();
             floor.size = new Vector3(100f, 1f, 100f);
             floor.transform.position = new Vector3(0f, -0.5f, 0f);

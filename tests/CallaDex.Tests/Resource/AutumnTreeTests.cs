@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Items;
 using CallaDex.Resource;
@@ -11,15 +10,6 @@ namespace CallaDex.Tests.Resource
     [Collection("Engine")]
     public class AutumnTreeTests
     {
-        static readonly BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-
-        static T Asset<T>(string json) where T : ScriptableObject
-        {
-            var asset = ScriptableObject.CreateInstance<T>();
-            JsonUtility.FromJsonOverwrite(json, asset);
-            return asset;
-        }
-
         [Fact]
         public void FelledTreeInAnAutumnStageDropsAnAcornThatRegrowthWithdraws()
         {
@@ -27,26 +17,10 @@ namespace CallaDex.Tests.Resource
             var scene = SceneManager.CreateScene("Stage5");
             SceneManager.SetActiveScene(scene);
 
-            var acornPrefab = PlayerLoopHost.CreatePrefab("Acorn");
-            acornPrefab.AddComponent<Item>();
-            acornPrefab.AddComponent<ItemPickup>();
-            var acorn = Asset<ItemDefinition>("{\"category\":4}");
-            typeof(ItemDefinition).GetField("worldPrefab", Field).SetValue(acorn, acornPrefab);
-            var catalog = ScriptableObject.CreateInstance<ItemCatalog>();
-            typeof(ItemCatalog).GetField("definitions", Field).SetValue(catalog, new[] { acorn });
-            var spawnerHost = new GameObject("Spawner");
-            spawnerHost.SetActive(false);
-            typeof(ItemSpawner).GetField("catalog", Field).SetValue(spawnerHost.AddComponent<ItemSpawner>(), catalog);
-
-            var tree = new GameObject("Tree");
-            tree.SetActive(false);
-            tree.transform.position = new Vector3(0f, 0f, 1.5f);
-            tree.AddComponent<BoxCollider>();
-            var node = tree.AddComponent<ResourceNode>();
-            typeof(ResourceNode).GetField("definition", Field).SetValue(node, Asset<ResourceNodeDefinition>(
-                "{\"resourceType\":2,\"requiredTool\":3,\"gatherDuration\":0.5,\"gatherCount\":1,\"yieldPerGather\":1}"));
-            tree.AddComponent<ResourceNodeInteraction>();
-            PlayerLoopHost.ActivateSceneObjects(spawnerHost, tree);
+            ItemSpawner spawner = Items.ChestTests.Spawner(Items.ChestTests.Definition("{\"category\":4}"));
+            var node = GatherTests.Node("Tree", ResourceType.Wood, ToolType.Axe, 1, 1, new Vector3(0f, 0f, 1.5f));
+            var tree = node.gameObject;
+            PlayerLoopHost.ActivateSceneObjects(spawner.gameObject, tree);
 
             // What the scene-loaded hook does for an autumn stage.
             AutumnTreeReward.AttachToScene(scene);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Resource;
+using CallaDex.Tests.Core;
 using UnityEngine;
 using Xunit;
 
@@ -10,19 +10,27 @@ namespace CallaDex.Tests.Resource
     [Collection("Engine")]
     public class GatherTests
     {
+        /// <summary>A resource node as its asset defines it, with its collider and interaction, left inactive.</summary>
+        internal static ResourceNode Node(string name, ResourceType type, ToolType tool, int gatherCount, int yieldPerGather, Vector3 position)
+        {
+            var definition = ScriptableObject.CreateInstance<ResourceNodeDefinition>();
+            JsonUtility.FromJsonOverwrite("{\"resourceType\":" + (int)type + ",\"requiredTool\":" + (int)tool + ",\"gatherDuration\":0.5,\"gatherCount\":"
+                + gatherCount + ",\"yieldPerGather\":" + yieldPerGather + "}", definition);
+            var host = new GameObject(name);
+            host.SetActive(false);
+            host.transform.position = position;
+            host.AddComponent<BoxCollider>();
+            var node = host.AddComponent<ResourceNode>();
+            CoreFixture.Set(node, "definition", definition);
+            host.AddComponent<ResourceNodeInteraction>();
+            return node;
+        }
+
         /// <summary>A stone node needing the pickaxe, one unit ahead of the origin.</summary>
         internal static ResourceNode StoneNode(int yieldPerGather = 2)
         {
-            var definition = ScriptableObject.CreateInstance<ResourceNodeDefinition>();
-            JsonUtility.FromJsonOverwrite("{\"resourceType\":0,\"requiredTool\":1,\"gatherDuration\":0.5,\"gatherCount\":3,\"yieldPerGather\":" + yieldPerGather + "}", definition);
-            var host = new GameObject("Stone");
-            host.SetActive(false);
-            host.transform.position = new Vector3(0f, 0f, 1.5f);
-            host.AddComponent<BoxCollider>();
-            var node = host.AddComponent<ResourceNode>();
-            typeof(ResourceNode).GetField("definition", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(node, definition);
-            host.AddComponent<ResourceNodeInteraction>();
-            host.SetActive(true);
+            var node = Node("Stone", ResourceType.Stone, ToolType.Pickaxe, 3, yieldPerGather, new Vector3(0f, 0f, 1.5f));
+            node.gameObject.SetActive(true);
             return node;
         }
 

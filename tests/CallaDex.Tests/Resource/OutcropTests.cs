@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Resource;
 using UnityEngine;
@@ -11,29 +10,20 @@ namespace CallaDex.Tests.Resource
     [Collection("Engine")]
     public class OutcropTests
     {
-        static readonly BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic;
-
         [Fact]
         public void APickaxeMinesAnOutcropFaceDownToNothingAndYieldsStone()
         {
             PlayerLoopHost.Reset();
             var scene = SceneManager.CreateScene("Stage1");
             SceneManager.SetActiveScene(scene);
-            var definition = ScriptableObject.CreateInstance<ResourceNodeDefinition>();
-            JsonUtility.FromJsonOverwrite("{\"resourceType\":0,\"requiredTool\":1,\"gatherDuration\":0.5,\"gatherCount\":3,\"yieldPerGather\":1}", definition);
 
             // Three stone nodes in a row of road cells: one continuous outcrop.
             var nodes = new List<ResourceNode>();
             var hosts = new List<GameObject>();
             for (int i = 0; i < 3; i++)
             {
-                var host = new GameObject("Stone" + i);
-                host.SetActive(false);
-                host.transform.position = new Vector3(1f + 2f * i, 0f, 1f);
-                host.AddComponent<BoxCollider>();
-                var node = host.AddComponent<ResourceNode>();
-                typeof(ResourceNode).GetField("definition", Field).SetValue(node, definition);
-                host.AddComponent<ResourceNodeInteraction>();
+                var node = GatherTests.Node("Stone" + i, ResourceType.Stone, ToolType.Pickaxe, 3, 1, new Vector3(1f + 2f * i, 0f, 1f));
+                var host = node.gameObject;
                 host.AddComponent<ResourceNodeChunks>();
                 nodes.Add(node);
                 hosts.Add(host);

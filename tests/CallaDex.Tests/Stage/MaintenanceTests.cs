@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Player;
 using CallaDex.Stage;
@@ -35,8 +34,7 @@ namespace CallaDex.Tests.Stage
             var readyZone = zone.AddComponent<ReadyZone>();
             var context = new GameObject("Maintenance");
             context.SetActive(false);
-            typeof(MaintenanceContext).GetField("readyZone", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(context.AddComponent<MaintenanceContext>(), readyZone);
+            CoreFixture.Set(context.AddComponent<MaintenanceContext>(), "readyZone", readyZone);
             var player = new GameObject("Player");
             player.SetActive(false);
             player.AddComponent<PlayerCarry>().AssignPlayerId(0);

@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Network.Advance;
 using CallaDex.Player;
@@ -31,8 +30,8 @@ namespace CallaDex.Tests.Stage
                 var carry = player.AddComponent<PlayerRoadTileCarry>();
                 carry.AddRoadTile(2);
                 var installer = player.AddComponent<RoadInstaller>();
-                typeof(RoadInstaller).GetField("roadManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(installer, roads);
-                typeof(RoadInstaller).GetField("validator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(installer, world.GetComponent<RoadPlacementValidator>());
+                CoreFixture.Set(installer, "roadManager", roads);
+                CoreFixture.Set(installer, "validator", world.GetComponent<RoadPlacementValidator>());
                 player.transform.position = RoadGrid.CellToWorld(new Vector2Int(10, 24), 0f);
                 var straight = new RoadTilePiece(RoadTileShape.Straight, 0);
 
@@ -63,12 +62,9 @@ namespace CallaDex.Tests.Stage
             CoreFixture.Reset();
             PlayerLoopHost.RunPhase(RuntimeInitializeLoadType.AfterSceneLoad);
             IAdvanceLink link = AdvanceLink.Current;
-            var root = new GameObject("Stage");
-            root.SetActive(false);
-            var session = root.AddComponent<PlayerSessionManager>();
-            var stage = root.AddComponent<StageManager>();
-            typeof(StageManager).GetField("playerSessionManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(stage, session);
-            typeof(StageManager).GetField("startCountdownSeconds", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(stage, 0f);
+            var stage = StageFlowTests.StageRoot(out var session, out _);
+            var root = stage.gameObject;
+            CoreFixture.Set(stage, "startCountdownSeconds", 0f);
             PlayerLoopHost.ActivateSceneObjects(root);
             PardonResult result = null;
             void Capture(Envelope envelope)

@@ -1,4 +1,3 @@
-using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Interaction;
 using CallaDex.Player;
@@ -39,7 +38,7 @@ namespace CallaDex.Tests.Stage
             player.AddComponent<PlayerRoadTileCarry>();
             var recoverer = player.AddComponent<RoadRecoverer>();
             var binder = player.AddComponent<RoadInputBinder>();
-            typeof(RoadInputBinder).GetField("recoverer", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(binder, recoverer);
+            CoreFixture.Set(binder, "recoverer", recoverer);
             player.AddComponent<BridgeInstaller>();
             player.AddComponent<PlayerWorkInput>();
             PlayerLoopHost.ActivateSceneObjects(player);

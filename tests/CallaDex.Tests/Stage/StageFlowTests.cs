@@ -9,6 +9,19 @@ namespace CallaDex.Tests.Stage
     [Collection("Engine")]
     public class StageFlowTests
     {
+        /// <summary>A stage scene's root, left inactive: the session, the king and the stage manager that reads them.</summary>
+        internal static StageManager StageRoot(out PlayerSessionManager session, out KingManager king)
+        {
+            var root = new GameObject("Stage");
+            root.SetActive(false);
+            session = root.AddComponent<PlayerSessionManager>();
+            king = root.AddComponent<KingManager>();
+            var stage = root.AddComponent<StageManager>();
+            CoreFixture.Set(stage, "playerSessionManager", session);
+            CoreFixture.Set(stage, "kingManager", king);
+            return stage;
+        }
+
         /// <summary>
         /// A stage scene as it is placed: session, king, stage manager, an open map whose goal is
         /// the given cell, and the king's carriage on cell (5,0) facing north with its road reader.
@@ -23,17 +36,12 @@ namespace CallaDex.Tests.Stage
 
             public StageScene(Vector2Int goal)
             {
-                Root = new GameObject("Stage");
-                Root.SetActive(false);
-                Session = Root.AddComponent<PlayerSessionManager>();
-                var king = Root.AddComponent<KingManager>();
-                Stage = Root.AddComponent<StageManager>();
+                Stage = StageRoot(out Session, out _);
+                Root = Stage.gameObject;
                 Roads = Root.AddComponent<RoadManager>();
                 var layout = ScriptableObject.CreateInstance<StageLayoutData>();
                 layout.Fill(1, new Vector2Int(12, 12), goal, new Vector2Int[0], new Vector2Int[0]);
                 Root.AddComponent<StageObstructionMap>().ConfigureRuntime(layout, null);
-                CoreFixture.Set(Stage, "playerSessionManager", Session);
-                CoreFixture.Set(Stage, "kingManager", king);
                 CoreFixture.Set(Stage, "roadManager", Roads);
                 Carriage = new GameObject("KingCarriage");
                 Carriage.SetActive(false);

@@ -16,13 +16,8 @@ namespace CallaDex.Tests.Tutorial
         public void DonateStepCompletesWhenTheKingTakesTributeWhileTheTutorialHoldsPrepare()
         {
             CoreFixture.Reset();
-            var root = new GameObject("Stage");
-            root.SetActive(false);
-            var session = root.AddComponent<PlayerSessionManager>();
-            var king = root.AddComponent<KingManager>();
-            var stage = root.AddComponent<StageManager>();
-            CoreFixture.Set(stage, "playerSessionManager", session);
-            CoreFixture.Set(stage, "kingManager", king);
+            var stage = Stage.StageFlowTests.StageRoot(out var session, out var king);
+            var root = stage.gameObject;
             CoreFixture.Set(stage, "autoStartWhenReady", false);
             var items = root.AddComponent<ItemManager>();
             CoreFixture.Set(items, "kingManager", king);
@@ -45,8 +40,7 @@ namespace CallaDex.Tests.Tutorial
             PlayerLoopHost.RunFrames(2);
             Assert.Equal(StageStateType.Prepare, stage.CurrentState);
 
-            var crown = ScriptableObject.CreateInstance<ItemDefinition>();
-            JsonUtility.FromJsonOverwrite("{\"category\":" + (int)ItemCategory.Loot + "}", crown);
+            var crown = Cart.ProductionCartTests.Item(ItemCategory.Loot);
             Assert.True(loot.TryStore(crown));
             Assert.Equal(0, director.CurrentStepIndex);
             Assert.True(tribute.Interact(player));

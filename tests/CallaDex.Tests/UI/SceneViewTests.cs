@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using CallaDex.Boss;
 using CallaDex.Core;
 using CallaDex.Network;
@@ -91,16 +90,11 @@ namespace CallaDex.Tests.UI
         [Fact]
         public void TheWaitingRoomHudShowsTheRoomAddressAndOpensStartOnceTheGuestIsReady()
         {
-            CoreFixture.Reset();
-            GameManager manager = CoreFixture.Start();
-            SessionTests.Peer guest = SessionTests.NewPeer("RoomGuest", 7777);
-            Object.DontDestroyOnLoad(guest.Root);
+            GameManager manager = null;
+            SessionTests.Peer guest = null;
             try
             {
-                Assert.True(SessionTests.Await(manager.Connection.HostAsync(SessionMode.Direct)).Success);
-                Assert.True(manager.SceneFlow.LoadScene(SceneId.WaitingRoom));
-                SessionDirector director = Object.FindAnyObjectByType<SessionDirector>();
-                Assert.True(PlayerLoopHost.RunUntil(() => director.CurrentPhase == RoomPhase.WaitingRoom && !manager.SceneFlow.IsTransitioning, 600));
+                SessionDirector director = WaitingRoomTests.OpenRoomWithGuest(out manager, out guest);
                 // The waiting room's HUD as its scene holds it: the room banner with the code cells and
                 // the copy button, and the start and ready buttons in the corner.
                 var root = new GameObject("Waiting room HUD", typeof(RectTransform));
@@ -115,10 +109,6 @@ namespace CallaDex.Tests.UI
                 CoreFixture.Set(hud, "readyButton", ready);
                 CoreFixture.Set(hud, "readyCheckmark", HudTests.Part<RectTransform>("Ready status", root.transform).gameObject);
                 PlayerLoopHost.ActivateSceneObjects(root);
-                SessionResult joined = SessionTests.Await(guest.Connection.JoinAsync("127.0.0.1:7777", SessionMode.Direct, awaitApproval: true));
-                Assert.True(joined.Success, joined.Error);
-                // The guest stands for another process: in this one the host's connection is the active one.
-                typeof(ConnectionManager).GetField("active", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, manager.Connection);
                 PlayerLoopHost.RunFrames(2);
 
                 Assert.EndsWith(":7777", RoomSession.Current.JoinCode);
@@ -135,10 +125,7 @@ namespace CallaDex.Tests.UI
             }
             finally
             {
-                guest.Connection.Leave();
-                manager.Connection.Leave();
-                PlayerLoopHost.RunFrames(2);
-                Object.DestroyImmediate(guest.Root);
+                WaitingRoomTests.CloseRoom(manager, guest);
             }
         }
     }

@@ -1,7 +1,6 @@
 extern alias server;
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using CallaDex.Core;
 using CallaDex.Network;
 using CallaDex.Network.Dedicated;
@@ -45,18 +44,8 @@ namespace CallaDex.Tests.Voice
             foreach (DedicatedSessionClient client in clients) UnityEngine.Object.DestroyImmediate(client.gameObject);
         }
 
-        DedicatedSessionClient Connect(string name, JoinIntent intent, string code)
-        {
-            typeof(DedicatedSessionClient).GetProperty(nameof(DedicatedSessionClient.Active)).SetValue(null, null);
-            DedicatedSessionClient client = DedicatedSessionClient.EnsureActive();
-            client.ConfigureStandalone(server.Url, null, null);
-            clients.Add(client);
-            Task<SessionResult> connect = client.ConnectAsync(name, intent, code);
-            Assert.True(CoreFixture.RunUntilRealtime(() => connect.IsCompleted));
-            Assert.True(connect.Result.Success, connect.Result.Error);
-            RoomSession.Dedicated = new DedicatedRoomSession(client);
-            return client;
-        }
+        DedicatedSessionClient Connect(string name, JoinIntent intent, string code) =>
+            Dedicated.DedicatedSessionTests.Connect(server, clients, name, intent, code);
 
         [Fact]
         public void TheVoiceServiceConnectsToTheOtherPlayerThroughTheServersSignalling()
