@@ -59,7 +59,7 @@ public void RefreshSaves(){saves=CampaignSaveStore.List().Take(5).ToList();for(v
 /// Entering or leaving manage mode drops any selection and hides every marker, including the
 /// new-game one.
 /// </summary>
-void SetManaging(bool value){CloseModeMenu();SelectedSaveSlot=-1;managing=value;var label=manageButton.GetComponentInChildren<TMP_Text>();label.text=value?"완료":"세이브 정리";label.color=value?JourneyTheme.Cream:Ink;manageButton.targetGraphic.color=value?Ink:new Color32(248,240,218,255);manageCheck.SetActive(value);RefreshSaves();for(var i=0;i<markers.Length;i++)markers[i].SetActive(false);}
+void SetManaging(bool value){CloseModeMenu();SelectedSaveSlot=-1;managing=value;var label=manageButton.GetComponentInChildren<TMP_Text>(true);label.text=value?"완료":"세이브 정리";label.color=value?JourneyTheme.Cream:Ink;manageButton.targetGraphic.color=value?Ink:new Color32(248,240,218,255);manageCheck.SetActive(value);RefreshSaves();for(var i=0;i<markers.Length;i++)markers[i].SetActive(false);}
 /// <summary>
 /// The save is captured before the dialog opens, and renaming goes by its id, so a refresh in
 /// between does not retarget it. On failure the error text is set, which keeps the name dialog

@@ -266,7 +266,7 @@ namespace CallaDex.UI
                 if (entry.ClientId == localClientId) builder.Append("  <- 나");
                 builder.AppendLine();
             }
-            int count = 0;
+            int count = connection != null ? connection.MaxPlayers : ConnectionManager.DefaultMaxPlayers;
             builder.Append($"({roster.Count} / {count})");
             rosterText.text = builder.ToString();
         }

@@ -1,13 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using CallaDex.Core;
 using CallaDex.Network;
 using CallaDex.Tests.Core;
+using CallaDex.Tests.Network;
 using CallaDex.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -50,6 +53,40 @@ namespace CallaDex.Tests.UI
         }
 
         [Fact]
+        public void MainMenuBuildsCleanlyAndGoingHomeClearsTheChosenSave()
+        {
+            CoreFixture.Reset();
+            FirstLaunchTutorial.RecordOpened();
+            CoreFixture.Start();
+            Assert.True(SceneManager.GetSceneByName("MainMenu").isLoaded);
+            var exceptions = new List<string>();
+            Application.LogCallback record = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            Application.logMessageReceived += record;
+            try
+            {
+                JourneyMenuView menu = BuildMenu();
+                GameObject hostOption = ButtonWith(menu, "HOST GAME").gameObject;
+                Assert.Empty(exceptions);
+                Assert.Same(hostOption, EventSystem.current.currentSelectedGameObject);
+
+                ButtonWith(menu, "HOST GAME").onClick.Invoke();
+                HostNotebookView notebook = menu.GetComponentInChildren<HostNotebookView>();
+                notebook.NewGameButton.onClick.Invoke();
+                ButtonWith(notebook, "확인").onClick.Invoke();
+                Assert.NotNull(CampaignSaveSession.Current);
+                ButtonWith(notebook, "×").onClick.Invoke();
+
+                Assert.Null(CampaignSaveSession.Current);
+                Assert.Same(hostOption, EventSystem.current.currentSelectedGameObject);
+                Assert.Empty(exceptions);
+            }
+            finally
+            {
+                Application.logMessageReceived -= record;
+            }
+        }
+
+        [Fact]
         public void HostDialogStartHostsALanRoomAndOpensTheWaitingRoom()
         {
             CoreFixture.Reset();
@@ -73,6 +110,31 @@ namespace CallaDex.Tests.UI
             Assert.True(connection.IsHost);
             connection.Leave();
             PlayerLoopHost.RunFrames(2);
+        }
+
+        [Fact]
+        public void RoomPanelCountsTwoPlayersOfFourInADirectRoom()
+        {
+            CoreFixture.Reset();
+            SessionTests.Peer host = SessionTests.NewPeer("PanelHost", 7801, SessionTests.NewSessionRoot());
+            SessionTests.Peer guest = SessionTests.NewPeer("PanelGuest", 7801);
+            try
+            {
+                Assert.True(SessionTests.Await(host.Connection.HostAsync(SessionMode.Direct)).Success);
+                Assert.True(SessionTests.Await(guest.Connection.JoinAsync("127.0.0.1:7801", SessionMode.Direct, awaitApproval: true)).Success);
+                var panel = new GameObject("Room panel");
+                panel.SetActive(false);
+                Text rosterText = new GameObject("Roster").AddComponent<Text>();
+                CoreFixture.Set(panel.AddComponent<MultiplayerRoomController>(), "rosterText", rosterText);
+                PlayerLoopHost.ActivateSceneObjects(panel);
+
+                Assert.True(PlayerLoopHost.RunUntil(() => rosterText.text.Contains("("), 60));
+                Assert.EndsWith("(2 / 4)", rosterText.text);
+            }
+            finally
+            {
+                SessionTests.Close(host, guest);
+            }
         }
 
         static string SlotTitle(HostNotebookView notebook, int slot) =>
