@@ -1,5 +1,7 @@
 using CallaDex.Cart;
 using CallaDex.Cosmetics;
+using CallaDex.Player;
+using CallaDex.Stage;
 using CallaDex.Tests.Core;
 using UnityEngine;
 using Xunit;
@@ -32,6 +34,67 @@ namespace CallaDex.Tests.Cart
         }
 
         static CartRoster Roster() => Roster("{\"kind\":0,\"baseFormation\":true},{\"kind\":1,\"baseFormation\":true},{\"kind\":3}", 1);
+
+        [Fact]
+        public void ACartCarriedFromThePurchaseStandToTheTrainsAppendSocketIsPaidOnceAndJoinsTheTrain()
+        {
+            PlayerLoopHost.Reset();
+            // The shop scene: the train (composer over the king's carriage), the roster over a catalog
+            // whose rotisserie cart has a prefab, the wallet, the sandbox and the rotisserie's stand.
+            var prefab = PlayerLoopHost.CreatePrefab("RotisserieCart");
+            prefab.AddComponent<FunctionalCart>();
+            prefab.AddComponent<CartTrainFollower>();
+            var roster = Roster("{\"kind\":0,\"baseFormation\":true},{\"kind\":1,\"baseFormation\":true},{\"kind\":3,\"prefab\":{\"instanceID\":"
+                + prefab.GetInstanceID() + "}}", 1);
+            var wallet = Wallet(10);
+            int price = global::CallaDex.Network.Advance.MaintenanceShopRules.CartPrice(CartKind.Rotisserie);
+            var train = new GameObject("KingTrain");
+            train.SetActive(false);
+            var composer = train.AddComponent<CartTrainComposer>();
+            var king = new GameObject("KingCarriage");
+            king.transform.SetParent(train.transform, false);
+            king.AddComponent<KingCarriageMover>();
+            var sandbox = new GameObject("Sandbox");
+            sandbox.SetActive(false);
+            CoreFixture.Set(sandbox.AddComponent<FunctionalCartShopSandbox>(), "roster", roster);
+            CoreFixture.Set(sandbox.GetComponent<FunctionalCartShopSandbox>(), "wallet", wallet);
+            var standHost = new GameObject("RotisserieStand");
+            standHost.SetActive(false);
+            standHost.transform.position = new Vector3(6f, 0f, 0f);
+            var stand = standHost.AddComponent<CartPurchaseStand>();
+            CoreFixture.Set(stand, "kind", CartKind.Rotisserie);
+            CoreFixture.Set(stand, "fallbackRoster", roster);
+            CoreFixture.Set(stand, "fallbackWallet", wallet);
+            PlayerLoopHost.ActivateSceneObjects(train);
+            PlayerLoopHost.ActivateSceneObjects(sandbox);
+            PlayerLoopHost.ActivateSceneObjects(standHost);
+            var player = new GameObject("Player");
+            player.transform.position = standHost.transform.position + Vector3.back;
+            PlayerLoopHost.RunFrames(1);
+            var socket = train.GetComponentInChildren<CartTrainAppendSocket>();
+            Assert.NotNull(socket);
+
+            // The player picks the cart up at the stand, walks to the socket behind the train and uses it.
+            Assert.True(stand.Interact(player));
+            var carry = player.GetComponent<PlayerCartCarry>();
+            Assert.True(carry.IsCarrying && carry.IsPendingPurchase);
+            Assert.Equal(10, wallet.Balance);
+            player.transform.position = socket.transform.position;
+            Assert.True(socket.Interact(player));
+            PlayerLoopHost.RunFrames(1);
+
+            Assert.Equal(10 - price, wallet.Balance);
+            Assert.True(roster.Owns(CartKind.Rotisserie));
+            Assert.False(carry.IsCarrying);
+            // The composer built the cart behind the carriage: it is the train's new tail.
+            Assert.True(composer.TryGetTail(out Transform tail));
+            Assert.Equal("Cart_Rotisserie", tail.name);
+            Assert.Same(train.transform, tail.parent);
+            Assert.Same(king.transform, tail.GetComponent<CartTrainFollower>().Front);
+            // Nothing is carried any more, so the socket buys nothing twice.
+            Assert.False(socket.Interact(player));
+            Assert.Equal(10 - price, wallet.Balance);
+        }
 
         [Fact]
         public void RosterBuysACartAndCancelsThePurchaseUntilDeparture()
