@@ -148,6 +148,7 @@ namespace Unity.Netcode
             string sceneName = scene.name;
             var operation = UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(scene);
             if (operation == null) return SceneEventProgressStatus.InternalNetcodeError;
+            KeepObjectsOf(scene);
             eventInProgress = true;
             foreach (var member in Members())
             {
@@ -178,6 +179,20 @@ namespace Unity.Netcode
                 }
             };
             return SceneEventProgressStatus.Started;
+        }
+
+        /// <summary>
+        /// The spawned objects that are not destroyed with their scene (DestroyWithScene false, spawned at run time, at the
+        /// root: children follow) leave the scene for the DontDestroyOnLoad scene before it unloads; the rest go with it.
+        /// </summary>
+        private void KeepObjectsOf(Scene scene)
+        {
+            foreach (var networkObject in new List<NetworkObject>(manager.SpawnManager.SpawnedObjects.Values))
+            {
+                if (networkObject == null || networkObject.DestroyWithScene || networkObject.IsSceneObject != false) continue;
+                if (networkObject.gameObject.scene != scene || networkObject.transform.parent != null) continue;
+                UnityEngine.Object.DontDestroyOnLoad(networkObject.gameObject);
+            }
         }
 
         internal void RaiseSynchronize(ulong clientId)
