@@ -59,6 +59,52 @@ namespace CallaDex.Tests.Cart
         }
 
         [Fact]
+        public void CraftEfficiencyBoughtAtTheStationShortensTheCraftCartsProcessTime()
+        {
+            Shop(10, 1, out var wallet, out var upgrades);
+            // The craft cart with a 4 s recipe and the upgrade sockets the shop scene attaches.
+            var recipe = ScriptableObject.CreateInstance<CartRecipe>();
+            JsonUtility.FromJsonOverwrite("{\"resourceInputs\":[{\"resourceType\":0,\"amount\":1},{\"resourceType\":2,\"amount\":1}],\"storageCapacity\":3,\"outputAmount\":1,\"processDuration\":4}", recipe);
+            var body = new GameObject("CraftCart");
+            body.SetActive(false);
+            body.transform.position = new Vector3(0f, 0f, 6f);
+            var cart = body.AddComponent<TrainCart>();
+            CoreFixture.Set(cart, "recipe", recipe);
+            CoreFixture.Set(cart, "role", CartRole.Craft);
+            // Three stations in a row, dealt the roster's stock by the view: the second sells CraftEfficiency.
+            var shop = new GameObject("UpgradeStock");
+            shop.SetActive(false);
+            shop.AddComponent<CartUpgradeStockView>();
+            var roots = new List<GameObject> { body, shop };
+            var stations = new CartUpgradeStation[3];
+            for (int slot = 0; slot < 3; slot++)
+            {
+                var host = new GameObject("Station" + slot);
+                host.SetActive(false);
+                host.transform.position = new Vector3(2f * slot, 0f, 0f);
+                host.AddComponent<BoxCollider>();
+                stations[slot] = host.AddComponent<CartUpgradeStation>();
+                roots.Add(host);
+            }
+            var player = new GameObject("Player");
+            player.transform.position = new Vector3(2f, 0f, 1f);
+            PlayerLoopHost.ActivateSceneObjects(roots.ToArray());
+            PlayerLoopHost.RunFrames(1);
+            CartUpgradeAttachSocket.EnsureAttached(cart);
+            Assert.Equal(4f, cart.EffectiveProcessDuration);
+
+            Assert.Equal(CartUpgradeId.CraftEfficiency, stations[1].UpgradeId);
+            Assert.True(stations[1].Interact(player));
+            var socket = cart.GetComponentInChildren<CartUpgradeAttachSocket>();
+            player.transform.position = socket.transform.position;
+            Assert.True(socket.Interact(player));
+
+            Assert.Equal(1, upgrades.GetTotalLevel(CartUpgradeId.CraftEfficiency));
+            Assert.Equal(8, wallet.Balance);
+            Assert.True(cart.EffectiveProcessDuration < 4f);
+        }
+
+        [Fact]
         public void AFullTrainIsOfferedACartUpgradeAndOneExpansionForItsStage()
         {
             var roster = Shop(20, 2, out var wallet, out var upgrades);

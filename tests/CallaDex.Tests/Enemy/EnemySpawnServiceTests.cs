@@ -33,48 +33,88 @@ namespace CallaDex.Tests.Enemy
         /// looking south, a tribute (a catalogued loot item) on the ground at (15,9), and a run on
         /// stage 3 begun with the given seed.
         /// </summary>
-        static (StageManager Stage, Item Loot, GameObject Carriage) StageThree(ulong seed)
+        static (StageManager Stage, Item Loot) StageThree(ulong seed)
         {
             CoreFixture.Reset();
             var loot = ScriptableObject.CreateInstance<ItemDefinition>();
             JsonUtility.FromJsonOverwrite("{\"category\":3,\"displayName\":\"Crown\"}", loot);
             var catalog = ScriptableObject.CreateInstance<ItemCatalog>();
             CoreFixture.Set(catalog, "definitions", new[] { loot });
+            var layout = ScriptableObject.CreateInstance<StageLayoutData>();
+            layout.Fill(3, new Vector2Int(30, 30), new Vector2Int(-1, -1), new Vector2Int[0], new Vector2Int[0]);
 
+            Item item = null;
+            var stage = Scene(layout, seed, new Vector2Int(15, 2), new Vector2Int(15, 4), 180f, 1, root =>
+            {
+                CoreFixture.Set(root.AddComponent<ItemSpawner>(), "catalog", catalog);
+                var tribute = new GameObject("Tribute");
+                tribute.SetActive(false);
+                tribute.transform.position = RoadGrid.CellToWorld(new Vector2Int(15, 9));
+                item = tribute.AddComponent<Item>();
+                item.Configure(loot, 1);
+                tribute.AddComponent<ItemPickup>();
+                return tribute;
+            });
+            return (stage, item);
+        }
+
+        /// <summary>
+        /// A stage scene on the given map: the king's carriage at <paramref name="king"/>, the local
+        /// player at <paramref name="player"/> looking along <paramref name="yaw"/>, what
+        /// <paramref name="furnish"/> adds, and a run on the map's stage begun with the given seed and
+        /// <paramref name="humans"/> players, all ready.
+        /// </summary>
+        static StageManager Scene(StageLayoutData layout, ulong seed, Vector2Int king, Vector2Int player, float yaw,
+            int humans, System.Func<GameObject, GameObject> furnish = null)
+        {
             var stage = Stage.StageFlowTests.StageRoot(out var session, out _);
             var root = stage.gameObject;
             CoreFixture.Set(stage, "startCountdownSeconds", 0f);
-            CoreFixture.Set(root.AddComponent<ItemSpawner>(), "catalog", catalog);
-            var layout = ScriptableObject.CreateInstance<StageLayoutData>();
-            layout.Fill(3, new Vector2Int(30, 30), new Vector2Int(-1, -1), new Vector2Int[0], new Vector2Int[0]);
             root.AddComponent<StageObstructionMap>().ConfigureRuntime(layout, null);
 
             var carriage = new GameObject("KingCarriage");
             carriage.SetActive(false);
-            carriage.transform.position = RoadGrid.CellToWorld(new Vector2Int(15, 2));
+            carriage.transform.position = RoadGrid.CellToWorld(king);
             carriage.AddComponent<KingCarriage>();
-            var player = new GameObject("Player");
-            player.SetActive(false);
-            player.transform.position = RoadGrid.CellToWorld(new Vector2Int(15, 4));
-            player.transform.eulerAngles = new Vector3(0f, 180f, 0f);
-            player.AddComponent<PlayerExecutionState>();
-            player.AddComponent<PlayerLook>();
-            var tribute = new GameObject("Tribute");
-            tribute.SetActive(false);
-            tribute.transform.position = RoadGrid.CellToWorld(new Vector2Int(15, 9));
-            var item = tribute.AddComponent<Item>();
-            item.Configure(loot, 1);
-            tribute.AddComponent<ItemPickup>();
-            PlayerLoopHost.ActivateSceneObjects(root, carriage, player, tribute);
+            var body = new GameObject("Player");
+            body.SetActive(false);
+            body.transform.position = RoadGrid.CellToWorld(player);
+            body.transform.eulerAngles = new Vector3(0f, yaw, 0f);
+            body.AddComponent<PlayerExecutionState>();
+            body.AddComponent<PlayerLook>();
+            var extra = furnish?.Invoke(root);
+            PlayerLoopHost.ActivateSceneObjects(extra == null ? new[] { root, carriage, body } : new[] { root, carriage, body, extra });
             PlayerLoopHost.RunPhase(RuntimeInitializeLoadType.AfterSceneLoad);
 
             var authority = AdvanceLink.Current.Authority;
             authority.BeginRun(RunMode.Campaign, false, seed);
-            authority.BeginAttempt(3);
-            session.AddPlayer(new PlayerInfo { PlayerId = 0, DisplayName = "Solo" });
-            session.SetReady(0, true);
+            authority.BeginAttempt((uint)layout.StageNumber);
+            for (int id = 0; id < humans; id++)
+                session.AddPlayer(new PlayerInfo { PlayerId = id, DisplayName = "P" + id });
+            for (int id = 0; id < humans; id++)
+                session.SetReady(id, true);
             Assert.Equal(StageStateType.InProgress, stage.CurrentState);
-            return (stage, item, carriage);
+            return stage;
+        }
+
+        [Fact]
+        public void ABookedBanditAppearsOnTheShippedStageFiveMap()
+        {
+            // Stage 5 as shipped, two players, the king's carriage and a player on their spawn cells.
+            CoreFixture.Reset();
+            var layout = StageLayoutData.CreateFromSource(5, Resources.Load<TextAsset>("StageData/stage5-layout"));
+            Scene(layout, 1UL, new Vector2Int(10, 8), new Vector2Int(8, 3), 0f, 2);
+            try
+            {
+                // A round is drawn every 30 s and the third in a row at the latest books bandits,
+                // which appear 5 s after their warning.
+                var service = EnemySpawnService.Instance;
+                Assert.True(PlayerLoopHost.RunUntil(() => service.Bandits.Count > 0, 60 * 100));
+            }
+            finally
+            {
+                AdvanceLink.Current.Authority.EndRun();
+            }
         }
 
         [Fact]
@@ -122,7 +162,8 @@ namespace CallaDex.Tests.Enemy
                 var bomber = service.Bandits.Single();
                 Assert.Equal(EnemyRole.Bomber, bomber.Role);
 
-                Assert.True(PlayerLoopHost.RunUntil(() => blasts.Count > 0, 60 * 20));
+                // The site may lie up to 40 m from the king; the bomber walks 1.5 m/s.
+                Assert.True(PlayerLoopHost.RunUntil(() => blasts.Count > 0, 60 * 30));
                 var blast = blasts.Single();
                 Assert.Equal(bomber.InstanceId, blast.BomberInstanceId);
                 Assert.True(blast.KingHit);
