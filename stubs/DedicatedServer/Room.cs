@@ -18,6 +18,8 @@ namespace CallaDex.DedicatedServerStandIn
         public Connection Connection;
         public int SceneId;
         public uint SceneGeneration;
+        /// <summary>The room's scene has been sent since the welcome.</summary>
+        public bool SceneSent;
     }
 
     sealed class Room

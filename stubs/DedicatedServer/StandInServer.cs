@@ -289,6 +289,15 @@ namespace CallaDex.DedicatedServerStandIn
                             ResponderTimeSeconds = Now
                         }
                     });
+                    // A new seat gets its scene after the client's first ping, which it sends once it has taken
+                    // the welcome: its menu hands the session off and loads the waiting room itself in that
+                    // frame, so the directive finds the scene pending or showing.
+                    var seated = connection.Member;
+                    if (seated != null && !seated.SceneSent)
+                    {
+                        seated.SceneSent = true;
+                        connection.Send(seated.Room.LoadSceneEnvelope());
+                    }
                     return;
                 case Envelope.PayloadOneofCase.Pong:
                     return;
@@ -385,7 +394,6 @@ namespace CallaDex.DedicatedServerStandIn
             var member = room.Add(nextClientId++, hello.DisplayName, NewToken(), connection);
             Write($"client {member.ClientId} ({member.DisplayName}) joined room {room.Code} at seat {member.Seat}");
             Welcome(connection, member);
-            connection.Send(room.LoadSceneEnvelope());
             room.AnnounceJoin(member);
         }
 

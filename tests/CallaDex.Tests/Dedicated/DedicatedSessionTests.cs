@@ -1,12 +1,15 @@
 extern alias server;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using CallaDex.Core;
 using CallaDex.Network;
 using CallaDex.Network.Dedicated;
 using CallaDex.Network.Proto;
 using CallaDex.Tests.Core;
+using CallaDex.UI;
+using TMPro;
 using UnityEngine;
 using Xunit;
 using Program = CallaDex.Bootstrap.Program;
@@ -107,6 +110,44 @@ namespace CallaDex.Tests.Dedicated
             Assert.True(CoreFixture.RunUntilRealtime(() => ServerLog().Contains($"client {host.LocalClientId} ready in scene 8 (generation 1)")));
             Assert.Equal(CallaDex.Network.RoomPhase.WaitingRoom, host.Room.Phase);
             Assert.True(host.Room.TryGet(host.LocalClientId, out PlayerLobbyState self) && self.IsHost);
+        }
+
+        static void Press(Component root, string caption) => root.GetComponentsInChildren<UnityEngine.UI.Button>()
+            .First(b => b.GetComponentInChildren<TMP_Text>(true)?.text == caption).onClick.Invoke();
+
+        [Fact]
+        public void TheMainMenuOpensAnOnlineRoomAndASecondPlayerJoinsItThroughJoinGame()
+        {
+            SceneFlowManager flow = GameManager.Instance.SceneFlow;
+            if (flow.CurrentAdditiveScene != SceneId.MainMenu) Assert.True(flow.LoadScene(SceneId.MainMenu));
+            Assert.True(PlayerLoopHost.RunUntil(() => CoreFixture.Settled(flow, SceneId.MainMenu), 600));
+            // The menu as the MainMenu scene holds it; the session client it takes is this test's, pointed at the stand-in.
+            JourneyMenuView menu = new GameObject("Journey menu").AddComponent<JourneyMenuView>();
+            DedicatedSessionClient host = NewClient();
+
+            Press(menu, "HOST GAME");
+            HostNotebookView notebook = menu.GetComponentInChildren<HostNotebookView>();
+            notebook.NewGameButton.onClick.Invoke();
+            notebook.GetComponentsInChildren<TMP_InputField>(true).First(f => f.name == "Name input").text = "왕의 행차";
+            Press(notebook, "확인");
+            notebook.OnlineButton.onClick.Invoke();
+
+            Assert.True(CoreFixture.RunUntilRealtime(() => CoreFixture.Settled(flow, SceneId.WaitingRoom) && host.IsWelcomed
+                && ServerLog().Contains($"client {host.LocalClientId} ready in scene 8 (generation 1)")), ServerLog());
+            Assert.True(host.IsConnected);
+            Assert.Contains(host.JoinCode, server.RoomCodes);
+
+            // Another player's machine: its own session client, the main menu's JOIN GAME with the room's code.
+            DedicatedSessionClient guest = NewClient();
+            JourneyMenuView joining = new GameObject("Journey menu").AddComponent<JourneyMenuView>();
+            Press(joining, "JOIN GAME");
+            joining.GetComponentsInChildren<TMP_InputField>(true).First(f => f.name == "Address").text = host.JoinCode;
+            Press(joining, "초대 코드로 참가");
+
+            Assert.True(CoreFixture.RunUntilRealtime(() => CoreFixture.Settled(flow, SceneId.WaitingRoom) && host.Room.Count == 2
+                && guest.IsWelcomed && ServerLog().Contains($"client {guest.LocalClientId} ready in scene 8 (generation 1)")), ServerLog());
+            Assert.Equal(host.JoinCode, guest.JoinCode);
+            Assert.True(host.IsConnected && guest.IsConnected);
         }
 
         [Fact]
