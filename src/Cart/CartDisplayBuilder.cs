@@ -131,7 +131,7 @@ namespace CallaDex.Cart
         static bool TryMeasure(GameObject copy, out Bounds bounds)
         {
             bounds = new Bounds();
-            Renderer[] renderers = copy.GetComponentsInChildren<Renderer>(true);
+            Renderer[] renderers = copy.GetComponentsInChildren<Renderer>(false);
             if (renderers.Length == 0)
             {
                 return false;
