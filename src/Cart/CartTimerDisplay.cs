@@ -100,10 +100,11 @@ namespace CallaDex.Cart
                 // Placing the plane just past the near clip plane draws the timer in front of
                 // world geometry while keeping it from being clipped.
                 canvas.planeDistance = camera.nearClipPlane + 0.1f;
-                // Anchors at 0.3 of the height move the text below screen centre in first person;
-                // the world-space branch resets them to 0.5.
+                // Anchors at 0.3 of the height move the text and bar below screen centre in first
+                // person; the world-space branch resets them to 0.5.
                 Number.rectTransform.anchorMin = Number.rectTransform.anchorMax = new Vector2(0.5f, 0.3f);
                 Detail.rectTransform.anchorMin = Detail.rectTransform.anchorMax = new Vector2(0.5f, 0.3f);
+                track.anchorMin = track.anchorMax = new Vector2(0.5f, 0.3f);
                 group.alpha = 1f;
                 // In first person the timer stays fully opaque and skips the distance fade and
                 // world placement below.
@@ -111,6 +112,7 @@ namespace CallaDex.Cart
             }
             Number.rectTransform.anchorMin = Number.rectTransform.anchorMax = new Vector2(0.5f, 0.5f);
             Detail.rectTransform.anchorMin = Detail.rectTransform.anchorMax = new Vector2(0.5f, 0.5f);
+            track.anchorMin = track.anchorMax = new Vector2(0.5f, 0.5f);
             panel.localPosition = offset;
             // At a scale of 0.0055, the 280 by 64 panel is about 1.5 by 0.35 world units.
             panel.localScale = Vector3.one * 0.0055f;
