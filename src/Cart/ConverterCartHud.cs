@@ -37,7 +37,7 @@ namespace CallaDex.Cart {
   if(panel==null) return;
   // A refusal is cleared once the converter is emptied, its input type changes or it is upgraded,
   // so a stale reason never outlives the state that caused it.
-  if(state.ConverterStock==0 || state.InputType!=previous.InputType || state.Upgraded!=previous.Upgraded) rejection=null;
+  if((state.ConverterStock==0&&previous.ConverterStock>0) || state.InputType!=previous.InputType || state.Upgraded!=previous.Upgraded) rejection=null;
   previous=state; Current=new ConverterCartPresentation(state,now,capacity,seconds);
   direction.text=Current.Direction; counts.text=$"{state.Input}/{capacity}   →   {state.Output}/{capacity}";
   track.gameObject.SetActive(state.Processing); fill.sizeDelta=new Vector2(220*Current.Progress,3);

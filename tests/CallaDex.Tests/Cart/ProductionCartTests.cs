@@ -179,6 +179,24 @@ namespace CallaDex.Tests.Cart
             Assert.Equal(2, carry.HeldAmount);
             Assert.Equal(0, cart.State.ConverterStock);
         }
+
+        [Fact]
+        public void AnEmptyConverterShowsWhyItRefusesWood()
+        {
+            PlayerLoopHost.Reset();
+            var cart = Functional(CartKind.Converter, out _, out _);
+            CoreFixture.Set(cart.gameObject.AddComponent<FunctionalCartVisual>(), "cart", cart);
+            PlayerLoopHost.ActivateSceneObjects(cart.gameObject);
+            var player = Player(0f);
+            PlayerLoopHost.RunFrames(1);
+
+            Assert.True(player.GetComponent<PlayerCarry>().TryCarry(ResourceType.Wood, 1));
+            Press(player);
+            PlayerLoopHost.RunFrames(2);
+            var notice = cart.transform.Find("ConverterStatus/Notice").GetComponent<TMPro.TMP_Text>();
+            Assert.True(notice.gameObject.activeSelf);
+            Assert.Equal("돌이나 모래를 들고 넣어 주세요", notice.text);
+        }
         [Fact]
         public void ReviveCartJoinsTheTrainForTwoPlayersAndRevivesAPlacedTeammateBesideIt()
         {
