@@ -76,7 +76,7 @@ namespace CallaDex.Cart {
   if(upgradeMark!=null&&upgradeMark.activeSelf!=state.Upgraded)upgradeMark.SetActive(state.Upgraded);
   if(status!=null){status.text=StatusText(state,now);if(Camera.main!=null)status.transform.rotation=Camera.main.transform.rotation;}
   // The HUD reuses this text component as its old status label and disables it.
-  if(hud==null) hud=GetComponent<DestructionCartHud>()??gameObject.AddComponent<DestructionCartHud>();
+  if(hud==null){hud=GetComponent<DestructionCartHud>();if(hud==null)hud=gameObject.AddComponent<DestructionCartHud>();}
   hud.Present(state,now,status);
  }
 }
