@@ -46,7 +46,10 @@ namespace CallaDex.Cart
                 // Created once and reused. An existing ConverterCartHud on the object takes
                 // priority over adding a new one.
                 if (converterHud is null)
-                    converterHud = GetComponent<ConverterCartHud>() ?? gameObject.AddComponent<ConverterCartHud>();
+                {
+                    converterHud = GetComponent<ConverterCartHud>();
+                    if (converterHud == null) converterHud = gameObject.AddComponent<ConverterCartHud>();
+                }
                 converterHud.Initialize(status);
                 converterHud.Present(state, now,
                     state.Upgraded ? cart.UpgradedCapacity : cart.Capacity,
