@@ -396,7 +396,9 @@ namespace CallaDex.Cart
 
         public static SlotCartRules Parse(string json)
         {
-            var section = JsonUtility.FromJson<AdvanceFile>(json)?.slotCart;
+            SlotCartRules section;
+            try { section = JsonUtility.FromJson<AdvanceFile>(json)?.slotCart; }
+            catch (ArgumentException) { return null; }
             // A section whose kind is not 6 is treated as missing, so the loader falls back to the
             // defaults.
             return section != null && section.kind == 6 ? section : null;
