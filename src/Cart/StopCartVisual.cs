@@ -163,7 +163,7 @@ namespace CallaDex.Cart
                 if (Camera.main != null) status.transform.rotation = Camera.main.transform.rotation;
             }
             // The HUD is added on demand, so one appears even if none was placed on the object.
-            if (hud == null) hud = GetComponent<StopCartHud>() ?? gameObject.AddComponent<StopCartHud>();
+            if (hud == null && !TryGetComponent(out hud)) hud = gameObject.AddComponent<StopCartHud>();
             hud.Present(state, now, status);
         }
 
