@@ -521,7 +521,7 @@ namespace CallaDex.Core
                 demoMaintenanceBreadGranted = true;
             }
 
-            LoadMaintenance();
+            if (!LoadMaintenance()) awaitingMaintenanceReady = false;
         }
 
         /// <summary>Returns a failed repeatable-boss attempt to the player's already-bought cart stockpile.</summary>
@@ -680,7 +680,7 @@ namespace CallaDex.Core
         {
             // In endless or challenge runs any load failure ends the run at Result.
             if (EndlessFlatMap.Active || AdvanceLink.Session.IsChallengeRun) { FinishEndlessFailure(); return; }
-            if (scene == SceneId.Maintenance && maintenanceRetriesStage)
+            if (scene == SceneId.Maintenance && (maintenanceRetriesStage || maintenanceDepartureFrom < 0))
             { maintenanceRetriesStage = false; awaitingMaintenanceReady = false; return; }
             RestoreMaintenanceDeparture();
         }

@@ -14,9 +14,9 @@ namespace CallaDex.Tests.Core
     public class RunFlowTests
     {
         /// <summary>The crew enters Gameplay and the stage scene loads; its StageContext registers as the scene object does.</summary>
-        static GameManager PlayStage(StageDefinition stage)
+        static GameManager PlayStage(StageDefinition stage, string[] buildScenes = null)
         {
-            GameManager manager = CoreFixture.Start();
+            GameManager manager = CoreFixture.Start(buildScenes);
             CampaignSaveSession.BeginNew("행차 1");
             manager.RequestState(GameStateType.Gameplay);
             Assert.True(manager.SceneFlow.LoadScene(stage.SceneId));
@@ -43,6 +43,21 @@ namespace CallaDex.Tests.Core
             Assert.Equal(CampaignSaveSession.Current.id, saved.id);
             Assert.Equal(1, saved.clearedStage);
             Assert.False(saved.departed);
+        }
+
+        [Fact]
+        public void AMaintenanceLoadThatFailsAfterAClearedStageLeavesNoMaintenanceWait()
+        {
+            CoreFixture.Reset();
+            StageDefinition first = StageDefinitionRegistry.LoadDefault().ActiveStages[0];
+            string[] scenes = Program.BuildScenes(false).Where(path => !path.EndsWith("/IntermissionSandbox.unity")).ToArray();
+            GameManager manager = PlayStage(first, scenes);
+            bool failed = false;
+            manager.SceneFlow.OnSceneLoadFailed += (scene, reason) => failed |= scene == SceneId.Maintenance;
+
+            manager.EnterMaintenance();
+            Assert.True(PlayerLoopHost.RunUntil(() => failed, 600));
+            Assert.False(manager.AwaitingMaintenanceDeparture);
         }
 
         [Fact]
