@@ -1015,6 +1015,8 @@ namespace CallaDex.Core
                 AdvanceLink.Session.Journey.IsEndless)
             {
                 endlessLoadRejected = true;
+                Scene loaded = SceneManager.GetSceneByName(GetSceneName(SceneId.Endless));
+                if (loaded.IsValid() && loaded.isLoaded) CurrentAdditiveScene = SceneId.Endless;
                 PendingScene = null;
                 EndlessMapPreloader.Clear();
             }
