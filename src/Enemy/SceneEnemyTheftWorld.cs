@@ -201,9 +201,9 @@ namespace CallaDex.Enemy
                         || !(cart.GetComponent<CartTrainFollower>() is { Front: { } })
                         || cart.Inventory == null || cart.Inventory.StoredOutput <= 0)
                     continue;
-                // Every craft cart gets the same id, because the key is the cart kind. A later
-                // cart overwrites the earlier entry in carts, but both still add a candidate.
-                ulong id = SourceId(1, (int)cart.Kind);
+                // Each craft cart gets its own id, keyed by the cart object's instance id, so
+                // every candidate maps back to its own cart.
+                ulong id = SourceId(1, cart.GetInstanceID());
                 var position = cart.transform.position;
                 carts[id] = cart;
                 Candidates.Add(new EnemyTheftCandidate(id,

@@ -1,11 +1,17 @@
+using System.Linq;
+using CallaDex.Cart;
 using CallaDex.Enemy;
 using CallaDex.Items;
 using CallaDex.Network.Proto;
+using CallaDex.Stage;
+using CallaDex.Tests.Core;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace CallaDex.Tests.Enemy
 {
+    [Collection("Engine")]
     public class EnemyTheftTests
     {
         private static EnemyTheftCandidate Loose(ulong id, ItemCategory category, int amount, float x, int itemIndex = -1)
@@ -45,6 +51,43 @@ namespace CallaDex.Tests.Enemy
 
             theft.SetTarget(Loose(4, ItemCategory.Loot, 1, 0.5f, itemIndex: 2));
             Assert.Null(theft.CompleteAt);
+        }
+
+        [Fact]
+        public void EachCoupledCraftCartIsOfferedWithItsOwnOutput()
+        {
+            PlayerLoopHost.Reset();
+            var layout = ScriptableObject.CreateInstance<StageLayoutData>();
+            layout.Fill(40, new Vector2Int(5, 5), new Vector2Int(-1, -1), new Vector2Int[0], new Vector2Int[0]);
+            var map = new GameObject("Map").AddComponent<StageObstructionMap>();
+            map.ConfigureRuntime(layout, null);
+            var catalog = ScriptableObject.CreateInstance<ItemCatalog>();
+            CoreFixture.Set(catalog, "definitions", new[] { Cart.ProductionCartTests.Item(ItemCategory.RoadTile) });
+            CoreFixture.Set(new GameObject("Spawner").AddComponent<ItemSpawner>(), "catalog", catalog);
+            var engine = new GameObject("Engine").transform;
+            void Craft(float x, int output)
+            {
+                var recipe = ScriptableObject.CreateInstance<CartRecipe>();
+                JsonUtility.FromJsonOverwrite("{\"resourceInputs\":[{\"resourceType\":0,\"amount\":1}],\"storageCapacity\":3,\"outputAmount\":1,\"processDuration\":2}", recipe);
+                CoreFixture.Set(recipe, "outputDefinition", catalog.ByCategory(ItemCategory.RoadTile));
+                var body = new GameObject("CraftCart");
+                body.SetActive(false);
+                body.transform.position = new Vector3(x, 0f, 0f);
+                var cart = body.AddComponent<TrainCart>();
+                CoreFixture.Set(cart, "recipe", recipe);
+                CoreFixture.Set(cart, "role", CartRole.Craft);
+                CoreFixture.Set(body.AddComponent<CartTrainFollower>(), "front", engine);
+                PlayerLoopHost.ActivateSceneObjects(body);
+                cart.Inventory.AddOutput(output);
+            }
+            Craft(2f, 3);
+            Craft(6f, 1);
+
+            var world = new SceneEnemyTheftWorld(SceneManager.GetActiveScene(), new EnemyNavigationWorld(map));
+            var offers = world.Candidates.Where(c => c.Source == EnemyTheftSource.Cart).ToList();
+            Assert.Equal(new[] { 3, 1 }, offers.Select(c => c.Holding.Amount));
+            // Each offer is judged against its own cart, so the fuller cart's three tiles stay takeable.
+            Assert.All(offers, offer => Assert.True(world.Available(offer)));
         }
     }
 }
