@@ -38,8 +38,11 @@ namespace CallaDex.Interaction
             {
                 return;
             }
-            DemoCostumeSpeechBubble bubble = GetComponent<DemoCostumeSpeechBubble>()
-                ?? gameObject.AddComponent<DemoCostumeSpeechBubble>();
+            DemoCostumeSpeechBubble bubble = GetComponent<DemoCostumeSpeechBubble>();
+            if (bubble == null)
+            {
+                bubble = gameObject.AddComponent<DemoCostumeSpeechBubble>();
+            }
             bubble.Build();
         }
 
