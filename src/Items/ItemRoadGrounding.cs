@@ -147,6 +147,9 @@ namespace CallaDex.Items
         private readonly System.Collections.Generic.Queue<CallaDex.Resource.GatherYield> pendingYields =
             new System.Collections.Generic.Queue<CallaDex.Resource.GatherYield>();
 
+        // Origin for the next TrySpawnAt call only; it is taken and cleared when that call starts.
+        private CallaDex.Network.Proto.ItemOrigin? spawnOrigin;
+
         void CallaDex.Resource.IGatherYieldReceiver.ReceiveYield(in CallaDex.Resource.GatherYield yield)
         {
             ReceiveYield(in yield);
@@ -173,6 +176,7 @@ namespace CallaDex.Items
                 int amount = Mathf.Min(remaining, limit);
                 // When a pile fails, only the amount still remaining is queued, so piles already
                 // made are never created twice.
+                spawnOrigin = CallaDex.Network.Proto.ItemOrigin.Gathered;
                 if (!TrySpawn(definition, yield.Origin + Scatter(part++, total), amount, out var item))
                 {
                     pendingYields.Enqueue(new CallaDex.Resource.GatherYield(
@@ -545,6 +549,8 @@ namespace CallaDex.Items
             CallaDex.Network.Proto.Holding restored = null, System.Action confirm = null)
         {
             spawned = null;
+            var origin = spawnOrigin;
+            spawnOrigin = null;
 
             if (definition == null || amount <= 0 ||
                 (amount > MaxSpawnAmount(definition) && (restored == null || definition.Category != ItemCategory.Acorn)))
@@ -584,7 +590,7 @@ namespace CallaDex.Items
             // The identity is set before confirm and before publishing, so a restored item is
             // published with its saved id and origin.
             spawned.SetIdentity(restored?.InstanceId ?? 0,
-                restored?.Origin ?? CallaDex.Network.Proto.ItemOrigin.Dropped);
+                restored?.Origin ?? origin ?? CallaDex.Network.Proto.ItemOrigin.Dropped);
             // Confirm runs only after every check and the instance setup have passed, so a failed
             // restore never commits.
             confirm?.Invoke();
