@@ -18,6 +18,7 @@ namespace CallaDex.Network.Advance
         readonly HashSet<ulong> seenEvents = new();
         readonly Queue<ulong> seenOrder = new();
         uint highestRun, highestAttempt;
+        bool attemptAdopted;
         public RunState Run { get; private set; }
         public bool IsRunActive => RunId != 0;
         public bool IsChallengeRun => IsRunActive && Run?.Mode == RunMode.Challenge;
@@ -46,12 +47,14 @@ namespace CallaDex.Network.Advance
             if (stale || stranded) return false;
             // A new run or attempt is accepted even if its Version is not higher, because Version
             // is per ledger and not ordered across attempts.
-            var newOperationRun = rid > highestRun || (rid != 0 && rid == highestRun && attempt > highestAttempt);
+            var newOperationRun = rid > highestRun || (rid != 0 && rid == highestRun && attempt > highestAttempt)
+                || (attemptAdopted && rid != 0 && rid == RunId && attempt == AttemptId);
             if (Run != null && state.Version <= Run.Version && !newOperationRun) return false;
             var newAttempt = rid != RunId || attempt != AttemptId;
             // Journey sees the previous state before Run is replaced.
             Journey.Observe(Run, state);
             Run = state.Clone();
+            attemptAdopted = false;
             Remember(rid, attempt);
             if (newAttempt)
             {
@@ -147,7 +150,7 @@ namespace CallaDex.Network.Advance
             ChallengeProgressChanged?.Invoke();
             // High-water marks are reset too, so after Clear a lower run id from a new session is
             // accepted.
-            Journey.Reset(); highestRun = 0; highestAttempt = 0;
+            Journey.Reset(); highestRun = 0; highestAttempt = 0; attemptAdopted = false;
             ForgetEvents();
             if (changed) RunChanged?.Invoke();
         }
@@ -158,6 +161,7 @@ namespace CallaDex.Network.Advance
             // real RunState for this attempt still passes as a new attempt.
             adopted.Context = new AdvanceContext { RunId = RunId, AttemptId = attempt };
             Run = adopted; MovementEffects = null; KingMoodEffects = null; Pardons = null; ChallengeProgress = null; ChallengeProgressChanged?.Invoke();
+            attemptAdopted = true;
             Remember(adopted.Context.RunId, attempt); ForgetEvents();
             RunChanged?.Invoke();
         }

@@ -27,6 +27,18 @@ namespace CallaDex.Tests.Network
         }
 
         [Fact]
+        public void ARunStateForAnAttemptAdoptedFromAnEarlierPardonUpdateIsStillApplied()
+        {
+            var session = new AdvanceSession();
+            Assert.True(session.Apply(new RunState { Version = 5, Context = new AdvanceContext { RunId = 3, AttemptId = 1 } }));
+            // Attempt 2's pardons arrive first; its run state comes from a new ledger with a lower version.
+            Assert.True(session.ApplyPardons(new PardonState { Version = 1, Context = new AdvanceContext { RunId = 3, AttemptId = 2 } }, 0));
+            Assert.True(session.Apply(new RunState { Version = 1, Context = new AdvanceContext { RunId = 3, AttemptId = 2 } }));
+            Assert.Equal(1u, session.Run.Version);
+            Assert.NotNull(session.Pardons);
+        }
+
+        [Fact]
         public void BanditsCanBeStunnedAndSlowed()
         {
             var buffs = new MovementBuffs();
