@@ -232,12 +232,12 @@ namespace CallaDex.Network.Advance
 
         void Welcome(ulong clientId, Envelope next)
         {
-            // 클라이언트마다 한 번만 보낸다. 곧 보낼 문서가 런 문서 자체면 따로 보내지 않는다.
+            // 클라이언트마다 한 번만 보낸다. 곧 보낼 문서가 런 문서 자체면 그 문서를 먼저 보낸다.
             if (!welcomed.Add(clientId)) return;
-            // The client is still marked welcomed here, since the run document about to go out
-            // serves as its baseline.
-            if (next != null && next.PayloadCase == Envelope.PayloadOneofCase.RunState) return;
-            var document = Authority?.CurrentRunState();
+            // The run document goes first, so the client has the run before the state below,
+            // which it takes only within a run.
+            bool nextIsRunState = next != null && next.PayloadCase == Envelope.PayloadOneofCase.RunState;
+            var document = nextIsRunState ? next : Authority?.CurrentRunState();
             if (document != null)
             {
                 NoteRunState(clientId, document);

@@ -84,6 +84,36 @@ namespace CallaDex.Tests.Network
         }
 
         [Fact]
+        public void AGuestWhoseFirstHostSendIsTheRunStateGetsTheKingMoodBaselineAfterIt()
+        {
+            PlayerLoopHost.Reset();
+            SessionTests.Peer host = SessionTests.NewPeer("WelcomeHost", 7802);
+            SessionTests.Peer guest = SessionTests.NewPeer("WelcomeGuest", 7802);
+            // A connect handler ahead of the link's own sends the run state first, as a resend does.
+            void SendRunFirst(ulong clientId) => NgoAdvanceLink.For(host.Netcode)?.Authority?.SendRunStateTo(AdvancePlayerId.FromNgo(clientId));
+            host.Netcode.OnClientConnectedCallback += SendRunFirst;
+            try
+            {
+                Assert.True(SessionTests.Await(host.Connection.HostAsync(SessionMode.Direct)).Success);
+                NgoAdvanceLink hostLink = NgoAdvanceLink.For(host.Netcode);
+                hostLink.Authority.BeginRun(RunMode.Campaign, false, 42UL);
+                hostLink.Authority.BeginAttempt(1);
+                Assert.NotNull(hostLink.Authority.CurrentKingMoodEffects());
+
+                Assert.True(SessionTests.Await(guest.Connection.JoinAsync("127.0.0.1:7802", SessionMode.Direct, awaitApproval: true)).Success);
+                PlayerLoopHost.RunFrames(3);
+                NgoAdvanceLink guestLink = NgoAdvanceLink.For(guest.Netcode);
+                Assert.Equal(hostLink.Authority.Ledger.Context, guestLink.Session.Context);
+                Assert.NotNull(guestLink.Session.KingMoodEffects);
+            }
+            finally
+            {
+                host.Netcode.OnClientConnectedCallback -= SendRunFirst;
+                SessionTests.Close(host, guest);
+            }
+        }
+
+        [Fact]
         public void GuestPlaceBodyRequestReachesTheHostsStageStateWithTheGuestsId()
         {
             PlayerLoopHost.Reset();
