@@ -268,11 +268,11 @@ namespace CallaDex.Network
 
         public override void OnNetworkSpawn()
         {
+            BindSceneFlow();
             if (!IsServer) return;
 
             NetworkManager.OnClientDisconnectCallback += HandleClientDisconnected;
 
-            BindSceneFlow();
             BindChallengeLink();
 
             if (roster != null) roster.OnRosterChanged += HandleRosterChanged;
@@ -298,6 +298,12 @@ namespace CallaDex.Network
 
         public override void OnNetworkDespawn()
         {
+            if (sceneFlow != null)
+            {
+                sceneFlow.OnSceneLoaded -= HandleSceneLoaded;
+                sceneFlow.OnSceneLoadFailed -= HandleSceneLoadFailed;
+                sceneFlow = null;
+            }
             if (!IsServer) return;
             if (challengeLink != null)
             {
@@ -314,13 +320,6 @@ namespace CallaDex.Network
             challengeAnswers.Clear();
             if (NetworkManager != null) NetworkManager.OnClientDisconnectCallback -= HandleClientDisconnected;
             if (roster != null) roster.OnRosterChanged -= HandleRosterChanged;
-
-            if (sceneFlow != null)
-            {
-                sceneFlow.OnSceneLoaded -= HandleSceneLoaded;
-                sceneFlow.OnSceneLoadFailed -= HandleSceneLoadFailed;
-                sceneFlow = null;
-            }
 
             awaitingWaitingRoomLoad = false;
             phase.Value = RoomPhase.None;
