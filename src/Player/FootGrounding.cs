@@ -5,7 +5,7 @@ namespace CallaDex.Player
 {
     // Per-clip vertical correction for the rendered model. The
     // CharacterController owns the transform; only the model's local
-    // position is restored here, when the component is disabled.
+    // position is moved here, and restored when the component is disabled.
     [RequireComponent(typeof(CharacterController))]
     public class FootGrounding : MonoBehaviour
     {
@@ -85,6 +85,7 @@ namespace CallaDex.Player
             currentOffset = smoothing > 0f
                 ? Mathf.SmoothDamp(currentOffset, target, ref offsetVelocity, smoothing, float.PositiveInfinity, SimulationTime.deltaTime)
                 : target;
+            visual.localPosition = baseLocalPosition + Vector3.up * currentOffset;
         }
 
         // The offset for whatever the Animator is actually showing right now.
