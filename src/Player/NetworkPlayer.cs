@@ -803,14 +803,14 @@ namespace CallaDex.Player
             RequestDropRpc();
         }
 
-        [Rpc(SendTo.Server)]
+        [Rpc(SendTo.Server, InvokePermission = RpcInvokePermission.Owner)]
         public void RequestDropRpc()
         {
             if (RuntimeLaunch.IsQa) return;
             ApplyRequestDrop();
         }
 
-        [Rpc(SendTo.Server)]
+        [Rpc(SendTo.Server, InvokePermission = RpcInvokePermission.Owner)]
         private void RequestDropQaRpc(ulong qaEpoch)
         {
             if (!QaGameplayGate.Accept(NetworkManager, qaEpoch, false)) return;
