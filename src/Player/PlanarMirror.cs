@@ -37,6 +37,7 @@ namespace CallaDex.Player
         private RenderTexture reflectionTexture;
         private Renderer[] ownRenderers = Array.Empty<Renderer>();
         private bool[] ownRendererWasEnabled = Array.Empty<bool>();
+        private bool ownRenderersHidden;
 
         public int TrackedBodyCount => bodyReveal.TrackedCount;
 
@@ -206,6 +207,7 @@ namespace CallaDex.Player
                 ownRendererWasEnabled[i] = renderer.enabled;
                 renderer.enabled = false;
             }
+            ownRenderersHidden = true;
             if (revealHiddenBodies)
                 bodyReveal.Reveal();
         }
@@ -223,6 +225,8 @@ namespace CallaDex.Player
 
         private void RestoreMirrorRenderer()
         {
+            if (!ownRenderersHidden) return;
+            ownRenderersHidden = false;
             for (int i = 0; i < ownRenderers.Length; i++)
             {
                 Renderer renderer = ownRenderers[i];

@@ -233,5 +233,42 @@ namespace CallaDex.Tests.Player
                 netcode.Shutdown();
             }
         }
+
+        [Fact]
+        public void TheClipOffsetLowersTheModel()
+        {
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.LogToConsole = false;
+            var body = new GameObject("Player");
+            body.AddComponent<CharacterController>();
+            var visual = new GameObject("Visual");
+            visual.transform.SetParent(body.transform, false);
+            var controller = new RuntimeAnimatorController();
+            var clips = (System.Collections.Generic.List<AnimationClip>)typeof(RuntimeAnimatorController)
+                .GetField("clips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+            clips.Add(new AnimationClip { name = "Crouch" });
+            var animator = visual.AddComponent<Animator>();
+            animator.runtimeAnimatorController = controller;
+            animator.Play("Crouch", 0, 0f);
+            var grounding = body.AddComponent<FootGrounding>();
+            CoreFixture.Set(grounding, "offsets", new[] { new FootGrounding.ClipOffset { clip = "Crouch", offset = -0.2f } });
+            PlayerLoopHost.RunFrames(60);
+            Assert.Equal(-0.2f, visual.transform.localPosition.y, 2);
+        }
+
+        [Fact]
+        public void DisablingAMirrorThatNeverRenderedKeepsItsRendererShown()
+        {
+            PlayerLoopHost.Reset();
+            PlayerLoopHost.LogToConsole = false;
+            var room = new GameObject("Room");
+            var surface = new GameObject("Mirror");
+            surface.transform.SetParent(room.transform, false);
+            var renderer = surface.AddComponent<MeshRenderer>();
+            renderer.sharedMaterial = new Material((Shader)null);
+            var mirror = surface.AddComponent<PlanarMirror>();
+            mirror.enabled = false;
+            Assert.True(renderer.enabled);
+        }
     }
 }
