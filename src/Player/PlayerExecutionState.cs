@@ -70,6 +70,7 @@ namespace CallaDex.Player
         [SerializeField] private Vector3 viewpointOffset = new Vector3(0f, 6f, -6f);
 
         private PlayerSessionManager boundSession;
+        private bool lifeStateSyncPending;
         private CharacterController characterController;
         private Quaternion aliveRotation;
 
@@ -268,14 +269,17 @@ namespace CallaDex.Player
         {
             // Binding happens once per enable; OnDisable drops the subscriptions and clears
             // boundSession so a later enable binds again.
-            if (boundSession != null) return;
+            if (boundSession != null && !lifeStateSyncPending) return;
 
-            boundSession = PlayerSessionManager.Resolve();
-            if (boundSession == null) return;
+            if (boundSession == null)
+            {
+                boundSession = PlayerSessionManager.Resolve();
+                if (boundSession == null) return;
 
-            boundSession.OnPlayerExecuted += HandleSessionExecuted;
-            boundSession.OnPlayerRespawned += HandleSessionRespawned;
-            boundSession.OnPlayerReset += HandleSessionReset;
+                boundSession.OnPlayerExecuted += HandleSessionExecuted;
+                boundSession.OnPlayerRespawned += HandleSessionRespawned;
+                boundSession.OnPlayerReset += HandleSessionReset;
+            }
             // In a networked session a player that is neither a spawned network object nor a
             // seated dedicated identity is not synced yet; the next LateUpdate call retries once
             // the binding is complete.
@@ -283,9 +287,11 @@ namespace CallaDex.Player
                 && GetComponent<NetworkPlayer>() is not { IsSpawned: true }
                 && GetComponent<DedicatedPlayerIdentity>() is not { Seat: >= 0 })
             {
+                lifeStateSyncPending = true;
                 return;
             }
 
+            lifeStateSyncPending = false;
             SyncLifeState();
         }
 
