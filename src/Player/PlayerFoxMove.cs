@@ -29,7 +29,8 @@ namespace CallaDex.Player
         public float NetworkTime { get { return IsPlaying ? Mathf.Max(0.001f, elapsed) : 0f; } }
         public static PlayerFoxMove Ensure(GameObject actor)
         {
-            return actor.GetComponent<PlayerFoxMove>() ?? actor.AddComponent<PlayerFoxMove>();
+            PlayerFoxMove existing = actor.GetComponent<PlayerFoxMove>();
+            return existing != null ? existing : actor.AddComponent<PlayerFoxMove>();
         }
         private void Awake() { movement = GetComponent<PlayerMovement>(); }
         private bool CanPlay()
