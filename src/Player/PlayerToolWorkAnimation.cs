@@ -371,7 +371,7 @@ namespace CallaDex.Player
             using(BowMeasureBodyMarker.Auto())
             {
             bones=skin.bones;var weights=skin.sharedMesh.boneWeights;var vertices=BowMeshGeometry.WorldVertices(skin);float radius=0;Bounds HeadShape=default;bool HasHead=false;
-            float neckY=BowLocal(neck.position).y;
+            float neckY=BowLocal((neck!=null?neck:headBone).position).y;
             for(int v=0;v<vertices.Length&&v<weights.Length;v++)
             {
                 var w=weights[v];float t=Torso(w.boneIndex0)*w.weight0+Torso(w.boneIndex1)*w.weight1+Torso(w.boneIndex2)*w.weight2+Torso(w.boneIndex3)*w.weight3;
