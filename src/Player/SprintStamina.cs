@@ -103,7 +103,7 @@ namespace CallaDex.Player
             if (dead || !float.IsFinite(amount) || amount <= 0f || amount > Maximum) return false;
             if (current < amount) return false;
             current -= amount;
-            IsExhausted = current <= 0;
+            IsExhausted = IsExhausted || current <= 0;
             DelayRecovery();
             return true;
         }
