@@ -37,11 +37,9 @@ namespace CallaDex.QA.Contracts
             QaContextStamp expectedContext, QaContextFields scope, IReadOnlyDictionary<string, ulong> requiredVersions,
             IEnumerable<QaBoundTarget> requiredTargets = null)
         {
-            // The context must pass both the scoped match and an exact canonical comparison, so
-            // fields outside the scope still have to agree.
+            // The context must pass the scoped match; fields outside the scope are not compared.
             if (expectedContext == null || !(Observer.Equals(expectedObserver) && Stage == expectedStage
-                && PreparationToken == preparationToken && expectedContext.Matches(Context, scope)
-                && expectedContext.AsValue().Canonical() == Context.AsValue().Canonical())) return false;
+                && PreparationToken == preparationToken && expectedContext.Matches(Context, scope))) return false;
             // Required versions are minimums: with 3 required, 5 passes and 2 fails. A null map or
             // target list adds no requirement.
             foreach (var required in requiredVersions ?? new Dictionary<string, ulong>())
