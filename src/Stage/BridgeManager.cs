@@ -51,6 +51,7 @@ namespace CallaDex.Stage
         public void RemoveYRange(int startY, int endYExclusive, ISet<Vector2Int> protectedCells)
         {
             // Iterates over a copy because cells are removed from the set inside the loop.
+            var removedAny = false;
             foreach (var cell in new List<Vector2Int>(bridged))
             {
                 if (cell.y < startY || cell.y >= endYExclusive || protectedCells.Contains(cell))
@@ -59,12 +60,25 @@ namespace CallaDex.Stage
                 }
 
                 bridged.Remove(cell);
+                removedAny = true;
                 OnBridgeRemoved?.Invoke(cell);
                 // Only the authority pushes removals to the replicated state; clients learn of
                 // them through OnBridgeCellsChanged.
                 if (HasAuthority)
                 {
                     (boundWorld ?? CallaDex.Network.WorldReplication.Current)?.RemoveBridgeCell(cell);
+                }
+            }
+            if (removedAny)
+            {
+                var map = ObstructionMap;
+                if (map != null)
+                {
+                    map.ResetOpenedCells();
+                    foreach (var cell in bridged)
+                    {
+                        map.OpenRiverCell(cell);
+                    }
                 }
             }
         }

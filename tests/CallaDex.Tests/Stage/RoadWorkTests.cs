@@ -106,5 +106,26 @@ namespace CallaDex.Tests.Stage
                 Object.DestroyImmediate(world);
             }
         }
+
+        [Fact]
+        public void RemovingTheRowsOfABridgeClosesItsRiverCellAgain()
+        {
+            CoreFixture.Reset();
+            var world = World(out _, out var map);
+            try
+            {
+                var bridges = world.GetComponent<BridgeManager>();
+                Assert.True(bridges.TryBuild(River));
+                Assert.False(map.IsRiverClosed(River));
+
+                bridges.RemoveYRange(0, 12, new System.Collections.Generic.HashSet<Vector2Int>());
+                Assert.False(bridges.IsBridged(River));
+                Assert.True(map.IsRiverClosed(River));
+            }
+            finally
+            {
+                Object.DestroyImmediate(world);
+            }
+        }
     }
 }
