@@ -30,8 +30,8 @@ namespace CallaDex.Stage
         {
             if (!isDemo)
                 return false;
-            if (destination.HasValue && !HasPlayAudio(destination.Value))
-                return true;
+            if (destination.HasValue)
+                return !HasPlayAudio(destination.Value);
             return !current.HasValue || !HasPlayAudio(current.Value);
         }
         private static bool HasPlayAudio(SceneId scene) =>
