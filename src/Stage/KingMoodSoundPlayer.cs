@@ -113,6 +113,7 @@ namespace CallaDex.Stage
 
             UnbindNetworkState();
             StopWarning();
+            stage = MoodAlertStage.Calm;
             ReleaseDuck();
         }
 
