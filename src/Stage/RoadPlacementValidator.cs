@@ -342,7 +342,7 @@ namespace CallaDex.Stage
             var connected = false;
             // The goal cell counts as a link even before it is turned, since the goal turn will
             // make it face this cell.
-            var goalTurn = joint.IsRequired ? GoalTurn(cell, piece, joint) : RoadJointFix.None;
+            var goalTurn = GoalTurn(cell, piece, joint);
 
             foreach (var direction in RoadTilePiece.AllDirections)
             {
