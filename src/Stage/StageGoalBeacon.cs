@@ -127,7 +127,7 @@ namespace CallaDex.Stage
                 return;
             }
             var map = Map;
-            if (map == null || map.Layout == null)
+            if (map == null || map.Layout == null || !map.Layout.HasGoal)
             {
                 Hide();
                 return;
