@@ -97,7 +97,7 @@ namespace CallaDex.Stage
             public int stageNumber;
             public int grid;
             public int gridHeight;
-            public LayoutCell goal;
+            public LayoutCell goal = new LayoutCell { x = -1, y = -1 };
             public LayoutCell[] river;
             public LayoutCell[] mountain;
         }
