@@ -100,6 +100,8 @@ namespace CallaDex.Stage
                 instance.SetFloat("_Exposure", settings.skyboxExposure);
             if (instance.HasProperty("_TintColor"))
                 instance.SetColor("_TintColor", settings.skyboxTint);
+            else if (instance.HasProperty("_Tint"))
+                instance.SetColor("_Tint", settings.skyboxTint);
             if (instance.HasProperty("_Rotation"))
                 instance.SetFloat("_Rotation", settings.skyboxRotation);
         }
