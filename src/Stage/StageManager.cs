@@ -516,6 +516,7 @@ namespace CallaDex.Stage
             if (!HasAuthority) return;
             if (CurrentState != StageStateType.InProgress) return;
             SetState(StageStateType.Clear);
+            if (CurrentState != StageStateType.Clear) return;
             GameManager.Instance?.EnterMaintenance();
         }
 

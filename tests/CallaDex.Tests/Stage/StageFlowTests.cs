@@ -128,6 +128,67 @@ namespace CallaDex.Tests.Stage
         }
 
         [Fact]
+        public void ADeathSettledAtTheClearBoundaryFailsTheStageAndEntersNoMaintenance()
+        {
+            CoreFixture.Reset();
+            GameManager manager = CoreFixture.Start();
+            var stage = StageRoot(out _, out var king);
+            var root = stage.gameObject;
+            // The death flow executes seats in the runtime's session.
+            var session = manager.PlayerSession;
+            CoreFixture.Set(stage, "playerSessionManager", session);
+            CoreFixture.Set(stage, "startCountdownSeconds", 0f);
+            var player = new GameObject("Player");
+            player.transform.SetParent(root.transform, false);
+            player.AddComponent<CallaDex.Player.PlayerLook>();
+            player.AddComponent<CallaDex.Player.PlayerExecutionState>();
+            PlayerLoopHost.ActivateSceneObjects(root);
+            try
+            {
+                session.AddPlayer(new PlayerInfo { PlayerId = 0, DisplayName = "Solo" });
+                session.SetReady(0, true);
+                Assert.Equal(StageStateType.InProgress, stage.CurrentState);
+
+                // The solo player's death is still queued when the king arrives.
+                CallaDex.Combat.CombatDeathFlow.Queue(1, CallaDex.Combat.CombatDeathCause.Combat);
+                king.NotifyArrivedAtDestination();
+                Assert.Equal(StageStateType.Failed, stage.CurrentState);
+                Assert.False(manager.AwaitingMaintenanceDeparture);
+            }
+            finally
+            {
+                Object.DestroyImmediate(root);
+            }
+        }
+
+        [Fact]
+        public void TheKingsDangerWarningSoundsAgainWhenItsPlayerIsEnabledAgain()
+        {
+            CoreFixture.Reset();
+            var root = new GameObject("King");
+            root.SetActive(false);
+            var king = root.AddComponent<KingManager>();
+            var sounds = root.AddComponent<KingMoodSoundPlayer>();
+            CoreFixture.Set(sounds, "dangerSound", ScriptableObject.CreateInstance<CallaDex.Core.Audio.SoundDefinition>());
+            PlayerLoopHost.ActivateSceneObjects(root);
+            try
+            {
+                king.ApplyMoodDelta(-0.9f * king.MaxMood);
+                var warning = root.GetComponentInChildren<CallaDex.Core.Audio.IntervalSoundEmitter>();
+                Assert.True(warning.IsRunning);
+
+                sounds.enabled = false;
+                Assert.False(warning.IsRunning);
+                sounds.enabled = true;
+                Assert.True(warning.IsRunning);
+            }
+            finally
+            {
+                Object.DestroyImmediate(root);
+            }
+        }
+
+        [Fact]
         public void CarriageGetsTheBonusForEachPlayerPastTheSecond()
         {
             var config = ScriptableObject.CreateInstance<KingConfig>();
