@@ -99,19 +99,19 @@ namespace CallaDex.Tutorial
                 // be banked past it. The one exception is an ExecutionWarning step, which may
                 // still bank OpenChest or PickUpLoot.
                 if (candidate > index && step != null && step.IsScenarioCheckpoint && !warningResolvesRisk) break;
-                if (step == null || !step.Wants(trigger) || recordedProgress[candidate] >= step.RequiredCount) continue;
+                if (step == null || !step.Wants(trigger) || recordedProgress[candidate] >= Mathf.Max(1, step.RequiredCount)) continue;
                 if (trigger == TutorialTrigger.Gather && step.Resource != resource) continue;
                 if (trigger == TutorialTrigger.PickUpTool && step.Tool != tool) continue;
                 // Progress is clamped to RequiredCount. For example, 3 of 5 plus a yield of 4
                 // records 5, not 7.
-                recordedProgress[candidate] = Mathf.Min(step.RequiredCount, recordedProgress[candidate] + amount);
+                recordedProgress[candidate] = Mathf.Min(Mathf.Max(1, step.RequiredCount), recordedProgress[candidate] + amount);
                 // Progress banked for a later step is only recorded here. The scan stops at the
                 // first step that accepts the input, so one input never feeds two steps.
                 if (candidate != index) break;
                 progress = recordedProgress[candidate];
                 // Below the target the scan stops. A partial match on the current step still
                 // consumes the input.
-                if (progress < step.RequiredCount) break;
+                if (progress < Mathf.Max(1, step.RequiredCount)) break;
                 Satisfy();
                 return;
             }

@@ -1,5 +1,6 @@
 using CallaDex.Core;
 using CallaDex.Items;
+using CallaDex.Network;
 using CallaDex.Player;
 using CallaDex.Stage;
 using CallaDex.Tests.Core;
@@ -45,6 +46,28 @@ namespace CallaDex.Tests.Tutorial
             Assert.Equal(0, director.CurrentStepIndex);
             Assert.True(tribute.Interact(player));
             Assert.True(loot.IsEmpty);
+            PlayerLoopHost.RunFrames(2);
+            Assert.Equal(1, director.CurrentStepIndex);
+        }
+
+        [Fact]
+        public void AStepWithARequiredCountOfZeroCompletesOnItsFirstSignal()
+        {
+            CoreFixture.Reset();
+            new GameObject("Player").AddComponent<PlayerLook>();
+            var host = new GameObject("Tutorial");
+            host.SetActive(false);
+            var director = host.AddComponent<TutorialDirector>();
+            CoreFixture.Set(director, "steps", new[]
+            {
+                new TutorialStep { Trigger = TutorialTrigger.SendPing, RequiredCount = 0, HoldSeconds = 0f },
+                new TutorialStep { Trigger = TutorialTrigger.SendEmoji, HoldSeconds = 0f },
+            });
+            PlayerLoopHost.ActivateSceneObjects(host);
+            PlayerLoopHost.RunFrames(2);
+
+            TeamSignal.Deliver(new TeamSignalMessage(0, 0, TeamSignalKind.Ping, Vector3.zero));
+            Assert.True(director.IsCurrentStepSatisfied);
             PlayerLoopHost.RunFrames(2);
             Assert.Equal(1, director.CurrentStepIndex);
         }
