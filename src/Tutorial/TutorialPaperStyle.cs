@@ -73,9 +73,10 @@ namespace CallaDex.Tutorial
 
         private static Graphic Paint(RectTransform rect, Color color)
         {
-            // Casting to Graphic makes the ?? apply to the existing-or-new component; the graphics
+            // Reuses the existing component or adds a new one; the graphics
             // never take raycasts, so clicks pass to the panel's content.
-            var graphic = (Graphic)rect.GetComponent<TutorialPaperGraphic>() ?? rect.gameObject.AddComponent<TutorialPaperGraphic>();
+            Graphic graphic = rect.GetComponent<TutorialPaperGraphic>();
+            if (graphic == null) graphic = rect.gameObject.AddComponent<TutorialPaperGraphic>();
             graphic.color = color;
             graphic.raycastTarget = false;
             return graphic;
