@@ -31,7 +31,7 @@ namespace CallaDex.UI
                 new Vector2(0.992f, 1f),
                 new Vector2(0f, 1f)
             };
-            mesh.AddVert(r.center, color, new Vector2(.5f, .5f));
+            mesh.AddVert(r.center, color, new Vector2(.3f + .5f * .35f, .42f + .5f * .1f));
             for (int i = 0; i < outline.Length; i++)
             {
                 Vector2 o = outline[i];
