@@ -46,7 +46,8 @@ namespace CallaDex.UI
             JourneyUi.Canvas(gameObject, 100);
             // Reuse an existing session service on this object so that only one instance handles
             // requests.
-            service = GetComponent<NetworkRoomSessionService>() ?? gameObject.AddComponent<NetworkRoomSessionService>();
+            service = GetComponent<NetworkRoomSessionService>();
+            if (service == null) service = gameObject.AddComponent<NetworkRoomSessionService>();
             // Create an input-system event system only when the scene has none, so keyboard and
             // pad navigation work.
             if (EventSystem.current == null)
