@@ -31,7 +31,8 @@ namespace CallaDex.UI
         {
             // The ternary needs one common type, so both branches come back as a RawImage and get
             // the same setup.
-            var raw = wide ? rect.gameObject.AddComponent<ShopNotebookBackdrop>()
+            if (!rect.TryGetComponent(out RawImage raw))
+                raw = wide ? rect.gameObject.AddComponent<ShopNotebookBackdrop>()
                            : rect.gameObject.AddComponent<RawImage>();
             // Loads the texture on every call. If the resource is missing, the texture is null and
             // the image draws untextured.
@@ -45,8 +46,8 @@ namespace CallaDex.UI
         /// <summary>The crown graphic, inked dark teal.</summary>
         public static void Crown(RectTransform rect)
         {
-            var crown = rect.GetComponent<NotebookCrownGraphic>()
-                        ?? (Graphic)rect.gameObject.AddComponent<NotebookCrownGraphic>();
+            if (!rect.TryGetComponent(out NotebookCrownGraphic crown))
+                crown = rect.gameObject.AddComponent<NotebookCrownGraphic>();
             crown.color = Ink;
             crown.raycastTarget = false;
         }
@@ -54,7 +55,7 @@ namespace CallaDex.UI
         /// <summary>A thin divider in the rule colour.</summary>
         public static void Divider(RectTransform rect)
         {
-            var image = rect.GetComponent<Image>() ?? (Graphic)rect.gameObject.AddComponent<Image>();
+            if (!rect.TryGetComponent(out Image image)) image = rect.gameObject.AddComponent<Image>();
             image.color = Rule;
             image.raycastTarget = false;
         }
@@ -110,7 +111,7 @@ namespace CallaDex.UI
             }
 
             // Reuses an existing Image, so styling the same rect twice never stacks images.
-            var image = rect.GetComponent<Image>() ?? rect.gameObject.AddComponent<Image>();
+            if (!rect.TryGetComponent(out Image image)) image = rect.gameObject.AddComponent<Image>();
             image.enabled = true;
             image.sprite = notebook;
             image.type = Image.Type.Sliced;
@@ -140,15 +141,15 @@ namespace CallaDex.UI
             }
             // As first sibling, the sheet draws behind every child of the rect.
             paper.SetAsFirstSibling();
-            (paper.GetComponent<LayoutElement>() ?? paper.gameObject.AddComponent<LayoutElement>())
-                .ignoreLayout = true;
-            var graphic = paper.GetComponent<HostModePaperGraphic>()
-                          ?? (Graphic)paper.gameObject.AddComponent<HostModePaperGraphic>();
+            if (!paper.TryGetComponent(out LayoutElement layout)) layout = paper.gameObject.AddComponent<LayoutElement>();
+            layout.ignoreLayout = true;
+            if (!paper.TryGetComponent(out HostModePaperGraphic graphic))
+                graphic = paper.gameObject.AddComponent<HostModePaperGraphic>();
             graphic.color = new Color(1.08f, 1.08f, 1.06f, 1f);
             // Buttons use this sheet as their tint target, so it must catch the pointer when
             // interactive.
             graphic.raycastTarget = interactive;
-            var shadow = paper.GetComponent<Shadow>() ?? paper.gameObject.AddComponent<Shadow>();
+            if (!paper.TryGetComponent(out Shadow shadow)) shadow = paper.gameObject.AddComponent<Shadow>();
             shadow.effectColor = new Color(0.16f, 0.18f, 0.12f, 0.16f);
             // Drops the shadow 3 px straight down.
             shadow.effectDistance = new Vector2(0f, -3f);
@@ -168,7 +169,7 @@ namespace CallaDex.UI
             {
                 field.gameObject.AddComponent<JourneyInputComposition>();
             }
-            var image = field.GetComponent<Image>() ?? field.gameObject.AddComponent<Image>();
+            if (!field.TryGetComponent(out Image image)) image = field.gameObject.AddComponent<Image>();
             image.enabled = true;
             image.color = Cream;
             // Button resets every tint, so the paler selected colour must be set after it.
