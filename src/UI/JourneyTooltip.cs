@@ -22,7 +22,11 @@ namespace CallaDex.UI
 
         public static JourneyTooltip Attach(GameObject target, string text)
         {
-            var tooltip = target.GetComponent<JourneyTooltip>() ?? target.AddComponent<JourneyTooltip>();
+            var tooltip = target.GetComponent<JourneyTooltip>();
+            if (tooltip == null)
+            {
+                tooltip = target.AddComponent<JourneyTooltip>();
+            }
             tooltip.message = text;
             return tooltip;
         }
