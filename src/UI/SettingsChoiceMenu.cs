@@ -187,7 +187,8 @@ namespace CallaDex.UI
         {
             // Reuses an existing trigger so entries accumulate instead of adding a second
             // component.
-            EventTrigger trigger = target.GetComponent<EventTrigger>() ?? target.AddComponent<EventTrigger>();
+            EventTrigger trigger = target.GetComponent<EventTrigger>();
+            if (trigger == null) trigger = target.AddComponent<EventTrigger>();
             EventTrigger.Entry entry = new EventTrigger.Entry { eventID = type };
             entry.callback.AddListener(action);
             trigger.triggers.Add(entry);
