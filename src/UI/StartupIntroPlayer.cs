@@ -86,6 +86,11 @@ namespace CallaDex.UI
                 deadline = Time.realtimeSinceStartup + (float)videoPlayer.length + PlaybackGraceSeconds;
                 while (!IsOver(Time.realtimeSinceStartup))
                 {
+                    if (screen.texture == null && videoPlayer.texture != null)
+                    {
+                        screen.texture = videoPlayer.texture;
+                        screen.color = Color.white;
+                    }
                     PollEscape();
                     yield return null;
                 }
