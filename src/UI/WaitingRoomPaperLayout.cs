@@ -32,7 +32,8 @@ namespace CallaDex.UI
                 nameplatePaper = Sprite.Create(source, new Rect(24f, 122f, 1866f, 522f), new Vector2(.5f,.5f), 100f, 0, SpriteMeshType.FullRect, new Vector4(360f,130f,610f,180f));
             }
             Place(rect, Vector2.zero, Vector2.one);
-            var image = rect.GetComponent<Image>() ?? rect.gameObject.AddComponent<Image>();
+            var image = rect.GetComponent<Image>();
+            if (image == null) image = rect.gameObject.AddComponent<Image>();
             image.enabled = true;
             image.sprite = nameplatePaper; image.type = Image.Type.Sliced; image.preserveAspect = false;
             // A multiplier above 1 draws the sliced borders smaller than their pixel size, which
