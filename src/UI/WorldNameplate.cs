@@ -254,7 +254,7 @@ namespace CallaDex.UI
                 microphoneButton.targetGraphic.canvasRenderer.SetColor(Color.white);
                 foreach (TMP_Text text in microphoneButton.GetComponentsInChildren<TMP_Text>(true)) text.gameObject.SetActive(false);
                 RectTransform iconRect = microphoneButton.transform.Find("Microphone status") as RectTransform ?? JourneyUi.Rect(microphoneButton.transform, "Microphone status", Vector2.zero, Vector2.one);
-                microphoneIcon = iconRect.GetComponent<MicrophoneStatusGraphic>() ?? iconRect.gameObject.AddComponent<MicrophoneStatusGraphic>();
+                microphoneIcon = iconRect.TryGetComponent(out MicrophoneStatusGraphic existingIcon) ? existingIcon : iconRect.gameObject.AddComponent<MicrophoneStatusGraphic>();
                 microphoneIcon.color = Color.white;
                 microphoneIcon.raycastTarget = false;
             }
@@ -285,7 +285,7 @@ namespace CallaDex.UI
             RectTransform rect = transform.Find("Host crown") as RectTransform ?? JourneyUi.Rect(transform, "Host crown", new Vector2(0.30f, 0.5f), new Vector2(0.30f, 0.5f));
             rect.sizeDelta = new Vector2(46f, 28f);
             rect.anchoredPosition = new Vector2(24f, 0f);
-            hostCrown = rect.GetComponent<Image>() ?? rect.gameObject.AddComponent<Image>();
+            hostCrown = rect.TryGetComponent(out Image existingCrown) ? existingCrown : rect.gameObject.AddComponent<Image>();
             hostCrown.sprite = WaitingRoomPaperLayout.HostCrown();
             hostCrown.color = Color.white;
             hostCrown.preserveAspect = true;
