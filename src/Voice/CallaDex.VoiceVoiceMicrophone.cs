@@ -57,6 +57,7 @@ public sealed class VoiceMicrophone : MonoBehaviour
     private void OnEnable()
     {
         AudioSettings.OnAudioConfigurationChanged += HandleAudioConfigurationChanged;
+        if (wanted) StartCapture();
     }
 
     private void OnDisable()
