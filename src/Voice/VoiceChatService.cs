@@ -367,8 +367,13 @@ namespace CallaDex.Voice
                 case VoiceSignalKind.Offer:
                     // A new offer always replaces any existing link to that player, without
                     // sending a hang-up back.
+                    // Remote candidates queued on the replaced link carry over to the new one.
+                    VoicePeer previousPeer;
+                    List<RTCIceCandidateInit> queued = peers.TryGetValue(remoteId, out previousPeer) ? previousPeer.TakePendingCandidates() : null;
                     if (peers.ContainsKey(remoteId)) ClosePeer(remoteId, false);
-                    VoicePeer offerPeer=CreatePeer(remoteId);Run(offerPeer,AcceptOffer(offerPeer,message.Sdp));break;
+                    VoicePeer offerPeer=CreatePeer(remoteId);
+                    if (queued != null) offerPeer.QueueCandidates(queued);
+                    Run(offerPeer,AcceptOffer(offerPeer,message.Sdp));break;
                 case VoiceSignalKind.Answer:
                     VoicePeer answerPeer;
                     // Answers are accepted only by the offerer while its offer is pending.
@@ -611,6 +616,18 @@ namespace CallaDex.Voice
                 // Queued candidates are added in arrival order.
                 foreach (RTCIceCandidateInit init in pendingCandidates) AddCandidate(init);
                 pendingCandidates.Clear();
+            }
+
+            public List<RTCIceCandidateInit> TakePendingCandidates()
+            {
+                List<RTCIceCandidateInit> taken = new List<RTCIceCandidateInit>(pendingCandidates);
+                pendingCandidates.Clear();
+                return taken;
+            }
+
+            public void QueueCandidates(List<RTCIceCandidateInit> queued)
+            {
+                pendingCandidates.AddRange(queued);
             }
 
             // Candidates that arrive before the remote description are queued.

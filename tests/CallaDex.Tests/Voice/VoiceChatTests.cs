@@ -95,6 +95,45 @@ namespace CallaDex.Tests.Voice
         }
 
         [Fact]
+        public void ACandidateThatComesBeforeTheOfferStillReachesTheAnsweringLink()
+        {
+            VoiceChatService voice = VoiceChatService.Instance;
+            DedicatedSessionClient host = Connect("Alpha", JoinIntent.Create, null);
+            DedicatedSessionClient guest = Connect("Beta", JoinIntent.Join, host.JoinCode);
+            Assert.True(CoreFixture.RunUntilRealtime(() => host.Room.Count == 2 && guest.Room.Count == 2));
+
+            // The host's end sends its candidate ahead of its offer and takes none of the guest's.
+            var remote = new RTCPeerConnection();
+            remote.AddTrack(new AudioStreamTrack(new GameObject("host microphone").AddComponent<AudioSource>()));
+            RTCIceCandidate gathered = null;
+            remote.OnIceCandidate = candidate => gathered = candidate;
+            Action<VoiceSignalMessage> received = message =>
+            {
+                if (message.FromClientId != guest.LocalClientId || message.Kind != VoiceSignalKind.Answer) return;
+                var answer = new RTCSessionDescription { type = RTCSdpType.Answer, sdp = message.Sdp };
+                remote.SetRemoteDescription(ref answer);
+            };
+            VoiceSignal.Received += received;
+            try
+            {
+                RTCSessionDescription offer = remote.CreateOffer().Desc;
+                remote.SetLocalDescription(ref offer);
+                Assert.True(CoreFixture.RunUntilRealtime(() => gathered != null));
+                host.Send(new Envelope { VoiceSignalRequest = VoiceSignal.ToRequest(guest.LocalClientId,
+                    VoiceSignalMessage.IceCandidate(gathered.Candidate, gathered.SdpMid, gathered.SdpMLineIndex.GetValueOrDefault())) });
+                host.Send(new Envelope { VoiceSignalRequest = VoiceSignal.ToRequest(guest.LocalClientId,
+                    VoiceSignalMessage.Description(VoiceSignalKind.Offer, offer.sdp)) });
+
+                Assert.True(CoreFixture.RunUntilRealtime(() => voice.ConnectedPeerCount == 1, 5), "the early candidate was lost with the replaced link");
+            }
+            finally
+            {
+                VoiceSignal.Received -= received;
+                remote.Dispose();
+            }
+        }
+
+        [Fact]
         public void TheMicrophoneKeyReachesTheRoomAndComesBackThroughTheRoster()
         {
             VoiceChatService voice = VoiceChatService.Instance;
