@@ -198,7 +198,7 @@ namespace CallaDex.Cart
             // The HUD is only added in play mode, so editor previews do not attach components.
             if (Application.isPlaying)
             {
-                hud = GetComponent<SlotCartHud>() ?? gameObject.AddComponent<SlotCartHud>();
+                if (!TryGetComponent(out hud)) hud = gameObject.AddComponent<SlotCartHud>();
             }
         }
 
@@ -346,7 +346,7 @@ namespace CallaDex.Cart
             }
             if (hud == null)
             {
-                hud = GetComponent<SlotCartHud>() ?? gameObject.AddComponent<SlotCartHud>();
+                if (!TryGetComponent(out hud)) hud = gameObject.AddComponent<SlotCartHud>();
             }
             // Unscaled time keeps the HUD moving in play mode even if time scale changes.
             hud.Present(state, now, Application.isPlaying ? Time.unscaledTime : time, status, catalog, hud.IsFocused());

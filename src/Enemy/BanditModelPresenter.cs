@@ -95,7 +95,7 @@ namespace CallaDex.Enemy
                     // Roles without a prefab are skipped, so no body is created for them.
                     var prefab=assets.PrefabFor(role);if(prefab==null)continue;
                     var go=Instantiate(prefab,transform);go.name="Bandit "+row.InstanceId;
-                    body=go.GetComponent<BanditBodyView>()??go.AddComponent<BanditBodyView>();
+                    if(!go.TryGetComponent(out body))body=go.AddComponent<BanditBodyView>();
                     body.Bind(row,assets);bodies.Add(row.InstanceId,body);
                 }
                 else body.Apply(row);

@@ -359,8 +359,7 @@ namespace CallaDex.Player
 
             if (downedAnimation == null)
             {
-                downedAnimation = GetComponent<PlayerDownedAnimation>()
-                    ?? gameObject.AddComponent<PlayerDownedAnimation>();
+                if (!TryGetComponent(out downedAnimation)) downedAnimation = gameObject.AddComponent<PlayerDownedAnimation>();
             }
 
             // The standing pose is captured before IsExecuted flips and before any reshaping or

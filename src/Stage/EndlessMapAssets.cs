@@ -51,10 +51,10 @@ public sealed class EndlessMapAssets:ScriptableObject{
             if(resource&&p.type!="nodeWood")FitResource(go);
             // Runtime id is a deterministic hash of the grid cell, so every peer derives the same
             // id for the same node; 0 is remapped to 1, so a configured id is never 0.
-            if(resource){int runtimeId=unchecked(p.x*73856093^p.y*19349663);go.GetComponent<ResourceNode>().ConfigureRuntimeId(runtimeId==0?1:runtimeId);if(Application.isPlaying&&p.type=="nodeWood"&&go.GetComponent<AcornTreeReward>()==null)(go.GetComponent<ChoppableTreeVisual>()??go.AddComponent<ChoppableTreeVisual>()).Initialize(-1);}
+            if(resource){int runtimeId=unchecked(p.x*73856093^p.y*19349663);go.GetComponent<ResourceNode>().ConfigureRuntimeId(runtimeId==0?1:runtimeId);if(Application.isPlaying&&p.type=="nodeWood"&&go.GetComponent<AcornTreeReward>()==null){if(!go.TryGetComponent(out ChoppableTreeVisual treeVisual))treeVisual=go.AddComponent<ChoppableTreeVisual>();treeVisual.Initialize(-1);}}
             else
             {
-                (go.GetComponent<LootChest>()??go.AddComponent<LootChest>()).ConfigureProcedural(null);
+                if(!go.TryGetComponent(out LootChest lootChest))lootChest=go.AddComponent<LootChest>();lootChest.ConfigureProcedural(null);
                 if(go.GetComponentInChildren<Collider>(true)==null)go.AddComponent<BoxCollider>();
                 // Lifts the chest by the gap between its pivot and its lowest mesh point so the
                 // visible base rests at the pivot height.

@@ -86,8 +86,9 @@ namespace CallaDex.Stage
         {
             if (Application.isPlaying)
             {
-                (GetComponent<MaintenancePurchaseNotice>() ?? gameObject.AddComponent<MaintenancePurchaseNotice>())
-                    .enabled = true;
+                if (!TryGetComponent(out MaintenancePurchaseNotice notice))
+                    notice = gameObject.AddComponent<MaintenancePurchaseNotice>();
+                notice.enabled = true;
                 if (GetComponent<CartPurchaseStockView>() == null)
                     gameObject.AddComponent<CartPurchaseStockView>();
                 if (GetComponent<CartUpgradeStockView>() == null)

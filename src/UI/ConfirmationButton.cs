@@ -12,8 +12,8 @@ namespace CallaDex.UI {
             colors.normalColor = colors.selectedColor = Color.white;
             this.colors = colors;
             if (targetGraphic == null) return;
-            focusOutline = targetGraphic.GetComponent<Outline>() ??
-                           targetGraphic.gameObject.AddComponent<Outline>();
+            focusOutline = targetGraphic.GetComponent<Outline>();
+            if (focusOutline == null) focusOutline = targetGraphic.gameObject.AddComponent<Outline>();
             focusOutline.effectColor = new Color32(16, 57, 62, 220);
             focusOutline.effectDistance = new Vector2(2f, -2f);
             focusOutline.useGraphicAlpha = true;

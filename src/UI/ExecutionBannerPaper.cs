@@ -19,10 +19,10 @@ namespace CallaDex.UI
             // parchment.
             backing.color = new Color32(0x22, 0x58, 0x54, 0xFF); backing.rectTransform.sizeDelta = new Vector2(12f, 6f);
             backing.rectTransform.anchoredPosition = new Vector2(0f, -5f);
-            var shadow = backing.GetComponent<Shadow>() ?? backing.gameObject.AddComponent<Shadow>();
+            if (!backing.TryGetComponent(out Shadow shadow)) shadow = backing.gameObject.AddComponent<Shadow>();
             shadow.effectColor = new Color(.015f, .055f, .055f, .28f); shadow.effectDistance = new Vector2(0f, -3f);
             var flag = TutorialPaperStyle.Rect(panel, "Execution red binding", new Vector2(0f, .5f), new Vector2(0f, .5f), Vector2.zero, new Vector2(10f, 62f));
-            var raw = flag.GetComponent<RawImage>() ?? flag.gameObject.AddComponent<RawImage>();
+            if (!flag.TryGetComponent(out RawImage raw)) raw = flag.gameObject.AddComponent<RawImage>();
             raw.texture = Resources.Load<Texture2D>("UI/HostNotebookPaper");
             raw.uvRect = new Rect(.20f, .14f, .60f, .65f);
             raw.color = Danger; raw.raycastTarget = false;

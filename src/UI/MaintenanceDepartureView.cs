@@ -277,7 +277,7 @@ namespace CallaDex.UI
         {
             // Reuses any existing Shadow, so calling this twice on one rect does not stack
             // shadows.
-            var shadow = rect.GetComponent<Shadow>() ?? rect.gameObject.AddComponent<Shadow>();
+            if (!rect.TryGetComponent(out Shadow shadow)) shadow = rect.gameObject.AddComponent<Shadow>();
             shadow.effectColor = new Color(.02f, .08f, .08f, .25f);
             shadow.effectDistance = new Vector2(0, -3);
         }

@@ -45,7 +45,7 @@ namespace CallaDex.UI
             RectTransform rect=transform.Find(name)as RectTransform;
             if(rect==null){rect=new GameObject(name,typeof(RectTransform)).GetComponent<RectTransform>();rect.SetParent(transform,false);}
             rect.anchorMin=Vector2.zero;rect.anchorMax=Vector2.one;rect.offsetMin=rect.offsetMax=offset;
-            var paper=rect.GetComponent<ShopPaperGraphic>()??rect.gameObject.AddComponent<ShopPaperGraphic>();
+            if(!rect.TryGetComponent(out ShopPaperGraphic paper))paper=rect.gameObject.AddComponent<ShopPaperGraphic>();
             paper.color=tint;paper.raycastTarget=false;return paper;
         }
         public void BindMicrophoneLabel(TMP_Text value){microphoneLabel=value;}

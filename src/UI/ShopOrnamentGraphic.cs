@@ -207,8 +207,8 @@ namespace CallaDex.UI
         {
             // An existing LayoutElement is reused, so calling Size again overwrites the earlier
             // sizing instead of adding a second element.
-            LayoutElement layout = item.GetComponent<LayoutElement>() ??
-                item.gameObject.AddComponent<LayoutElement>();
+            if (!item.TryGetComponent(out LayoutElement layout))
+                layout = item.gameObject.AddComponent<LayoutElement>();
             layout.minHeight = layout.preferredHeight = height;
             if (width >= 0f) layout.minWidth = layout.preferredWidth = width;
             layout.flexibleWidth = flexibleWidth;

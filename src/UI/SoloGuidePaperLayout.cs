@@ -44,7 +44,7 @@ namespace CallaDex.UI
             Paper(card, true);
             Label(card.Find("Eyebrow")?.GetComponent<TMP_Text>(), new Vector2(120f, -54f), new Vector2(600f, 40f), 26, FontWeight.Bold);
             var crown = Rect(card, "Guide crown", Vector2.up, Vector2.up, new Vector2(66f, -58f), new Vector2(32f, 30f));
-            var crownImage = crown.GetComponent<NotebookCrownGraphic>() ?? crown.gameObject.AddComponent<NotebookCrownGraphic>();
+            if (!crown.TryGetComponent(out NotebookCrownGraphic crownImage)) crownImage = crown.gameObject.AddComponent<NotebookCrownGraphic>();
             crownImage.color = new Color32(187, 139, 47, 255); crownImage.raycastTarget = false;
             Rule(card, "Header divider", new Vector2(62f, -116f), new Vector2(1156f, 2f));
             Rule(card, "Footer divider", new Vector2(62f, -694f), new Vector2(1156f, 2f));
@@ -82,7 +82,7 @@ namespace CallaDex.UI
             // Bottom-left anchored at y 172 with a height of 100, so the strip spans y 172 to 272.
             // The hint at y 184 with a height of 76 sits inside it.
             var input = Rect(card, "Input paper", Vector2.zero, Vector2.zero, new Vector2(68f, 172f), new Vector2(1144f, 100f));
-            var inputPaper = input.GetComponent<TutorialPaperGraphic>() ?? input.gameObject.AddComponent<TutorialPaperGraphic>();
+            if (!input.TryGetComponent(out TutorialPaperGraphic inputPaper)) inputPaper = input.gameObject.AddComponent<TutorialPaperGraphic>();
             inputPaper.SampleRegion = new Rect(.14f, .26f, .72f, .24f); inputPaper.color = new Color32(207, 217, 200, 255); inputPaper.raycastTarget = false;
             // Sibling index 2 keeps the input strip low in the card's draw order, so the hint,
             // footnotes and buttons drawn after it sit on top of it.
@@ -97,7 +97,7 @@ namespace CallaDex.UI
             // The icon's x of 86 with a centre pivot puts its middle 86 px from the strip's left
             // edge; the hint text starts at x 228 relative to the card, to the right of it.
             var icon = Rect(input, "Input symbol", new Vector2(0f, .5f), new Vector2(.5f, .5f), new Vector2(86f, 0f), new Vector2(76f, 88f));
-            var symbol = icon.GetComponent<SoloGuideSymbolGraphic>() ?? icon.gameObject.AddComponent<SoloGuideSymbolGraphic>();
+            if (!icon.TryGetComponent(out SoloGuideSymbolGraphic symbol)) symbol = icon.gameObject.AddComponent<SoloGuideSymbolGraphic>();
             symbol.color = Ink; symbol.raycastTarget = false;
             if (footnotes != null) foreach (var note in footnotes)
             {
@@ -122,13 +122,13 @@ namespace CallaDex.UI
                 Place(box, new Vector2(0f, .5f), new Vector2(0f, .5f), Vector2.zero, new Vector2(42f, 42f));
                 box.GetComponent<Image>().color = Ink;
                 var inset = Rect(box, "Paper inset", new Vector2(.5f, .5f), new Vector2(.5f, .5f), Vector2.zero, new Vector2(38f, 38f));
-                var insetColor = inset.GetComponent<Image>() ?? inset.gameObject.AddComponent<Image>();
+                if (!inset.TryGetComponent(out Image insetColor)) insetColor = inset.gameObject.AddComponent<Image>();
                 insetColor.color = new Color32(251, 246, 230, 255); insetColor.raycastTarget = false;
                 // The old "Checked" child is hidden because the drawn check mark below replaces it
                 // as the toggle graphic; leaving it active would draw two marks.
                 var checkedImage = box.Find("Checked"); if (checkedImage != null) checkedImage.gameObject.SetActive(false);
                 var check = Rect(box, "Check mark", new Vector2(.5f, .5f), new Vector2(.5f, .5f), Vector2.zero, new Vector2(34f, 34f));
-                var checkSymbol = check.GetComponent<SoloGuideSymbolGraphic>() ?? check.gameObject.AddComponent<SoloGuideSymbolGraphic>();
+                if (!check.TryGetComponent(out SoloGuideSymbolGraphic checkSymbol)) checkSymbol = check.gameObject.AddComponent<SoloGuideSymbolGraphic>();
                 checkSymbol.Shape = SoloGuideSymbolGraphic.Symbol.Check; checkSymbol.color = Ink; checkSymbol.raycastTarget = false;
                 // Assigning toggle.graphic does not update the check's alpha by itself, so the
                 // alpha is set here to match the current isOn value. Otherwise a checked box could
@@ -175,9 +175,9 @@ namespace CallaDex.UI
                 var card = Rect(root, "Command " + signals[i],
                     Vector2.zero, Vector2.zero, new Vector2(i * 232, 0f),
                     new Vector2(216f, 84f));
-                var image = card.GetComponent<Image>() ?? card.gameObject.AddComponent<Image>();
+                if (!card.TryGetComponent(out Image image)) image = card.gameObject.AddComponent<Image>();
                 image.color = Color.white; image.raycastTarget = true;
-                var button = card.GetComponent<Button>() ?? card.gameObject.AddComponent<Button>();
+                if (!card.TryGetComponent(out Button button)) button = card.gameObject.AddComponent<Button>();
                 button.targetGraphic = image; button.transition = Selectable.Transition.ColorTint;
                 var colors = ColorBlock.defaultColorBlock;
                 colors.normalColor = new Color32(37, 82, 80, 18);
@@ -196,11 +196,11 @@ namespace CallaDex.UI
                 button.onClick.RemoveAllListeners();
                 if (guide != null) button.onClick.AddListener(() => guide.GoToPage(destination));
                 var rect = Rect(card, "Icon", new Vector2(0f, .5f), new Vector2(0f, .5f), new Vector2(10f, 0f), new Vector2(54f, 54f));
-                var icon = rect.GetComponent<Image>() ?? rect.gameObject.AddComponent<Image>();
+                if (!rect.TryGetComponent(out Image icon)) icon = rect.gameObject.AddComponent<Image>();
                 icon.sprite = assets != null ? assets.Icon((int)signals[i]) : null;
                 icon.preserveAspect = true; icon.raycastTarget = false; icon.enabled = icon.sprite != null;
                 var captionRect = Rect(card, "Caption", new Vector2(0f, .5f), new Vector2(0f, .5f), new Vector2(72f, 0f), new Vector2(136f, 64f));
-                var caption = captionRect.GetComponent<TMP_Text>() ?? captionRect.gameObject.AddComponent<TextMeshProUGUI>();
+                if (!captionRect.TryGetComponent(out TMP_Text caption)) caption = captionRect.gameObject.AddComponent<TextMeshProUGUI>();
                 caption.text = names[i];
                 Text(caption, 23, selected ? FontWeight.Bold : FontWeight.Medium);
                 caption.alignment = TextAlignmentOptions.MidlineLeft; caption.lineSpacing = caption.paragraphSpacing = 0f;
@@ -286,7 +286,7 @@ namespace CallaDex.UI
             }
             var direction = Rect(button.transform, "Direction", new Vector2(previous ? 0f : 1f, .5f),
                 new Vector2(.5f, .5f), new Vector2(previous ? 48f : -48f, 0f), new Vector2(24f, 32f));
-            var icon = direction.GetComponent<SoloGuideSymbolGraphic>() ?? direction.gameObject.AddComponent<SoloGuideSymbolGraphic>();
+            if (!direction.TryGetComponent(out SoloGuideSymbolGraphic icon)) icon = direction.gameObject.AddComponent<SoloGuideSymbolGraphic>();
             icon.Shape = previous
                 ? SoloGuideSymbolGraphic.Symbol.Left
                 : SoloGuideSymbolGraphic.Symbol.Right;
@@ -340,7 +340,7 @@ namespace CallaDex.UI
         private static void Rule(Transform parent, string name, Vector2 pos, Vector2 size)
         {
             var r = Rect(parent, name, Vector2.up, Vector2.up, pos, size);
-            var image = r.GetComponent<Image>() ?? r.gameObject.AddComponent<Image>();
+            if (!r.TryGetComponent(out Image image)) image = r.gameObject.AddComponent<Image>();
             image.color = new Color32(123, 151, 143, 180); image.raycastTarget = false;
         }
 

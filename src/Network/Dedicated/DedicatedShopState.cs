@@ -129,11 +129,11 @@ namespace CallaDex.Network.Dedicated
 
         public static bool ApplyPlayer(GameObject actor, ShopPlayer state, CartCatalog catalog)
         {
-            var cosmetics = actor.GetComponent<PlayerCosmetics>() ??
-                            actor.AddComponent<PlayerCosmetics>();
+            if (!actor.TryGetComponent(out PlayerCosmetics cosmetics))
+                cosmetics = actor.AddComponent<PlayerCosmetics>();
             cosmetics.ApplyReplicatedOutfit(state.OwnedCosmetics, state.Outfit);
-            var carry = actor.GetComponent<PlayerCartCarry>() ??
-                        actor.AddComponent<PlayerCartCarry>();
+            if (!actor.TryGetComponent(out PlayerCartCarry carry))
+                carry = actor.AddComponent<PlayerCartCarry>();
             // A carried upgrade wins over a carried cart; a negative value means nothing of that
             // kind is carried.
             if (state.CarriedUpgrade >= 0)
