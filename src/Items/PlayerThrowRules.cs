@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace CallaDex.Items
 {
-// 기획 §2.3 — 발전 단계별 "최대 사거리" (Resources/StageData/advance.json)
+// 발전 단계별 "최대 사거리" (Resources/StageData/advance.json)
 [Serializable]
 public sealed class PlayerThrowRules
 {

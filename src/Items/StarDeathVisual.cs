@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace CallaDex.Items
 {
-// §9.2 · Star 폭주 대비.
+// Star 폭주 대비.
 public sealed class StarDeathVisual : MonoBehaviour
 {
     [SerializeField] Transform ring;

@@ -14,11 +14,11 @@ using UnityEngine;
 namespace CallaDex.Network
 {
     /// <summary>
-    /// Unity Gaming Services 의 Relay 를 써서 Internet 망 밖의 친구가 같은 게임에 참가한다
-    /// (design-records/internet-session-plan.md §4.3). Relay 가 호스트에 들어오는 경로를 대신 뚫어 주므로
-    /// 호스팅은 방장의 PC 에서 계속 돌고, Dedicated 서버 호스팅(§5.2 B안) 없이 비용이 0이다.
+    /// Unity Gaming Services 의 Relay 를 써서 Internet 망 밖의 친구가 같은 게임에 참가한다.
+    /// Relay 가 호스트에 들어오는 경로를 대신 뚫어 주므로
+    /// 호스팅은 방장의 PC 에서 계속 돌고, Dedicated 서버 호스팅 없이 비용이 0이다.
     ///
-    /// 전송 계층이 NGO 의 `UnityTransport` 로 바뀐다는 점만 IpSessionProvider(CON‑C) 와 다르고,
+    /// 전송 계층이 NGO 의 `UnityTransport` 로 바뀐다는 점만 IpSessionProvider 와 다르고,
     /// 씬 진입·호스트 이관·세션 종료 로직은 이 아래 계층이 맡으므로 `NetworkSessionManager` 와 `RunBackground`
     /// 의 동작은 세션 출처(SessionMode)와 무관하게 같다.
     /// </summary>
@@ -240,9 +240,9 @@ namespace CallaDex.Network
         }
 
         /// <summary>
-        /// Relay 가 돌려준 접속 종단점 중 고른다 (플랜 §9.2). 기본은 dtls. 후보에 없으면 첫 번째로 대체하되
+        /// Relay 가 돌려준 접속 종단점 중 고른다. 기본은 dtls. 후보에 없으면 첫 번째로 대체하되
         /// WARN 을 남긴다 — 그 종단점은 이 망에서 막혀 있을 수 있어, 전송이 실패해도 원인이 코드 검증으로
-        /// 가려져서는 안 된다 (INV-NET-09).
+        /// 가려져서는 안 된다.
         /// </summary>
         private RelayServerEndpoint SelectEndpoint(List<RelayServerEndpoint> endpoints)
         {

@@ -5,16 +5,16 @@ using UnityEngine;
 namespace CallaDex.Network
 {
     /// <summary>
-    /// 대기실의 텍스트 채팅(코드리뷰 2.07 §8.10-⑤). 빠른 문구 5개뿐이던 상담 수단을 텍스트로
-    /// 넓힌다. 빠른 문구·마커(§8.10-③)와 같은 경로 — 지금 Session 의 대기방 RPC — 이고 새
-    /// 채널을 열지 않는다(§8.12). 경로는 방 종류에 따라 갈라진다.
+    /// 대기실의 텍스트 채팅. 빠른 문구 5개뿐이던 상담 수단을 텍스트로
+    /// 넓힌다. 빠른 문구·마커와 같은 경로 — 지금 Session 의 대기방 RPC — 이고 새
+    /// 채널을 열지 않는다. 경로는 방 종류에 따라 갈라진다.
     ///
     ///   - NGO 대기실(챕터: LobbyRoster) — 기존 경로.
     ///   - 전용 서버 대기실 — Envelope(chat_request/chat)를 서버로 보내 서버가 같은 방 사람 전원에게
-    ///     되돌리게 한다. 서버 권위(§9.4 원칙 6).
+    ///     되돌리게 한다. 서버 권위.
     ///
     /// 분리 채널·외부 서비스는 추가하지 않는다(커밋 방침 — 제3자 서비스에 팀 코드와 닉네임을 보내지
-    /// 않음). PlayerChatPolicy §8.11-I 과 별개 채널이다.
+    /// 않음). PlayerChatPolicy와 별개 채널이다.
     /// </summary>
     public static class RoomChat
     {
@@ -28,7 +28,7 @@ namespace CallaDex.Network
         public static event Action<string, string> Received;
 
         /// <summary>
-        /// 마커 통지(코드리뷰 2.07 §8.10-④)를 받았을 때. 인자 — (종류, 보낸 사람 이름).
+        /// 마커 통지를 받았을 때. 인자 — (종류, 보낸 사람 이름).
         /// 이름은 화면 표시에만 쓰인다.
         /// </summary>
         public static event Action<RoomNotice, string> NoticeReceived;
@@ -62,7 +62,7 @@ namespace CallaDex.Network
                 return false;
             }
 
-            // 전용 서버 대기실 — 서버가 권위다(§9.4 원칙 6): 채팅을 직접 뿌리지 않고 서버로 보내 서버가
+            // 전용 서버 대기실 — 서버가 권위다: 채팅을 직접 뿌리지 않고 서버로 보내 서버가
             // 같은 방 사람 전원에게 되돌리게 한다. 연결 전이면 보내지 않는다 — 로컬로 보여 주고 넘어가면
             // 다른 사람에게 가지 않는데 본인만 본다(self-echo 없는 경로).
             if (NetworkAuthority.Dedicated?.IsSessionActive == true)
@@ -85,7 +85,7 @@ namespace CallaDex.Network
             }
 
             // NGO 대기실 — 누가 보냈는지는 서버가 RPC 의 발신자로 판명한다. 클라이언트가 이름을
-            // 말하지 않는다(INV-NET-08).
+            // 말하지 않는다.
             if (session.Roster is not LobbyRoster roster)
             {
                 return false;

@@ -7,13 +7,13 @@ namespace CallaDex.Network
     /// 결과 화면이 기록을 읽는 정면 — 경로별로 갈아끼우지 않는다(GameResourceHud 와 같은 방식).
     ///
     /// 전용 서버 경로에서는 원본이 서버다. 서버는 메달을 자기 시계로 쌓아 RunSnapshot 에 담아
-    /// 보낸다(STATS-1) — 그래서 "받은 뒤 한 화면만"이 아니라 ResultScreen 이 지금 화면으로 바뀔 때
-    /// 채우고(STATS-2), 다시 도전 요청이 따라가면 다음 전투 화면이 바뀔 때 되채운다(STATS-3). ESC
+    /// 보낸다 — 그래서 "받은 뒤 한 화면만"이 아니라 ResultScreen 이 지금 화면으로 바뀔 때
+    /// 채우고, 다시 도전 요청이 따라가면 다음 전투 화면이 바뀔 때 되채운다. ESC
     /// 통지는 보내지 않는다 — 새 RunSnapshot 을 기다리면 넣어 둔 것이 없어진다.
     /// </summary>
     public static class RunResults
     {
-        /// <summary>결과 표의 행 — ##.성능 §13.3-0 이 서버의 권위 스냅샷으로 바꾼다.</summary>
+        /// <summary>결과 표의 행 — 서버의 권위 스냅샷으로 바꾼다.</summary>
         public static System.Collections.Generic.List<PlayerRunStats> Snapshot()
         {
             // A welcomed dedicated client always wins over the local tracker, so the server's
@@ -60,7 +60,7 @@ namespace CallaDex.Network
             }
         }
 
-        /// <summary>팀의 전진 거리 — 결과 화면의 역사 칸(DIST-1)이 읽는다. 모르면 null.</summary>
+        /// <summary>팀의 전진 거리 — 결과 화면의 역사 칸이 읽는다. 모르면 null.</summary>
         public static uint? ForwardDistanceCm
         {
             get

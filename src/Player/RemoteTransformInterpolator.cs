@@ -21,7 +21,7 @@ namespace CallaDex.Player
         /// <summary>Seconds the rendered body trails the newest simulation time.</summary>
         public const double RenderDelaySeconds = 0.10;
 
-        /// <summary>Upper clamp for adaptive delay; keeps a bad spike tolerable while still very responsive (2026-11-10).</summary>
+        /// <summary>Upper clamp for adaptive delay; keeps a bad spike tolerable while still very responsive.</summary>
         public const double MaxRenderDelaySeconds = 0.30;
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace CallaDex.Player
 
         /// <summary>
         /// Once past <see cref="MaxExtrapolationSeconds"/>, the extrapolated drift eases back to zero over
-        /// this window (2026-08-14 #20) instead of leaving a visible stutter when the next snapshot lands.
+        /// this window instead of leaving a visible stutter when the next snapshot lands.
         /// </summary>
         public const double ExtrapolationReturnSeconds = 0.25;
 
@@ -70,12 +70,12 @@ namespace CallaDex.Player
             public Vector3 Position;
             public float Yaw;
             public Vector3 Velocity;
-            /// <summary>Replicated: the player is melee-emoting (2026-07-26) — drives the emote animation remotely.</summary>
+            /// <summary>Replicated: the player is melee-emoting — drives the emote animation remotely.</summary>
             public bool Emoting;
             public bool Grounded;
-            /// <summary>Replicated deliberate gathering tool (2026-09-22 #3).</summary>
+            /// <summary>Replicated deliberate gathering tool.</summary>
             public CallaDex.Resource.ToolType WorkingTool;
-            /// <summary>Replicated time-only gathering speed (2026-09-24).</summary>
+            /// <summary>Replicated time-only gathering speed.</summary>
             public float WorkSpeed;
             /// <summary>Replicated fox-move clock so late joiners adopt the consumed flight budget.</summary>
             public float FoxMoveTime;
@@ -101,7 +101,7 @@ namespace CallaDex.Player
         private PlayerLocomotionAnimator locomotion;
         private PlayerEmote emote;
         private PlayerExecutionState executionState;
-        /// <summary>True while a fixed simulation step is being committed (2026-09-02 player solid collision).</summary>
+        /// <summary>True while a fixed simulation step is being committed (player solid collision).</summary>
         private bool committingSimulation;
         /// <summary>
         /// True when this client drives the body itself: dedicated ownership says so, or
@@ -112,7 +112,7 @@ namespace CallaDex.Player
         /// <summary>Current adaptive render delay in seconds.</summary>
         public double RenderDelay { get; private set; } = RenderDelaySeconds;
 
-        /// <summary>Body is in a melee emote this frame (2026-07-26) — UI skips its gathering response.</summary>
+        /// <summary>Body is in a melee emote this frame — UI skips its gathering response.</summary>
         public bool CurrentEmoting { get; private set; }
 
         /// <summary>Rendered horizontal speed (m/s) this frame — drives the animator parameters.</summary>
@@ -121,10 +121,10 @@ namespace CallaDex.Player
         /// <summary>Rendered grounding state this frame — the animator must not override it with its own probe.</summary>
         public bool CurrentGrounded { get; private set; } = true;
 
-        /// <summary>Deliberate sample-time gathering tool (2026-09-22 #3).</summary>
+        /// <summary>Deliberate sample-time gathering tool.</summary>
         public ToolType CurrentWorkingTool { get; private set; }
 
-        /// <summary>Replicated time-only work speed (2026-09-24); movement never samples it.</summary>
+        /// <summary>Replicated time-only work speed; movement never samples it.</summary>
         public float CurrentWorkSpeed { get; private set; } = 1f;
 
         /// <summary>Active remote transform buffers, rendered by the frame's single lifecycle pass.</summary>
@@ -145,7 +145,7 @@ namespace CallaDex.Player
 
         /// <summary>
         /// <paramref name="adaptiveDelaySeconds"/> additively tunes render delay for remote players
-        /// from snapshot arrival behavior (2026-11-10).
+        /// from snapshot arrival behavior.
         /// </summary>
         public void Configure(Func<double> serverNowSeconds, bool adaptiveDelaySeconds = false)
         {
@@ -228,7 +228,7 @@ namespace CallaDex.Player
 
         private static bool Finite(Vector3 value) => !float.IsNaN(value.x) && !float.IsInfinity(value.x) && !float.IsNaN(value.y) && !float.IsInfinity(value.y) && !float.IsNaN(value.z) && !float.IsInfinity(value.z);
 
-        /// <summary>Sample time minus interpolation sample time (2026-10-24 diagnostic).</summary>
+        /// <summary>Sample time minus interpolation sample time (diagnostic).</summary>
         public double SampleLead { get; private set; }
 
         /// <summary>Packet count currently available to the jitter buffer.</summary>
@@ -333,7 +333,7 @@ namespace CallaDex.Player
                 if (index > 0) buffer.RemoveRange(0, index);
             }
 
-            // Execution overlay (2026-09-12/26): the executed pose is server-published and replicated
+            // Execution overlay: the executed pose is server-published and replicated
             // (PlayerExecutionState); buffered snapshots must not override it. Stop movement and
             // remove gather presentation for the whole hold.
             if (executionState == null) executionState = GetComponent<PlayerExecutionState>();

@@ -37,7 +37,7 @@ namespace CallaDex.Player
         public const float Maximum = 100f;
         public const float DrainPerSecond = 25f;
         public const float RecoveryPerSecond = 35f;
-        /// <summary>Solo's slower drain (2026-09-14): a lone survivor's window stretches to about 6.7s.</summary>
+        /// <summary>Solo's slower drain: a lone survivor's window stretches to about 6.7s.</summary>
         public const float SoloDrainPerSecond = 15f;
         /// <summary>Solo's faster recovery: a shorted sprint refills to full in 2.22s.</summary>
         public const float SoloRecoveryPerSecond = 45f;
@@ -53,7 +53,7 @@ namespace CallaDex.Player
         public bool IsSolo { get; set; }
 
         /// <summary>
-        /// Ordered Solo or Team Stamina purchases (2026-10-04). Stage 1 is
+        /// Ordered Solo or Team Stamina purchases. Stage 1 is
         /// +10% speed/≈10% lower drain/+15% recovery; top stage is ≈20/20/30.
         /// </summary>
         public uint UpgradeStage { get; set; }
@@ -89,7 +89,7 @@ namespace CallaDex.Player
 
         public bool IsFull => current >= Maximum;
 
-        /// <summary>Whether this life's one future charge can be spent — false once it fires, and forever after death (2026-09-18 #2).</summary>
+        /// <summary>Whether this life's one future charge can be spent — false once it fires, and forever after death.</summary>
         public bool ChargeAvailable => !dead && SprintUpgradeRules.HasCharge(UpgradeStage) && chargeAvailable;
 
         /// <summary>A life's charge has fired and its meter is climbing back toward Full.</summary>
@@ -108,7 +108,7 @@ namespace CallaDex.Player
             return true;
         }
 
-        /// <summary>Restarts the post-attempt wait after a non-sprint stamina action (2026-09-18).</summary>
+        /// <summary>Restarts the post-attempt wait after a non-sprint stamina action.</summary>
         public void DelayRecovery()
         {
             IsSprinting = false;

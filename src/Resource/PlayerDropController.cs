@@ -328,7 +328,7 @@ namespace CallaDex.Resource
         }
 
         /// <summary>
-        /// 조준 방향으로 내 손이 지목한 조각을 던진다 — V(R19-04)가 쓰는 진입점이다. 손이 비어 있으면 false.
+        /// 조준 방향으로 내 손이 지목한 조각을 던진다 — V가 쓰는 진입점이다. 손이 비어 있으면 false.
         /// 로컬·서버 확정 경로는 TryThrow와 같은 경계를 지난다.
         /// </summary>
         public bool TryThrowAimed(Vector3 direction)
@@ -380,8 +380,8 @@ namespace CallaDex.Resource
             if (target.HasValue && !Finite(target.Value))
                 return false;
 
-            // 목표는 그 자리에서 겨누는 것이라 접지 조각과 손 안 조각이 같은 벡터를 받는다(REQ-TH-03).
-            // 목표가 있으면 그 지점으로 닿는 이동이 한도 안에 든 자리만 받아들인다(REQ-TH-04).
+            // 목표는 그 자리에서 겨누는 것이라 접지 조각과 손 안 조각이 같은 벡터를 받는다.
+            // 목표가 있으면 그 지점으로 닿는 이동이 한도 안에 든 자리만 받아들인다.
             if (!ThrowAim.TryVelocity(releasePoint, direction, target, ThrowMultiplier, body,
                 out Vector3 velocity))
                 return false;
@@ -510,7 +510,7 @@ namespace CallaDex.Resource
             return release;
         }
 
-        /// <summary>방향이 NaN·Infinity이거나 0에 너무 가까우면 던지지 않는다(QA 2-1 리뷰).</summary>
+        /// <summary>방향이 NaN·Infinity이거나 0에 너무 가까우면 던지지 않는다.</summary>
         private static bool ValidDirection(Vector3 direction)
         {
             float sqr = direction.sqrMagnitude;
@@ -560,7 +560,7 @@ namespace CallaDex.Resource
         }
 
         /// <summary>
-        /// 파밍 아이템 한 개를 놓는다(REQ-PL-20).
+        /// 파밍 아이템 한 개를 놓는다.
         /// 놓지 못하면 false여서 손에 남는다.
         /// </summary>
         public bool TryDropLoot()
@@ -604,7 +604,7 @@ namespace CallaDex.Resource
             return true;
         }
 
-        /// <summary>도구 하나를 들고 있으면 도구 아이템으로 놓는다(REQ-PL-20).</summary>
+        /// <summary>도구 하나를 들고 있으면 도구 아이템으로 놓는다.</summary>
         public bool TryDropTool()
         {
             var activeGatherer = Gatherer;
@@ -666,7 +666,7 @@ namespace CallaDex.Resource
             // leaves the hand as it is.
             if (definition == null || amount <= 0 || itemSpawner == null) return false;
 
-            // 놓기·합치기는 호스트가 확정한 단일 주체다. 세션 안 손님은 놓지 않는다(REQ-ITA-04·05).
+            // 놓기·합치기는 호스트가 확정한 단일 주체다. 세션 안 손님은 놓지 않는다.
             if (NetworkAuthority.IsSessionActive && !NetworkAuthority.IsAuthority) return false;
 
             var plan = new System.Collections.Generic.List<Placement>();
@@ -741,7 +741,7 @@ namespace CallaDex.Resource
 
         /// <summary>
         /// 놓기 계획을 만든다. 가까이 놓인 같은 조각 뭉치에 합치고(GDD 7-3), 자리가 막히면 뭉치 둘레의
-        /// 고리를 돌아 가까운 바닥부터 채우고, 남으면 플레이어 발밑에 받는다(REQ-PL-03~06).
+        /// 고리를 돌아 가까운 바닥부터 채우고, 남으면 플레이어 발밑에 받는다.
         /// </summary>
         private Vector3 PlanDrop(ItemDefinition definition, int amount, System.Collections.Generic.List<Placement> plan)
         {
@@ -752,7 +752,7 @@ namespace CallaDex.Resource
             // Stackable kinds merge. Tools and loot always take a new spot of their own.
             bool stackable = IsStackable(definition);
 
-            // 1) 조준 중심 가장 가까운 같은 조각 뭉치에 합친다(REQ-PL-02). 서로 다른 조각은 합치지 않는다.
+            // 1) 조준 중심 가장 가까운 같은 조각 뭉치에 합친다. 서로 다른 조각은 합치지 않는다.
             Item nearby = FindPileNear(anchor, piles);
             // A near pile of another kind still moves the ring centre onto that pile. New piles
             // then circle it instead of landing on top of it.
@@ -773,14 +773,14 @@ namespace CallaDex.Resource
             }
             else if (TryGetFreeGround(anchor, piles, plan, out Vector3 anchorSpot))
             {
-                // 2) 조준 중심 자리가 비어 있으면 그 자리에 놓는다(REQ-PL-03 1).
+                // 2) 조준 중심 자리가 비어 있으면 그 자리에 놓는다.
                 int chunk = Mathf.Min(remaining, PileLimit(definition));
                 plan.Add(new Placement(null, chunk, anchorSpot));
                 remaining -= chunk;
                 drop = anchorSpot;
             }
 
-            // 3) 자리를 잃으면 같은 뭉치 둘레를 돌아 지면 범위 안의 가까운 바닥에 놓는다(REQ-PL-03 2).
+            // 3) 자리를 잃으면 같은 뭉치 둘레를 돌아 지면 범위 안의 가까운 바닥에 놓는다.
             foreach (Vector3 candidate in BuildDropCandidates(drop))
             {
                 // The rings are searched around the pile or spot picked above, or around the
@@ -793,17 +793,17 @@ namespace CallaDex.Resource
                 remaining -= chunk;
             }
 
-            // 4) 그래도 남으면 플레이어 발밑에 받는다(REQ-PL-05).
-            Vector3 drop2 = transform.position;
+            // 4) 그래도 남으면 플레이어 발밑에 받는다.
+            Vector3 feet = transform.position;
             // The feet point takes the probed height, but the blocked flag is not checked here.
             // This step must accept everything that remains.
-            if (TryProbeGround(drop2, out Vector3 ground, out _)) drop2 = ground;
+            if (TryProbeGround(feet, out Vector3 ground, out _)) feet = ground;
             // Whatever is left is split into pile-sized chunks at the feet. With a limit of 3, 7
             // becomes 3, 3, 1.
             while (remaining > 0)
             {
                 int chunk = Mathf.Min(remaining, PileLimit(definition));
-                plan.Add(new Placement(null, chunk, drop2));
+                plan.Add(new Placement(null, chunk, feet));
                 remaining -= chunk;
             }
 
@@ -825,7 +825,7 @@ namespace CallaDex.Resource
             return IsStackable(definition) ? StackRules.PileLimit : 1;
         }
 
-        /// <summary>합칠 수 있는 같은 조각인가. 자원은 종류가, 그 밖은 정의가 같아야 한다(REQ-PL-02).</summary>
+        /// <summary>합칠 수 있는 같은 조각인가. 자원은 종류가, 그 밖은 정의가 같아야 한다.</summary>
         private static bool IsSameKind(Item pile, ItemDefinition definition)
         {
             // Resources match by resource type. Every other category must be the very same
@@ -1044,7 +1044,7 @@ namespace CallaDex.Resource
         /// <summary>
         /// 후보의 지면을 찾아 자리가 비어 있는지 가린다. 조건: 막힌 표면·가파른 경사가 아님 / 수레 발치가 아님 /
         /// 몸과 겹치지 않음 / 놓인 뭉치·이번 계획에서 이미 채운 자리와 겹치지 않음 / 착지 범위가 비어 있음 /
-        /// 몸에서 그 자리까지 캐스트가 막히지 않음(REQ-PL-03 3, REQ-PL-05).
+        /// 몸에서 그 자리까지 캐스트가 막히지 않음.
         /// </summary>
         private bool TryGetFreeGround(Vector3 point, System.Collections.Generic.List<Item> piles,
             System.Collections.Generic.List<Placement> plan, out Vector3 ground)
@@ -1183,26 +1183,26 @@ namespace CallaDex.Resource
         }
 
         /// <summary>
-        /// 자원을 줍기 전에 손에 든 다른 것(도로 타일·도구·파밍 조각)을 자동으로 내려놓는다(REQ-LH-03).
+        /// 자원을 줍기 전에 손에 든 다른 것(도로 타일·도구·파밍 조각)을 자동으로 내려놓는다.
         /// </summary>
         public bool TryMakeRoomForResource()
         {
             return DropHeldExcept(HandSlot.Resource);
         }
 
-        /// <summary>도구를 줍기 전에 손에 든 다른 것을 자동 드롭한다(REQ-LH-03).</summary>
+        /// <summary>도구를 줍기 전에 손에 든 다른 것을 자동 드롭한다.</summary>
         public bool TryMakeRoomForTool()
         {
             return DropHeldExcept(HandSlot.Tool);
         }
 
-        /// <summary>파밍 조각을 줍기 전에 손에 든 다른 것을 자동 드롭한다(REQ-LH-03).</summary>
+        /// <summary>파밍 조각을 줍기 전에 손에 든 다른 것을 자동 드롭한다.</summary>
         public bool TryMakeRoomForLoot()
         {
             return DropHeldExcept(HandSlot.Loot);
         }
 
-        /// <summary>로드타일을 줍기 전에 손에 든 다른 것을 자동 드롭한다(REQ-RP-05, REQ-LH-03).</summary>
+        /// <summary>로드타일을 줍기 전에 손에 든 다른 것을 자동 드롭한다.</summary>
         public bool TryMakeRoomForRoadTile()
         {
             return DropHeldExcept(HandSlot.RoadTile);
@@ -1310,7 +1310,7 @@ namespace CallaDex.Resource
 
         /// <summary>
         /// 나간 손님의 손안 조각을 놓을 기준 자리. 그 자리가 강·산·서 있는 노드 칸이면 가장 가까운 안전한 칸을
-        /// 고른다(REQ-DS-06).
+        /// 고른다.
         /// </summary>
         /// <param name="avoidCarriage">피할 마차 자리. 있으면 그 둘레 3 u 안에는 놓지 않는다(GDD 6-25-1).</param>
         public static Vector3 ResolveDisconnectDropPosition(Vector3 position, StageObstructionMap map,
@@ -1389,7 +1389,7 @@ namespace CallaDex.Resource
 
             bool ok = true;
 
-            // 로드타일을 제외할 때만 떨어뜨린다. 내려놓지 못하면 바로 실패한다(REQ-RP-05).
+            // 로드타일을 제외할 때만 떨어뜨린다. 내려놓지 못하면 바로 실패한다.
             if (keep != HandSlot.RoadTile && RoadTiles != null && RoadTiles.HasRoadTile && !TryDropRoadTile())
                 return false;
 

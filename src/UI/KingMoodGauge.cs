@@ -9,7 +9,7 @@ using UnityEngine.UI;
 namespace CallaDex.UI
 {
     /// <summary>
-    /// 왕의 기분(헌정도)을 보여 준다 (SRS-45).
+    /// 왕의 기분(헌정도)을 보여 준다.
     /// </summary>
     public class KingMoodGauge : MonoBehaviour
     {
@@ -20,7 +20,7 @@ namespace CallaDex.UI
         [SerializeField] Image fill;
         [Tooltip("숫자를 쓸 텍스트. 없어도 게이지만으로 동작한다.")]
         [SerializeField] TMP_Text valueLabel;
-        [SerializeField] TMP_Text stateLabel; // 안정/주의/위험 — 색에만 의존하지 않게 글로도 보여 준다 (SRS-48)
+        [SerializeField] TMP_Text stateLabel; // 안정/주의/위험 — 색에만 의존하지 않게 글로도 보여 준다
 
         KingManager bound;
         bool hasExplicitBinding;
@@ -86,7 +86,7 @@ namespace CallaDex.UI
         }
 
         /// <summary>
-        /// 오프닝에서 이 게이지대로 다는 부품들을 받는다 (SRS-105).
+        /// 오프닝에서 이 게이지대로 다는 부품들을 받는다.
         /// </summary>
         public void BindViews(Image bar, TMP_Text value, TMP_Text state)
         {
@@ -114,7 +114,7 @@ namespace CallaDex.UI
         }
 
         /// <summary>
-        /// 왕 대상을 동시에 모호하게 만들지 않도록 연출이 명시적으로 한 대상을 넘긴다(RSK-28).
+        /// 왕 대상을 동시에 모호하게 만들지 않도록 연출이 명시적으로 한 대상을 넘긴다.
         /// </summary>
         public void Bind(KingManager value)
         {
@@ -363,7 +363,7 @@ namespace CallaDex.UI
         }
 
         /// <summary>
-        /// 주어진 기분값을 표시한다. 저장된 값은 건드리지 않는다(SRS-17).
+        /// 주어진 기분값을 표시한다. 저장된 값은 건드리지 않는다.
         /// </summary>
         void Apply(float shown, float mood, float maxMood)
         {

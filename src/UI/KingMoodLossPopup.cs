@@ -6,7 +6,7 @@ using UnityEngine;
 namespace CallaDex.UI
 {
     /// <summary>
-    /// 왕의 헌정도 옆에 떠오르며 사라지는 머리 손실 표기다 (RSK-37).
+    /// 왕의 헌정도 옆에 떠오르며 사라지는 머리 손실 표기다.
     /// </summary>
     [DisallowMultipleComponent]
     public sealed class KingMoodLossPopup : MonoBehaviour
@@ -30,7 +30,7 @@ namespace CallaDex.UI
             Hide();
         }
 
-        /// <summary>같은 입력의 흐름을 받는다 — 떠오름은 비우는 바로 그 숫자에서 움직인다(RSK-26).</summary>
+        /// <summary>같은 입력의 흐름을 받는다 — 떠오름은 비우는 바로 그 숫자에서 움직인다.</summary>
         public void Track(KingHeadFeedbackCues source)
         {
             cues = source;

@@ -43,7 +43,7 @@ namespace CallaDex.Network.Dedicated
         private float lastSentFoxMoveTime;
         /// <summary>
         /// Sent immediately on arrival rather than on a timer boundary, through the
-        /// same <see cref="LandingReportTracker"/> the 3D path uses (`0017.md` §Point 3).
+        /// same <see cref="LandingReportTracker"/> the 3D path uses.
         /// </summary>
         private readonly LandingReportTracker landingReports = new LandingReportTracker();
         private bool lastSentGrounded = true;
@@ -63,7 +63,7 @@ namespace CallaDex.Network.Dedicated
         /// Next deadline from a fixed schedule: an isolated spike or a landing
         /// re-anchors to `now`, but a preemptive early send (e.g. while decelerating
         /// to a push stop) must not drag the deadline forward or the cadence collapses
-        /// to every frame if the player keeps nudging (`0013.md` §5.9 addendum 2 §수정 D).
+        /// to every frame if the player keeps nudging.
         /// </summary>
         public static float NextSendAt(float now, float previousDeadline, bool landed = false)
         {
@@ -130,7 +130,7 @@ namespace CallaDex.Network.Dedicated
 
             // A pure stop is a rest in its own right: same cadence, but the
             // remote begins decelerating at once instead of after the macroscopic
-            // threshold has had time to accumulate (`0013.md` §5.9 addendum 2 §수정 C).
+            // threshold has had time to accumulate.
             if (flagsChanged || lastSentVelocity.sqrMagnitude > 0f)
             {
                 return SendKind.Rest;
@@ -198,7 +198,6 @@ namespace CallaDex.Network.Dedicated
                 : 0f;
             // A changed flag is a rest announcement even though nothing moved, so
             // remotes stop predicting movement on their 50 ms decoder.
-            // `0013.md` §5.9 addendum 2 §수정 C.
             bool flagsChanged = landed || (sentOnce
                 && (emoting != lastSentEmoting
                     || grounded != lastSentGrounded
@@ -217,7 +216,7 @@ namespace CallaDex.Network.Dedicated
             // 0.0001) wakes a send; a zero intent that stays zero does not.
             flagsChanged |= moveIntent.sqrMagnitude > 0.001f
                 || (moveIntent - lastPushIntent).sqrMagnitude > 0.0001f;
-            // 0019.md §Point 4: while riding a platform the standalone dedicated
+            // While riding a platform the standalone dedicated
             // server cannot reproduce its transform (there is no shared physics
             // tick with Unity), so keep announcing on every interval.
             flagsChanged |= movement != null && movement.RidingPlatform != null;
@@ -286,7 +285,7 @@ namespace CallaDex.Network.Dedicated
         /// it must not send local positions (the server ignores them anyway), and
         /// it must accept a remote player's transform broadcasts so other clients
         /// keep the corpse where the arc ended instead of freezing at the last
-        /// point Lose delivered (`0014.md` §3.14 update).
+        /// point Lose delivered.
         /// </summary>
         private static bool IsExecuted(GameObject player)
         {
@@ -321,7 +320,7 @@ namespace CallaDex.Network.Dedicated
         /// <summary>
         /// Remote (and own-echo) transforms become interpolation samples on the shared
         /// simulation timeline. The single lerp in PlayerView consumes them, so a remote
-        /// avatar can never drift to its own pace (`0012.md` §Point 11).
+        /// avatar can never drift to its own pace.
         /// </summary>
         public void OnTransforms(PlayerTransforms batch)
         {

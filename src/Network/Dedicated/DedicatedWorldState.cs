@@ -109,7 +109,7 @@ namespace CallaDex.Network.Dedicated
         /// <summary>
         /// Replaces the mirror with the latest authoritative layout; a packet at or
         /// below the current version is ignored (ordered reliable delivery makes an
-        /// in-place update equivalent to installing the full root, 0008.md §1.2).
+        /// in-place update equivalent to installing the full root).
         /// </summary>
         public bool Apply(RoadCells block)
         {
@@ -159,7 +159,7 @@ namespace CallaDex.Network.Dedicated
         }
 
         /// <summary>
-        /// Request a gather hit over the reliable lane (spec Section 3.6 and Section 7.14);
+        /// Request a gather hit over the reliable lane;
         /// the authority applies one profession-scaled hit and replicates its effect under the
         /// regular conditional-version policy.
         /// </summary>
@@ -182,7 +182,7 @@ namespace CallaDex.Network.Dedicated
             send?.Invoke(new Envelope { PickupItem = new PickupItem { EntityId = (uint)itemId } });
         }
 
-        /// <summary>Fire-and-forget item placement (`0011.md` §9.5).</summary>
+        /// <summary>Fire-and-forget item placement.</summary>
         public void RequestDropItem(Vector3 direction)
         {
             send?.Invoke(new Envelope
@@ -191,7 +191,7 @@ namespace CallaDex.Network.Dedicated
             });
         }
 
-        /// <summary>Item.2 placement shape (`0011.md` §9.5).</summary>
+        /// <summary>Placement shape.</summary>
         public void RequestPlaceItem(Vector3 direction, Vector3 point)
         {
             send?.Invoke(new Envelope
@@ -208,7 +208,7 @@ namespace CallaDex.Network.Dedicated
         }
 
         /// <summary>
-        /// Item.3 throw intent (`0011.md` §9.5).
+        /// Throw intent.
         /// </summary>
         public void RequestThrowItem(Vector3 direction, Vector3 releaseOffset, Vector3? target = null)
         {
