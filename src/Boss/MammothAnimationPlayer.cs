@@ -171,14 +171,14 @@ namespace CallaDex.Boss
                 return;
             }
             stunned = false;
-            bool unbusy = !attack.Busy;
+            bool attackIdle = !attack.Busy;
             // The weight threshold treats a near-zero turn as standing still; only a stationary
             // turn whose state starts with "Pivot" counts as its own family.
             string family = !moving && !(turn.Weight > 0.001f) ? "Idle" :
                 !moving && turn.State != null && turn.State.StartsWith("Pivot") ? "Pivot" : "Travel";
             // Switching family while idle snapshots the current bones so the new clip fades in
             // from them over 0.24s instead of popping.
-            if (unbusy && sampled && family != locomotionKind)
+            if (attackIdle && sampled && family != locomotionKind)
             {
                 entryAt = now;
                 entryActive = true;
@@ -193,12 +193,12 @@ namespace CallaDex.Boss
             }
             // An attack cancels any pending locomotion fade so its poses are never blended with a
             // stale snapshot.
-            if (!unbusy) entryActive = false;
+            if (!attackIdle) entryActive = false;
             locomotionKind = family;
             Current = frozen ? new Sample("Idle", 0) : Resolve(attack, now, moving);
             // While walking, the turn motion's phase replaces the clock-based Walk time so the
             // steps follow its own cadence.
-            if (!frozen && moving && unbusy && turn.HasPhase)
+            if (!frozen && moving && attackIdle && turn.HasPhase)
                 Current = new Sample("Walk", turn.Phase);
             int hash = StateHash(Current.State);
             if (!animator.HasState(0, hash)) return;
@@ -209,7 +209,7 @@ namespace CallaDex.Boss
             animator.Update(0);
             // The turn clip is layered by sampling the base pose first, then the turn state, and
             // lerping between the two captured poses by turn.Weight.
-            if (!frozen && unbusy && turn.Weight > 0 && !string.IsNullOrEmpty(turn.State) &&
+            if (!frozen && attackIdle && turn.Weight > 0 && !string.IsNullOrEmpty(turn.State) &&
                 animator.HasState(0, StateHash(turn.State)))
             {
                 for (int i = 1; i < bones.Length; i++)
@@ -230,7 +230,7 @@ namespace CallaDex.Boss
                 }
                 Current = new Sample(turn.State, turn.Phase);
             }
-            if (unbusy && entryActive)
+            if (attackIdle && entryActive)
             {
                 // Example: 0.12s after the switch the fade is SmoothStep(0.5), which is 0.5,
                 // halfway from the snapshot to the new clip.

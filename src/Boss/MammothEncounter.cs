@@ -365,13 +365,13 @@ namespace CallaDex.Boss
             // Before the run, or while still waking, the boss is posed as if not yet in the fight.
             bool preBoss = !inRun || core.Phase != MammothPhase.Awake;
             turningMotion ??= new MammothTurningMotion(transform, animator);
-            MammothTurningMotion.Pose ship = turningMotion.Advance(
+            MammothTurningMotion.Pose turn = turningMotion.Advance(
                 dt, walking, attacks, preBoss || stunned, Vector3.Distance(transform.position, position), false);
             // 죽음 모션이 시각 소유권을 가진다. idle 이 Animator 에 남아 Death blend 와 weight 를 다투지 않도록.
             if (!animationPlayer.EvaluateDeath(core.Phase, now, core.DiedAt)
                 && !animationPlayer.EvaluateIntroduction(core.Phase, now, core.AwakeAt))
             {
-                animationPlayer.Evaluate(attacks, now, walking, preBoss, ship, stunned);
+                animationPlayer.Evaluate(attacks, now, walking, preBoss, turn, stunned);
             }
             wakePresentation?.Present(
                 InstanceId, core.Phase, now, core.AwakeAt, inRun, core.DiedAt);

@@ -347,13 +347,13 @@ namespace CallaDex.Combat
             // Over its life the flash grows from scale 0.8 to 1.35 while alpha falls from 1 to 0.
             // Halfway through, the scale is 1.075 and alpha is 0.5.
             float t = Mathf.Clamp01(flash.Elapsed / 0.08f);
-            var t3 = flash.Renderer.transform;
-            t3.localScale = Vector3.one * Mathf.Lerp(PulseBoost, 1.35f, t);
+            var flashTransform = flash.Renderer.transform;
+            flashTransform.localScale = Vector3.one * Mathf.Lerp(PulseBoost, 1.35f, t);
             // With no camera (the PlayFlash path), the rotation is left alone. It is billboarded
             // on the next Advance.
             if (view != null)
             {
-                t3.rotation = view.transform.rotation;
+                flashTransform.rotation = view.transform.rotation;
             }
 
             var color = FlashColor;

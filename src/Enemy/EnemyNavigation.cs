@@ -172,9 +172,9 @@ namespace CallaDex.Enemy
             void Seed(Vector2Int cell)
             {
                 if (!Contains(cell) || blocked(cell)) return;
-                var centre2 = RoadGrid.CellToWorld(cell);
-                if (!segmentClear(origin, centre2)) return;
-                var real = Horizontal(origin, centre2);
+                var cellCentre = RoadGrid.CellToWorld(cell);
+                if (!segmentClear(origin, cellCentre)) return;
+                var real = Horizontal(origin, cellCentre);
                 // Seeds start at their true straight-line distance, not at a whole step.
                 distances[Index(cell)] = real;
                 Push((real, order++, Index(cell)));

@@ -131,10 +131,10 @@ namespace CallaDex.Items
 
         private static void Place(Transform copy, Bounds bounds, Vector3 offset, Quaternion rotation)
         {
-            Vector3 base0 = new Vector3(bounds.center.x, bounds.min.y, bounds.center.z);
+            Vector3 bottomCentre = new Vector3(bounds.center.x, bounds.min.y, bounds.center.z);
             copy.localScale = Vector3.one;
             copy.localRotation = rotation;
-            copy.localPosition = base0 + offset - rotation * base0;
+            copy.localPosition = bottomCentre + offset - rotation * bottomCentre;
         }
 
         private bool TryGetResource(out ResourceType type)

@@ -23,19 +23,19 @@ namespace CallaDex.Network
             if ((object)networkManager == null || !networkManager.IsListening)
                 return;
 
-            ulong cartIndex;
+            ulong qaEpoch;
             // The read order and encoding must match how the sender wrote the arguments. Here that
             // is a single bit-packed ulong.
-            ByteUnpacker.ReadValueBitPacked(reader, out cartIndex);
+            ByteUnpacker.ReadValueBitPacked(reader, out qaEpoch);
             var rpcDelivery = rpcParams.Ext;
             // The exec stage is set to Server only around the call. This lets the RPC method run
             // its body instead of sending the message again, and it is reset to None afterwards.
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestCancelHorseQaRpc(cartIndex, rpcDelivery);
+            ((CartNetworkState)target).RequestCancelHorseQaRpc(qaEpoch, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
-        /// Server-side entry for RequestDepositRpc. The payload is resourceKind (byte), cartIndex
+        /// Server-side entry for RequestDepositRpc. The payload is cartIndex (byte), resourceType
         /// (byte) and amount (bit-packed int), read in that exact order.
         /// </summary>
         static void __rpc_handler_3761240562(NetworkBehaviour target, FastBufferReader reader, __RpcParams rpcParams)
@@ -44,18 +44,18 @@ namespace CallaDex.Network
             if ((object)networkManager == null || !networkManager.IsListening)
                 return;
 
-            reader.ReadValueSafe(out byte resourceKind, default(FastBufferWriter.ForPrimitives));
             reader.ReadValueSafe(out byte cartIndex, default(FastBufferWriter.ForPrimitives));
+            reader.ReadValueSafe(out byte resourceType, default(FastBufferWriter.ForPrimitives));
             // Amount arrives unchecked as any int, including zero or negative values, so any range
             // check happens in RequestDepositRpc.
             ByteUnpacker.ReadValueBitPacked(reader, out int amount);
             var rpcDelivery = rpcParams.Ext;
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestDepositRpc(resourceKind, cartIndex, amount, rpcDelivery);
+            ((CartNetworkState)target).RequestDepositRpc(cartIndex, resourceType, amount, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
-        /// Like the deposit handler, but a bit-packed objectId comes before the other fields.
+        /// Like the deposit handler, but a bit-packed qaEpoch comes before the other fields.
         /// Reordering these reads would shift every later field.
         /// </summary>
         static void __rpc_handler_247747556(NetworkBehaviour target, FastBufferReader reader, __RpcParams rpcParams)
@@ -64,14 +64,14 @@ namespace CallaDex.Network
             if ((object)networkManager == null || !networkManager.IsListening)
                 return;
 
-            ulong objectId;
-            ByteUnpacker.ReadValueBitPacked(reader, out objectId);
-            reader.ReadValueSafe(out byte resourceKind, default(FastBufferWriter.ForPrimitives));
+            ulong qaEpoch;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaEpoch);
             reader.ReadValueSafe(out byte cartIndex, default(FastBufferWriter.ForPrimitives));
+            reader.ReadValueSafe(out byte resourceType, default(FastBufferWriter.ForPrimitives));
             ByteUnpacker.ReadValueBitPacked(reader, out int amount);
             var rpcDelivery = rpcParams.Ext;
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestDepositQaRpc(objectId, resourceKind, cartIndex, amount, rpcDelivery);
+            ((CartNetworkState)target).RequestDepositQaRpc(qaEpoch, cartIndex, resourceType, amount, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
@@ -91,7 +91,7 @@ namespace CallaDex.Network
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
-        /// Same as the take-output handler but starts with a bit-packed objectId. The two reads
+        /// Same as the take-output handler but starts with a bit-packed qaEpoch. The two reads
         /// must keep this order.
         /// </summary>
         static void __rpc_handler_4129056188(NetworkBehaviour target, FastBufferReader reader, __RpcParams rpcParams)
@@ -100,12 +100,12 @@ namespace CallaDex.Network
             if ((object)networkManager == null || !networkManager.IsListening)
                 return;
 
-            ulong objectId;
-            ByteUnpacker.ReadValueBitPacked(reader, out objectId);
+            ulong qaEpoch;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaEpoch);
             reader.ReadValueSafe(out byte cartIndex, default(FastBufferWriter.ForPrimitives));
             var rpcDelivery = rpcParams.Ext;
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestTakeOutputQaRpc(objectId, cartIndex, rpcDelivery);
+            ((CartNetworkState)target).RequestTakeOutputQaRpc(qaEpoch, cartIndex, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
@@ -124,7 +124,7 @@ namespace CallaDex.Network
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
-        /// The four bit-packed fields, targetId, purchaseOrder, objectId and upgradeId, are read in
+        /// The four bit-packed fields, qaEpoch, qaRevision, qaRequest and upgradeId, are read in
         /// the order the sender packed them.
         /// </summary>
         static void __rpc_handler_3596809955(NetworkBehaviour target, FastBufferReader reader, __RpcParams rpcParams)
@@ -133,21 +133,21 @@ namespace CallaDex.Network
             if ((object)networkManager == null || !networkManager.IsListening)
                 return;
 
-            ulong targetId;
-            ByteUnpacker.ReadValueBitPacked(reader, out targetId);
-            uint purchaseOrder;
-            ByteUnpacker.ReadValueBitPacked(reader, out purchaseOrder);
-            ulong objectId;
-            ByteUnpacker.ReadValueBitPacked(reader, out objectId);
+            ulong qaEpoch;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaEpoch);
+            uint qaRevision;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaRevision);
+            ulong qaRequest;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaRequest);
             int upgradeId;
             ByteUnpacker.ReadValueBitPacked(reader, out upgradeId);
             var rpcDelivery = rpcParams.Ext;
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestPurchaseUpgradeQaRpc(targetId, purchaseOrder, objectId, upgradeId, rpcDelivery);
+            ((CartNetworkState)target).RequestPurchaseUpgradeQaRpc(qaEpoch, qaRevision, qaRequest, upgradeId, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
-        /// upgradeId is bit-packed, but wantsUpgrade is read as a raw bool. Changing either
+        /// upgradeId is bit-packed, but returnOnly is read as a raw bool. Changing either
         /// encoding on one side only breaks the message.
         /// </summary>
         static void __rpc_handler_1639381438(NetworkBehaviour target, FastBufferReader reader, __RpcParams rpcParams)
@@ -157,15 +157,15 @@ namespace CallaDex.Network
                 return;
 
             ByteUnpacker.ReadValueBitPacked(reader, out int upgradeId);
-            reader.ReadValueSafe(out bool wantsUpgrade, default(FastBufferWriter.ForPrimitives));
+            reader.ReadValueSafe(out bool returnOnly, default(FastBufferWriter.ForPrimitives));
             var rpcDelivery = rpcParams.Ext;
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestCarryUpgradeRpc(upgradeId, wantsUpgrade, rpcDelivery);
+            ((CartNetworkState)target).RequestCarryUpgradeRpc(upgradeId, returnOnly, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
-        /// Reads five fields in order: targetId, requestOrder, objectId, upgradeId, then the
-        /// wantsUpgrade bool last.
+        /// Reads five fields in order: qaEpoch, qaRevision, qaRequest, upgradeId, then the
+        /// returnOnly bool last.
         /// </summary>
         static void __rpc_handler_4050629813(NetworkBehaviour target, FastBufferReader reader, __RpcParams rpcParams)
         {
@@ -173,22 +173,22 @@ namespace CallaDex.Network
             if ((object)networkManager == null || !networkManager.IsListening)
                 return;
 
-            ulong targetId;
-            ByteUnpacker.ReadValueBitPacked(reader, out targetId);
-            uint requestOrder;
-            ByteUnpacker.ReadValueBitPacked(reader, out requestOrder);
-            ulong objectId;
-            ByteUnpacker.ReadValueBitPacked(reader, out objectId);
+            ulong qaEpoch;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaEpoch);
+            uint qaRevision;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaRevision);
+            ulong qaRequest;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaRequest);
             int upgradeId;
             ByteUnpacker.ReadValueBitPacked(reader, out upgradeId);
-            reader.ReadValueSafe(out bool wantsUpgrade, default(FastBufferWriter.ForPrimitives));
+            reader.ReadValueSafe(out bool returnOnly, default(FastBufferWriter.ForPrimitives));
             var rpcDelivery = rpcParams.Ext;
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestCarryUpgradeQaRpc(targetId, requestOrder, objectId, upgradeId, wantsUpgrade, rpcDelivery);
+            ((CartNetworkState)target).RequestCarryUpgradeQaRpc(qaEpoch, qaRevision, qaRequest, upgradeId, returnOnly, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
-        /// trackIndex and slotIndex arrive as plain ints with no bounds check here. The called
+        /// cartIndex and side arrive as plain ints with no bounds check here. The called
         /// method has to validate them.
         /// </summary>
         static void __rpc_handler_2867950051(NetworkBehaviour target, FastBufferReader reader, __RpcParams rpcParams)
@@ -197,17 +197,17 @@ namespace CallaDex.Network
             if ((object)networkManager == null || !networkManager.IsListening)
                 return;
 
+            ByteUnpacker.ReadValueBitPacked(reader, out int cartIndex);
+            ByteUnpacker.ReadValueBitPacked(reader, out int side);
             ByteUnpacker.ReadValueBitPacked(reader, out int upgradeId);
-            ByteUnpacker.ReadValueBitPacked(reader, out int trackIndex);
-            ByteUnpacker.ReadValueBitPacked(reader, out int slotIndex);
             var rpcDelivery = rpcParams.Ext;
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestAttachUpgradeRpc(upgradeId, trackIndex, slotIndex, rpcDelivery);
+            ((CartNetworkState)target).RequestAttachUpgradeRpc(cartIndex, side, upgradeId, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
         /// <summary>
-        /// Reads six fields in a fixed order: targetId, attachOrder, objectId, upgradeId,
-        /// trackIndex, slotIndex.
+        /// Reads six fields in a fixed order: qaEpoch, qaRevision, qaRequest, cartIndex,
+        /// side, upgradeId.
         /// </summary>
         static void __rpc_handler_3311300057(NetworkBehaviour target, FastBufferReader reader, __RpcParams rpcParams)
         {
@@ -215,21 +215,21 @@ namespace CallaDex.Network
             if ((object)networkManager == null || !networkManager.IsListening)
                 return;
 
-            ulong targetId;
-            ByteUnpacker.ReadValueBitPacked(reader, out targetId);
-            uint attachOrder;
-            ByteUnpacker.ReadValueBitPacked(reader, out attachOrder);
-            ulong objectId;
-            ByteUnpacker.ReadValueBitPacked(reader, out objectId);
+            ulong qaEpoch;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaEpoch);
+            uint qaRevision;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaRevision);
+            ulong qaRequest;
+            ByteUnpacker.ReadValueBitPacked(reader, out qaRequest);
+            int cartIndex;
+            ByteUnpacker.ReadValueBitPacked(reader, out cartIndex);
+            int side;
+            ByteUnpacker.ReadValueBitPacked(reader, out side);
             int upgradeId;
             ByteUnpacker.ReadValueBitPacked(reader, out upgradeId);
-            int trackIndex;
-            ByteUnpacker.ReadValueBitPacked(reader, out trackIndex);
-            int slotIndex;
-            ByteUnpacker.ReadValueBitPacked(reader, out slotIndex);
             var rpcDelivery = rpcParams.Ext;
             target.__rpc_exec_stage = __RpcExecStage.Server;
-            ((CartNetworkState)target).RequestAttachUpgradeQaRpc(targetId, attachOrder, objectId, upgradeId, trackIndex, slotIndex, rpcDelivery);
+            ((CartNetworkState)target).RequestAttachUpgradeQaRpc(qaEpoch, qaRevision, qaRequest, cartIndex, side, upgradeId, rpcDelivery);
             target.__rpc_exec_stage = __RpcExecStage.None;
         }
     }

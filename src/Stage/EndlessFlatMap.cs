@@ -432,18 +432,18 @@ namespace CallaDex.Stage
                     Walk(route, turnX, column);
                     Walk(route, entryX, column);
                     int entryIndex = route.Count - 1;
-                    int shortcutShape2 = candidate == FallbackCandidate
+                    int bypassShape = candidate == FallbackCandidate
                         ? 0 : Roll(composition.bypassShapes);
                     // Bypass shapes: 0 runs straight along the skirt row. 1 and 2 add a detour
                     // that steps from the skirt by 1..maxSkirtStep rows at a gateway column, in
                     // opposite orders.
-                    int outer = shortcutShape2 == 0 ? skirt : skirt - sideSign * (1 + Roll(composition.maxSkirtStep));
-                    int gateway = shortcutShape2 == 0 ? rowGap : entryX + 1 + Roll(exitX - entryX - 1);
-                    Walk(route, entryX, shortcutShape2 == 2 ? outer : skirt);
-                    if (shortcutShape2 != 0)
+                    int outer = bypassShape == 0 ? skirt : skirt - sideSign * (1 + Roll(composition.maxSkirtStep));
+                    int gateway = bypassShape == 0 ? rowGap : entryX + 1 + Roll(exitX - entryX - 1);
+                    Walk(route, entryX, bypassShape == 2 ? outer : skirt);
+                    if (bypassShape != 0)
                     {
                         Walk(route, gateway, route[route.Count - 1].y);
-                        Walk(route, gateway, shortcutShape2 == 2 ? skirt : outer);
+                        Walk(route, gateway, bypassShape == 2 ? skirt : outer);
                     }
                     Walk(route, exitX, route[route.Count - 1].y);
                     Walk(route, exitX, exitY);
@@ -721,7 +721,7 @@ namespace CallaDex.Stage
                         .ToArray();
                     if (missing.Length == 0) { return; }
                     var distances = new Dictionary<(int, int), int> { [(4, 18)] = 0 };
-                    var backimmits = new Dictionary<(int, int), (int, int)>();
+                    var cameFrom = new Dictionary<(int, int), (int, int)>();
                     // Dijkstra search from the spawn inside x ≤ 13, y 11..28, never through stone
                     // or sandstone. Each step costs 64, plus 1 for each cell that must be cleared,
                     // so cost / 64 is the step count and cost % 64 is the number of cleared cells.
@@ -739,7 +739,7 @@ namespace CallaDex.Stage
                             int cost = node.dist + 64 + (tiles[x, y] != 0 ? 1 : 0);
                             if (distances.TryGetValue((x, y), out int known) && known <= cost) { continue; }
                             distances[(x, y)] = cost;
-                            backimmits[(x, y)] = (node.x, node.y);
+                            cameFrom[(x, y)] = (node.x, node.y);
                             queue.Add((cost, x, y));
                         }
                     }
@@ -758,7 +758,7 @@ namespace CallaDex.Stage
                     while (cell != (4, 18))
                     {
                         tiles[cell.Item1, cell.Item2] = 0;
-                        cell = backimmits[cell];
+                        cell = cameFrom[cell];
                     }
                 }
                 throw new InvalidOperationException("starter-access");

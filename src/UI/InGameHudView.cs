@@ -368,12 +368,12 @@ namespace CallaDex.UI
             }
             else
             {
-                KingCarriageMover local2 = UnityEngine.Object.FindAnyObjectByType<KingCarriageMover>();
-                if (local2 == null) { challengeWarningPanel.gameObject.SetActive(false); return; }
-                stageZ = local2.transform.position.z;
+                KingCarriageMover mover = UnityEngine.Object.FindAnyObjectByType<KingCarriageMover>();
+                if (mover == null) { challengeWarningPanel.gameObject.SetActive(false); return; }
+                stageZ = mover.transform.position.z;
                 // The local carriage's own speed is combined with authority and replicated
                 // movement state inside NgoSpeed, so the mover is only required to exist here.
-                speed = ChallengeReleaseWarning.NgoSpeed(local2.CurrentMoveSpeed, NetworkAuthority.IsAuthority,
+                speed = ChallengeReleaseWarning.NgoSpeed(mover.CurrentMoveSpeed, NetworkAuthority.IsAuthority,
                     StageReplication.Current?.CarriageMoving ?? false,
                     Mathf.Max(1, RoomSession.Current.Roster.Count), session.Run.ChallengeSpeedStep);
             }

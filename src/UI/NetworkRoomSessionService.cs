@@ -124,14 +124,14 @@ namespace CallaDex.UI
                 yield break;
             }
 
-            var code2 = rawCode;
+            var joinCode = rawCode;
             // Direct mode passes the raw text through unparsed; only code-based modes must pass
             // the invite-code format check.
             if (mode != SessionMode.Direct)
             {
                 if (JoinCodeParser.Classify(rawCode, out var parsed) == JoinCodeKind.Invalid)
                 { completed?.Invoke(false, JoinFormatGuide); yield break; }
-                code2 = parsed;
+                joinCode = parsed;
             }
 
             var connection = ResolveConnection();
@@ -139,7 +139,7 @@ namespace CallaDex.UI
 
             connection.SetDisplayName(displayName);
             pendingConnection = connection;
-            var joining = connection.JoinAsync(code2, mode);
+            var joining = connection.JoinAsync(joinCode, mode);
             while (!joining.IsCompleted && generation == requestGeneration) yield return null;
             if (generation != requestGeneration) yield break;
             if (joining.IsFaulted || joining.IsCanceled)
