@@ -275,8 +275,8 @@ namespace CallaDex.Cart
 
         void Boundary()
         {
-            var run = (uint)(link?.Session.RunId ?? 0u);
-            var attempt = (uint)(link?.Session.AttemptId ?? 0u);
+            var run = link?.Session.RunId ?? 0u;
+            var attempt = link?.Session.AttemptId ?? 0u;
             // A new run or attempt resets request ids and the seen-request table; ids are only
             // ordered within one run and attempt.
             if (this.run == run && this.attempt == attempt) return;
@@ -389,7 +389,7 @@ namespace CallaDex.Cart
                     {
                         var cart = FunctionalCart.Find(CartKind.Destruction);
                         if (cart == null || cart.State.Output <= 0 || !FunctionalCart.CanReach(actor, cart.transform, 3.5f)) return false;
-                        bomb = registry.AtCartOutput(5UL);
+                        bomb = registry.AtCartOutput((ulong)CartKind.Destruction);
                         // The cart's taken bomb must match the registry's output bomb, so registry
                         // and cart stay in step. PrepareHand may already have emptied the player's
                         // hands even when this later fails.
@@ -398,10 +398,10 @@ namespace CallaDex.Cart
                         break;
                     }
                     case CallaDex.Network.Proto.BombAction.Pickup:
-                        var at0 = registry.Get(bomb);
-                        if (at0 == null || at0.HolderKind != CallaDex.Network.Proto.HolderKind.Ground ||
-                            at0.Flight?.Flying == true || (at0.ExplodeAt > 0 && at0.ExplodeAt <= at)) return false;
-                        var offset = CallaDex.Network.Advance.BombRegistry.PositionAt(at0, at) - actor.transform.position;
+                        var bombState = registry.Get(bomb);
+                        if (bombState == null || bombState.HolderKind != CallaDex.Network.Proto.HolderKind.Ground ||
+                            bombState.Flight?.Flying == true || (bombState.ExplodeAt > 0 && bombState.ExplodeAt <= at)) return false;
+                        var offset = CallaDex.Network.Advance.BombRegistry.PositionAt(bombState, at) - actor.transform.position;
                         // Reach is 3.5 horizontally and 3.5 vertically, measured from the bomb's
                         // position at the current authority time.
                         if (new Vector2(offset.x, offset.z).magnitude > 3.5f || Mathf.Abs(offset.y) > 3.5f || !PrepareHand(actor, world, player)) return false;
@@ -416,11 +416,11 @@ namespace CallaDex.Cart
                         // A zero or non-finite direction cannot define a throw. This check also
                         // rules out a missing ThrowItem before its fields are read below.
                         if (!float.IsFinite(impulse) || impulse < 0.01f) return false;
-                        var offset2 = new Vector3(request.ThrowItem.OffsetX, request.ThrowItem.OffsetY, request.ThrowItem.OffsetZ);
-                        if (!float.IsFinite(offset2.sqrMagnitude) || offset2.magnitude > 1.5f) return false;
+                        var throwOffset = new Vector3(request.ThrowItem.OffsetX, request.ThrowItem.OffsetY, request.ThrowItem.OffsetZ);
+                        if (!float.IsFinite(throwOffset.sqrMagnitude) || throwOffset.magnitude > 1.5f) return false;
                         // Pull the release point back in front of any scene geometry between the hand and the reported offset.
                         var wrist = actor.transform.position + Vector3.up * 0.25f;
-                        var release = actor.transform.position + offset2;
+                        var release = actor.transform.position + throwOffset;
                         if (CallaDex.Items.ItemThrowPhysics.Cast(wrist, release, actor.transform, out var releaseHit, false))
                             release = wrist + (release - wrist).normalized * Mathf.Max(0f, releaseHit.distance - 0.02f);
                         var aim = request.ThrowItem.Targeted ? new Vector3(request.ThrowItem.TargetX, request.ThrowItem.TargetY, request.ThrowItem.TargetZ) : (Vector3?)null;

@@ -74,8 +74,8 @@ namespace CallaDex.Cart
         {
             // Run 0 and attempt 0 stand for no session, so losing the link also counts as a
             // boundary.
-            uint newRun = (uint)(link?.Session.RunId ?? 0);
-            uint newAttempt = (uint)(link?.Session.AttemptId ?? 0);
+            uint newRun = link?.Session.RunId ?? 0;
+            uint newAttempt = link?.Session.AttemptId ?? 0;
             if (newRun == run && newAttempt == attempt) return;
             Clear(); run = newRun; attempt = newAttempt;
         }

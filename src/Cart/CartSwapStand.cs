@@ -105,9 +105,8 @@ namespace CallaDex.Cart
             // Read before the put-down, since the held kind is gone afterwards; the returned value
             // is unused.
             var put = carrier.Held;
-            CartKind returned;
             // Stock changes only after a successful put-down, so a refusal leaves the stand empty.
-            if (!carrier.TryPutDown(out returned)) return false;
+            if (!carrier.TryPutDown(out _)) return false;
 
             stocked = put;
             hasStock = true;

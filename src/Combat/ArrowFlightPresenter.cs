@@ -103,7 +103,7 @@ namespace CallaDex.Combat
 
         private void HandleCombat(CombatEvent value)
         {
-            if (value?.Weapon == (int)WeaponKind.Bow && value.Outcome == CombatOutcome.Rejected &&
+            if (value?.Weapon == WeaponKind.Bow && value.Outcome == CombatOutcome.Rejected &&
                 value.Attacker?.Kind == CombatantKind.Player && value.Attacker.Id == AdvanceLink.Current.LocalPlayerId)
                 Reject(value.RequestId);
         }

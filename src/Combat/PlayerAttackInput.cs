@@ -126,7 +126,7 @@ namespace CallaDex.Combat
             if (HeldTool == ToolType.Bow) { PressBow(); return true; }
             if (!MeleeEquipmentRules.CanStart((int)HeldTool)) return false;
             // A ground swing needs a target under the aim. An air attack at 130 does not.
-            if (!CombatAim.TryFindTarget(gameObject, AimRay(), FriendlyFireSetting.Enabled, out ICombatTarget target)) return false;
+            if (!CombatAim.TryFindTarget(gameObject, AimRay(), FriendlyFireSetting.Enabled, out _)) return false;
             Press(AttackInputKind.Combat);
             return true;
         }

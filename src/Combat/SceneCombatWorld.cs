@@ -239,7 +239,7 @@ namespace CallaDex.Combat
                         type = ArrowObstacleCatalog.KindForDefinition(found.Definition == null ? null : found.Definition.name);
                     if (type != null)
                         into.Add(arrowCatalog.ForNode(source == null ? null : source.name, type, point,
-                            map.Layout.StageNumber == 101 || map.Layout.StageNumber == 102,
+                            map.Layout.StageNumber == EndlessFlatMap.LayoutNumber || map.Layout.StageNumber == ChallengeChunkContract.LayoutNumber,
                             Point(found.transform.localPosition), arrowLayoutFingerprint));
                 }
         }

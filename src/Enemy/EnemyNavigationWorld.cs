@@ -68,7 +68,7 @@ namespace CallaDex.Enemy
                                         SightBlocked,
                                         scene,
                                         snapshot.OriginY,
-                                        map.Layout != null && map.Layout.StageNumber == 102);
+                                        map.Layout != null && map.Layout.StageNumber == ChallengeChunkContract.LayoutNumber);
         }
 
         // Sight is blocked by mountains, standing nodes and the art's blocked
@@ -228,10 +228,10 @@ namespace CallaDex.Enemy
         IReadOnlyList<Vector2Int> ResolveExits()
         {
             // the site pocket: bandits leave through its sides
-            if (map.Layout != null && map.Layout.StageNumber == 102)
+            if (map.Layout != null && map.Layout.StageNumber == ChallengeChunkContract.LayoutNumber)
                 return EnemyNavigation.SideExits(map.GridSize, map.Layout.OriginY);
             // the road: (19,1) and the goal cell
-            if (map.Layout != null && map.Layout.StageNumber == 101)
+            if (map.Layout != null && map.Layout.StageNumber == EndlessFlatMap.LayoutNumber)
                 return new[] { new Vector2Int(19, 1), map.Layout.GoalCell };
             return EnemyExits.For(map.Layout != null ? map.Layout.StageNumber : 0);
         }

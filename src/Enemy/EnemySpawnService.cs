@@ -775,7 +775,7 @@ namespace CallaDex.Enemy
 
             var ledger = AdvanceLink.Current.Authority;
             // Without a run authority the event id is 0, and the notice is still built.
-            ulong eventId = (ulong)(ledger == null ? 0L : ledger.Ledger.NextEventId());
+            ulong eventId = ledger == null ? 0UL : ledger.Ledger.NextEventId();
             EnemyNoticeWire.Item(eventId, bandit.InstanceId,
                 reason == "all_exits_blocked" ? BanditNoticeKind.NoPathReturned : BanditNoticeKind.Recovered,
                 carried, now, reason, noticeContext);
@@ -796,7 +796,7 @@ namespace CallaDex.Enemy
             }
 
             var ledger = AdvanceLink.Current.Authority;
-            ulong eventId = (ulong)(ledger == null ? 0L : ledger.Ledger.NextEventId());
+            ulong eventId = ledger == null ? 0UL : ledger.Ledger.NextEventId();
             EnemyNoticeWire.Item(eventId, bandit.InstanceId,
                 reason == "escaped" ? BanditNoticeKind.Escaped : BanditNoticeKind.SegmentLost,
                 carried, now, reason, noticeContext);
@@ -1012,7 +1012,7 @@ namespace CallaDex.Enemy
 
             var carried = bandit.Theft.Stolen;
             var ledger = AdvanceLink.Current.Authority;
-            ulong eventId = (ulong)(ledger == null ? 0L : ledger.Ledger.NextEventId());
+            ulong eventId = ledger == null ? 0UL : ledger.Ledger.NextEventId();
             EnemyNoticeWire.Item(eventId, id, BanditNoticeKind.Stolen, carried, at, "transferred",
                 noticeContext);
             Debug.Log($"[EnemyTheft] event={eventId} instance={id} kind=transferred item={carried.InstanceId} amount={carried.Amount} origin={carried.Origin} at={at:R}");
@@ -1033,7 +1033,7 @@ namespace CallaDex.Enemy
             }
 
             var ledger = AdvanceLink.Current.Authority;
-            ulong eventId = (ulong)(ledger == null ? 0L : ledger.Ledger.NextEventId());
+            ulong eventId = ledger == null ? 0UL : ledger.Ledger.NextEventId();
             EnemyNoticeWire.Item(eventId, bandit.InstanceId, BanditNoticeKind.Stolen, holding, at,
                 "transferred", noticeContext);
             BroadcastCombat(Now);

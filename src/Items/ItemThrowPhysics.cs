@@ -57,8 +57,7 @@ namespace CallaDex.Items
 
         public static Vector3 Position(Vector3 origin, Vector3 velocity, float seconds)
         {
-            Vector3 ignored;
-            return Motion(origin, velocity, seconds, out ignored);
+            return Motion(origin, velocity, seconds, out _);
         }
 
         public static Vector3 Velocity(Vector3 initial, float seconds)
@@ -105,8 +104,8 @@ namespace CallaDex.Items
             }
             Vector3 grade = Vector3.ProjectOnPlane(Vector3.down, normal);
             Vector3 tangent = grade.normalized;
-            double decay, a, b;
-            FlightFactors(ItemThrowPhysics.SlopeHopSeconds, out decay, out a, out b);
+            double a, b;
+            FlightFactors(ItemThrowPhysics.SlopeHopSeconds, out _, out a, out b);
             return tangent * Mathf.Max(0f, Vector3.Dot(velocity, tangent)) + normal * ((float)(Gravity * b / a) * normal.y);
         }
 

@@ -376,7 +376,7 @@ namespace CallaDex.Network
             if (!IsWithinReachOf(rpcParams.Receive.SenderClientId, node.transform.position)) return;
             // 맨손이면 캐지 않는다.
             var gatherer = RequesterComponent<ResourceGatherer>(rpcParams.Receive.SenderClientId);
-            var tool = gatherer != null ? (ToolType)gatherer.HeldTool : ToolType.None;
+            var tool = gatherer != null ? gatherer.HeldTool : ToolType.None;
             if (tool == ToolType.None || !node.MatchesTool(tool)) return;
 
             var id = AdvancePlayerId.FromNgo(rpcParams.Receive.SenderClientId);

@@ -595,7 +595,7 @@ namespace CallaDex.Stage
             // For loaded indices up to 3, the height is (3 + 1) * 16 = 64 rows; with no chunks it
             // is 16.
             var origin = new Vector2Int(40, roots.Count == 0 ? 16 : (int)(roots.Keys.Max() + 1) * 16);
-            next.Fill(102, new Vector2Int(40, (int)origin.y), new Vector2Int(-1, -1),
+            next.Fill(ChallengeChunkContract.LayoutNumber, new Vector2Int(40, origin.y), new Vector2Int(-1, -1),
                 roots.Values.SelectMany(chunk => chunk.layout.cells.river.Select(p => new Vector2Int(p.x, chunk.layout.origin_y + p.y))),
                 roots.Values.SelectMany(chunk => chunk.layout.cells.mountain.Select(p => new Vector2Int(p.x, chunk.layout.origin_y + p.y))),
                 roots.Count == 0 ? 0 : roots.Values.Min(chunk => chunk.layout.origin_y));

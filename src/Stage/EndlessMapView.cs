@@ -60,7 +60,7 @@ namespace CallaDex.Stage
                 // raw spawn data is available here.
                 ConfigureSpawn(gameObject, raw.spawn);
                 source = new TextAsset(JsonUtility.ToJson(raw));
-                layout = StageLayoutData.CreateFromSource(101, source);
+                layout = StageLayoutData.CreateFromSource(EndlessFlatMap.LayoutNumber, source);
                 // A map prebuilt for the same hash is used as is. Otherwise one is built here
                 // while inactive, so its children stay hidden until it is complete.
                 map = EndlessMapPreloader.Take(hash);

@@ -465,17 +465,17 @@ namespace CallaDex.Stage
                 : PlayerSessionManager.Resolve()?.Players.Count ?? 2;
             // Stage 102 always balances as stage 1; the other stages map through
             // DemoStage.BalanceStageNumber.
-            var balanceStage = stage == 102
+            var balanceStage = stage == ChallengeChunkContract.LayoutNumber
                 ? 1 : DemoStage.BalanceStageNumber(stage);
-            var speed = config != null ? config.GetMoveSpeedFor(playerCount, balanceStage) : 0.4f;
+            var speed = config != null ? config.GetMoveSpeedFor(playerCount, balanceStage) : KingConfig.DefaultMoveSpeed;
             // Stages 101 and 102 replace the config speed entirely; prefer the room roster count
             // when a room session is active.
-            if (stage == 101)
+            if (stage == EndlessFlatMap.LayoutNumber)
             {
                 speed = EndlessDifficulty.Speed(AdvanceLink.Session.Run?.Segment ?? 1U,
                     RoomSession.Current.IsActive ? RoomSession.Current.Roster.Count : playerCount);
             }
-            else if (stage == 102)
+            else if (stage == ChallengeChunkContract.LayoutNumber)
             {
                 speed = ChallengeChunkContract.SpeedMilli(
                     RoomSession.Current.IsActive
@@ -491,7 +491,7 @@ namespace CallaDex.Stage
             }
 
             // The completed-road boost does not apply to challenge chunks.
-            var canReachGoal = stage != 102
+            var canReachGoal = stage != ChallengeChunkContract.LayoutNumber
                 && goalLayout != null
                 && goalLayout.HasGoal
                 && pathProvider != null
@@ -500,7 +500,7 @@ namespace CallaDex.Stage
                     transform.forward,
                     goalLayout.GoalCell,
                     hasPendingTarget ? pendingTarget : null);
-            var fastSpeed = config != null ? config.CompletedRoadMoveSpeed : 4.5f;
+            var fastSpeed = config != null ? config.CompletedRoadMoveSpeed : KingConfig.DefaultCompletedRoadMoveSpeed;
             // The boost never slows the carriage: if the stage speed is already above fastSpeed,
             // the stage speed is kept.
             fastArriving = canReachGoal && fastSpeed > speed;

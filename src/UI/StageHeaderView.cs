@@ -122,9 +122,9 @@ namespace CallaDex.UI
             string title;
             // Challenge is checked before all other numbers, so a Challenge run shows this title
             // on any stage number. Stage 102 shows it even outside a run.
-            if (stageNumber == 102 || AdvanceLink.Session.Run?.Mode == RunMode.Challenge)
+            if (stageNumber == ChallengeChunkContract.LayoutNumber || AdvanceLink.Session.Run?.Mode == RunMode.Challenge)
                 title = "도전 모드";
-            else if (stageNumber == 101)
+            else if (stageNumber == EndlessFlatMap.LayoutNumber)
                 title = string.Format("무한 행차 · {0}구간", AdvanceLink.Session.Run?.Segment ?? 1u);
             else
                 title = compactHeader ? TitleFor(stageNumber) : Join(TitleFor(stageNumber), subtitle);

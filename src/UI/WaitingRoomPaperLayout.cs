@@ -115,7 +115,7 @@ namespace CallaDex.UI
         public static Image Paper(RectTransform rect, bool gold = false) => JourneyTheme.Notebook(rect, gold);
         public static Graphic PlainPaper(RectTransform rect, bool gold = false)
         {
-            var paper = (Graphic)JourneyTheme.Paper(rect, true);
+            var paper = JourneyTheme.Paper(rect, true);
             paper.color = gold ? JourneyTheme.Gold : Color.white;
             return paper;
         }

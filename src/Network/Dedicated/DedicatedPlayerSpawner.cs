@@ -169,8 +169,7 @@ namespace CallaDex.Network.Dedicated
             // removing while enumerating it would throw.
             foreach (ulong clientId in spawnedByClient.Keys)
             {
-                PlayerLobbyState entry;
-                if (!client.Room.TryGet(clientId, out entry)) departed.Add(clientId);
+                if (!client.Room.TryGet(clientId, out _)) departed.Add(clientId);
             }
 
             foreach (ulong clientId in departed) Despawn(clientId);

@@ -147,10 +147,9 @@ namespace CallaDex.Network.Dedicated
                 carry.ApplyPendingReplica(state.CarriedCart, catalog);
                 return carry.IsPendingPurchase;
             }
-            CartKind throwaway;
             // Carrying nothing puts down whatever the avatar held; the kind put down is not
             // needed.
-            carry.TryPutDown(out throwaway);
+            carry.TryPutDown(out _);
             return true;
         }
 
